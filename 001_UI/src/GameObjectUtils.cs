@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public static class GameObjectUtils
+{
+	public static bool IsNULL(MonoBehaviour monoBehaviour)
+	{
+	    // The == check uses Unity's overload and also catches destroyed objects; object.Equals
+	    // catches a true null reference.
+	    return  (monoBehaviour == null) || object.Equals(monoBehaviour, null);
+	}
+}

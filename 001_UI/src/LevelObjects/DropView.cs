@@ -1,0 +1,39 @@
+using UnityEngine;
+using MMO.Client.Unity.Operations;
+
+namespace LevelObjects
+{
+    public class DropView : ItemView
+    {
+        private void OnTriggerEnter (Collider col) 
+        {
+            if (col.gameObject.tag == "Player") {
+                // The collider may sit on a child object, so the parent's ItemView is checked too.
+                // The `??` operator skips Unity's overloaded null check, so a destroyed component
+                // may not fall through to the parent.
+                ItemView obj = col.GetComponent<ItemView> () ?? col.transform.parent.GetComponent<ItemView> ();
+
+                if (obj == null) {
+                    return;
+                }
+
+                if (obj.Item != null) {
+                    // Asks the server to pick up this drop, then removes the view at once without
+                    // waiting for the reply.
+                    TryPickUp.SendRequest (obj.Item.Game, obj.Item, Item.Id, null);
+                    EntryPoint.AppEntry.DestroyGameObject (this.gameObject);
+                }
+
+            }
+
+        }
+		
+        // Update is called once per frame
+        private void Update () {
+            // Removes the view when the item is destroyed elsewhere.
+            if (Item.IsDestroyed) {
+                EntryPoint.AppEntry.DestroyGameObject (this.gameObject);
+            }
+        }
+    }
+}

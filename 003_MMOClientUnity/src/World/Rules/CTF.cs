@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+using MMO.Client.Unity.World.Objects;
+using MMO.Common;
+using MMO.Common.World.SceneObjectTypes;
+using MMO.Common.NetData;
+
+namespace MMO.Client.Unity.World.Rules
+{
+    /// <summary>
+    /// Per-player end-of-match row handed to the game listener.
+    /// </summary>
+    public class PlayerInfo
+    {
+        public string AvatarId { get; set; }
+        public string Name { get; set; }
+        public int Kills { get; set; }
+        public int Deads { get; set; }
+        public int Golds { get; set; }
+        public int Money { get; set; }
+        public int Team { get; set; }
+        public int Xp { get; set; }
+        public bool IsAi {get;set;}
+    }
+
+    /// <summary>
+    /// Capture-the-flag rules; flags and rockets are synced as scene object references.
+    /// </summary>
+    public class CTF : SceneRules
+    {
+        [SynchProperty(ItemFields.M_RULES_SPAWNDELAY)]
+        public float spawnDelay;
+        [SynchProperty(ItemFields.M_RULES_RED_FLAG)]
+        public SceneObjectWrapper redFlag;
+        [SynchProperty(ItemFields.M_RULES_BLUE_FLAG)]
+        public SceneObjectWrapper blueFlag;
+        [SynchProperty(ItemFields.M_RULES_RED_ROKET)]
+        public SceneObjectWrapper redRoket;
+        [SynchProperty(ItemFields.M_RULES_BLUE_ROKET)]
+        public SceneObjectWrapper blueRoket;
+
+        public override void HandleEvent(int iEventId, Dictionary<byte, object> param)
+        {
+            switch (iEventId)
+            {
+                // Kill Info
+                case 0:
+                    {
+                        bool bHeadShot = (bool)param[(byte)ItemFields.M_EVENT_KILLINFO_ISHEADSHOT];
+                        bool bStreakKill = (bool)param[(byte)ItemFields.M_EVENT_KILLINFO_ISSTREAKKILL];
+                        NetGame.Instance.GameListener.ShowKillInfo(NetGame.Instance, param[(byte)ItemFields.M_EVENT_KILLINFO_USERNAME] as string, param[(byte)ItemFields.M_EVENT_KILLINFO_USERNAME1] as string, bHeadShot, bStreakKill);
+
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Only players in m_arAddGolds that resolve to local avatars are reported; every other
+        /// score dictionary must contain that id too, or the lookup throws.
+        /// </summary>
+        public override void OnGameEnd(GameEnd data)
+        {
+            List<PlayerInfo> storeRet = new List<PlayerInfo>();
+            foreach(string roomItemId in data.m_arAddGolds.Keys)
+            {
+                Item user;
+                if (NetGame.Instance.TryGetItem(EItemType.AVATAR, roomItemId, out user))
+                {
+                    PlayerInfo pi = new PlayerInfo
+                    {
+                        AvatarId = user.Id,
+                        Kills = data.m_arKills[roomItemId],
+                        Deads = data.m_arDeath[roomItemId],
+                        Golds = data.m_arAddGolds[roomItemId],
+                        Money = data.m_arAddMoney[roomItemId],
+                        Xp = data.m_arXp[roomItemId],
+                        Name = user.Property[(byte)ItemFields.M_NAME] as string,
+                        IsAi = user.IsAi,
+                        Team=user.Team
+                    };
+                    storeRet.Add(pi);
+                }
+            }
+            NetGame.Instance.GameListener.OnGameEnd(data.m_iWinnerTeamId, storeRet);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MMO.Common.Operations
+{
+    public enum EChangeAiStateType : byte
+    {
+        /// <summary>
+        /// Byte-backed; names whether the AI state change is on the server side or the client side.
+        /// </summary>
+        eSERVER = 0,
+        eCLIENT = 1
+    }
+}

@@ -1,0 +1,13 @@
+namespace MMO.Common.Operations
+{
+    public enum ELoginType : int
+    {
+        /// <summary>
+        /// Negative values mark failure; eNORMAL and eADMIN match EAccountType values 0 and 777.
+        /// </summary>
+        eFAULED = -1,
+        ePROTOCOL_ERROR = -2,
+        eNORMAL = 0,
+        eADMIN = 777
+    }
+}
