@@ -1,4 +1,3 @@
-using MMO.Common.Intersection;
 using MMO.Common.Mathv;
 
 namespace MMO.Common.World
