@@ -131,7 +131,7 @@ namespace MMO.Client.Unity
         {
             // The avatar is set up before it goes into the cache, so the listener gets a ready
             // item.
-            m_avatar = new Items.MyItem(itemId, EItemType.Player, this);
+            m_avatar = new Items.MyItem(itemId, EItemType.Avatar, this);
             m_avatar.AddVisibleInterestArea(0);
             m_avatar.Teleport(vPos, 0.0f);
 

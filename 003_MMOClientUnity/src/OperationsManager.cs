@@ -22,7 +22,7 @@ namespace MMO.Client.Unity
             // Stored before sending so the response can find its handler and callback.
             m_arActiveOperations.Add(m_iNextOperationId, new ActiveOperationData() { m_finishCallback = finishCallback, m_handler = handler });
             var req = handler.GetRequest().To();
-            req[(byte)ECustomParams.OperationId] = m_iNextOperationId;
+            req[(byte)OperationEnvData.OperationId] = m_iNextOperationId;
 
             OperationsProfiler.Instance.PushToOutQueue(eType.ToString());            
             return m_peer.OpCustom((byte)eType, req, bReliable);
@@ -72,9 +72,9 @@ namespace MMO.Client.Unity
 
             // A response without an id gets a fresh handler from the registered operation, and no
             // callback.
-            if (data.ContainsKey((byte)ECustomParams.OperationId))
+            if (data.ContainsKey((byte)OperationEnvData.OperationId))
             {
-                iOpId = (int)data[(byte)ECustomParams.OperationId];
+                iOpId = (int)data[(byte)OperationEnvData.OperationId];
             }
 
             IOperationHandler handler = null;
@@ -109,11 +109,11 @@ namespace MMO.Client.Unity
                 {
                     var opHandlingResult = handler.Start(data);
 
-                    if (opHandlingResult == EOpRet.Continue)
+                    if (opHandlingResult == EOpRet.IN_PROGRESS)
                     {
                         // Runs synchronously. A handler must stop returning Continue, or this call
                         // never returns.
-                        while (opHandlingResult == EOpRet.Continue)
+                        while (opHandlingResult == EOpRet.IN_PROGRESS)
                         {
                             opHandlingResult = handler.Update();
                         }
@@ -135,7 +135,7 @@ namespace MMO.Client.Unity
 
                     if (activeOpData.HasValue && activeOpData.Value.m_finishCallback != null)
                     {
-                        activeOpData.Value.m_finishCallback(handler, EOpRet.Fauled);
+                        activeOpData.Value.m_finishCallback(handler, EOpRet.FAULED);
                     }
                 }
             }

@@ -54,7 +54,8 @@ namespace MMO.Common
 		Enabled,
 		DropType,//43
 		DropCount,//44
-		Equipment//45
+		Equipment,//45
+		ObjectId//46
 	}
 
     public enum UpgradeFields : byte

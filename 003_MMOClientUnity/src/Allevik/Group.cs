@@ -31,7 +31,7 @@ namespace MMO.Client.Unity.Allevik
             // Commands not handled below are ignored and leave the roster unchanged.
             switch ((EGroupStateCommand)data.m_state)
             {
-                case EGroupStateCommand.CMD_CHANGED_GROUP_STATE_INVITE_ACC:
+                case EGroupStateCommand.eADD_MEMBER:
                     {
                         // add member
                         for (int i = 0; i < m_arMembers.Length; ++i)
@@ -44,7 +44,7 @@ namespace MMO.Client.Unity.Allevik
                         }
                         break;
                     }
-                case EGroupStateCommand.CMD_CHANGED_GROUP_STATE_KICK:
+                case EGroupStateCommand.eREMOVE_MEMBER:
                     {
                         // Only the first slot holding this account is cleared, and other members
                         // keep their positions.
@@ -58,7 +58,7 @@ namespace MMO.Client.Unity.Allevik
                         }
                         break;
                     }
-                case EGroupStateCommand.CMD_CHANGED_GROUP_STATE_READY:
+                case EGroupStateCommand.eREADY:
                     {
                         // An unknown account id changes nothing.
                         for (int i = 0; i < m_arMembers.Length; ++i)
@@ -72,7 +72,7 @@ namespace MMO.Client.Unity.Allevik
 
                         break;
                     }
-                case EGroupStateCommand.CMD_CHANGED_GROUP_STATE_NONREADY:
+                case EGroupStateCommand.eNOT_READY:
                     {
                         for (int i = 0; i < m_arMembers.Length; ++i)
                         {

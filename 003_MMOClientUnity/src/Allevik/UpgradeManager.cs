@@ -115,13 +115,13 @@ namespace MMO.Client.Unity.Allevik
         {
             switch (type)
             {
-                case MMO.Common.Operations.EUpgradeType.Health:
+                case MMO.Common.Operations.EUpgradeType.eARMOR:
                     return value/(float) MaxTankHealth;
-                case MMO.Common.Operations.EUpgradeType.Damage:
+                case MMO.Common.Operations.EUpgradeType.eCANNON:
                     return value/(float) MaxTankDamage;
-                case MMO.Common.Operations.EUpgradeType.Velocity:
+                case MMO.Common.Operations.EUpgradeType.eENGINE:
                     return value/(float) MaxTankVelocity;
-                case MMO.Common.Operations.EUpgradeType.AttackSpeed:
+                case MMO.Common.Operations.EUpgradeType.eTOWER:
                     return value/(float) MaxTankAttackSpeed;
             }
 
@@ -166,7 +166,7 @@ namespace MMO.Client.Unity.Allevik
         /// <summary>
         /// AttackSpeed is read per mille, e.g. cooldown 2 with AttackSpeed 500 gives 1.
         /// </summary>
-        public float CalculateWeaponCooldown(weapon weapon, MMO.Client.Unity.Items.Item owner)
+        public float CalculateWeaponCooldown(weapon weapon, MMO.Client.Unity.Item owner)
         {
             return weapon.cooldown.Value*(owner.AttackSpeed/1000f);
         }

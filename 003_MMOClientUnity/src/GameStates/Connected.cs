@@ -62,8 +62,6 @@ namespace MMO.Client.Unity.GameStates
 
 		public void OnDeactivate()
 		{
-			// The unregister list differs from the register list in OnActivate; keep both in mind
-			// when adding operations.
 			m_game.OpManager.UnRegister(EType.EnterToWorld);
 			m_game.OpManager.UnRegister(EType.Move);
 			m_game.OpManager.UnRegister(EType.LookToPoint);
@@ -71,10 +69,10 @@ namespace MMO.Client.Unity.GameStates
 			m_game.OpManager.UnRegister(EType.CreateExplosion);
 			m_game.OpManager.UnRegister(EType.GetProperties);
 			m_game.OpManager.UnRegister(EType.TryPickUp);
-			m_game.OpManager.UnRegister(EType.Create);
-			m_game.OpManager.UnRegister(EType.EnterToGame);
-            m_game.OpManager.UnRegister(EType.Cheat_Detected);
+            m_game.OpManager.UnRegister(EType.Cl2Sv_CheatsDetected);
             m_game.OpManager.UnRegister(EType.Cl2Sv_TryToRespawn);
+            m_game.OpManager.UnRegister(EType.Cl2Sv_ChangeAiState);
+            m_game.OpManager.UnRegister(EType.Cl2Sv_TryToChangeVehicle);
             m_game.OpManager.UnRegister(EType.Cl2Rc_TryToRefreshEquipments);
             m_game.OpManager.UnRegister(EType.Cl2Rc_TryToRefreshItems);
 		}
@@ -113,10 +111,10 @@ namespace MMO.Client.Unity.GameStates
 				case EDataType.PropertiesChanged:
 					return new EventHandler<ItemPropertiesChanged>(OnEventItemPropertiesChanged);
 
-				case EDataType.SceneObject_Replication:
+				case EDataType.SceneObjectReplication:
 					return new EventHandler<SceneObjectReplication>(OnEventSceneObjectReplication);
 
-				case EDataType.SceneObject_Event:
+				case EDataType.SceneObjectEvent:
 					return new EventHandler<SceneObjectEvent>(OnEventSceneObjectEvent);
 
 				case EDataType.CreateInteractor:
@@ -134,7 +132,7 @@ namespace MMO.Client.Unity.GameStates
                 case EDataType.WorldExited:
                     return new EventHandler<WorldExited>(OnEvent_WorldExited);
 		
-                case EDataType.DamageTargets:
+                case EDataType.Sv2Cl_DamagedTargets:
                     return new EventHandler<Sv2Cl_DamagedTargets>(OnEvent_DamagedTargets);
 
 			}
@@ -144,6 +142,7 @@ namespace MMO.Client.Unity.GameStates
 
 		public void OnUpdate()
 		{
+			m_game.OpManager.Update();
 		}
 
 		public bool OnEventReceive(EventData eventData)
@@ -159,7 +158,7 @@ namespace MMO.Client.Unity.GameStates
 				return false;
 			}
 
-			var evnData = Data.ReadData(this, eventData.Parameters);
+			var evnData = MMO.Common.NetData.Data.ReadData(this, eventData.Parameters);
 			if (evnData == null)
 			{
 				m_game.GameListener.LogError(m_game, "NET: Invalid reading event data! Event:" + ((EDataType)eventData.Code).ToString());
@@ -246,8 +245,8 @@ namespace MMO.Client.Unity.GameStates
 				// Bullet or Drop throws.
 				switch ((EItemType)data.m_itemType)
 				{
-					case EItemType.Player:
-						item = new ForeignItem(data.m_itemId, EItemType.Player, m_game, data.m_avatarsItemId, data.m_replication);
+					case EItemType.Avatar:
+						item = new ForeignItem(data.m_itemId, EItemType.Avatar, m_game, data.m_avatarsItemId, data.m_replication);
 						break;
 					case EItemType.Bullet:
 						item = new Bullet(data.m_itemId, EItemType.Bullet, m_game, data.m_avatarsItemId, data.m_replication);
@@ -270,7 +269,7 @@ namespace MMO.Client.Unity.GameStates
 
 				// Only players request properties on creation; bullets and drops rely on the
 				// replication data.
-				if (data.m_itemType == (byte)EItemType.Player)
+				if (data.m_itemType == (byte)EItemType.Avatar)
 					item.GetProperties();
 			}
 		}
@@ -391,7 +390,7 @@ namespace MMO.Client.Unity.GameStates
                 Item item;
 
                 // Targets are looked up as players only; ids with no local player are skipped.
-                if (m_game.TryGetItem(EItemType.Player, whoOnDamageStr, out item))
+                if (m_game.TryGetItem(EItemType.Avatar, whoOnDamageStr, out item))
                 {
                     item.OnGetDamage.Invoke(item, targetsInfo.m_damage);
                 }

@@ -34,7 +34,7 @@ namespace MMO.Client.Unity.Operations
             public override EOpRet OnStart()
             {
                 // No local precondition is checked; the request always proceeds.
-                return EOpRet.Success;
+                return EOpRet.SUCCESS;
             }
         }
     }

@@ -63,7 +63,7 @@ namespace MMO.Client.Unity.Operations
                     if (m_rc.OnItemHasBeenBought != null)
                         m_rc.OnItemHasBeenBought(item);
                 }
-                return EOpRet.Success;
+                return EOpRet.SUCCESS;
             }
         }
 
@@ -80,7 +80,7 @@ namespace MMO.Client.Unity.Operations
             handler.Request.m_strTransaction    = signature;
             handler.Request.m_strSaleToken      = strSaleToken;
 
-            rc.RequestOperation(Common.Operations.EType.TRY_BUY_VEHICLE, handler, callback);
+            rc.RequestOperation(Common.Operations.EType.TryBuyVehicle, handler, callback);
 
             return handler;
         }

@@ -24,8 +24,8 @@ namespace MMO.Client.Unity.Operations
             public override EOpRet OnStart()
             {
                 if (!Response.m_bSuccess)
-                    return EOpRet.Failed;
-                return EOpRet.Success;
+                    return EOpRet.FAULED;
+                return EOpRet.SUCCESS;
             }
         }
 
@@ -56,7 +56,7 @@ namespace MMO.Client.Unity.Operations
             handler.Request.m_pickupItemId = pickupItemId;
             handler.Request.m_isAi = item.IsAi;
 
-            game.RequestOperation(EType.TRY_PICK_UP, handler, callback);
+            game.RequestOperation(EType.TryPickUp, handler, callback);
 
             return handler;
         }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using MMO.Client.Unity.Utils;
+using Utils;
 
 
 namespace MMO.Client.Unity.World

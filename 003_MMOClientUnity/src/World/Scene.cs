@@ -130,7 +130,7 @@ namespace MMO.Client.Unity.World
             {
                 string id = key;
                 Item item;
-                if (NetGame.Instance.TryGetItem(EItemType.AVATAR, id, out item))
+                if (NetGame.Instance.TryGetItem(EItemType.Avatar, id, out item))
                 {
                     item.AddInteractor?.Invoke(item, data.m_interactorId, data.m_instanceId);
                 }
@@ -142,7 +142,7 @@ namespace MMO.Client.Unity.World
             foreach (string id in data.m_arItemsId)
             {
                 Item item;
-                if (NetGame.Instance.TryGetItem(EItemType.AVATAR, id, out item))
+                if (NetGame.Instance.TryGetItem(EItemType.Avatar, id, out item))
                 {
                     item.RemoveInteractor?.Invoke(item, data.m_instanceId);
                 }
@@ -183,6 +183,19 @@ namespace MMO.Client.Unity.World
             }
             return serializeScene;
         }
+        /// <summary>
+        /// The client's scenes come with the level; they are not read from a file.
+        /// </summary>
+        bool IScene.Load(string strFileName)
+        {
+            throw new NotSupportedException();
+        }
+
+        void IScene.FromSerialize(SceneSerializeWrapper wrapper)
+        {
+            throw new NotSupportedException();
+        }
+
         public bool Save(string strFileName)
         {
             

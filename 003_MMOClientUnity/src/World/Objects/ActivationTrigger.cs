@@ -9,9 +9,9 @@ namespace MMO.Client.Unity.World.Objects
     /// </summary>
     public class ActivationTrigger : SceneObjectWrapper
     {
-        [SynchProperty(ItemFields.M_OBJ_ACTIVATIONRULE)] public EActivationRule activationRule;
-        [SynchProperty(ItemFields.M_OBJ_BOUND)] public MMO.Common.Mathv.Vec3 bound;
-        [SynchProperty(ItemFields.M_OBJ_ARRAY)] public System.Collections.Generic.List<int> objects;
+        [SynchProperty(ItemFields.ActivationRule)] public EActivationRule activationRule;
+        [SynchProperty(ItemFields.Bound)] public MMO.Common.Mathv.Vec3 bound;
+        [SynchProperty(ItemFields.Objects)] public System.Collections.Generic.List<int> objects;
 
         public void OnDrawGizmos()
         {

@@ -10,7 +10,7 @@ namespace MMO.Client.Unity.World.Objects
     /// </summary>
     public class BigRoket : SceneObjectWrapper
     {
-        [SynchProperty(ItemFields.M_OBJ_OBJECTID)]
+        [SynchProperty(ItemFields.ObjectId)]
         public SceneObjectWrapper targetObject;
 
         private Vector3 m_vStartPosition;

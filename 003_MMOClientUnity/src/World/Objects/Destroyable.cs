@@ -11,15 +11,15 @@ namespace MMO.Client.Unity.World.Objects
     /// </summary>
     public class Destroyable : SceneObjectWrapper
     {
-        [SynchProperty(ItemFields.M_OBJ_HP)]
+        [SynchProperty(ItemFields.Hp)]
         public int hp;
-        [SynchProperty(ItemFields.M_OBJ_HPMAX)]
+        [SynchProperty(ItemFields.HpMax)]
         public int hpMax;
-        [SynchProperty(ItemFields.M_OBJ_TEAMID)]
+        [SynchProperty(ItemFields.Team)]
         public int teamId;
-        [SynchProperty(ItemFields.M_OBJ_ISDEAD)]
+        [SynchProperty(ItemFields.IsDead)]
         public bool isDead;
-        [SynchProperty(ItemFields.M_OBJ_BOUND)]
+        [SynchProperty(ItemFields.Bound)]
         public MMO.Common.Mathv.Vec3 bound;
 
         public EDamageAnimMode m_eDamageAnimMode;
@@ -52,7 +52,7 @@ namespace MMO.Client.Unity.World.Objects
         {
             if (m_damageEffect != null)
             {
-                if (strName == (byte)ItemFields.M_OBJ_HP)
+                if (strName == (byte)ItemFields.Hp)
                 {
                     // Each HP change sinks the object 1.3 units, including changes received during
                     // replication.

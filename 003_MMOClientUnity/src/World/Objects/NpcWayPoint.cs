@@ -10,9 +10,9 @@ namespace MMO.Client.Unity.World.Objects
     /// </summary>
     public class NpcWayPoint : SceneObjectWrapper
     {
-        [SynchProperty(ItemFields.M_OBJ_TEAMID)]
+        [SynchProperty(ItemFields.Team)]
         public int teamId;
-        [SynchProperty(ItemFields.M_OBJ_TYPE)]
+        [SynchProperty(ItemFields.WaypointType)]
         public byte type;
         public NpcWayPoint parent;
         public override ISceneObject Parent { get => parent; }

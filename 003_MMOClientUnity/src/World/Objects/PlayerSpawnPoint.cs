@@ -9,7 +9,7 @@ namespace MMO.Client.Unity.World.Objects
     /// </summary>
     public class PlayerSpawnPoint : SceneObjectWrapper
     {
-        [SynchProperty(ItemFields.M_OBJ_TEAMID)]
+        [SynchProperty(ItemFields.Team)]
         public int teamId;
         static readonly Color s_redColor = new Color(1, 0, 0, 0.5f);
         static readonly Color s_blueColor = new Color(0, 0, 1, 0.5f);

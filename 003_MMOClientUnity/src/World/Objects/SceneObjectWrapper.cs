@@ -151,7 +151,7 @@ namespace MMO.Client.Unity.World.Objects
         public bool SetProperty(byte strName, object val)
         {
             // The service field toggles activation and has no backing field.
-            if (strName == (byte)ItemFields.M_OBJ_SERVICE_FIELD_ENABLED)
+            if (strName == (byte)ItemFields.Enabled)
             {
                 Enabled = (bool)val;
                 return true;
@@ -250,6 +250,11 @@ namespace MMO.Client.Unity.World.Objects
             wrapper.properties = roots;
             return wrapper;
         }
+        void ISceneObject.FromSerialize(SceneObjectSerializeWrapper wrapper)
+        {
+            throw new NotSupportedException();
+        }
+
         protected virtual void OnEnabledChanged()
         {
         }

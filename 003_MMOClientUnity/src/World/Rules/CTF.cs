@@ -29,15 +29,15 @@ namespace MMO.Client.Unity.World.Rules
     /// </summary>
     public class CTF : SceneRules
     {
-        [SynchProperty(ItemFields.M_RULES_SPAWNDELAY)]
+        [SynchProperty(ItemFields.SpawnDelay)]
         public float spawnDelay;
-        [SynchProperty(ItemFields.M_RULES_RED_FLAG)]
+        [SynchProperty(ItemFields.RedFlag)]
         public SceneObjectWrapper redFlag;
-        [SynchProperty(ItemFields.M_RULES_BLUE_FLAG)]
+        [SynchProperty(ItemFields.BlueFlag)]
         public SceneObjectWrapper blueFlag;
-        [SynchProperty(ItemFields.M_RULES_RED_ROKET)]
+        [SynchProperty(ItemFields.RedRocket)]
         public SceneObjectWrapper redRoket;
-        [SynchProperty(ItemFields.M_RULES_BLUE_ROKET)]
+        [SynchProperty(ItemFields.BlueRocket)]
         public SceneObjectWrapper blueRoket;
 
         public override void HandleEvent(int iEventId, Dictionary<byte, object> param)
@@ -47,9 +47,9 @@ namespace MMO.Client.Unity.World.Rules
                 // Kill Info
                 case 0:
                     {
-                        bool bHeadShot = (bool)param[(byte)ItemFields.M_EVENT_KILLINFO_ISHEADSHOT];
-                        bool bStreakKill = (bool)param[(byte)ItemFields.M_EVENT_KILLINFO_ISSTREAKKILL];
-                        NetGame.Instance.GameListener.ShowKillInfo(NetGame.Instance, param[(byte)ItemFields.M_EVENT_KILLINFO_USERNAME] as string, param[(byte)ItemFields.M_EVENT_KILLINFO_USERNAME1] as string, bHeadShot, bStreakKill);
+                        bool bHeadShot = (bool)param[(byte)ItemFields.KillerIsAi];
+                        bool bStreakKill = (bool)param[(byte)ItemFields.TargetIsAi];
+                        NetGame.Instance.GameListener.ShowKillInfo(NetGame.Instance, param[(byte)ItemFields.Killer] as string, param[(byte)ItemFields.Target] as string, bHeadShot, bStreakKill);
 
                     }
                     break;
@@ -66,7 +66,7 @@ namespace MMO.Client.Unity.World.Rules
             foreach(string roomItemId in data.m_arAddGolds.Keys)
             {
                 Item user;
-                if (NetGame.Instance.TryGetItem(EItemType.AVATAR, roomItemId, out user))
+                if (NetGame.Instance.TryGetItem(EItemType.Avatar, roomItemId, out user))
                 {
                     PlayerInfo pi = new PlayerInfo
                     {
@@ -76,7 +76,7 @@ namespace MMO.Client.Unity.World.Rules
                         Golds = data.m_arAddGolds[roomItemId],
                         Money = data.m_arAddMoney[roomItemId],
                         Xp = data.m_arXp[roomItemId],
-                        Name = user.Property[(byte)ItemFields.M_NAME] as string,
+                        Name = user.Property[(byte)ItemFields.Name] as string,
                         IsAi = user.IsAi,
                         Team=user.Team
                     };

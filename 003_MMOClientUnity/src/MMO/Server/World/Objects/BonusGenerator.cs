@@ -14,14 +14,14 @@ namespace MMO.Server.World.Objects
     {
         [SynchProperty(ItemFields.BonusId)]
         public int bonusId;
-        [SynchProperty(ItemFields.BonusIsViseble)]
+        [SynchProperty(ItemFields.HaveBonus)]
         public bool haveBonus ;
-        [SynchProperty( ItemFields.CooldownBeetwenBuffingBonus )]
+        [SynchProperty( ItemFields.BonusCooldown )]
         public float cooldown;
-        [SynchProperty( ItemFields.BonusBuffRadius )]
+        [SynchProperty( ItemFields.Radius )]
         public float radius;
 
-        [SynchProperty( ItemFields.BonusType )]
+        [SynchProperty( ItemFields.FixedBonusId )]
         public int fixedBonusId=-1;
 
 
@@ -56,7 +56,7 @@ namespace MMO.Server.World.Objects
         protected override void OnPropertyChanged(Byte strName)
         {
             // With no m_view assigned, both visual updates are skipped.
-            if( m_view!=null && strName == (byte)ItemFields.BonusIsViseble )
+            if( m_view!=null && strName == (byte)ItemFields.HaveBonus )
             {
                 m_view.gameObject.SetActive( haveBonus );
             }

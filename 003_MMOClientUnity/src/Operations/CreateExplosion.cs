@@ -1,0 +1,6 @@
+namespace MMO.Client.Unity.Operations
+{
+    public class CreateExplosion : MMO.Common.Operations.CreateExplosion
+    {
+    }
+}

@@ -1,0 +1,71 @@
+// Plain stand-in for the Unity engine written for this project: no keyboard, mouse or touch; keys can be pressed through EngineLoop.PressKey.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Return = 13,
+        Escape = 27,
+        W = 119,
+        BackQuote = 96
+    }
+
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_pressed = new HashSet<KeyCode>();
+        static int s_pressedFrame = -1;
+
+        internal static void Press(KeyCode key)
+        {
+            if (s_pressedFrame != Time.frameCount + 1)
+                s_pressed.Clear();
+            s_pressedFrame = Time.frameCount + 1;
+            s_pressed.Add(key);
+        }
+
+        // True during the one frame after EngineLoop.PressKey.
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return s_pressedFrame == Time.frameCount && s_pressed.Contains(key);
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return Vector3.zero; }
+        }
+
+        public static int touchCount
+        {
+            get { return 0; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return new Touch[0]; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            throw new UnityException("Index out of bounds.");
+        }
+    }
+}

@@ -1,0 +1,43 @@
+// Plain stand-in for the Unity engine written for this project: game time, advanced only by EngineLoop.Tick.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float s_deltaTime;
+        static float s_smoothDeltaTime;
+        internal static bool s_inFixedStep;
+
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1.0f;
+
+        public static float deltaTime
+        {
+            get { return s_inFixedStep ? fixedDeltaTime : s_deltaTime; }
+        }
+
+        public static float smoothDeltaTime
+        {
+            get { return s_smoothDeltaTime; }
+        }
+
+        // The sum of the unscaled frame times: the loop's own clock, not the wall clock.
+        public static float realtimeSinceStartup
+        {
+            get { return unscaledTime; }
+        }
+
+        internal static void BeginFrame(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            s_deltaTime = dt * timeScale;
+            s_smoothDeltaTime = frameCount == 1 ? s_deltaTime : s_smoothDeltaTime + (s_deltaTime - s_smoothDeltaTime) * 0.2f;
+            time += s_deltaTime;
+        }
+    }
+}
