@@ -18,6 +18,7 @@ namespace Server
     public class Client
     {
         public WireConnection Connection;
+        public Account Account;
         public Avatar Avatar;
 
         public void Send(Data data)
@@ -40,11 +41,17 @@ namespace Server
         private volatile bool m_bStopped;
 
         public readonly World World;
+        public readonly Lobby Lobby;
 
         public Host(int port)
         {
             m_listener = new TcpListener(IPAddress.Loopback, port);
             World = new World(this);
+            Lobby = new Lobby(this);
+            new Hangar(this);
+            new Upgrades(this);
+            new Shop(this);
+            new Social(this);
         }
 
         public int Port { get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; } }

@@ -87,7 +87,7 @@ namespace UI
     {
       switch (state)
       {
-        case ERcConnectState.Connected:
+        case ERcConnectState.CONNECT:
           GoogleAnalytics.Client.SendEventHit("Start", "StartLogin", "StartLogin");
           SetConnectionState(true);
           Login.SendRequest(Allevik.RcClient.Instance.Rc, Allevik.RcClient.Instance.Rc.Guid,
@@ -98,10 +98,10 @@ namespace UI
             MMO.Common.Operations.Login.ELoginFrom.Android, Login_Response);
 
           break;
-        case ERcConnectState.Faulted:
+        case ERcConnectState.DISCONNECT:
           SetConnectionState(false);
           break;
-        case ERcConnectState.Warning:
+        case ERcConnectState.WAITING_FOR_CONNECT:
           SetConnectionState(true);
           break;
       }
@@ -111,14 +111,14 @@ namespace UI
     private void OnPressLoginFromPassword()
     {
       GoogleAnalytics.Client.SendEventHit("Start", "LoginFromPassword", "On Press LoginFromPassword");
-      if (Allevik.RcClient.Instance.ConnectState != ERcConnectState.Connected)
+      if (Allevik.RcClient.Instance.ConnectState != ERcConnectState.CONNECT)
       {
         // try connect
         Allevik.RcClient.Instance.Connect();
       }
       else
       {
-        RcClient_OnChangeConnectState(ERcConnectState.Connected);
+        RcClient_OnChangeConnectState(ERcConnectState.CONNECT);
       }
     }
 
@@ -132,7 +132,7 @@ namespace UI
       SetConnectionState(false);
 
       var concreteHandler = handler as Login.Handler;
-      if (retCode == EOpRet.Success && concreteHandler.Response.m_eLoginType == ELoginType.Ok)
+      if (retCode == EOpRet.SUCCESS && concreteHandler.Response.m_eLoginType == ELoginType.eNORMAL)
       {
         GoogleAnalytics.Client.SendEventHit("Start", "LoginSuccess", "LoginSuccess");
         Debug.Log("Login SUCCESS");
@@ -168,11 +168,11 @@ namespace UI
         GoogleAnalytics.Client.SendEventHit("Start", "LoginFauled", retCode.ToString());
         Debug.Log("Login FAULED, code:" + retCode);
 
-        if (concreteHandler.Response.m_eLoginType == ELoginType.NotFoundAccount)
+        if (concreteHandler.Response.m_eLoginType == ELoginType.eNOT_FOUND_ACCOUNT)
         {
           m_errorText.gameObject.SetActive(true);
         }
-        else if (concreteHandler.Response.m_eLoginType == ELoginType.AccountBaned)
+        else if (concreteHandler.Response.m_eLoginType == ELoginType.eACCOUNT_BANED)
         {
           m_startScreen.m_loginFauled.gameObject.SetActive(true);
         }

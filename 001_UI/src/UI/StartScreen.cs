@@ -5,13 +5,10 @@ using MMO.Client.Unity.Allevik;
 using MMO.Common;
 using MMO.Common.Operations;
 using Managers;
-using DcLogger;
 using Allevik;
 using UI;
 using Utils;
 using Core;
-using HelpScripts.Textures;
-using UnityEngine.Purchasing.Security;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -297,13 +294,13 @@ namespace UI
         void ConnectToServerFromNative()
         {
             
-            if (RcClient.Instance.ConnectState != ERcConnectState.Connected)
+            if (RcClient.Instance.ConnectState != ERcConnectState.CONNECT)
             {
                 RcClient.Instance.Connect();
             }
             else
             {
-                RcClient_OnChangeConnectState(ERcConnectState.Connected);
+                RcClient_OnChangeConnectState(ERcConnectState.CONNECT);
             }
         }
         //---------------------------------
@@ -327,7 +324,7 @@ namespace UI
         {
             switch (state)
             {
-                case ERcConnectState.Connected:
+                case ERcConnectState.CONNECT:
                     {
                         GoogleAnalytics.Client.SendEventHit("Start", "StartLogin", "StartLogin");
 
@@ -343,13 +340,13 @@ namespace UI
                     }
                     break;
 
-                case ERcConnectState.Disconnected:
+                case ERcConnectState.DISCONNECT:
                     {
                         SetConnectionState(false);
                     }
                     break;
 
-                case ERcConnectState.Connecting:
+                case ERcConnectState.WAITING_FOR_CONNECT:
                     {
                         SetConnectionState(true);
                     }
@@ -377,7 +374,7 @@ namespace UI
         void Login_Response(IOperationHandler handler, EOpRet retCode)
         {
             var opHandler = handler as MMO.Client.Unity.Operations.Login.Handler;
-            if ((retCode == EOpRet.Success) && (opHandler.Response.m_eLoginType == ELoginType.Success))
+            if ((retCode == EOpRet.SUCCESS) && (opHandler.Response.m_eLoginType == ELoginType.eNORMAL))
             {
                 GoogleAnalytics.Client.SendEventHit("Start", "LoginSuccess", "LoginSuccess");
                 Debug.Log("Login SUCCESS");
@@ -401,11 +398,11 @@ namespace UI
             {
                 GoogleAnalytics.Client.SendEventHit("Start", "LoginFauled", retCode.ToString());
                 Debug.Log("Login FAULED, code:" + retCode.ToString());
-                if (opHandler.Response.m_eLoginType == ELoginType.Faled)
+                if (opHandler.Response.m_eLoginType == ELoginType.eFAULED)
                 {
                     SetConnectionState(false);
                 }
-                else if (opHandler.Response.m_eLoginType == ELoginType.FaledByVersion)
+                else if (opHandler.Response.m_eLoginType == ELoginType.ePROTOCOL_ERROR)
                 {
                     SetConnectionState(false);
                     m_loginFauled.gameObject.SetActive(true);

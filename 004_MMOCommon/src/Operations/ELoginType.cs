@@ -8,6 +8,8 @@ namespace MMO.Common.Operations
         eFAULED = -1,
         ePROTOCOL_ERROR = -2,
         eNORMAL = 0,
-        eADMIN = 777
+        eADMIN = 777,
+        eNOT_FOUND_ACCOUNT = -3,
+        eACCOUNT_BANED = -4
     }
 }

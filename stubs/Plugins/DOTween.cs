@@ -1,0 +1,114 @@
+// Plain stand-in, written for this project, for the DOTween tweening library (DG.Tweening), the members the game
+// calls. Nothing is animated: a tween sets its end value at once and its OnComplete runs at once.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public enum Ease
+    {
+        Linear,
+        Flash,
+        InBack,
+        InOutBack,
+        InCirc,
+        InOutCirc,
+        InCubic,
+        OutCubic,
+        InOutCubic,
+        InElastic
+    }
+
+    public enum LoopType
+    {
+        Yoyo
+    }
+
+    public delegate void TweenCallback();
+
+    public class Tween
+    {
+        internal Action m_toStart;
+        internal bool m_endless;
+    }
+
+    public class Tweener : Tween
+    {
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            return t;
+        }
+
+        // An even number of Yoyo loops ends where it started; -1 loops never end, so never complete.
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            if (loops < 0)
+            {
+                t.m_endless = true;
+            }
+            else if (loops % 2 == 0 && loops > 0 && t.m_toStart != null)
+            {
+                t.m_toStart();
+            }
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (action != null && !t.m_endless)
+            {
+                action();
+            }
+            return t;
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        static Tweener Done(Action toStart)
+        {
+            return new Tweener { m_toStart = toStart };
+        }
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            var start = target.alpha;
+            target.alpha = endValue;
+            return Done(() => target.alpha = start);
+        }
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            var start = target.color;
+            target.color = new Color(start.r, start.g, start.b, endValue);
+            return Done(() => target.color = start);
+        }
+
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        {
+            var start = target.anchoredPosition;
+            target.anchoredPosition = endValue;
+            return Done(() => target.anchoredPosition = start);
+        }
+
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
+        {
+            return DOAnchorPos(target, new Vector2(endValue, target.anchoredPosition.y), duration, snapping);
+        }
+
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
+        {
+            return DOAnchorPos(target, new Vector2(target.anchoredPosition.x, endValue), duration, snapping);
+        }
+    }
+}
