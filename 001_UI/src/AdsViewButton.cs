@@ -12,6 +12,9 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Utils;
+using Cl2Rc_FinishRevardedAds = MMO.Client.Unity.Operations.Cl2Rc_FinishRevardedAds;
+using Cl2Rc_StartRevardedAds = MMO.Client.Unity.Operations.Cl2Rc_StartRevardedAds;
+using Cl2Rc_TryToGetChainAward = MMO.Client.Unity.Operations.Cl2Rc_TryToGetChainAward;
 
 /// <summary>
 /// Rewarded-video button: gets a token from the server, shows the ad, reports completion and then

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using MMO.Client.Unity.Allevik;
-using MMO.Client.Unity.Utils;
 using StaticData;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using MMO.Client.Unity.Configuration;
 using MMO.Client.Unity.Allevik;
 using MMO.Common;
 using UI;

@@ -55,7 +55,8 @@ namespace MMO.Common
 		DropType,//43
 		DropCount,//44
 		Equipment,//45
-		ObjectId//46
+		ObjectId,//46
+		Flexibility//47
 	}
 
     public enum UpgradeFields : byte

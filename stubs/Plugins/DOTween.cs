@@ -25,6 +25,11 @@ namespace DG.Tweening
         Yoyo
     }
 
+    public enum RotateMode
+    {
+        Fast
+    }
+
     public delegate void TweenCallback();
 
     public class Tween
@@ -109,6 +114,22 @@ namespace DG.Tweening
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
         {
             return DOAnchorPos(target, new Vector2(target.anchoredPosition.x, endValue), duration, snapping);
+        }
+
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            var start = target.localRotation;
+            target.localEulerAngles = endValue;
+            return Done(() => target.localRotation = start);
+        }
+
+        public static Tweener DOPreferredSize(this LayoutElement target, Vector2 endValue, float duration, bool snapping = false)
+        {
+            var startWidth = target.preferredWidth;
+            var startHeight = target.preferredHeight;
+            target.preferredWidth = endValue.x;
+            target.preferredHeight = endValue.y;
+            return Done(() => { target.preferredWidth = startWidth; target.preferredHeight = startHeight; });
         }
     }
 }

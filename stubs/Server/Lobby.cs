@@ -29,6 +29,8 @@ namespace Server
     {
         public readonly List<Account> Accounts = new List<Account>();
 
+        public event Action<Account> LoggedIn;
+
         /// <summary>
         /// The values that the server tells clients that ask for them by name.
         /// </summary>
@@ -63,8 +65,8 @@ namespace Server
         }
 
         /// <summary>
-        /// By guid; else by login, whose password hash must match; else by device, where a new
-        /// device gets a new account.
+        /// By login and password hash, where no account has both the login is refused; else by guid,
+        /// else by device, where a new device gets a new account.
         /// </summary>
         private void Login(Client client, Login.Request request, Login.Response response)
         {
@@ -77,15 +79,10 @@ namespace Server
             Account account;
             if (!string.IsNullOrEmpty(request.m_login))
             {
-                account = Accounts.Find(a => a.Login == request.m_login);
+                account = Accounts.Find(a => a.Login == request.m_login && a.PasswordHash == request.m_password);
                 if (account == null)
                 {
                     response.m_eLoginType = ELoginType.eNOT_FOUND_ACCOUNT;
-                    return;
-                }
-                if (account.PasswordHash != request.m_password)
-                {
-                    response.m_eLoginType = ELoginType.eFAULED;
                     return;
                 }
             }
@@ -111,6 +108,19 @@ namespace Server
             response.m_golds = account.Golds;
             response.m_money = account.Money;
             response.m_vipSeconds = (int)Math.Max(0, (account.VipExpires - DateTime.UtcNow).TotalSeconds);
+            if (LoggedIn != null)
+                LoggedIn(account);
+        }
+
+        /// <summary>
+        /// An account that logs in with a login and password.
+        /// </summary>
+        public Account AddAccount(string login, string password)
+        {
+            var account = NewAccount(null);
+            account.Login = login;
+            account.PasswordHash = MMO.Common.Utils.String.Hash(password);
+            return account;
         }
 
         public Account NewAccount(string deviceId)
@@ -130,10 +140,11 @@ namespace Server
             response.m_giftTypes = new[] { GiftType.coins, GiftType.money };
             response.m_giftNames = new[] { "GIFT.COINS", "GIFT.MONEY" };
             response.m_giftDescriptions = new[] { "GIFT.COINS.DESCRIPTION", "GIFT.MONEY.DESCRIPTION" };
-            response.m_bonusGiftIds = new[] { 1, 1, 1, 1, 1, 1, 2 };
-            response.m_bonusCounts = new[] { 100, 200, 300, 400, 500, 600, 5 };
-            response.m_lastPickedGift = client.Account != null ? client.Account.PickedGifts : 0;
-            response.m_secondsToPickup = 0;
+            response.m_bonusGiftIds = Shop.DailyGiftIds;
+            response.m_bonusCounts = Shop.DailyCounts;
+            var account = client.Account;
+            response.m_lastPickedGift = account != null ? account.PickedGifts : 0;
+            response.m_secondsToPickup = account != null ? (int)Math.Max(0, (account.NextGiftPickup - DateTime.UtcNow).TotalSeconds) : 0;
         }
     }
 }

@@ -2,6 +2,7 @@
 // program on 127.0.0.1 that answers what the client sends. No persistence, no security.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -39,6 +40,8 @@ namespace Server
         private readonly List<Client> m_accepted = new List<Client>();
         private readonly Dictionary<EType, OperationHandler> m_handlers = new Dictionary<EType, OperationHandler>();
         private volatile bool m_bStopped;
+
+        public event Action<Client> ClientClosed;
 
         public readonly World World;
         public readonly Lobby Lobby;
@@ -134,6 +137,8 @@ namespace Server
                     {
                         m_clients.Remove(client);
                         World.Leave(client);
+                        if (ClientClosed != null)
+                            ClientClosed(client);
                     }
                 }
                 World.Update();
@@ -171,12 +176,21 @@ namespace Server
         }
     }
 
+    /// <summary>
+    /// Server.exe [port] [login:password ...]: the accounts given log in with a password; any new
+    /// device gets an account of its own.
+    /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 5055;
             var host = new Host(port);
+            foreach (var arg in args.Skip(1))
+            {
+                var pair = arg.Split(new[] { ':' }, 2);
+                host.Lobby.AddAccount(pair[0], pair[1]);
+            }
             host.Start();
             Console.WriteLine("Server stand-in listening on 127.0.0.1:" + host.Port);
             Thread.Sleep(Timeout.Infinite);

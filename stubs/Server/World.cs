@@ -1,28 +1,62 @@
 // Plain stand-in of the game server's world, written for this project: the avatars of the clients
-// that entered it, their moves and looks passed on to the others.
+// that entered it, their moves and looks passed on to the others. A battle asked for in the lobby
+// (GameRequest) adds one AI-flagged tank of the other team; shots hit the nearest enemy in the line
+// of fire, dead tanks respawn, and the match ends (GameEnd) when a team reaches the kills to win or
+// the time runs out.
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using MMO.Common;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
 
 namespace Server
 {
+    public partial class Account
+    {
+        /// <summary>
+        /// The vehicle of the battle asked for; 0 when none was asked for.
+        /// </summary>
+        public int BattleVehicleId;
+    }
+
     public class Avatar
     {
         public string Id;
         public Client Client;
+        public Account Account;
         public float X, Y, Z, Rotation;
         public int Revision = 1;
         public Dictionary<byte, object> Properties = new Dictionary<byte, object>();
+        public EItemStates State = EItemStates.Idle;
+        public int NextVehicleId;
+        public long LastAttackMs = long.MinValue / 2;
+        public long DiedMs;
+        public float SpawnX, SpawnZ;
+        // AI only: whether it drives, and where to.
+        public bool Running = true;
+        public float TargetX;
+
+        public int Team { get { return (int)Properties[(byte)ItemFields.Team]; } }
+        public bool IsAi { get { return (bool)Properties[(byte)ItemFields.Ai]; } }
     }
 
     public class World
     {
         public const string Name = "Level1";
+        public const int KillsToWin = 5;
+        public const long MatchMs = 5 * 60 * 1000;
+        public const long RespawnAiMs = 5000;
+        public const float Range = 30.0f;
+        public const float HitRadius = 1.5f;
 
         private readonly Host m_host;
         private readonly List<Avatar> m_avatars = new List<Avatar>();
         private int m_nextId;
+        private readonly Stopwatch m_clock = Stopwatch.StartNew();
+        private readonly Dictionary<int, int> m_teamKills = new Dictionary<int, int>();
+        private long m_matchStartMs = -1;
+        private long m_lastAiMoveMs;
 
         public World(Host host)
         {
@@ -32,20 +66,43 @@ namespace Server
             host.Handle<Move.Request, Move.Response>(EType.Move, Move);
             host.Handle<LookToPoint.Request, LookToPoint.Response>(EType.LookToPoint, LookToPoint);
             host.Handle<ExitWorld.Request, ExitWorld.Response>(EType.ExitWorld, (client, request, response) => Leave(client));
+            host.Handle<GameRequest.Request, GameRequest.Response>(EType.GameRequest, GameRequest);
+            host.Handle<TryAttack.Request, TryAttack.Response>(EType.TryAttack, TryAttack);
+            host.Handle<CreateExplosion.Request, CreateExplosion.Response>(EType.CreateExplosion, CreateExplosion);
+            host.Handle<Cl2Sv_TryToRespawn.Request, Cl2Sv_TryToRespawn.Response>(EType.Cl2Sv_TryToRespawn, (client, request, response) => Respawn(client.Avatar));
+            host.Handle<Cl2Sv_TryToChangeVehicle.Request, Cl2Sv_TryToChangeVehicle.Response>(EType.Cl2Sv_TryToChangeVehicle, ChangeVehicle);
+            host.Handle<Cl2Sv_ChangeAiState.Request, Cl2Sv_ChangeAiState.Response>(EType.Cl2Sv_ChangeAiState, ChangeAiState);
+        }
+
+        private long Now { get { return m_clock.ElapsedMilliseconds; } }
+
+        /// <summary>
+        /// Lobby side: a logged-in account asks for a battle in one of its vehicles; it is sent to
+        /// this program's game server and level.
+        /// </summary>
+        private void GameRequest(Client client, GameRequest.Request request, GameRequest.Response response)
+        {
+            if (client.Account == null || !StaticDb.Instance.vehicle.ContainsKey(request.m_iVehicleId))
+                return;
+
+            client.Account.BattleVehicleId = request.m_iVehicleId;
+            client.Send(new Rc2Cl_JoinGame("127.0.0.1:" + m_host.Port, client.Account.Token, Name));
         }
 
         private void Enter(Client client, EnterToWorld.Request request, EnterToWorld.Response response)
         {
-            var avatar = new Avatar { Id = "avatar" + (++m_nextId), Client = client, X = 5 * m_avatars.Count };
-            var vehicle = StaticDb.Instance.vehicle[1];
+            var account = m_host.Lobby.Find(request.m_iAccountId);
+            bool bBattle = account != null && account.Token == request.m_strToken && account.BattleVehicleId > 0;
+            var avatar = new Avatar { Id = "avatar" + (++m_nextId), Client = client, Account = account, X = 5 * m_avatars.Count };
+            avatar.SpawnX = avatar.X;
             avatar.Properties[(byte)ItemFields.Name] = "player" + request.m_iAccountId;
             avatar.Properties[(byte)ItemFields.Team] = m_avatars.Count % 2;
             avatar.Properties[(byte)ItemFields.Ai] = false;
-            avatar.Properties[(byte)ItemFields.VehicleId] = vehicle.id.Value;
-            avatar.Properties[(byte)ItemFields.Hp] = (int)vehicle.hardness.Value;
-            avatar.Properties[(byte)ItemFields.HpMax] = (int)vehicle.hardness.Value;
+            SetVehicle(avatar, bBattle ? account.BattleVehicleId : 1);
             avatar.Properties[(byte)ItemFields.Weapon] = 1;
             avatar.Properties[(byte)ItemFields.AttackCooldown] = 1000;
+            avatar.Properties[(byte)ItemFields.Kills] = 0;
+            avatar.Properties[(byte)ItemFields.Deaths] = 0;
             client.Avatar = avatar;
 
             response.m_itemId = avatar.Id;
@@ -60,9 +117,50 @@ namespace Server
             foreach (var other in m_avatars)
             {
                 client.Send(Subscribed(other));
-                other.Client.Send(Subscribed(avatar));
+                if (other.Client != null)
+                    other.Client.Send(Subscribed(avatar));
             }
             m_avatars.Add(avatar);
+
+            if (bBattle)
+                StartBattle(avatar);
+        }
+
+        /// <summary>
+        /// The first player of a battle starts the match and gets an AI tank of the other team.
+        /// </summary>
+        private void StartBattle(Avatar player)
+        {
+            if (m_matchStartMs < 0)
+            {
+                m_matchStartMs = Now;
+                m_teamKills.Clear();
+            }
+            if (m_avatars.Exists(a => a.IsAi))
+                return;
+
+            var ai = new Avatar { Id = "ai" + (++m_nextId), X = player.X + 20, Z = player.Z + 20, Rotation = 180 };
+            ai.SpawnX = ai.TargetX = ai.X;
+            ai.SpawnZ = ai.Z;
+            ai.Properties[(byte)ItemFields.Name] = "NPC.NAME";
+            ai.Properties[(byte)ItemFields.Team] = player.Team == 1 ? 2 : 1;
+            ai.Properties[(byte)ItemFields.Ai] = true;
+            SetVehicle(ai, 1);
+            ai.Properties[(byte)ItemFields.Weapon] = 1;
+            ai.Properties[(byte)ItemFields.AttackCooldown] = 1000;
+            ai.Properties[(byte)ItemFields.Kills] = 0;
+            ai.Properties[(byte)ItemFields.Deaths] = 0;
+            m_avatars.Add(ai);
+            SendToOthers(ai, Subscribed(ai));
+        }
+
+        private static void SetVehicle(Avatar avatar, int vehicleId)
+        {
+            var vehicle = StaticDb.Instance.vehicle[vehicleId];
+            avatar.Properties[(byte)ItemFields.VehicleId] = vehicle.id.Value;
+            avatar.Properties[(byte)ItemFields.Hp] = (int)vehicle.hardness.Value;
+            avatar.Properties[(byte)ItemFields.HpMax] = (int)vehicle.hardness.Value;
+            avatar.Properties[(byte)ItemFields.Velocity] = (int)vehicle.speed.Value;
         }
 
         public void Leave(Client client)
@@ -72,12 +170,266 @@ namespace Server
                 return;
 
             client.Avatar = null;
-            foreach (var other in m_avatars)
-                other.Client.Send(new ItemUnsubscribed { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id });
+            SendToOthers(avatar, new ItemUnsubscribed { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id });
+
+            // A world without players ends its match and loses its AI tank.
+            if (!m_avatars.Exists(a => a.Client != null))
+            {
+                m_avatars.Clear();
+                m_matchStartMs = -1;
+            }
         }
 
+        /// <summary>
+        /// Drives the AI tank, brings it back after a while when dead, and ends the match when the
+        /// time is up.
+        /// </summary>
         public void Update()
         {
+            if (m_matchStartMs < 0)
+                return;
+
+            long now = Now;
+            if (now - m_matchStartMs >= MatchMs)
+            {
+                EndMatch();
+                return;
+            }
+
+            float dt = (now - m_lastAiMoveMs) / 1000.0f;
+            if (dt < 0.2f)
+                return;
+            m_lastAiMoveMs = now;
+
+            foreach (var ai in m_avatars.FindAll(a => a.IsAi))
+            {
+                if (ai.State == EItemStates.Death)
+                {
+                    if (now - ai.DiedMs >= RespawnAiMs)
+                        Respawn(ai);
+                    continue;
+                }
+                if (!ai.Running)
+                    continue;
+
+                // Drives back and forth along x, ten units either side of where it came in.
+                if (Math.Abs(ai.TargetX - ai.X) < 0.5f)
+                    ai.TargetX = ai.TargetX > ai.SpawnX ? ai.SpawnX - 10 : ai.SpawnX + 10;
+                float speed = (int)ai.Properties[(byte)ItemFields.Velocity];
+                float step = Math.Sign(ai.TargetX - ai.X) * Math.Min(speed * dt, Math.Abs(ai.TargetX - ai.X));
+                ai.X += step;
+                SendToOthers(ai, new ItemMoved
+                {
+                    m_itemType = (byte)EItemType.Avatar, m_itemId = ai.Id, m_fTargetPosX = ai.X, m_fTargetPosY = ai.Y, m_fTargetPosZ = ai.Z,
+                    m_fSvVelX = Math.Sign(step) * speed, m_fSvVelY = 0, m_bMove = true
+                });
+            }
+        }
+
+        /// <summary>
+        /// A shot of the client's avatar, or of the AI tank that the client drives: it hits the
+        /// nearest living enemy in the line of fire within range.
+        /// </summary>
+        private void TryAttack(Client client, TryAttack.Request request, TryAttack.Response response)
+        {
+            var attacker = request.m_isAi ? Find(request.m_itemId) : Own(client, request.m_itemId);
+            StaticData.weapon weapon;
+            if (attacker == null || (request.m_isAi && !attacker.IsAi) || attacker.State != EItemStates.Idle
+                || !StaticDb.Instance.weapon.TryGetValue(request.m_iWeaponId, out weapon))
+                return;
+            if (Now - attacker.LastAttackMs < (long)(weapon.cooldown.Value * 1000))
+                return;
+
+            attacker.LastAttackMs = Now;
+            response.m_bSuccess = true;
+
+            float dirX = request.m_fSpawnDirX, dirZ = request.m_fSpawnDirZ;
+            float length = (float)Math.Sqrt(dirX * dirX + dirZ * dirZ);
+            if (length <= 0)
+                return;
+            dirX /= length;
+            dirZ /= length;
+
+            Avatar target = null;
+            float nearest = Range;
+            foreach (var other in m_avatars)
+            {
+                if (other.Team == attacker.Team || other.State != EItemStates.Idle)
+                    continue;
+                float vx = other.X - request.m_fSpawnPosX, vz = other.Z - request.m_fSpawnPosZ;
+                float along = vx * dirX + vz * dirZ;
+                float across = Math.Abs(vx * dirZ - vz * dirX);
+                if (along > 0 && along < nearest && across < HitRadius)
+                {
+                    nearest = along;
+                    target = other;
+                }
+            }
+            if (target != null)
+                Damage(attacker, target, StaticDb.Instance.bullet[weapon.bullet_id.Value].power.Value);
+        }
+
+        /// <summary>
+        /// An explosion at a point: the bullet's power hits every living enemy of the item within
+        /// three units.
+        /// </summary>
+        private void CreateExplosion(Client client, CreateExplosion.Request request, CreateExplosion.Response response)
+        {
+            var attacker = request.m_isAi ? Find(request.m_itemId) : Own(client, request.m_itemId);
+            if (attacker == null)
+                return;
+
+            response.m_bSuccess = true;
+            response.m_itemId = request.m_itemId;
+            if (request.m_bSafely)
+                return;
+
+            var weapon = StaticDb.Instance.weapon[(int)attacker.Properties[(byte)ItemFields.Weapon]];
+            int power = StaticDb.Instance.bullet[weapon.bullet_id.Value].power.Value;
+            foreach (var other in m_avatars.ToArray())
+            {
+                float dx = other.X - request.m_fPosX, dz = other.Z - request.m_fPosZ;
+                if (other.Team != attacker.Team && other.State == EItemStates.Idle && dx * dx + dz * dz < 9.0f)
+                    Damage(attacker, other, power);
+            }
+        }
+
+        private void Damage(Avatar attacker, Avatar target, int damage)
+        {
+            int hp = Math.Max(0, (int)target.Properties[(byte)ItemFields.Hp] - damage);
+            SetProperty(target, ItemFields.Hp, hp);
+            SendToAll(new Sv2Cl_DamagedTargets(new[] { target.Id }, -damage));
+            if (hp > 0)
+                return;
+
+            ChangeState(target, EItemStates.Death);
+            target.DiedMs = Now;
+            SetProperty(target, ItemFields.Deaths, (int)target.Properties[(byte)ItemFields.Deaths] + 1);
+            SetProperty(attacker, ItemFields.Kills, (int)attacker.Properties[(byte)ItemFields.Kills] + 1);
+
+            int kills;
+            m_teamKills.TryGetValue(attacker.Team, out kills);
+            m_teamKills[attacker.Team] = ++kills;
+            if (m_matchStartMs >= 0 && kills >= KillsToWin)
+                EndMatch();
+        }
+
+        /// <summary>
+        /// A dead tank comes back at full health where it entered, in the vehicle chosen for it.
+        /// </summary>
+        private void Respawn(Avatar avatar)
+        {
+            if (avatar == null || avatar.State != EItemStates.Death)
+                return;
+
+            if (avatar.NextVehicleId > 0)
+            {
+                SetVehicle(avatar, avatar.NextVehicleId);
+                avatar.NextVehicleId = 0;
+                avatar.Revision++;
+                SendToAll(new ItemPropertiesChanged { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_newValues = new Dictionary<byte, object>(avatar.Properties), m_revisionId = avatar.Revision });
+            }
+            else
+            {
+                SetProperty(avatar, ItemFields.Hp, (int)avatar.Properties[(byte)ItemFields.HpMax]);
+            }
+            avatar.X = avatar.SpawnX;
+            avatar.Z = avatar.SpawnZ;
+            SendToAll(new ItemTeleport { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_fTargetX = avatar.X, m_fTargetY = avatar.Y, m_fTargetZ = avatar.Z, m_fRotation = avatar.Rotation });
+            ChangeState(avatar, EItemStates.Idle);
+        }
+
+        private void ChangeVehicle(Client client, Cl2Sv_TryToChangeVehicle.Request request, Cl2Sv_TryToChangeVehicle.Response response)
+        {
+            if (client.Avatar != null && StaticDb.Instance.vehicle.ContainsKey(request.m_iVehicleId))
+                client.Avatar.NextVehicleId = request.m_iVehicleId;
+        }
+
+        /// <summary>
+        /// Run: 0 stops the AI tank, 1 lets it drive on.
+        /// </summary>
+        private void ChangeAiState(Client client, Cl2Sv_ChangeAiState.Request request, Cl2Sv_ChangeAiState.Response response)
+        {
+            var ai = Find(request.m_itemId);
+            if (ai == null || !ai.IsAi || request.m_type != (byte)EChangeAiStateType.Run)
+                return;
+
+            ai.Running = request.m_iValue != 0;
+            if (!ai.Running)
+                SendToOthers(ai, new ItemMoved { m_itemType = (byte)EItemType.Avatar, m_itemId = ai.Id, m_fTargetPosX = ai.X, m_fTargetPosY = ai.Y, m_fTargetPosZ = ai.Z, m_bMove = false });
+        }
+
+        /// <summary>
+        /// The team with the most kills wins; a draw names no winner (-1). Each player's account
+        /// gets its level's end-game reward, twice that for the winners, and xp for the kills.
+        /// </summary>
+        private void EndMatch()
+        {
+            int winner = -1, best = -1;
+            bool bDraw = false;
+            foreach (var pair in m_teamKills)
+            {
+                if (pair.Value > best)
+                {
+                    winner = pair.Key;
+                    best = pair.Value;
+                    bDraw = false;
+                }
+                else if (pair.Value == best)
+                {
+                    bDraw = true;
+                }
+            }
+            if (bDraw)
+                winner = -1;
+
+            var end = new GameEnd
+            {
+                m_arAddGolds = new Dictionary<string, int>(), m_arAddMoney = new Dictionary<string, int>(), m_arXp = new Dictionary<string, int>(),
+                m_arKills = new Dictionary<string, int>(), m_arDeath = new Dictionary<string, int>(), m_iWinnerTeamId = winner
+            };
+            foreach (var avatar in m_avatars)
+            {
+                int kills = (int)avatar.Properties[(byte)ItemFields.Kills];
+                end.m_arKills[avatar.Id] = kills;
+                end.m_arDeath[avatar.Id] = (int)avatar.Properties[(byte)ItemFields.Deaths];
+                int golds = 0, money = 0, xp = 0;
+                if (avatar.Account != null)
+                {
+                    StaticData.levelup level;
+                    if (StaticDb.Instance.levelup.TryGetValue(MMO.Client.Unity.Allevik.Rc.Xp2Level(avatar.Account.Xp), out level))
+                    {
+                        int mult = avatar.Team == winner ? 2 : 1;
+                        golds = level.coins_endgame_reward.Value * mult;
+                        money = level.money_endgame_reward.Value * mult;
+                    }
+                    xp = 100 * kills + (avatar.Team == winner ? 100 : 0);
+                    avatar.Account.Golds += golds;
+                    avatar.Account.Money += money;
+                    avatar.Account.Xp += xp;
+                    avatar.Account.BattleVehicleId = 0;
+                }
+                end.m_arAddGolds[avatar.Id] = golds;
+                end.m_arAddMoney[avatar.Id] = money;
+                end.m_arXp[avatar.Id] = xp;
+            }
+            SendToAll(end);
+            m_matchStartMs = -1;
+            m_teamKills.Clear();
+        }
+
+        private void SetProperty(Avatar avatar, ItemFields field, object value)
+        {
+            avatar.Properties[(byte)field] = value;
+            avatar.Revision++;
+            SendToAll(new ItemPropertiesChanged { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_newValues = new Dictionary<byte, object> { { (byte)field, value } }, m_revisionId = avatar.Revision });
+        }
+
+        private void ChangeState(Avatar avatar, EItemStates state)
+        {
+            var old = avatar.State;
+            avatar.State = state;
+            SendToAll(new ItemChangeState { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_iNewState = (int)state, m_iOldState = (int)old });
         }
 
         private void GetProperties(Client client, GetProperties.Request request, GetProperties.Response response)
@@ -130,9 +482,14 @@ namespace Server
         {
             foreach (var other in m_avatars)
             {
-                if (other != avatar)
+                if (other != avatar && other.Client != null)
                     other.Client.Send(data);
             }
+        }
+
+        private void SendToAll(Data data)
+        {
+            SendToOthers(null, data);
         }
 
         private static ItemSubscribed Subscribed(Avatar avatar)

@@ -24,7 +24,7 @@ namespace Game.Tests
 
             var record = StaticDb.InstantiateVehicleRecord;
             Assert.True(record.damage.IsNull);
-            record.damage.Value = 2.5f;
+            record.damage.Value = 25;
             Assert.False(record.damage.IsNull);
             Assert.True(record.damage > 2);
         }

@@ -26,7 +26,7 @@ namespace LevelObjects
             get
             {
                 object v;
-                if (!Item.Property.TryGetValue((byte)MMO.Common.ItemFields.CurState, out v))
+                if (!Item.Property.TryGetValue((byte)MMO.Common.ItemFields.State, out v))
                     return NpcStates.Idle;
                 // The stored value is unboxed as int first and then narrowed to byte, so it must
                 // be a boxed int; a boxed byte would throw on the cast.
@@ -295,11 +295,11 @@ namespace LevelObjects
                         UpdateHpView();
                     }
                     break;
-                case MMO.Common.ItemFields.MoveSpeed:
+                case MMO.Common.ItemFields.Velocity:
                     {
                         // Network properties arrive boxed as int; the cast throws if the type
                         // differs.
-                        int iMoveSpeed = (int)Item.Property[(byte)MMO.Common.ItemFields.MoveSpeed];
+                        int iMoveSpeed = (int)Item.Property[(byte)MMO.Common.ItemFields.Velocity];
                         MoveSpeed = iMoveSpeed;
                     }
                     break;
@@ -339,7 +339,7 @@ namespace LevelObjects
             }
             // The tank view is built here, once the properties are known; OnUpdate and the
             // movement handlers wait for this.
-            int iCurrTankId = (int)Item.Property[(byte)MMO.Common.ItemFields.CurVehicle];
+            int iCurrTankId = (int)Item.Property[(byte)MMO.Common.ItemFields.VehicleId];
 
             m_view = Factory.Instance.InstanceTankView(iCurrTankId, this.transform);
 
@@ -351,9 +351,9 @@ namespace LevelObjects
             m_iVehicleId = iCurrTankId;
             // Only one of the two is read here; DamageMult is applied only when MoveSpeed is
             // absent.
-            if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.MoveSpeed))
+            if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.Velocity))
             {
-                int iMoveSpeed = (int)Item.Property[(byte)MMO.Common.ItemFields.MoveSpeed];
+                int iMoveSpeed = (int)Item.Property[(byte)MMO.Common.ItemFields.Velocity];
                 MoveSpeed = iMoveSpeed;
             }
             else if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.DamageMult))
@@ -447,7 +447,7 @@ namespace LevelObjects
 
         void Item_StateChanged(MMO.Common.EItemStates newState, MMO.Common.EItemStates oldState)
         {
-            if (newState == MMO.Common.EItemStates.Dead)
+            if (newState == MMO.Common.EItemStates.Death)
             {
                 if (m_uiView != null)
                 {
@@ -459,7 +459,7 @@ namespace LevelObjects
                 // Only the OnUpdate timer is stopped here; OnLateUpdate keeps running.
                 CancelInvoke("OnUpdate");
             }
-            if(newState == MMO.Common.EItemStates.Kicked)
+            if(newState == MMO.Common.EItemStates.VehicleKick)
             {
                 if (m_uiView != null)
                 {
@@ -471,7 +471,7 @@ namespace LevelObjects
                 CancelInvoke("OnUpdate");
 
             }
-            if (newState == MMO.Common.EItemStates.Alive)
+            if (newState == MMO.Common.EItemStates.Idle)
             {
                 if (this.m_view != null)
                 {
@@ -498,7 +498,7 @@ namespace LevelObjects
         {
             if (!m_bInited)
                 return;
-            int iMaxHp = (int)Item.Property[(byte)MMO.Common.ItemFields.MaxHp];
+            int iMaxHp = (int)Item.Property[(byte)MMO.Common.ItemFields.HpMax];
             int iHp = (int)Item.Property[(byte)MMO.Common.ItemFields.Hp];
 
             // A MaxHp of zero gives a divide result of infinity or NaN instead of an exception,

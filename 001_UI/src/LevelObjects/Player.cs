@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EntryPoint;
 using MMO.Client.Unity;
-using MMO.Common.Weapon;
 using UnityEngine;
 using Core;
 using ExitGames.Client.Photon;
@@ -11,7 +10,6 @@ using MMO.Common;
 using StaticData;
 using UI;
 using UI.Battle;
-using UnityEngine.Networking;
 using Utils;
 using Utils.Joystick;
 using LevelObjects;
@@ -216,7 +214,7 @@ namespace LevelObjects
 
 			int CalculateVelocity()
 			{
-				return (int)Item.Property[(byte)ItemFields.MoveSpeed];
+				return (int)Item.Property[(byte)ItemFields.Velocity];
 			}
 
 
@@ -302,7 +300,7 @@ namespace LevelObjects
 
 			void Item_PropertyChanged(MMO.Client.Unity.Item item, ItemFields name, object value)
 			{
-				if (name == ItemFields.Vehicle)
+				if (name == ItemFields.VehicleId)
 				{
 					int vehicle = (int)value;
 					ChangeView(vehicle);
@@ -328,7 +326,7 @@ namespace LevelObjects
 				{
 					UpdateHpView();
 				}
-				else if (name == ItemFields.MoveSpeed)
+				else if (name == ItemFields.Velocity)
 				{
 					MoveSpeed = CalculateVelocity();
 				}
@@ -347,9 +345,9 @@ namespace LevelObjects
 
 			void Item_SetProperty(MMO.Client.Unity.Item item)
 			{
-				if (item.Property.ContainsKey((byte)ItemFields.Vehicle))
+				if (item.Property.ContainsKey((byte)ItemFields.VehicleId))
 				{
-					int vehicle = (int)Item.Property[(byte)ItemFields.Vehicle];
+					int vehicle = (int)Item.Property[(byte)ItemFields.VehicleId];
 
 					ChangeView(vehicle);
 					MoveSpeed = CalculateVelocity();
@@ -370,7 +368,7 @@ namespace LevelObjects
 					// priority.
 					Item_PropertyChanged(item, ItemFields.Team, item.Property[(byte)ItemFields.Team]);
 				}
-				else if (item.Property.ContainsKey((byte)ItemFields.MoveSpeed))
+				else if (item.Property.ContainsKey((byte)ItemFields.Velocity))
 				{
 					MoveSpeed = CalculateVelocity();
 				}
@@ -411,7 +409,7 @@ namespace LevelObjects
 				// Setting VehicleId here also chooses the movement controller for the new vehicle.
 				VehicleId = iId;
 				// if need hide
-				if (m_eState == EItemStates.Destroyed || m_eState == EItemStates.Speedless)
+				if (m_eState == EItemStates.Death || m_eState == EItemStates.VehicleKick)
 				{
 					m_view.gameObject.SetActive(false);
 				}
@@ -426,7 +424,7 @@ namespace LevelObjects
 				Camera.main.transform.position = transform.position + m_vCameraPivotOffset;
 			}
 
-			void Item_Moved(MMO.Client.Unity.Item item, NetData.ItemMoved moved)
+			void Item_Moved(MMO.Client.Unity.Item item, MMO.Common.NetData.ItemMoved moved)
 			{
 				m_vOldPos = transform.position;
 				// check if teleport
@@ -510,7 +508,7 @@ namespace LevelObjects
 			{
 				m_eState = newState;
 
-				if (newState == EItemStates.Destroyed)
+				if (newState == EItemStates.Death)
 				{
 					// hide tank
 					if (m_uiView != null)
@@ -538,7 +536,7 @@ namespace LevelObjects
 
 					CancelInvoke("OnUpdate");
 				}
-				else if (newState == EItemStates.Speedless)
+				else if (newState == EItemStates.VehicleKick)
 				{
 					// hide tank
 					if (m_uiView != null)
@@ -565,7 +563,7 @@ namespace LevelObjects
 					// second delay.
 					Invoke("DelayedVehicleKick", 3.0f);
 				}
-				else if (newState == EItemStates.InGame)
+				else if (newState == EItemStates.Idle)
 				{
 					if (m_uiView != null)
 					{
@@ -601,12 +599,12 @@ namespace LevelObjects
 
 			void UpdateHpView()
 			{
-				if (!Item.Property.ContainsKey((byte)ItemFields.MaxHp) ||
+				if (!Item.Property.ContainsKey((byte)ItemFields.HpMax) ||
 				    !Item.Property.ContainsKey((byte)ItemFields.Hp))
 				{
 					return;
 				}
-				int iMaxHp = (int)Item.Property[(byte)ItemFields.MaxHp];
+				int iMaxHp = (int)Item.Property[(byte)ItemFields.HpMax];
 				int iHp = (int)Item.Property[(byte)ItemFields.Hp];
 				// A MaxHp of zero gives NaN or infinity here.
 				HpProgress = (float)iHp / (float)iMaxHp;
@@ -638,7 +636,7 @@ namespace LevelObjects
 			
 			public void TryAltAttack()
 			{
-				if (m_eState != EItemStates.Destroyed)
+				if (m_eState != EItemStates.Death)
 				{
 					Game.Instance.NetGame.Avatar.TryAltAttack(m_view.m_bulletSpawn.position, m_view.m_cannon.forward);
 				}
@@ -646,7 +644,7 @@ namespace LevelObjects
 
 			public void TryAttack(BaseWeapon weapon)
 			{
-				if (m_eState != EItemStates.Destroyed)
+				if (m_eState != EItemStates.Death)
 				{
 					weapon.TryAttack(m_view.m_bulletSpawn.position, m_view.m_cannon.forward);
 				}
@@ -660,7 +658,7 @@ namespace LevelObjects
 
 				// The tank moves only at speeds above 1 and only while in game; otherwise it just
 				// turns toward the target.
-				if (m_vMoveSpeed.magnitude > 1.0f && m_eState == EItemStates.InGame)
+				if (m_vMoveSpeed.magnitude > 1.0f && m_eState == EItemStates.Idle)
 				{
 					Vector3 newPos = m_vMoveSpeed * Time.fixedDeltaTime;
 					Vector3 newPosMistake = transform.position + newPos;
@@ -780,7 +778,7 @@ namespace LevelObjects
 					return;
 				}
 
-				if (m_eState != EItemStates.InGame)
+				if (m_eState != EItemStates.Idle)
 				{
 					return;
 				}

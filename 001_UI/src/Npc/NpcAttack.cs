@@ -1,5 +1,4 @@
 using MMO.Client.Unity.Items;
-using Tanks;
 using UnityEngine;
 
 namespace Npc

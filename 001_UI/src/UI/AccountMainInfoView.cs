@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using MMO.Client.Unity.Allevik;
 using UI.Navigation;
-using ModalWindows;
 using UnityEngine;
 using UnityEngine.UI;
-using Allevik = MMO.Client.Unity.Allevik.Rc;
 
 namespace UI
 {

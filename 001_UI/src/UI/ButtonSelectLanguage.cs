@@ -21,14 +21,14 @@ namespace UI
             // defaulting to English.
             if(data.m_language == 0)
             {
-                int lang = (int) ELanguage.eLangEng;
+                int lang = (int) ELanguage.EN;
                 switch(Application.systemLanguage)
                 {
                     case SystemLanguage.Russian:
                     case SystemLanguage.Slovenian:
                     case SystemLanguage.Belarusian:
                     case SystemLanguage.Ukrainian:
-                        lang = (int)ELanguage.eLangRus;
+                        lang = (int)ELanguage.RU;
                         break;
                 }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using LevelObjects;
-using Effects;
 using MMO.Common.Operations;
 using MMO.Common;
 using MMO.Client.Unity.Operations;

@@ -1,5 +1,3 @@
-using MMO.DbProxy.StaticData.Abstract.Static;
-using MMO.DbProxy.StaticData.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,6 +3,8 @@ using MMO.Client.Unity.Operations;
 using MMO.Client.Unity.Allevik;
 using MMO.Common;
 using MMO.Common.Operations;
+using Login = MMO.Client.Unity.Operations.Login;
+using Cl2Rc_GetDailyBonus = MMO.Client.Unity.Operations.Cl2Rc_GetDailyBonus;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

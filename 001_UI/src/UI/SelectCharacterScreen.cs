@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using Core;
 using GoogleAnalytics;
-using Hangar;
 using MMO.Client.Unity;
 using MMO.Client.Unity.Operations;
 using MMO.Client.Unity.Allevik;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
-using ModalWindows;
-using Plugins;
 using TrueApi;
 using UI;
 using UI.Hangar.Warehouse;
@@ -17,7 +14,11 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Utils;
-using Allevik = MMO.Client.Unity.Allevik.Rc;
+using Cl2Rc_GroupAction = MMO.Client.Unity.Operations.Cl2Rc_GroupAction;
+using Cl2Rc_StartRevardedAds = MMO.Client.Unity.Operations.Cl2Rc_StartRevardedAds;
+using Cl2Rc_TryMigrate = MMO.Client.Unity.Operations.Cl2Rc_TryMigrate;
+using Cl2Rc_TryToRefreshEquipments = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshEquipments;
+using Cl2Rc_TryToRefreshItems = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems;
 
 namespace UI
 {
@@ -147,7 +148,7 @@ namespace UI
             if (Allevik.RcClient.Instance.Rc.Group != null)
             {
                 Lobby.SelectedVehicle = SelectedVehicle;
-                foreach (Group.MemberInfo info in Allevik.RcClient.Instance.Rc.Group.Members)
+                foreach (MMO.Client.Unity.Allevik.Group.MemberInfo info in Allevik.RcClient.Instance.Rc.Group.Members)
                 {
                     if (info == null)
                         continue;
@@ -156,12 +157,12 @@ namespace UI
                     if (info.ready)
                     {
                         Cl2Rc_GroupAction.SendRequest(
-                            Allevik.RcClient.Instance.Rc, MMO.Common.Operations.EGroupAction.eGA_NotReady, null);
+                            Allevik.RcClient.Instance.Rc, MMO.Common.Operations.EGroupAction.eNOT_READY, null);
                     }
                     else
                     {
                         Cl2Rc_GroupAction.SendRequest(
-                            Allevik.RcClient.Instance.Rc, MMO.Common.Operations.EGroupAction.eGA_Ready, null);
+                            Allevik.RcClient.Instance.Rc, MMO.Common.Operations.EGroupAction.eREADY, null);
                     }
                 }
             }
@@ -172,7 +173,7 @@ namespace UI
         /// </summary>
         public void OnChangeGroupState(Rc2Cl_ChangeGroupState data)
         {
-            if (data.m_state == EGroupState.eGSt_InBattle)
+            if (data.m_state == (byte)EGroupStateCommand.eSTART_LOBBY)
             {
                 Client.SendEventHit("StartLobby", StaticDb.Instance.vehicle[SelectedVehicle].name.Value, StaticDb.Instance.vehicle[SelectedVehicle].name.Value);
                 UIManager.Instance().LoadScene("Lobby");
@@ -230,7 +231,7 @@ namespace UI
                         {
                             Client.SendEventHit("StartLobbyGroup", "Count", "Count", iGroupVehicleCount);
                             Cl2Rc_GroupAction.SendRequest(Allevik.RcClient.Instance.Rc,
-                                MMO.Common.Operations.EGroupAction.eGA_StartBattle, null);
+                                MMO.Common.Operations.EGroupAction.eSTART_LOBBY, null);
                         }
                     }
                 }
@@ -399,7 +400,7 @@ namespace UI
             if (Allevik.RcClient.Instance.Rc.Group != null)
             {
                 Cl2Rc_GroupAction.SendRequest(
-                            Allevik.RcClient.Instance.Rc, MMO.Common.Operations.EGroupAction.eGA_NotReady, null);
+                            Allevik.RcClient.Instance.Rc, MMO.Common.Operations.EGroupAction.eNOT_READY, null);
             }
 
             Allevik.RcClient.Instance.Rc.OnMigrateAccount += OnMigrateAccount;
@@ -407,9 +408,9 @@ namespace UI
             Allevik.RcClient.Instance.Rc.OnXpChanges += OnChangeXp;
 
             Allevik.RcClient.Instance.Rc.OnUserNameChanged += OnChangePlayerName;
-            EGamePlatfrom platform = EGamePlatfrom.eGP_Self;
+            EGamePlatfrom platform = EGamePlatfrom.NONE;
             // The platform is always overwritten to eGP_WP8 before migration starts.
-            platform = EGamePlatfrom.eGP_WP8;
+            platform = EGamePlatfrom.WP8;
             StartCoroutine(MigrationWork(platform));
 
             System.GC.Collect();
@@ -486,7 +487,7 @@ namespace UI
             {
                 if (time < 0f)
                 {
-                    Cl2Rc_TryMigrate.SendRequest(Allevik.RcClient.Instance.Rc, EGamePlatfrom.eGP_Self, string.Empty, SystemInfo.deviceUniqueIdentifier);
+                    Cl2Rc_TryMigrate.SendRequest(Allevik.RcClient.Instance.Rc, EGamePlatfrom.NONE, string.Empty, SystemInfo.deviceUniqueIdentifier);
                     yield break;
 
                 }

@@ -91,7 +91,7 @@ namespace UI
         /// </summary>
         void OnPressBuyStock(starter_pack stock)
         {
-            var starterPackInfo = UIManager.Instance().ShowDialog<UI.StarterPacks.StarterPackInfo>(m_shopPanel.m_windowPrefab, (info,window) =>
+            UIManager.Instance().ShowDialog<UI.StarterPacks.StarterPackInfo>(m_shopPanel.m_windowPrefab, (info,window) =>
             {
                 info.SetData(m_stock, StaticDb.Instance.starter_pack_entry.Where(sp => sp.Value.starter_pack_id.Value == m_stock.id.Value).Select(sp => sp.Value).ToList());
                 window.SetAreaClosable();

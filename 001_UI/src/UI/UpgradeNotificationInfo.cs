@@ -46,13 +46,13 @@ namespace UI
         {
             switch (type)
             {
-                case EUpgradeType.Armor:
+                case EUpgradeType.eARMOR:
                     return m_upgradeSprites[0];
-                case EUpgradeType.Damage:
+                case EUpgradeType.eCANNON:
                     return m_upgradeSprites[1];
-                case EUpgradeType.RateOfFire:
+                case EUpgradeType.eTOWER:
                     return m_upgradeSprites[2];
-                case EUpgradeType.Velocity:
+                case EUpgradeType.eENGINE:
                     return m_upgradeSprites[3];
             }
             return null;

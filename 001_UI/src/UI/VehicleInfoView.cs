@@ -9,6 +9,8 @@ namespace UI
 	using MMO.Client.Unity.Operations;
 	using MMO.Common;
 	using MMO.Common.Operations;
+	using Cl2Rc_GetEquipmentSlots = MMO.Client.Unity.Operations.Cl2Rc_GetEquipmentSlots;
+	using Cl2Rc_TryToChangeSlot = MMO.Client.Unity.Operations.Cl2Rc_TryToChangeSlot;
 	using Allevik;
 	using StaticData;
 	using UI.Arsenal;
@@ -103,25 +105,25 @@ namespace UI
 
             if (vehicleItem == null)
             {
-                m_armor.UpdateView(0, EUpgradeType.Armor, data.hardness.Value);
+                m_armor.UpdateView(0, EUpgradeType.eARMOR, data.hardness.Value);
 
-                m_damage.UpdateView(0, EUpgradeType.Damage, data.damage.Value);
+                m_damage.UpdateView(0, EUpgradeType.eCANNON, data.damage.Value);
 
-                m_attackSpeed.UpdateView(0, EUpgradeType.RateOfFire, data.attackspeed.Value);
+                m_attackSpeed.UpdateView(0, EUpgradeType.eTOWER, data.attackspeed.Value);
 
-                m_velocity.UpdateView(0, EUpgradeType.Velocity, data.speed.Value);
+                m_velocity.UpdateView(0, EUpgradeType.eENGINE, data.speed.Value);
             }
             else
             {
                 // Stored upgrade levels are clamped against the vehicle's upgrade table before
                 // they are displayed.
-                m_armor.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_armor.Value),EUpgradeType.Armor,data.hardness.Value);
+                m_armor.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_armor.Value),EUpgradeType.eARMOR, data.hardness.Value);
 
-                m_damage.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_gun.Value),EUpgradeType.Damage,data.damage.Value); 
+                m_damage.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_gun.Value),EUpgradeType.eCANNON, data.damage.Value); 
 
-                m_attackSpeed.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_tower.Value),EUpgradeType.RateOfFire,data.attackspeed.Value);
+                m_attackSpeed.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_tower.Value),EUpgradeType.eTOWER, data.attackspeed.Value);
 
-                m_velocity.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_engine.Value),EUpgradeType.Velocity,data.speed.Value);
+                m_velocity.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_engine.Value),EUpgradeType.eENGINE, data.speed.Value);
 
             }
 

@@ -7,7 +7,6 @@ using UI.Animations;
 using UI.Extensions;
 using UI.Hangar.Equipment;
 using UI.Navigation;
-using UI.Timers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

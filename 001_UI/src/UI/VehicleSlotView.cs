@@ -2,7 +2,6 @@ using System.Linq;
 using MMO.Client.Unity;
 using StaticData;
 using UI.Animations;
-using UI.Dragging;
 using UI.Extensions;
 using UI.Hangar.Equipment;
 using UnityEngine;
@@ -50,12 +49,12 @@ namespace UI
         public void Show()
         {
             m_lockedContent.gameObject.SetActive(false);
-            Allevik.Rc.Instance.OnItemsRefreshed += Refresh;
+            Allevik.RcClient.Instance.Rc.OnItemsRefreshed += Refresh;
         }
 
         public void Hide()
         {
-            Allevik.Rc.Instance.OnItemsRefreshed -= Refresh;
+            Allevik.RcClient.Instance.Rc.OnItemsRefreshed -= Refresh;
             m_lockedContent.gameObject.SetActive(true);
         }
 
@@ -118,7 +117,7 @@ namespace UI
         {
             var equipment = EquipmentController.GetEquipment(vehicle.id.Value);
             // The owned item is matched by vehicle id, and the first match is used.
-            var item = Allevik.Rc.Instance.Items.FirstOrDefault(it => it.vehicle_id.Value == vehicle.id.Value);
+            var item = Allevik.RcClient.Instance.Rc.Items.FirstOrDefault(it => it.vehicle_id.Value == vehicle.id.Value);
 
             if (item != null)
             {
@@ -161,7 +160,7 @@ namespace UI
                 }
             }
             // The attention flag is also raised when the vehicle has nothing equipped at all.
-            return !Allevik.Rc.Instance.HasVehicleEquiped(vehicle.id.Value);
+            return !Allevik.RcClient.Instance.Rc.HasVehicleEquiped(vehicle.id.Value);
         }
     }
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Allevik = MMO.Client.Unity.Allevik.Rc;
 namespace UI
 {
 	public class WeekEventView : MonoBehaviour

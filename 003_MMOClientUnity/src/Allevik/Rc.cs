@@ -39,7 +39,19 @@ namespace MMO.Client.Unity.Allevik
         public string UserName { get; set; }
         public int Golds { get; set; }
         public int Money { get; set; }
-        public int Xp { get; set; }
+        private int m_xp;
+
+        public int Xp
+        {
+            get { return m_xp; }
+            set
+            {
+                var old = m_xp;
+                m_xp = value;
+                if (old != value && OnXpChanges != null)
+                    OnXpChanges(old, value);
+            }
+        }
         public DateTime VipExpires { get; set; }
 
         public int Level

@@ -19,6 +19,7 @@ namespace MMO.Client.Unity.Allevik
         private const string MAX_TANK_HEALTH = "max_tank_health";
         private const string MAX_TANK_VELOCITY = "max_tank_velocity";
         private const string MONEY_PER_10_MINUTES = "money_per_10_minutes";
+        private const string BASE_EQUIPMENT_LIMIT = "base_equipment_limit";
 
         private bool m_inited;
         private DateTime m_previousDateTime;
@@ -54,7 +55,8 @@ namespace MMO.Client.Unity.Allevik
                     MAX_TANK_DAMAGE,
                     MAX_TANK_HEALTH,
                     MAX_TANK_VELOCITY,
-                    MONEY_PER_10_MINUTES
+                    MONEY_PER_10_MINUTES,
+                    BASE_EQUIPMENT_LIMIT
                 },
                 (handler, ret) =>
                     {
@@ -77,6 +79,9 @@ namespace MMO.Client.Unity.Allevik
 
                         if (response.ContainsKey(MONEY_PER_10_MINUTES))
                             MoneyPerTenMinutes = (int) response[MONEY_PER_10_MINUTES];
+
+                        if (response.ContainsKey(BASE_EQUIPMENT_LIMIT))
+                            m_rc.BaseEquipmentLimit = (int) response[BASE_EQUIPMENT_LIMIT];
                     });
 
             m_upgrades = new Dictionary<string, List<vehicle_upgrades>>();

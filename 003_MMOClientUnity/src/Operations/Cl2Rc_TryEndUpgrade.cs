@@ -9,14 +9,23 @@ namespace MMO.Client.Unity.Operations
     {
         public class Handler : ClBaseOperationHandler<Request, Response>
         {
-            public Handler() : base(new Request(), new Response())
+            private Rc m_rc;
+
+            public Handler(Rc rc) : base(new Request(), new Response())
             {
+                m_rc = rc;
+            }
+
+            public override EOpRet OnStart()
+            {
+                m_rc.OnEndUpgrade(Response);
+                return EOpRet.SUCCESS;
             }
         }
 
         public static Handler SendRequest(Rc rc, EUpgradeType eType, int iItemId, bool bForce, Action<IOperationHandler, EOpRet> callback)
         {
-            var handler = new Handler();
+            var handler = new Handler(rc);
             handler.Request.m_upgradeType = (byte)eType;
             handler.Request.m_itemId = iItemId;
             handler.Request.m_bForce = bForce;

@@ -1,7 +1,7 @@
 namespace MMO.Common.Operations
 {
     /// <summary>
-    /// Client asks to finish the running upgrade of an item, at once for money when forced.
+    /// Client asks to finish the running upgrade of an item, at once for money when forced; the answer tells the money left.
     /// </summary>
     public class Cl2Rc_TryEndUpgrade : BaseOperation
     {
@@ -17,6 +17,7 @@ namespace MMO.Common.Operations
         public class Response : OperationData
         {
             public int m_retCode;
+            public int m_money;
         }
     }
 }

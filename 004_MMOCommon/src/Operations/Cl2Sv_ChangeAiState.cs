@@ -9,6 +9,10 @@ namespace MMO.Common.Operations
 
         public class Request : OperationData
         {
+            public string m_itemId;
+            public byte m_type;
+            public int m_iValue;
+            public string m_strValue;
         }
 
         public class Response : OperationData

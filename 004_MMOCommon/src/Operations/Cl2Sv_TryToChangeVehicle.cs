@@ -9,6 +9,7 @@ namespace MMO.Common.Operations
 
         public class Request : OperationData
         {
+            public int m_iVehicleId;
         }
 
         public class Response : OperationData

@@ -8,5 +8,6 @@ namespace MMO.Common.Operations
         /// </summary>
         GOOGLE_PLAY = 13,
         GAME_CENTER = 26,
+        WP8 = 39,
     }
 }

@@ -20,6 +20,7 @@ namespace StaticData {
     public Dictionary<long, tutorials> tutorials = new Dictionary<long, tutorials>();
     public Dictionary<long, vehicle> vehicle = new Dictionary<long, vehicle>();
     public Dictionary<long, vehicle_group> vehicle_group = new Dictionary<long, vehicle_group>();
+    public Dictionary<long, vehicle_collections> vehicle_collections = new Dictionary<long, vehicle_collections>();
     public Dictionary<long, vehicle_upgrades> vehicle_upgrades = new Dictionary<long, vehicle_upgrades>();
     public Dictionary<long, weapon> weapon = new Dictionary<long, weapon>();
   }

@@ -8,10 +8,10 @@ namespace StaticData {
     public Sql2Cs.Variant<int> level;
     public Sql2Cs.Variant<int> money_price;
     public Sql2Cs.Variant<int> gold_price;
-    public Sql2Cs.Variant<float> damage;
-    public Sql2Cs.Variant<float> hardness;
-    public Sql2Cs.Variant<float> speed;
-    public Sql2Cs.Variant<float> attackspeed;
+    public Sql2Cs.Variant<int> damage;
+    public Sql2Cs.Variant<int> hardness;
+    public Sql2Cs.Variant<int> speed;
+    public Sql2Cs.Variant<int> attackspeed;
     public Sql2Cs.Variant<int> has_tower;
     public Sql2Cs.Variant<int> show_in_game;
     public Sql2Cs.Variant<string> upgrade_table;
@@ -155,6 +155,8 @@ namespace StaticData {
 
   public class vehicle_collections {
     public Sql2Cs.Variant<int> id;
+    public Sql2Cs.Variant<int> collection_id;
+    public Sql2Cs.Variant<string> collection_group;
     public Sql2Cs.Variant<string> type;
     public Sql2Cs.Variant<string> slots;
     public Sql2Cs.Variant<int> vehicle_id1;

@@ -30,6 +30,7 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth { get; set; } = -1.0f;
+        public float preferredHeight { get; set; } = -1.0f;
         public float flexibleHeight { get; set; } = -1.0f;
     }
 

@@ -34,10 +34,10 @@ namespace UI.Arsenal
             
             // Each level from the item is clamped against the vehicle's upgrade table before it is
             // shown; a negative level marks an upgrade in progress.
-            m_armor.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_armor.Value), EUpgradeType.Armor, vehicle.hardness.Value);
-            m_damage.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_gun.Value), EUpgradeType.Gun, vehicle.damage.Value);
-            m_attackSpeed.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_tower.Value), EUpgradeType.Tower, vehicle.attackspeed.Value);
-            m_velocity.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_engine.Value), EUpgradeType.Engine, vehicle.speed.Value);
+            m_armor.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_armor.Value), EUpgradeType.eARMOR, vehicle.hardness.Value);
+            m_damage.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_gun.Value), EUpgradeType.eCANNON, vehicle.damage.Value);
+            m_attackSpeed.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_tower.Value), EUpgradeType.eTOWER, vehicle.attackspeed.Value);
+            m_velocity.UpdateView(Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_engine.Value), EUpgradeType.eENGINE, vehicle.speed.Value);
         }
 
     }

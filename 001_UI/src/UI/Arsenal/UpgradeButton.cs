@@ -7,6 +7,7 @@ using StaticData;
 using UI.Arsenal;
 using UnityEngine.UI;
 using Utils;
+using Cl2Rc_TryStartUpgrade = MMO.Client.Unity.Operations.Cl2Rc_TryStartUpgrade;
 
 namespace UI.Arsenal
 {
@@ -68,7 +69,7 @@ namespace UI.Arsenal
         /// </summary>
         private void OnResive_TryStartUpgrade(IOperationHandler handler, EOpRet eRet)
 		{
-			if (eRet != EOpRet.Success) {
+			if (eRet != EOpRet.SUCCESS) {
 				return;
 			}
 

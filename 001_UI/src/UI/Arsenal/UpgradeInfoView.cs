@@ -8,6 +8,8 @@ using StaticData;
 using UI.Arsenal;
 using UnityEngine.UI;
 using Utils;
+using Cl2Rc_TryStartUpgrade = MMO.Client.Unity.Operations.Cl2Rc_TryStartUpgrade;
+using Cl2Rc_TryEndUpgrade = MMO.Client.Unity.Operations.Cl2Rc_TryEndUpgrade;
 
 namespace UI.Arsenal
 {
@@ -103,16 +105,16 @@ namespace UI.Arsenal
                 {
                     switch (m_eType)
                     {
-                    case EUpgradeType.Tower:
+                    case EUpgradeType.eTOWER:
                         m_iCurrLevel = item.upgrade_tower.Value;
                         break;
-                    case EUpgradeType.Gun:
+                    case EUpgradeType.eCANNON:
                         m_iCurrLevel = item.upgrade_gun.Value;
                         break;
-                    case EUpgradeType.Armor:
+                    case EUpgradeType.eARMOR:
                         m_iCurrLevel = item.upgrade_armor.Value;
                         break;
-                    case EUpgradeType.Engine:
+                    case EUpgradeType.eENGINE:
                         m_iCurrLevel = item.upgrade_engine.Value;
                         break;
                     }
@@ -134,16 +136,16 @@ namespace UI.Arsenal
             int upgradeValue = 0;
             switch (eType)
             {
-                case EUpgradeType.Armor:
+                case EUpgradeType.eARMOR:
                     upgradeValue = updadeData.armor.Value;
                     break;
-                case EUpgradeType.Gun:
+                case EUpgradeType.eCANNON:
                     upgradeValue = updadeData.damage.Value;
                     break;
-                case EUpgradeType.Tower:
+                case EUpgradeType.eTOWER:
                     upgradeValue = updadeData.attack_speed.Value;
                     break;
-                case EUpgradeType.Engine:
+                case EUpgradeType.eENGINE:
                     upgradeValue = updadeData.velocity.Value;
                     break;
             }
@@ -262,7 +264,7 @@ namespace UI.Arsenal
         /// </summary>
         private void OnResive_TryEndUpgrade(IOperationHandler handler, EOpRet eRet)
         {
-			if (eRet != EOpRet.Success) {
+			if (eRet != EOpRet.SUCCESS) {
 				return;
 			}
 
@@ -292,7 +294,7 @@ namespace UI.Arsenal
         /// </summary>
         private void OnResive_TryStartUpgrade(IOperationHandler handler, EOpRet eRet)
         {
-			if (eRet != EOpRet.Success) {
+			if (eRet != EOpRet.SUCCESS) {
 				return;
 			}
 
@@ -389,13 +391,13 @@ namespace UI.Arsenal
         {
             switch (type)
             {
-                case EUpgradeType.Armor:
+                case EUpgradeType.eARMOR:
                     return m_upgradeIcons[0];
-                case EUpgradeType.Gun:
+                case EUpgradeType.eCANNON:
                     return m_upgradeIcons[1];
-                case EUpgradeType.Tower:
+                case EUpgradeType.eTOWER:
                     return m_upgradeIcons[2];
-                case EUpgradeType.Engine:
+                case EUpgradeType.eENGINE:
                     return m_upgradeIcons[3];
             }
             return null;

@@ -16,6 +16,7 @@ using UnityEngine.UI;
 using UpgradeModule = StaticData.Upgrades.UpgradesInfo;
 using UI.Extensions;
 using Utils;
+using Cl2Rc_TryStartUpgrade = MMO.Client.Unity.Operations.Cl2Rc_TryStartUpgrade;
 
 namespace UI.Arsenal
 {
@@ -84,7 +85,7 @@ namespace UI.Arsenal
 
 			// PopData takes the stored value out, so a type passed from another screen applies to
 			// this opening only; Armor is used when nothing was stored.
-			var selectedUpgrade = GlobalDataStorageManager.Instance.PopData("CurrentUpgradeType", EUpgradeType.Armor);
+			var selectedUpgrade = GlobalDataStorageManager.Instance.PopData("CurrentUpgradeType", EUpgradeType.eARMOR);
 			m_tankInfoView.UpdateView(vehicle, item);
 			// Deferred by one frame so the info view's own enable logic runs before it is
 			// selected.
@@ -145,8 +146,8 @@ namespace UI.Arsenal
 			var vehicle = ApplyUpgradeParams(HangarController.CurrentVehicleId, out item);
 			m_tankInfoView.UpdateView(vehicle, item);
 			// Switching tanks always resets the selection to Armor.
-			m_upgradeInfoView.Select(EUpgradeType.Armor, HangarController.CurrentVehicleId);
-			CheckAdditiveUpgrade(EUpgradeType.Armor);
+			m_upgradeInfoView.Select(EUpgradeType.eARMOR, HangarController.CurrentVehicleId);
+			CheckAdditiveUpgrade(EUpgradeType.eARMOR);
 			foreach (var upgradeButton in m_upgradeButtons) upgradeButton.Refresh();
 			m_hangarController.ChangeSlot();
 		}
@@ -157,22 +158,22 @@ namespace UI.Arsenal
 
 		public void OnPressSelectTower()
 		{
-			SelectUpgrade(EUpgradeType.Tower);
+			SelectUpgrade(EUpgradeType.eTOWER);
 		}
 
 		public void OnPressSelectCannon()
 		{
-			SelectUpgrade(EUpgradeType.Cannon);
+			SelectUpgrade(EUpgradeType.eCANNON);
 		}
 
 		public void OnPressSelectArmor()
 		{
-			SelectUpgrade(EUpgradeType.Armor);
+			SelectUpgrade(EUpgradeType.eARMOR);
 		}
 
 		public void OnPressSelectEngine()
 		{
-			SelectUpgrade(EUpgradeType.Engine);
+			SelectUpgrade(EUpgradeType.eENGINE);
 		}
 
 		void SelectUpgrade(EUpgradeType eType)
@@ -199,16 +200,16 @@ namespace UI.Arsenal
 				{
 					switch (eType)
 					{
-						case EUpgradeType.Tower:
+						case EUpgradeType.eTOWER:
 							m_tankInfoView.m_attackSpeed.Select(false);
 							break;
-						case EUpgradeType.Cannon:
+						case EUpgradeType.eCANNON:
 							m_tankInfoView.m_damage.Select(false);
 							break;
-						case EUpgradeType.Armor:
+						case EUpgradeType.eARMOR:
 							m_tankInfoView.m_armor.Select(false);
 							break;
-						case EUpgradeType.Engine:
+						case EUpgradeType.eENGINE:
 							m_tankInfoView.m_velocity.Select(false);
 							break;
 					}
@@ -222,16 +223,16 @@ namespace UI.Arsenal
 			var upgradeValue = -1;
 			switch (eType)
 			{
-				case EUpgradeType.Tower:
+				case EUpgradeType.eTOWER:
 					upgradeValue = item.upgrade_tower.Value;
 					break;
-				case EUpgradeType.Cannon:
+				case EUpgradeType.eCANNON:
 					upgradeValue = item.upgrade_gun.Value;
 					break;
-				case EUpgradeType.Armor:
+				case EUpgradeType.eARMOR:
 					upgradeValue = item.upgrade_armor.Value;
 					break;
-				case EUpgradeType.Engine:
+				case EUpgradeType.eENGINE:
 					upgradeValue = item.upgrade_engine.Value;
 					break;
 			}
@@ -245,16 +246,16 @@ namespace UI.Arsenal
 			{
 				switch (eType)
 				{
-					case EUpgradeType.Tower:
+					case EUpgradeType.eTOWER:
 						m_tankInfoView.m_attackSpeed.Select(true);
 						break;
-					case EUpgradeType.Cannon:
+					case EUpgradeType.eCANNON:
 						m_tankInfoView.m_damage.Select(true);
 						break;
-					case EUpgradeType.Armor:
+					case EUpgradeType.eARMOR:
 						m_tankInfoView.m_armor.Select(true);
 						break;
-					case EUpgradeType.Engine:
+					case EUpgradeType.eENGINE:
 						m_tankInfoView.m_velocity.Select(true);
 						break;
 				}
@@ -266,16 +267,16 @@ namespace UI.Arsenal
 
 			switch (eType)
 			{
-				case EUpgradeType.Tower:
+				case EUpgradeType.eTOWER:
 					m_tankInfoView.m_attackSpeed.UpdateView(upgradeValue, eType, vehicle.attackspeed.Value, vehicleUpgrade.attack_speed.Value);
 					break;
-				case EUpgradeType.Cannon:
+				case EUpgradeType.eCANNON:
 					m_tankInfoView.m_damage.UpdateView(upgradeValue, eType, vehicle.damage.Value, vehicleUpgrade.damage.Value);
 					break;
-				case EUpgradeType.Armor:
+				case EUpgradeType.eARMOR:
 					m_tankInfoView.m_armor.UpdateView(upgradeValue, eType, vehicle.hardness.Value, vehicleUpgrade.armor.Value);
 					break;
-				case EUpgradeType.Engine:
+				case EUpgradeType.eENGINE:
 					m_tankInfoView.m_velocity.UpdateView(upgradeValue, eType, vehicle.speed.Value, vehicleUpgrade.velocity.Value);
 					break;
 			}
@@ -313,7 +314,7 @@ namespace UI.Arsenal
 			if (RcClient.Instance.Rc.ActiveUpgrade == null)
 			{
 				// This request always asks for Armor, whatever type is selected in the view.
-				Cl2Rc_TryStartUpgrade.SendRequest(RcClient.Instance.Rc, EUpgradeType.Armor, HangarController.CurrentVehicleId, true, OnResive_TryStartUpgrade);			
+				Cl2Rc_TryStartUpgrade.SendRequest(RcClient.Instance.Rc, EUpgradeType.eARMOR, HangarController.CurrentVehicleId, true, OnResive_TryStartUpgrade);			
 			}
 		}
 
@@ -417,13 +418,13 @@ namespace UI.Arsenal
 		{
 			switch (type)
 			{
-				case EUpgradeType.Armor:
+				case EUpgradeType.eARMOR:
 					return m_upgradeSprites[0];
-				case EUpgradeType.Cannon:
+				case EUpgradeType.eCANNON:
 					return m_upgradeSprites[1];
-				case EUpgradeType.Tower:
+				case EUpgradeType.eTOWER:
 					return m_upgradeSprites[2];
-				case EUpgradeType.Engine:
+				case EUpgradeType.eENGINE:
 					return m_upgradeSprites[3];
 			}
 

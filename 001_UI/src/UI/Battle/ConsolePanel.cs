@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Boomlagoon.JSON;
 using UI.Extensions;
 
 namespace UI.Battle

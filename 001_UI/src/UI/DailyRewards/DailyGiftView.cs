@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MMO.Client.Unity.Utils;
 
 namespace UI.DailyRewards
 {

@@ -1,5 +1,4 @@
 using MMO.Client.Unity.Allevik;
-using MMO.Client.Unity.Utils;
 using UnityEngine;
 using System.Collections;
 using MMO.Common.Operations;
@@ -9,6 +8,7 @@ using System.Linq;
 using UI.Extensions;
 using UI.Tooltip;
 using UnityEngine.UI;
+using Cl2Rc_TryToPickupDailyBonus = MMO.Client.Unity.Operations.Cl2Rc_TryToPickupDailyBonus;
 
 namespace UI.DailyRewards
 {
@@ -169,14 +169,15 @@ namespace UI.DailyRewards
 
             var handler = (Cl2Rc_TryToPickupDailyBonus.Handler)opHandler;
 
-            // An invalid request redraws the calendar from current data instead of marking a day.
-            if (handler.Response.m_result == EPickupDailyResult.INVALID_REQUEST)
+            // An out-of-date gift table redraws the calendar from the data just received instead of
+            // marking a day.
+            if (handler.Response.m_result == EPickupDailyResult.OLD_GIFT_TABLE)
             {
                 FillView();
                 return;
             }
 
-            if (handler.Response.m_result == EPickupDailyResult.ALREADY_TAKEN)
+            if (handler.Response.m_result == EPickupDailyResult.GET_ALL_GIFTS)
             {
                 m_getGiftButton.gameObject.SetActive(false);
                 m_nextGiftTimer.gameObject.SetActive(false);

@@ -5,11 +5,11 @@ namespace UI.Group
     using UnityEngine;
     using UnityEngine.Events;
     using Allevik;
-    using MMO.Common.Enumerations;
     using MMO.Common.Operations;
     using MMO.Common.NetData;
     using MMO.Client.Unity;
     using MMO.Client.Unity.Operations;
+    using Cl2Rc_GroupAction = MMO.Client.Unity.Operations.Cl2Rc_GroupAction;
 
 
     public class GroupDlg : MonoBehaviour
@@ -45,7 +45,7 @@ namespace UI.Group
 
         public void OnPressExitGroup()
         {
-            Cl2Rc_GroupAction.SendRequest(RcClient.Instance.Rc, EGroupAction.Exit, null);
+            Cl2Rc_GroupAction.SendRequest(RcClient.Instance.Rc, EGroupAction.eEXIT, null);
         }
 
         /// <summary>
@@ -57,10 +57,10 @@ namespace UI.Group
             EGroupStateCommand command = (EGroupStateCommand)state.m_state;
             switch (command)
             {
-            case EGroupStateCommand.Created:
+            case EGroupStateCommand.eCREATE_GROUP:
                 CreateGroup(state);
                 break;
-            case EGroupStateCommand.Deleted:
+            case EGroupStateCommand.eDELETE_GROUP:
                 DeleteGroup(state);
                 break;
             }

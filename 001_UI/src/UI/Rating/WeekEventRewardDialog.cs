@@ -1,5 +1,4 @@
 using Core;
-using MMO.Client.Unity.Core;
 using MMO.Client.Unity.Operations;
 using Allevik;
 using UI.Extensions;

@@ -9,6 +9,7 @@ using UI.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using UI.Controls;
+using Cl2Rc_FindFriend = MMO.Client.Unity.Operations.Cl2Rc_FindFriend;
 
 namespace UI.Social
 {
@@ -69,7 +70,7 @@ namespace UI.Social
 
       m_findFriendList.ClearContainer();
 
-      if (eRet != EOpRet.Success)
+      if (eRet != EOpRet.SUCCESS)
         return;
       
       Cl2Rc_FindFriend.Handler concreteHandler = handler as Cl2Rc_FindFriend.Handler;

@@ -32,7 +32,7 @@ namespace UI.Social
 
     private void OnResiveShowUserInfo(IOperationHandler handler, EOpRet retCode)
     {
-      if (retCode != EOpRet.Success)
+      if (retCode != EOpRet.SUCCESS)
         return;
       
       var concreteHandler = handler as Cl2Rc_GetUserInfo.Handler;

@@ -148,7 +148,7 @@ namespace UI.Hangar.Codex
             SelectedTab = selectedTab;
             yield return null;
 
-            m_entriesCanvasGroupContainer.SmoothChangeContainerContent(m_animationTime, m_easeType, delegate
+            UIAnimationHelper.SmoothChangeContainerContent(m_entriesCanvasGroupContainer, m_animationTime, m_easeType, delegate
             {
                 List<StaticData.codex_entry> entries = m_codexGroups[selectedTab];
 

@@ -1,7 +1,6 @@
 using LevelObjects;
-using MMO.Client.Unity.Allevik;
+using Allevik;
 using MMO.Common.NetData;
-using MMO.CooldownSystem;
 using StaticData;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using MMO.Client.Unity.Allevik;
+using Allevik;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
 using StaticData;
@@ -44,14 +44,14 @@ namespace UI.Hangar.Equipment
                 var parts = equipment_entry.condition.Value.Split(new string[] { "=" }, StringSplitOptions.None);
 
                 // Any name other than damage, velocity or damage_speed falls back to Armor.
-                EUpgradeType type = EUpgradeType.Armor;
+                EUpgradeType type = EUpgradeType.eARMOR;
 
                 if (parts[0] == "damage")
-                    type = EUpgradeType.Gun;
+                    type = EUpgradeType.eCANNON;
                 if (parts[0] == "velocity")
-                    type = EUpgradeType.Engine;
+                    type = EUpgradeType.eENGINE;
                 if (parts[0] == "damage_speed")
-                    type = EUpgradeType.Turret;
+                    type = EUpgradeType.eTOWER;
 
                 m_conditionUpgradeType = type;
 
@@ -74,24 +74,24 @@ namespace UI.Hangar.Equipment
 
                     switch (m_conditionUpgradeType)
                     {
-                        case EUpgradeType.Armor:
+                        case EUpgradeType.eARMOR:
                             {
                                 // The stored upgrade level is clamped against the vehicle's
                                 // upgrade table before the comparison.
                                 int real_up = RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_armor.Value);
                                 return real_up >= m_conditionUpgradeValue;
                             }
-                        case EUpgradeType.Gun:
+                        case EUpgradeType.eCANNON:
                             {
                                 int real_up = RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_gun.Value);
                                 return real_up >= m_conditionUpgradeValue;
                             }
-                        case EUpgradeType.Turret:
+                        case EUpgradeType.eTOWER:
                             {
                                 int real_up = RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_tower.Value);
                                 return real_up >= m_conditionUpgradeValue;
                             }
-                        case EUpgradeType.Engine:
+                        case EUpgradeType.eENGINE:
                             {
                                 int real_up = RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, item.upgrade_engine.Value);
                                 return real_up >= m_conditionUpgradeValue;

@@ -1,6 +1,5 @@
-using Facebook.Unity;
 using LevelObjects;
-using MMO.Client.Unity.Allevik;
+using Allevik;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
 using StaticData;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using MMO.Client.Unity.Extensions;
 using Allevik;
 using UI.Extensions;
 using UI.Hangar.Warehouse;

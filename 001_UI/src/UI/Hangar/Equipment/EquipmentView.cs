@@ -1,5 +1,4 @@
 using System;
-using MMO.Client.Unity.Extensions;
 using LevelObjects;
 using UI.Extensions;
 

@@ -1,5 +1,3 @@
-using GalnoZa.Localization;
-using UI.Storage.Items;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using GameDataEditor;
 using UI.Animations;
 using UI.Extensions;
 using UI.Hangar.Equipment;

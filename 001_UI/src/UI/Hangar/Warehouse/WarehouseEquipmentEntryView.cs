@@ -1,10 +1,7 @@
 using DG.Tweening;
-using GalnoZa.Localization;
-using UI.Storage.Items;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
-using Stats = GameStats.Stats;
 using TextUtils = Utils.TextUtils;
 
 namespace UI.Hangar.Warehouse

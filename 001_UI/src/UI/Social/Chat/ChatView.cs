@@ -1,15 +1,11 @@
 using System;
 using System.Collections;
-using MMO.Client.Unity.Configuration;
 using MMO.Client.Unity.Operations;
 using MMO.Client.Unity.Allevik;
 using MMO.Common;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
 using Allevik;
-using UI.Equipment.Equipment.Common;
-using UI.Mail;
-using UI.ProfileView;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -48,7 +44,7 @@ namespace UI.Social.Chat
         /// </summary>
         public bool IsActive(int iId)
         {
-            if (m_activeType == EChatMessageType.CMT_TEAM)
+            if (m_activeType == EChatMessageType.eGLOBAL)
             {
                 return false;
             }
@@ -78,7 +74,7 @@ namespace UI.Social.Chat
                     m_headerChatName.text = m_activeChannelView.m_channelName.text.ToUpper();
                     // ActivateChannel resets every channel marker to inactive, so this item is
                     // marked active only after that call.
-                    ActivateChannel(EChatMessageType.CMT_TEAM, itemView.m_chatChannelId);
+                    ActivateChannel(EChatMessageType.eGLOBAL, itemView.m_chatChannelId);
                     itemView.m_active.gameObject.SetActive(true);
                     itemView.m_noactive.gameObject.SetActive(false);
                 });
@@ -90,7 +86,7 @@ namespace UI.Social.Chat
             RcClient.Instance.Rc.OnFriendRemove += OnRemoveFriendFromRcEvent;
             // Reopening a private chat reloads its cached messages. A team channel is skipped, so
             // its server state is not reactivated here.
-            if (m_activeType != EChatMessageType.CMT_TEAM)
+            if (m_activeType != EChatMessageType.eGLOBAL)
                 OpenChannel(m_activeType, m_iActiveChannelId, m_headerChatName.text);
         }
         void OnDisable()
@@ -107,7 +103,7 @@ namespace UI.Social.Chat
         public void OpenChannel(EChatMessageType eType, int iChannelId, string strName)
         {
             m_headerChatName.text = strName.ToUpper();
-            if(eType == EChatMessageType.CMT_PRIVATE)
+            if(eType == EChatMessageType.ePRIVATE)
             {
                 m_headerChatName.text = LocalizedText.GetText("SOCIAL.SELECT_CHANNEL").ToUpper();
                 m_playerChatName.text = strName;
@@ -212,7 +208,7 @@ namespace UI.Social.Chat
         {
             switch (eType)
             {
-                case EChatMessageType.CMT_PRIVATE:
+                case EChatMessageType.ePRIVATE:
                 {
                     m_privateChatButtonsPanel.gameObject.SetActive(true);
                     m_removeFriendBtn.interactable = true;
@@ -232,18 +228,18 @@ namespace UI.Social.Chat
                 item.m_active.gameObject.SetActive(false);
                 item.m_noactive.gameObject.SetActive(true);
             }
-            if(m_iActiveChannelId != 0 && m_activeType == EChatMessageType.CMT_TEAM)
-                Cl2Rc_ChatState.SendRequest(RcClient.Instance.Rc, m_iActiveChannelId, EChatSatet.ECS_INACTIVATE , 0, null);
+            if(m_iActiveChannelId != 0 && m_activeType == EChatMessageType.eGLOBAL)
+                Cl2Rc_ChatState.SendRequest(RcClient.Instance.Rc, m_iActiveChannelId, EChatSatet.LEAVE , 0, null);
 
             // Opening a private chat clears its unread marker in the friend list.
-            if(eType != EChatMessageType.CMT_TEAM)
+            if(eType != EChatMessageType.eGLOBAL)
                 RcClient.Instance.Rc.NotReadedMessages.Remove(iId);
             m_iActiveChannelId = iId;
             m_activeType = eType;
             m_input.gameObject.SetActive(true);
 
-            if (eType == EChatMessageType.CMT_TEAM)
-                Cl2Rc_ChatState.SendRequest(RcClient.Instance.Rc, m_iActiveChannelId, EChatSatet.ECS_ACTIVATE, 0, null);
+            if (eType == EChatMessageType.eGLOBAL)
+                Cl2Rc_ChatState.SendRequest(RcClient.Instance.Rc, m_iActiveChannelId, EChatSatet.ENTER, 0, null);
             // Clears the old channel's messages; callers then fill the list again.
             m_messagesList.sizeDelta = new Vector2(m_messagesList.sizeDelta.x, 0);
             for (int i = 0; i < m_messagesList.childCount; i++)
@@ -252,9 +248,9 @@ namespace UI.Social.Chat
 
         void OnDestroy()
         {
-            if (m_iActiveChannelId != 0 && m_activeType == EChatMessageType.CMT_TEAM)
+            if (m_iActiveChannelId != 0 && m_activeType == EChatMessageType.eGLOBAL)
                 Cl2Rc_ChatState.SendRequest(RcClient.Instance.Rc, m_iActiveChannelId,
-                    EChatSatet.ECS_INACTIVATE, 0, null);
+                    EChatSatet.LEAVE, 0, null);
         }
 
         public void OnSubmitMessage()
@@ -265,11 +261,11 @@ namespace UI.Social.Chat
 
             // A chat ban only blocks team channels; the notice is shown locally with message id 0
             // and the admin account type, and is never sent.
-            if (m_activeType == EChatMessageType.CMT_TEAM && RcClient.Instance.Rc.ChatBannedMinutesTime > 0)
+            if (m_activeType == EChatMessageType.eGLOBAL && RcClient.Instance.Rc.ChatBannedMinutesTime > 0)
             {
                 DateTime finalTime = DateTime.Now.AddMinutes(RcClient.Instance.Rc.ChatBannedMinutesTime);
                 StartCoroutine(OnNewMessage(0, string.Empty, LocalizedText.GetText("SOCIAL.CHAT_BANNED") + finalTime.ToShortDateString(),
-                    0, "--:--", (int) EAccountType.AT_ADMIN));
+                    0, "--:--", (int) EAccountType.eADMIN));
                 return;
             }
 
@@ -299,9 +295,9 @@ namespace UI.Social.Chat
             // Friend ids and team channel ids can overlap.
             if (m_iActiveChannelId != message.m_iChannelId  || m_activeType != message.m_eType)
                 return;
-            if (message.m_eType == EChatMessageType.CMT_TEAM)
+            if (message.m_eType == EChatMessageType.eGLOBAL)
                 m_activeChannelView.LastMessageId = message.m_iMessageId;
-            if(message.m_eType != EChatMessageType.CMT_TEAM)
+            if(message.m_eType != EChatMessageType.eGLOBAL)
                 RcClient.Instance.Rc.NotReadedMessages.Remove(message.m_iChannelId);
             StartCoroutine( OnNewMessage(message.m_iAccId, message.m_strName, message.m_strMessage, 
                     message.m_iMessageId, message.m_strTime, message.m_iAccountType));

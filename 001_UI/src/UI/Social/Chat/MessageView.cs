@@ -58,13 +58,13 @@ namespace UI.Social.Chat
             }
             else
             {
-                // Developer and admin names are coloured; other account types stay plain.
+                // Chat moderator and admin names are coloured; other account types stay plain.
                 switch ((EAccountType)iAccType)
                 {
-                    case EAccountType.AT_DEVELOPER:
+                    case EAccountType.eCHAT_MODERATOR:
                         name = "<color=#6C4A8C>" + name + "</color>";
                         break;
-                    case EAccountType.AT_ADMIN:
+                    case EAccountType.eADMIN:
                         name = "<color=#FF8019>" + name + "</color>";
                         break;
                 }

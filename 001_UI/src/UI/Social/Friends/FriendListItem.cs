@@ -59,7 +59,7 @@ namespace UI.Social.Friends
         public void OnPress()
         {
             if (m_bIsOnline)
-                m_chatView.OpenChannel(EChatMessageType.CMT_PRIVATE, Id, FriendName);
+                m_chatView.OpenChannel(EChatMessageType.ePRIVATE, Id, FriendName);
         }
     }
 }

@@ -1,0 +1,30 @@
+using System;
+using MMO.Common;
+using MMO.Common.Operations;
+using MMO.Client.Unity.Allevik;
+
+namespace MMO.Client.Unity.Operations
+{
+    public class Cl2Rc_ChatMessage : MMO.Common.Operations.Cl2Rc_ChatMessage
+    {
+        public class Handler : ClBaseOperationHandler<Request, Response>
+        {
+            private Rc m_rc;
+
+            public Handler(Rc rc) : base(new Request(), new Response())
+            {
+                m_rc = rc;
+            }
+        }
+
+        public static Handler SendRequest(Rc rc, int iChannelId, EChatMessageType eType, string strMessage, Action<IOperationHandler, EOpRet> callback = null)
+        {
+            var handler = new Handler(rc);
+            handler.Request.m_channelId = iChannelId;
+            handler.Request.m_type = eType;
+            handler.Request.m_message = strMessage;
+            rc.RequestOperation(EType.Cl2Rc_ChatMessage, handler, callback, true);
+            return handler;
+        }
+    }
+}

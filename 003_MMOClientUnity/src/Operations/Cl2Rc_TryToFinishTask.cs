@@ -1,0 +1,34 @@
+using System;
+using MMO.Common;
+using MMO.Common.Operations;
+using MMO.Client.Unity.Allevik;
+
+namespace MMO.Client.Unity.Operations
+{
+    public class Cl2Rc_TryToFinishTask : MMO.Common.Operations.Cl2Rc_TryToFinishTask
+    {
+        public class Handler : ClBaseOperationHandler<Request, Response>
+        {
+            private Rc m_rc;
+
+            public Handler(Rc rc) : base(new Request(), new Response())
+            {
+                m_rc = rc;
+            }
+
+            public override EOpRet OnStart()
+            {
+                m_rc.OnFinishTask(Request.m_taskId, Response);
+                return EOpRet.SUCCESS;
+            }
+        }
+
+        public static Handler SendRequest(Rc rc, int taskId, Action<IOperationHandler, EOpRet> callback)
+        {
+            var handler = new Handler(rc);
+            handler.Request.m_taskId = taskId;
+            rc.RequestOperation(EType.Cl2Rc_TryToFinishTask, handler, callback);
+            return handler;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using MMO.Common;
+using MMO.Common.Operations;
+using MMO.Client.Unity.Allevik;
+
+namespace MMO.Client.Unity.Operations
+{
+    public class Cl2Rc_TryToGetChainAward : MMO.Common.Operations.Cl2Rc_TryToGetChainAward
+    {
+        public class Handler : ClBaseOperationHandler<Request, Response>
+        {
+            private Rc m_rc;
+
+            public Handler(Rc rc) : base(new Request(), new Response())
+            {
+                m_rc = rc;
+            }
+
+            /// <summary>
+            /// A granted award leaves the balances that the server reports.
+            /// </summary>
+            public override EOpRet OnStart()
+            {
+                if (Response.m_bSuccess)
+                {
+                    m_rc.Golds = Response.m_golds;
+                    m_rc.Money = Response.m_money;
+                }
+                return EOpRet.SUCCESS;
+            }
+        }
+
+        public static Handler SendRequest(Rc rc, int chainId, Action<IOperationHandler, EOpRet> callback)
+        {
+            var handler = new Handler(rc);
+            handler.Request.m_chainId = chainId;
+            rc.RequestOperation(EType.Cl2Rc_TryToGetChainAward, handler, callback, true);
+            return handler;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using MMO.Common;
+using MMO.Common.Operations;
+using MMO.Client.Unity.Allevik;
+
+namespace MMO.Client.Unity.Operations
+{
+    public class Cl2Rc_TryToGetStarterPack : MMO.Common.Operations.Cl2Rc_TryToGetStarterPack
+    {
+        public class Handler : ClBaseOperationHandler<Request, Response>
+        {
+            public Handler() : base(new Request(), new Response())
+            {
+            }
+
+            /// <summary>
+            /// The offer is kept by StarterPackController, which reads it in its callback.
+            /// </summary>
+            public override EOpRet OnStart()
+            {
+                return EOpRet.SUCCESS;
+            }
+        }
+
+        public static Handler SendRequest(Rc rc, Action<IOperationHandler, EOpRet> callback)
+        {
+            var handler = new Handler();
+            rc.RequestOperation(EType.Cl2Rc_TryToGetStarterPack, handler, callback);
+            return handler;
+        }
+    }
+}

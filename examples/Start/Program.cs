@@ -1,0 +1,174 @@
+// The engine's part of the start, in short: it saves the server's address where the code reads it,
+// places the root scripts of each scene that the code loads (scenes are engine data this tree does
+// not hold), runs frames, and presses buttons given on the command line, printing the active texts.
+//
+//   dotnet run --project examples/Start -- host=127.0.0.1:5055 [region=N] [wait=S] [Type.Member[:argument] ...]
+//
+// A press invokes the method Member of the live script Type with the argument, as a click would;
+// where Member names a field path ending in a value (e.g. LoginPasswordView.m_login.text:tanker) it
+// is set, as typing would.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Core;
+using EntryPoint;
+using Managers;
+using UI;
+using UI.ChooseServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    private const float FrameTime = 1.0f / 30;
+
+    public static void Main(string[] args)
+    {
+        float wait = 3;
+        foreach (var arg in args.Where(a => a.Contains("=")))
+        {
+            var pair = arg.Split(new[] { '=' }, 2);
+            if (pair[0] == "host")
+                GameSettings.SaveSetting(data => { data.m_host = pair[1]; return data; });
+            else if (pair[0] == "region")
+                GameSettings.SaveSetting(data => { data.m_region = byte.Parse(pair[1]); return data; });
+            else if (pair[0] == "wait")
+                wait = float.Parse(pair[1], System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        SceneManager.sceneLoaded += (scene, mode) => PlaceScene(scene.name);
+        SceneManager.LoadScene("Start");
+        Run(wait);
+        PrintTexts("start");
+
+        foreach (var press in args.Where(a => !a.Contains("=")))
+        {
+            Press(press);
+            Run(wait);
+            PrintTexts(press);
+        }
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// Each scene's root scripts, and the prefabs whose component the code looks up.
+    /// </summary>
+    private static void PlaceScene(string name)
+    {
+        Debug.Log("Scene " + name + " loaded");
+        if (name != "Start")
+            return;
+
+        EngineLoop.Place<AppEntry>();
+        EngineLoop.Place<Canvas>();
+        EngineLoop.Place<GlobalDataStorageManager>();
+        EngineLoop.Place<StocksManager>();
+
+        var ui = EngineLoop.Place<UIManager>();
+        ui.m_modalWindowPrefab = ModalWindowPrefab();
+        ui.m_textDialogPrefab = EngineLoop.Prefab<TextDialog>();
+        ui.m_proccessPrefab = EngineLoop.Prefab<ProcessView>().gameObject;
+        ui.m_options = EngineLoop.Prefab<OptionsDlg>();
+
+        var server = EngineLoop.Place<ServerManager>();
+        server.m_chooseServerWindowPrefab = EngineLoop.Prefab<ServerChooseController>();
+        server.m_chooseServerWindowPrefab.gameObject.AddComponent<ToggleGroup>();
+        server.m_chooseServerWindowPrefab.m_viewPrefab = EngineLoop.Prefab<ServerInfoEntryView>();
+        server.m_chooseServerWindowPrefab.gameObject.AddComponent<ModalWindowMember>();
+
+        var start = EngineLoop.Place<StartScreen>();
+        start.m_loginPasswordPrefab = EngineLoop.Prefab<LoginPasswordView>();
+        start.m_loginPasswordPrefab.m_errorText.gameObject.AddComponent<LocalizedText>().m_strKey = "START_SCREEN.LOGIN_ERROR";
+        start.m_loginPasswordPrefab.m_errorText.gameObject.SetActive(false);
+        start.m_textDialogPrefab = ui.m_textDialogPrefab;
+        Label(start.m_startState, "START_SCREEN.TITLE");
+    }
+
+    /// <summary>
+    /// A localized text, as the scene's labels are.
+    /// </summary>
+    private static void Label(Transform parent, string key)
+    {
+        var label = new GameObject(key);
+        label.SetActive(false);
+        label.transform.SetParent(parent, false);
+        label.AddComponent<Text>();
+        label.AddComponent<LocalizedText>().m_strKey = key;
+        label.SetActive(true);
+    }
+
+    private static GameObject ModalWindowPrefab()
+    {
+        var window = EngineLoop.Prefab<ModalWindow>();
+        window.gameObject.AddComponent<CanvasGroup>();
+        window.m_mainWindow.gameObject.AddComponent<ContentSizeFitter>();
+        window.m_mainWindow.gameObject.AddComponent<LayoutElement>();
+        return window.gameObject;
+    }
+
+    private static void Run(float seconds)
+    {
+        for (float time = 0; time < seconds && !EngineLoop.QuitRequested; time += FrameTime)
+        {
+            EngineLoop.Tick(FrameTime);
+            Thread.Sleep((int)(FrameTime * 1000));
+        }
+    }
+
+    private static void Press(string press)
+    {
+        Console.WriteLine("> " + press);
+        var colon = press.IndexOf(':');
+        var path = (colon < 0 ? press : press.Substring(0, colon)).Split('.');
+        var argument = colon < 0 ? null : press.Substring(colon + 1);
+
+        var type = typeof(UIManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == path[0]);
+        var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        if (target == null)
+        {
+            Console.WriteLine("  no active " + path[0]);
+            return;
+        }
+
+        const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        for (int i = 1; i < path.Length; ++i)
+        {
+            var t = target.GetType();
+            var method = i == path.Length - 1 ? t.GetMethods(flags).FirstOrDefault(m => m.Name == path[i] && m.GetParameters().Length == (argument == null ? 0 : 1)) : null;
+            if (method != null)
+            {
+                method.Invoke(target, argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) });
+                return;
+            }
+            var field = t.GetField(path[i], flags);
+            var property = field == null ? t.GetProperty(path[i], flags) : null;
+            if (i == path.Length - 1)
+            {
+                if (field != null) field.SetValue(target, Convert(argument, field.FieldType));
+                else if (property != null) property.SetValue(target, Convert(argument, property.PropertyType));
+                else Console.WriteLine("  no " + path[i] + " on " + t.Name);
+                return;
+            }
+            target = field != null ? field.GetValue(target) : property != null ? property.GetValue(target) : null;
+            if (target == null)
+            {
+                Console.WriteLine("  no " + path[i] + " on " + t.Name);
+                return;
+            }
+        }
+    }
+
+    private static object Convert(string value, Type type)
+    {
+        return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    private static void PrintTexts(string after)
+    {
+        Console.WriteLine("[" + SceneManager.GetActiveScene().name + "] active texts after " + after + ":");
+        foreach (var text in EngineLoop.ActiveTexts())
+            Console.WriteLine("  " + text);
+    }
+}
