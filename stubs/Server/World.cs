@@ -5,6 +5,7 @@
 // the time runs out.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using MMO.Common;
 using MMO.Common.NetData;
@@ -96,7 +97,7 @@ namespace Server
             var avatar = new Avatar { Id = "avatar" + (++m_nextId), Client = client, Account = account, X = 5 * m_avatars.Count };
             avatar.SpawnX = avatar.X;
             avatar.Properties[(byte)ItemFields.Name] = "player" + request.m_iAccountId;
-            avatar.Properties[(byte)ItemFields.Team] = m_avatars.Count % 2;
+            avatar.Properties[(byte)ItemFields.Team] = m_avatars.Count(a => !a.IsAi) % 2 + 1;
             avatar.Properties[(byte)ItemFields.Ai] = false;
             SetVehicle(avatar, bBattle ? account.BattleVehicleId : 1);
             avatar.Properties[(byte)ItemFields.Weapon] = 1;
@@ -143,7 +144,7 @@ namespace Server
             ai.SpawnX = ai.TargetX = ai.X;
             ai.SpawnZ = ai.Z;
             ai.Properties[(byte)ItemFields.Name] = "NPC.NAME";
-            ai.Properties[(byte)ItemFields.Team] = player.Team == 1 ? 2 : 1;
+            ai.Properties[(byte)ItemFields.Team] = 3 - player.Team;
             ai.Properties[(byte)ItemFields.Ai] = true;
             SetVehicle(ai, 1);
             ai.Properties[(byte)ItemFields.Weapon] = 1;

@@ -68,7 +68,7 @@ namespace Game.Tests
                 game1.EnterToWorld();
                 Pump(() => first.Spawned != null, game1);
                 Assert.IsType<MyItem>(first.Spawned);
-                Pump(() => first.Spawned.Team == 0 && first.Spawned.Name != "", game1);
+                Pump(() => first.Spawned.Team == 1 && first.Spawned.Name != "", game1);
 
                 var second = new Listener();
                 var game2 = Connect(second, server.Port);

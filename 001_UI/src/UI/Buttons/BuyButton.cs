@@ -1,5 +1,4 @@
 using System;
-using UI.Arsenal;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
@@ -8,8 +7,7 @@ namespace UI.Buttons
 {
     /// <summary>
     /// A buy button with its label and price: a price above zero is in coins, below zero in
-    /// money (cubes), as equipment prices are written. A press that the player cannot pay shows
-    /// the lack dialog instead of buying.
+    /// money (cubes), as equipment prices are written.
     /// </summary>
     public class BuyButton : MonoBehaviour
     {
@@ -32,12 +30,7 @@ namespace UI.Buttons
             m_moneyIcon.gameObject.SetActive(!isCoinsPrice);
 
             m_button.onClick.RemoveAllListeners();
-            m_button.onClick.AddListener(() =>
-            {
-                if (UpgradeInfoView.NotEnoughtCurrency(isCoinsPrice, Math.Abs(price)))
-                    return;
-                handler();
-            });
+            m_button.onClick.AddListener(() => handler());
         }
     }
 }
