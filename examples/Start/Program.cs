@@ -84,6 +84,8 @@ public static class Program
         start.m_loginPasswordPrefab.m_errorText.gameObject.SetActive(false);
         start.m_textDialogPrefab = ui.m_textDialogPrefab;
         Label(start.m_startState, "START_SCREEN.TITLE");
+        Label(start.m_connectFauledDlg, "START_SCREEN.CONNECT_FAILED");
+        Label(start.m_loginFauled, "START_SCREEN.UPDATE_NEEDED");
     }
 
     /// <summary>
