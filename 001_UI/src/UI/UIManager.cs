@@ -82,6 +82,11 @@ namespace UI
             SingletonUtils.SetupSingleton(ref s_manager, this);
         }
 
+        SelectCharacterScreen SelectCharacterScreen
+        {
+            get { return FindObjectOfType<SelectCharacterScreen>(); }
+        }
+
         /// <summary>
         /// The OK action opens the coins shop only when the canvas holds a HangarController;
         /// otherwise it does nothing.
