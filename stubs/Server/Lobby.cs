@@ -144,7 +144,7 @@ namespace Server
             response.m_bonusCounts = Shop.DailyCounts;
             var account = client.Account;
             response.m_lastPickedGift = account != null ? account.PickedGifts : 0;
-            response.m_secondsToPickup = account != null ? (int)Math.Max(0, (account.NextGiftPickup - DateTime.UtcNow).TotalSeconds) : 0;
+            response.m_secondsToPickup = account != null ? account.SecondsToPickup : 0;
         }
     }
 }

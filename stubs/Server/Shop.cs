@@ -11,6 +11,11 @@ namespace Server
     public partial class Account
     {
         public DateTime NextGiftPickup = DateTime.MinValue;
+
+        public int SecondsToPickup
+        {
+            get { return (int)Math.Max(0, (NextGiftPickup - DateTime.UtcNow).TotalSeconds); }
+        }
         /// <summary>
         /// When the account's starter pack offer ends; set when it is first asked for.
         /// </summary>
@@ -256,7 +261,7 @@ namespace Server
             }
 
             response.m_lastPickedGift = account.PickedGifts;
-            response.m_secondsToPickup = (int)Math.Max(0, (account.NextGiftPickup - DateTime.UtcNow).TotalSeconds);
+            response.m_secondsToPickup = account.SecondsToPickup;
             response.m_golds = account.Golds;
             response.m_money = account.Money;
         }

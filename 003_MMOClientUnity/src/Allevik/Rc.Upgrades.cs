@@ -213,7 +213,7 @@ namespace MMO.Client.Unity.Allevik
             for (int slot = 0; slot < 4; ++slot)
             {
                 int type = slot < slotTypes.Length ? slotTypes[slot] : -1;
-                var typeValue = type < 0 ? new Sql2Cs.Variant<int>() : new Sql2Cs.Variant<int>(type);
+                var typeValue = SlotType(type);
                 var countValue = new Sql2Cs.Variant<int>(slot < slotCounts.Length ? slotCounts[slot] : 0);
                 switch (slot)
                 {
