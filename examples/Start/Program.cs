@@ -58,15 +58,26 @@ public static class Program
     private static void PlaceScene(string name)
     {
         Debug.Log("Scene " + name + " loaded");
-        if (name != "Start")
-            return;
+        switch (name)
+        {
+            case "Start":
+                PlaceStart();
+                break;
+            case "MainHangar":
+                MainHangar.Place();
+                break;
+        }
+    }
 
+    private static void PlaceStart()
+    {
         EngineLoop.Place<AppEntry>();
         EngineLoop.Place<Canvas>();
         EngineLoop.Place<GlobalDataStorageManager>();
         EngineLoop.Place<StocksManager>();
 
         var ui = EngineLoop.Place<UIManager>();
+        MainHangar.PlaceDialogs(ui);
         ui.m_modalWindowPrefab = ModalWindowPrefab();
         ui.m_textDialogPrefab = EngineLoop.Prefab<TextDialog>();
         ui.m_proccessPrefab = EngineLoop.Prefab<ProcessView>().gameObject;
@@ -91,7 +102,7 @@ public static class Program
     /// <summary>
     /// A localized text, as the scene's labels are.
     /// </summary>
-    private static void Label(Transform parent, string key)
+    public static void Label(Transform parent, string key)
     {
         var label = new GameObject(key);
         label.SetActive(false);
@@ -101,7 +112,7 @@ public static class Program
         label.SetActive(true);
     }
 
-    private static GameObject ModalWindowPrefab()
+    public static GameObject ModalWindowPrefab()
     {
         var window = EngineLoop.Prefab<ModalWindow>();
         window.gameObject.AddComponent<CanvasGroup>();
