@@ -38,6 +38,7 @@ public static class Program
                 wait = float.Parse(pair[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        MainHangar.PlaceFactory();
         SceneManager.sceneLoaded += (scene, mode) => PlaceScene(scene.name);
         SceneManager.LoadScene("Start");
         Run(wait);
@@ -152,7 +153,15 @@ public static class Program
             var method = i == path.Length - 1 ? t.GetMethods(flags).FirstOrDefault(m => m.Name == path[i] && m.GetParameters().Length == (argument == null ? 0 : 1)) : null;
             if (method != null)
             {
-                method.Invoke(target, argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) });
+                try
+                {
+                    method.Invoke(target, argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) });
+                }
+                catch (TargetInvocationException e)
+                {
+                    // As the engine does with a click whose handler throws: logged, and the run goes on.
+                    Debug.LogException(e.InnerException);
+                }
                 return;
             }
             var field = t.GetField(path[i], flags);

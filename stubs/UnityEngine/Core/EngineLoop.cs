@@ -142,11 +142,18 @@ namespace UnityEngine
         public static Component Place(Type scriptType)
         {
             var c = Prefab(scriptType);
-            if (c == null)
-                return null;
-            c.m_gameObject.m_template = false;
-            Lifecycle.Sync(c.m_gameObject);
-            return c;
+            return c == null ? null : Activate(c);
+        }
+
+        /// <summary>
+        /// Puts a template made by Prefab into the current scene, as a scene would hold it once its
+        /// fields are set: Awake and OnEnable run now.
+        /// </summary>
+        public static T Activate<T>(T script) where T : Component
+        {
+            script.m_gameObject.m_template = false;
+            Lifecycle.Sync(script.m_gameObject);
+            return script;
         }
 
         public static T Place<T>() where T : Component
