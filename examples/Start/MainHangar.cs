@@ -44,7 +44,7 @@ public static class MainHangar
     public static void Place()
     {
         var navigation = EngineLoop.Prefab<NavigationController>();
-        navigation.m_panels = new NavigationController.PanelInfo[0];
+        navigation.m_panels = new[] { PlaceVehiclesPanel() };
         var changer = EngineLoop.Prefab<VehicleChanger>();
         changer.gameObject.AddComponent<Animator>();
         var hangar = EngineLoop.Prefab<HangarController>();
@@ -71,21 +71,94 @@ public static class MainHangar
         var slots = EngineLoop.Place<VehicleSlotsView>();
         var slot = EngineLoop.Prefab<VehicleSlotView>();
         slot.gameObject.AddComponent<CanvasGroup>();
-        var vehicleButton = new GameObject("Vehicle").AddComponent<Button>();
-        vehicleButton.transform.SetParent(slot.transform, false);
-        slot.m_vehicleContent.SetParent(vehicleButton.transform, false);
+        var vehicleButton = Holder(slot, "Vehicle");
+        vehicleButton.gameObject.AddComponent<Button>();
+        slot.m_vehicleContent.SetParent(vehicleButton, false);
         slot.m_emptyContent.gameObject.AddComponent<Button>();
+        Program.Label(slot.m_emptyContent, "SLOT.EMPTY");
         slot.m_selectContent.gameObject.AddComponent<Text>().text = "selected";
         slot.m_selectContent.gameObject.SetActive(false);
         slot.m_vehicleInfoView = EngineLoop.Prefab<VehicleInfoShortView>().gameObject;
         slots.m_slotPrefab = slot.gameObject;
 
-        var buy = EngineLoop.Place<BuyVehicleDlg>();
+        var buy = EngineLoop.Prefab<BuyVehicleDlg>();
         buy.m_root = screen;
+        buy.m_pivots = new Transform[3];
+        buy.m_thimble = new Transform[3];
+        for (int i = 0; i < 3; ++i)
+        {
+            int cup = i + 1;
+            buy.m_pivots[i] = Holder(buy, "Pivot" + cup);
+            var thimble = Child<Thimble>(buy, "Thimble" + cup);
+            thimble.onClick.AddListener(() => buy.OnSelect(cup));
+            buy.m_thimble[i] = thimble.transform;
+        }
+        EngineLoop.Activate(buy);
         var bonus = EngineLoop.Prefab<CollectionBonusController>();
         bonus.m_collectionBonus.gameObject.AddComponent<Button>();
         bonus.m_collectionInfoPrefab = EngineLoop.Prefab<CollectionDoneInfo>();
         EngineLoop.Activate(bonus);
+    }
+
+    /// <summary>
+    /// The vehicle catalogue, "vehicles": a tab by vehicle group, a card by vehicle, and the
+    /// vehicle's info dialog.
+    /// </summary>
+    private static NavigationController.PanelInfo PlaceVehiclesPanel()
+    {
+        var panel = EngineLoop.Prefab<VehicleLevelListContoller>();
+        panel.m_vehicleContainer.gameObject.AddComponent<CanvasGroup>();
+
+        var tab = (Button)EngineLoop.Prefab(typeof(Button));
+        Child<Text>(tab, "Name");
+        Child<Image>(tab, "Selected");
+        panel.m_tabPrefab = tab.gameObject;
+
+        var card = EngineLoop.Prefab<VehicleLevelGroupInfoView>();
+        card.m_priceContent.gameObject.AddComponent<Button>();
+        card.m_selectedContent.gameObject.SetActive(false);
+        card.m_lockedContainer.gameObject.SetActive(false);
+        card.m_lockedLevelContainer.gameObject.SetActive(false);
+        panel.m_vehicleInfoPrefab = card.gameObject;
+
+        var info = EngineLoop.Prefab<VehicleInfoView>();
+        info.m_armor = Child<CharacteristicView>(info, "Armor");
+        info.m_damage = Child<CharacteristicView>(info, "Damage");
+        info.m_attackSpeed = Child<CharacteristicView>(info, "AttackSpeed");
+        info.m_velocity = Child<CharacteristicView>(info, "Velocity");
+        Program.Label(info.m_loadButton.transform, "BUTTON.LOAD");
+        info.m_descriptionText.transform.SetParent(Holder(info, "Description"), false);
+        panel.m_tankInfoPrefab = info.gameObject;
+
+        return Panel("vehicles", panel, "VEHICLES");
+    }
+
+    private static NavigationController.PanelInfo Panel(string name, Component panel, string headerKey)
+    {
+        panel.gameObject.SetActive(false);
+        EngineLoop.Activate(panel);
+        return new NavigationController.PanelInfo { m_name = name, m_panel = panel.gameObject, m_headerKey = headerKey };
+    }
+
+    /// <summary>
+    /// A child of a template, with its fields filled as a prefab's are.
+    /// </summary>
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        var child = (T)EngineLoop.Prefab(typeof(T));
+        child.name = name;
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    /// <summary>
+    /// A blank child of a template, holding other children.
+    /// </summary>
+    private static Transform Holder(Component parent, string name)
+    {
+        var holder = new GameObject(name).transform;
+        holder.SetParent(parent.transform, false);
+        return holder;
     }
 
     private static void Gold(bool money)

@@ -4,7 +4,8 @@
 //
 //   dotnet run --project examples/Start -- host=127.0.0.1:5055 [region=N] [wait=S] [Type.Member[:argument] ...]
 //
-// A press invokes the method Member of the live script Type with the argument, as a click would;
+// A press invokes the method Member of the live script Type (Type#N: the N-th of them) with the
+// argument, as a click would;
 // where Member names a field path ending in a value (e.g. LoginPasswordView.m_login.text:tanker) it
 // is set, as typing would.
 using System;
@@ -138,8 +139,12 @@ public static class Program
         var path = (colon < 0 ? press : press.Substring(0, colon)).Split('.');
         var argument = colon < 0 ? null : press.Substring(colon + 1);
 
-        var type = typeof(UIManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == path[0]);
-        var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        // Type#N names the N-th live script of the type (from 1), where a screen holds several.
+        var hash = path[0].IndexOf('#');
+        var typeName = hash < 0 ? path[0] : path[0].Substring(0, hash);
+        var nth = hash < 0 ? 1 : int.Parse(path[0].Substring(hash + 1));
+        var type = typeof(UIManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).Skip(nth - 1).FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("  no active " + path[0]);
@@ -182,6 +187,7 @@ public static class Program
         }
     }
 
+    static void Dump(Transform t, int d) { Console.WriteLine(new string(' ', d*2) + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]"); if (d < 9) for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), d + 1); }//DEBUG
     private static object Convert(string value, Type type)
     {
         return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
@@ -192,5 +198,6 @@ public static class Program
         Console.WriteLine("[" + SceneManager.GetActiveScene().name + "] active texts after " + after + ":");
         foreach (var text in EngineLoop.ActiveTexts())
             Console.WriteLine("  " + text);
+        if (Environment.GetEnvironmentVariable("DUMP") != null) foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>()) if (go.parent == null) Dump(go, 1);//DEBUG
     }
 }

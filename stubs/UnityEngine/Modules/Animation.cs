@@ -18,7 +18,9 @@ namespace UnityEngine
         readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-        string m_state = string.Empty;
+        // No clip plays, so every transition ends at once in the controller's resting state,
+        // "Idle", unless a state was played by name.
+        string m_state = "Idle";
 
         public float speed { get; set; } = 1.0f;
 
@@ -64,7 +66,6 @@ namespace UnityEngine
             m_state = stateName;
         }
 
-        // Every state counts as played to its end.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { m_nameHash = StringToHash(m_state) };
