@@ -34,7 +34,7 @@ namespace Server
     {
         public List<AccountItem> Items = new List<AccountItem>();
         /// <summary>
-        /// The vehicle in each vehicle slot; 0 for an empty slot.
+        /// The vehicle in each vehicle slot; a negative id for an empty slot.
         /// </summary>
         public List<int> VehicleSlots = new List<int>();
         /// <summary>
@@ -50,7 +50,7 @@ namespace Server
         /// </summary>
         public Account()
         {
-            VehicleSlots.Add(0);
+            VehicleSlots.Add(-1);
             AddVehicle(1, true);
         }
 
@@ -94,7 +94,7 @@ namespace Server
 
             if (bToFreeSlot)
             {
-                int slot = VehicleSlots.FindIndex(id => id <= 0);
+                int slot = VehicleSlots.FindIndex(id => id < 0);
                 if (slot >= 0)
                     VehicleSlots[slot] = vehicleId;
             }

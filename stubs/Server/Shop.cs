@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MMO.Common.NetData;
 using MMO.Common.Operations;
 
 namespace Server
@@ -80,6 +81,18 @@ namespace Server
             });
             host.Handle<Cl2Rc_TryToPickupDailyBonus.Request, Cl2Rc_TryToPickupDailyBonus.Response>(EType.Cl2Rc_TryToPickupDailyBonus, PickupDailyBonus);
             host.Handle<Cl2Rc_GetWeekEventData.Request, Cl2Rc_GetWeekEventData.Response>(EType.Cl2Rc_GetWeekEventData, GetWeekEventData);
+            host.Lobby.LoggedIn += OfferSale;
+        }
+
+        /// <summary>
+        /// At each login, a sale of the first vehicle that the account does not own, which the sale
+        /// room shows and buys with the sale's token.
+        /// </summary>
+        private static void OfferSale(Account account)
+        {
+            var vehicle = StaticDb.Instance.vehicle.Values.OrderBy(v => v.id.Value).FirstOrDefault(v => account.Items.All(i => i.VehicleId != v.id.Value));
+            if (vehicle != null)
+                account.Client.Send(new Rc2Cl_StartSale(Guid.NewGuid().ToString("N"), vehicle.id.Value));
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace Server
             {
                 if (TryPaySlot(account, s_vehicleSlotPrices, account.VehicleSlots.Count))
                 {
-                    account.VehicleSlots.Add(0);
+                    account.VehicleSlots.Add(-1);
                     response.m_success = true;
                 }
                 response.m_slots = account.VehicleSlots.ToArray();

@@ -11,15 +11,35 @@ using Login = MMO.Client.Unity.Operations.Login;
 
 namespace Game.Tests
 {
-    public class LoginTests
+    /// <summary>
+    /// The server stand-in that the tests of the "Rc" collection share, as RcClient.Instance
+    /// connects once: each test logs in an account of its own.
+    /// </summary>
+    public static class RcServer
     {
-        static LoginTests()
+        private static Server.Host s_host;
+
+        static RcServer()
         {
             var data = Path.Combine(Path.GetTempPath(), "mmo-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", data);
         }
 
-        private static Login.Handler LogIn(string login, string password)
+        public static Server.Host Connect()
+        {
+            if (s_host == null)
+            {
+                s_host = new Server.Host(0);
+                s_host.Start();
+                GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + s_host.Port; return data; });
+                RcClient.Instance.Settings.ServerAddress = GameSettings.SettingsDataStorage.m_host;
+                Assert.True(RcClient.Instance.Connect());
+                Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
+            }
+            return s_host;
+        }
+
+        public static Login.Handler LogIn(string login, string password)
         {
             Login.Handler answered = null;
             var rc = RcClient.Instance.Rc;
@@ -29,7 +49,7 @@ namespace Game.Tests
             return answered;
         }
 
-        private static void Pump(Func<bool> done)
+        public static void Pump(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
             while (!done())
@@ -39,35 +59,27 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(5);
             }
         }
+    }
 
+    [Collection("Rc")]
+    public class LoginTests
+    {
         [Fact]
         public void TheRightPasswordFillsTheAccountAndAWrongOneIsRefused()
         {
-            var server = new Server.Host(0);
+            var server = RcServer.Connect();
             var account = server.Lobby.AddAccount("tanker", "secret");
-            server.Start();
-            try
-            {
-                GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + server.Port; return data; });
-                RcClient.Instance.Settings.ServerAddress = GameSettings.SettingsDataStorage.m_host;
-                Assert.True(RcClient.Instance.Connect());
-                Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
 
-                Assert.Equal(ELoginType.eNOT_FOUND_ACCOUNT, LogIn("tanker", "wrong").Response.m_eLoginType);
-                Assert.NotEqual(account.Id, RcClient.Instance.Rc.AccountId);
+            Assert.Equal(ELoginType.eNOT_FOUND_ACCOUNT, RcServer.LogIn("tanker", "wrong").Response.m_eLoginType);
+            Assert.NotEqual(account.Id, RcClient.Instance.Rc.AccountId);
 
-                Assert.Equal(ELoginType.eNORMAL, LogIn("tanker", "secret").Response.m_eLoginType);
-                var rc = RcClient.Instance.Rc;
-                Assert.Equal(account.Id, rc.AccountId);
-                Assert.Equal(account.Token, rc.Token);
-                Assert.Equal(account.Name, rc.UserName);
-                Assert.Equal(account.Golds, rc.Golds);
-                Assert.Equal(account.Guid, rc.Guid);
-            }
-            finally
-            {
-                server.Stop();
-            }
+            Assert.Equal(ELoginType.eNORMAL, RcServer.LogIn("tanker", "secret").Response.m_eLoginType);
+            var rc = RcClient.Instance.Rc;
+            Assert.Equal(account.Id, rc.AccountId);
+            Assert.Equal(account.Token, rc.Token);
+            Assert.Equal(account.Name, rc.UserName);
+            Assert.Equal(account.Golds, rc.Golds);
+            Assert.Equal(account.Guid, rc.Guid);
         }
     }
 }

@@ -114,7 +114,7 @@ namespace MMO.Client.Unity.Allevik
 
         public List<item> Items = new List<item>();
         /// <summary>
-        /// The vehicle in each of the account's vehicle slots; 0 or less is an empty slot.
+        /// The vehicle in each of the account's vehicle slots; a negative id is an empty slot.
         /// </summary>
         public List<int> VehicleSlots = new List<int>();
         /// <summary>
@@ -230,7 +230,7 @@ namespace MMO.Client.Unity.Allevik
             if (!bToFreeSlot)
                 return;
 
-            int slot = VehicleSlots.FindIndex(vehicleId => vehicleId <= 0);
+            int slot = VehicleSlots.FindIndex(vehicleId => vehicleId < 0);
             if (slot >= 0)
                 VehicleSlots[slot] = newItem.vehicle_id.Value;
         }

@@ -55,7 +55,7 @@ namespace UI
         }
 
         /// <summary>
-        /// The vehicle in the selected slot; 0 or less when the slot is empty or missing.
+        /// The vehicle in the selected slot; negative when the slot is empty or missing.
         /// </summary>
         public static int CurrentVehicleId
         {

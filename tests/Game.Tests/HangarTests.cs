@@ -1,0 +1,148 @@
+using System;
+using Allevik;
+using MMO.Client.Unity.Allevik;
+using MMO.Common;
+using MMO.Common.Operations;
+using MMO.DbProxy.StaticData.Collections;
+using UI;
+using UI.Arsenal;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Cl2Rc_TryStartUpgrade = MMO.Client.Unity.Operations.Cl2Rc_TryStartUpgrade;
+using Cl2Rc_TryEndUpgrade = MMO.Client.Unity.Operations.Cl2Rc_TryEndUpgrade;
+using Cl2Rc_TryToBuySlot = MMO.Client.Unity.Operations.Cl2Rc_TryToBuySlot;
+using Cl2Rc_TryToChangeSlot = MMO.Client.Unity.Operations.Cl2Rc_TryToChangeSlot;
+using Cl2Rc_TryToRefreshItems = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems;
+using Cl2Rc_GetServerVariables = MMO.Client.Unity.Operations.Cl2Rc_GetServerVariables;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The hangar's jobs as its screens send them, against the server stand-in.
+    /// </summary>
+    [Collection("Rc")]
+    public class HangarTests
+    {
+        private static string VehicleSet
+        {
+            get { return StaticDb.Instance.set_type[1].name.Value; }
+        }
+
+        /// <summary>
+        /// A new account with the given golds, logged in, with its items as the hangar fetches
+        /// them, and its first slot selected.
+        /// </summary>
+        private static Rc LogInNew(int golds)
+        {
+            var account = RcServer.Connect().Lobby.AddAccount(Guid.NewGuid().ToString("N"), "pw");
+            account.Golds = golds;
+            Assert.Equal(ELoginType.eNORMAL, RcServer.LogIn(account.Login, "pw").Response.m_eLoginType);
+            var rc = RcClient.Instance.Rc;
+            Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+            HangarController.SelectedSlot = 0;
+            return rc;
+        }
+
+        private static T Await<T>(Func<Action<IOperationHandler, EOpRet>, T> send) where T : class, IOperationHandler
+        {
+            IOperationHandler answered = null;
+            send((handler, ret) => answered = handler);
+            RcServer.Pump(() => answered != null);
+            return (T)answered;
+        }
+
+        private static void BuySlot(Rc rc)
+        {
+            Await(done => Cl2Rc_TryToBuySlot.SendRequest(rc, VehicleSet, done));
+        }
+
+        private static void BuyVehicle(Rc rc, int vehicleId)
+        {
+            Assert.True(Await(done => rc.TryBuyVehicle(vehicleId, string.Empty, string.Empty, string.Empty, done)).Response.m_bSuccess);
+        }
+
+        [Fact]
+        public void ABoughtSlotIsEmptyAndCostsItsPriceAndIsRefusedWhenShort()
+        {
+            var rc = LogInNew(1000);
+            var prices = Await(done => Cl2Rc_GetServerVariables.SendRequest(rc, new[] { "slot_coins_price", "slot_money_price" }, done)).Response.m_variables;
+
+            BuySlot(rc);
+            Assert.Equal(2, rc.VehicleSlots.Count);
+            Assert.True(rc.VehicleSlots[1] < 0);
+            Assert.Equal(1000 - (int)prices["slot_coins_price"], rc.Golds);
+
+            Assert.True(rc.Money < (int)prices["slot_money_price"]);
+            int money = rc.Money;
+            BuySlot(rc);
+            Assert.Equal(2, rc.VehicleSlots.Count);
+            Assert.Equal(money, rc.Money);
+        }
+
+        [Fact]
+        public void ABoughtVehicleLoadsIntoTheSelectedSlot()
+        {
+            var rc = LogInNew(1000);
+            BuyVehicle(rc, 2);
+            Assert.True(rc.HasVehicle(2));
+            Assert.Equal(1000 - StaticDb.Instance.vehicle[2].gold_price.Value, rc.Golds);
+
+            Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, VehicleSet, 2, HangarController.SelectedSlot + 1, -1, done));
+            Assert.Equal(new[] { 2 }, rc.VehicleSlots);
+            Assert.Equal(2, HangarController.CurrentVehicleId);
+        }
+
+        [Fact]
+        public void SlotsHoldingAWholeCollectionGiveItsBonus()
+        {
+            var rc = LogInNew(2000);
+            BuySlot(rc);
+            StaticData.vehicle_collections collection;
+            Assert.False(CollectionsManager.TryToGetCollection(rc.VehicleSlots, out collection));
+
+            BuyVehicle(rc, 2);
+            Assert.Equal(new[] { 1, 2 }, rc.VehicleSlots);
+            Assert.True(CollectionsManager.TryToGetCollection(rc.VehicleSlots, out collection));
+            Assert.Same(StaticDb.Instance.vehicle_collections[2], collection);
+        }
+
+        [Fact]
+        public void AnUpgradeStartedAndAcceleratedRaisesTheStatForItsPrices()
+        {
+            var rc = LogInNew(1000);
+            int vehicleId = HangarController.CurrentVehicleId;
+            var step = rc.UpgradeManager.GetUpgrade(StaticDb.Instance.vehicle[vehicleId].upgrade_table.Value, 0);
+            int armor = UpgradesController.ApplyUpgradeParams(vehicleId).hardness.Value;
+            int money = rc.Money;
+
+            Await(done => Cl2Rc_TryStartUpgrade.SendRequest(rc, EUpgradeType.eARMOR, vehicleId, false, done));
+            Assert.Equal(1000 - step.price_coins.Value, rc.Golds);
+            Assert.Equal(armor, UpgradesController.ApplyUpgradeParams(vehicleId).hardness.Value);
+
+            Await(done => Cl2Rc_TryEndUpgrade.SendRequest(rc, rc.ActiveUpgrade.UpgradeType, rc.ActiveUpgrade.ItemId, true, done));
+            Assert.Null(rc.ActiveUpgrade);
+            Assert.Equal(money - UpgradeInfoView.CalcAcceleratePrice(step.required_time.Value), rc.Money);
+            Assert.Equal(armor + step.armor.Value, UpgradesController.ApplyUpgradeParams(vehicleId).hardness.Value);
+        }
+
+        [Fact]
+        public void TheFightPressSkipsAnEmptySlotInTheEquipmentCheck()
+        {
+            var rc = LogInNew(1000);
+            BuySlot(rc);
+            try
+            {
+                EngineLoop.Place<GlobalDataStorageManager>();
+                EngineLoop.Place<UIManager>();
+                EngineLoop.Place<SelectCharacterScreen>().OnPressStartBtn();
+                EngineLoop.Tick(0.02f);
+                Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+    }
+}
