@@ -76,6 +76,8 @@ public static class MainHangar
         slot.m_vehicleContent.SetParent(vehicleButton, false);
         slot.m_emptyContent.gameObject.AddComponent<Button>();
         Program.Label(slot.m_emptyContent, "SLOT.EMPTY");
+        slot.m_emptyContent.gameObject.SetActive(false);
+        slot.m_priceText.transform.SetParent(slot.m_buyContent, false);
         slot.m_selectContent.gameObject.AddComponent<Text>().text = "selected";
         slot.m_selectContent.gameObject.SetActive(false);
         slot.m_vehicleInfoView = EngineLoop.Prefab<VehicleInfoShortView>().gameObject;

@@ -68,6 +68,9 @@ public static class Program
             case "MainHangar":
                 MainHangar.Place();
                 break;
+            case "SaleRoom":
+                SaleRoom.Place();
+                break;
         }
     }
 
@@ -187,7 +190,6 @@ public static class Program
         }
     }
 
-    static void Dump(Transform t, int d) { Console.WriteLine(new string(' ', d*2) + t.name + (t.gameObject.activeSelf ? "" : " (off)") + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]"); if (d < 9) for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), d + 1); }//DEBUG
     private static object Convert(string value, Type type)
     {
         return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
@@ -198,6 +200,5 @@ public static class Program
         Console.WriteLine("[" + SceneManager.GetActiveScene().name + "] active texts after " + after + ":");
         foreach (var text in EngineLoop.ActiveTexts())
             Console.WriteLine("  " + text);
-        if (Environment.GetEnvironmentVariable("DUMP") != null) foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>()) if (go.parent == null) Dump(go, 1);//DEBUG
     }
 }

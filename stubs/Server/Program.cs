@@ -177,8 +177,8 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [login:password ...]: the accounts given log in with a password; any new
-    /// device gets an account of its own.
+    /// Server.exe [port] [login:password[:golds:money] ...]: the accounts given log in with a password
+    /// (with those balances); any new device gets an account of its own.
     /// </summary>
     public static class Program
     {
@@ -188,8 +188,13 @@ namespace Server
             var host = new Host(port);
             foreach (var arg in args.Skip(1))
             {
-                var pair = arg.Split(new[] { ':' }, 2);
-                host.Lobby.AddAccount(pair[0], pair[1]);
+                var fields = arg.Split(':');
+                var account = host.Lobby.AddAccount(fields[0], fields[1]);
+                if (fields.Length > 3)
+                {
+                    account.Golds = int.Parse(fields[2]);
+                    account.Money = int.Parse(fields[3]);
+                }
             }
             host.Start();
             Console.WriteLine("Server stand-in listening on 127.0.0.1:" + host.Port);

@@ -85,12 +85,12 @@ namespace Server
         }
 
         /// <summary>
-        /// At each login, a sale of the first vehicle that the account does not own, which the sale
-        /// room shows and buys with the sale's token.
+        /// At each login, a sale of the first vehicle sold for money that the account does not own,
+        /// which the sale room shows at its money price and buys with the sale's token.
         /// </summary>
         private static void OfferSale(Account account)
         {
-            var vehicle = StaticDb.Instance.vehicle.Values.OrderBy(v => v.id.Value).FirstOrDefault(v => account.Items.All(i => i.VehicleId != v.id.Value));
+            var vehicle = StaticDb.Instance.vehicle.Values.OrderBy(v => v.id.Value).FirstOrDefault(v => v.money_price.Value > 0 && account.Items.All(i => i.VehicleId != v.id.Value));
             if (vehicle != null)
                 account.Client.Send(new Rc2Cl_StartSale(Guid.NewGuid().ToString("N"), vehicle.id.Value));
         }
