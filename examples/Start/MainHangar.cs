@@ -44,7 +44,10 @@ public static class MainHangar
     public static void Place()
     {
         var navigation = EngineLoop.Prefab<NavigationController>();
-        navigation.m_panels = new[] { PlaceVehiclesPanel() };
+        navigation.m_panels = new[]
+        {
+            PlaceVehiclesPanel(),
+        };
         var changer = EngineLoop.Prefab<VehicleChanger>();
         changer.gameObject.AddComponent<Animator>();
         var hangar = EngineLoop.Prefab<HangarController>();
