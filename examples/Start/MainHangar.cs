@@ -3,9 +3,12 @@
 using LevelObjects;
 using UI;
 using UI.Arsenal;
+using UI.DailyRewards;
+using UI.Hangar;
 using UI.Hangar.Collections;
 using UI.Hangar.Warehouse;
 using UI.Navigation;
+using UI.Rating;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,6 +50,7 @@ public static class MainHangar
         navigation.m_panels = new[]
         {
             PlaceVehiclesPanel(),
+            PlaceTasksPanel(),
         };
         var changer = EngineLoop.Prefab<VehicleChanger>();
         changer.gameObject.AddComponent<Animator>();
@@ -57,9 +61,9 @@ public static class MainHangar
         EngineLoop.Activate(hangar);
 
         var screen = EngineLoop.Prefab<SelectCharacterScreen>();
-        screen.m_showAds = EngineLoop.Prefab<ShowAdsBtn>();
+        screen.m_showAds = Child<ShowAdsBtn>(screen, "ShowAds");
         screen.m_orbitController = EngineLoop.Prefab<OrbitController>();
-        screen.m_rewardDlg = EngineLoop.Prefab<RewardDlg>();
+        screen.m_rewardDlg = Child<RewardDlg>(screen, "RewardDlg");
         screen.m_migrateWindowPrefab = EngineLoop.Prefab<MigrateWindow>();
         screen.m_warehouseNeedToBuyEquipmentPrefab = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
         screen.m_buyGoldsDlgPref = EngineLoop.Prefab<BuyCoinsDlg>();
@@ -103,6 +107,36 @@ public static class MainHangar
         bonus.m_collectionBonus.gameObject.AddComponent<Button>();
         bonus.m_collectionInfoPrefab = EngineLoop.Prefab<CollectionDoneInfo>();
         EngineLoop.Activate(bonus);
+
+        // Daily gifts, tasks, the week event, level-up, tutorial, ads and sharing.
+        hangar.m_dailyRewardsPrefab = DailyRewardsPrefab();
+        Informer<EverydayBonusInformer>("GIFT.DAILY", "GIFT.READY").onClick.AddListener(hangar.OnOpenDailyRewards);
+        Informer<EverydayTasksInformer>("TASKS", "TASK.NOT_DONE").onClick.AddListener(() => hangar.OpenPanel("tasks"));
+        PlaceWeekEvent(hangar, list);
+        EngineLoop.Place<LevelUpViewController>().m_viewPrefab = EngineLoop.Prefab<LevelUpView>();
+        var tutorial = EngineLoop.Prefab<TutorialPanel>();
+        foreach (var lesson in StaticDb.Instance.tutorials.Values)
+        {
+            var view = Child<TutorialLesson>(tutorial, "Lesson" + lesson.prefabid.Value);
+            view.id = lesson.prefabid.Value;
+            view.transform.SetParent(tutorial.content, false);
+            Program.Label(view.transform, "TUTORIAL.LESSON_" + lesson.prefabid.Value);
+        }
+        EngineLoop.Activate(tutorial);
+        Program.Label(screen.m_showAds.transform, "ADS.SHOW");
+        Program.Label(screen.m_rewardDlg.m_openBtn.transform, "GIFT.OPEN");
+        Program.Label(screen.m_rewardDlg.m_closeDlgBtn.transform, "LABEL.OK");
+        screen.m_rewardDlg.m_closeDlgBtn.onClick.AddListener(screen.OnCloseRewardDlg);
+        screen.m_rewardDlg.gameObject.SetActive(false);
+        var ads = EngineLoop.Prefab<AdsController>();
+        ads.m_stepsContainer.SetParent(ads.m_adsButton, false);
+        Program.Label(ads.m_adsButton, "ADS.CHAIN");
+        ads.m_stepPrefab = EngineLoop.Prefab<AdsViewButton>();
+        EngineLoop.Activate(ads);
+        var share = EngineLoop.Prefab<SharedBtn>();
+        share.gameObject.AddComponent<Button>();
+        Program.Label(share.transform, "SHARE");
+        EngineLoop.Activate(share);
     }
 
     /// <summary>
@@ -172,5 +206,84 @@ public static class MainHangar
         gold.m_bIsMoney = money;
         gold.gameObject.AddComponent<Text>();
         EngineLoop.Activate(gold);
+    }
+
+    /// <summary>
+    /// The daily gifts' dialog: a cell a day (taken, or today's), the day's tooltip, the pickup
+    /// button or the time to wait, and the tooltip of the gift taken.
+    /// </summary>
+    private static DailyRewardsDlg DailyRewardsPrefab()
+    {
+        var dialog = EngineLoop.Prefab<DailyRewardsDlg>();
+        var day = EngineLoop.Prefab<DailyGiftView>();
+        Program.Label(day.m_takenOverlayContainer, "GIFT.TAKEN");
+        day.m_tooltipPrefab = EngineLoop.Prefab<DailyGiftTooltip>().gameObject;
+        dialog.m_dailyGiftViewPrefab = day.gameObject;
+        dialog.m_giftRewardTooltipPrefab = EngineLoop.Prefab<DailyRewardTooltip>();
+        Program.Label(dialog.m_getGiftButton.transform, "GIFT.GET");
+        dialog.m_nextGiftTimer.transform.SetParent(dialog.m_timerContainer, false);
+        return dialog;
+    }
+
+    /// <summary>
+    /// A hangar button with the badge that the informer shows or hides.
+    /// </summary>
+    private static Button Informer<T>(string key, string badgeKey) where T : Component
+    {
+        var button = (Button)EngineLoop.Prefab(typeof(Button));
+        button.name = key;
+        Program.Label(button.transform, key);
+        Program.Label(Child<T>(button, "Badge").transform, badgeKey);
+        return EngineLoop.Activate(button);
+    }
+
+    /// <summary>
+    /// The week event: the dialog of last week's reward, the hangar's rating view, the rating
+    /// dialog that VehicleList opens and the one that HangarController opens.
+    /// </summary>
+    private static void PlaceWeekEvent(HangarController hangar, VehicleList list)
+    {
+        var player = EngineLoop.Prefab<PlayerWeekEventInfo>();
+        player.m_coinsValue.transform.SetParent(player.m_coinsContainer, false);
+        player.m_moneyValue.transform.SetParent(player.m_moneyContainer, false);
+
+        var reward = EngineLoop.Prefab<WeekEventRewardDialog>();
+        reward.m_playerInfoPrefab = player;
+        Program.Label(reward.transform, "WEEK_EVENT.OLD_REWARD");
+        EngineLoop.Place<WeekEventRewardDialogController>().m_rewardDlgPrefab = reward;
+
+        var view = EngineLoop.Prefab<WeekEventView>();
+        Program.Label(view.m_rewardDlg, "WEEK_EVENT.OLD_REWARD");
+        view.m_oldPlace.transform.SetParent(view.m_rewardDlg, false);
+        view.m_oldRewardMoney.transform.SetParent(view.m_rewardDlg, false);
+        view.m_oldRewardGolds.transform.SetParent(view.m_rewardDlg, false);
+        EngineLoop.Activate(view);
+
+        var dialog = EngineLoop.Prefab<WeekEventDlg>();
+        dialog.gameObject.SetActive(false);
+        dialog.transform.SetParent(list.transform, false);
+        Program.Label(dialog.transform, "WEEK_EVENT");
+        list.m_weekEventDlg = EngineLoop.Activate(dialog).transform;
+
+        var rating = EngineLoop.Prefab<WeekEventController>();
+        rating.m_playerInfoPrefab = player;
+        Program.Label(rating.transform, "WEEK_EVENT");
+        hangar.m_weekEventPrefab = rating;
+    }
+
+    /// <summary>
+    /// The day's tasks, "tasks": a row by task with its progress, its reward and its button.
+    /// </summary>
+    private static NavigationController.PanelInfo PlaceTasksPanel()
+    {
+        var panel = EngineLoop.Prefab<TasksController>();
+        var entry = EngineLoop.Prefab<TaskEntryView>();
+        entry.m_getButtonContent.SetParent(entry.m_normalContent, false);
+        Program.Label(entry.m_getButtonContent, "TASK.GET");
+        Program.Label(entry.m_doneContent, "TASK.DONE");
+        entry.m_coinsRewardValue.transform.SetParent(entry.m_coinsRewardContent, false);
+        entry.m_moneyRewardValue.transform.SetParent(entry.m_moneyRewardContent, false);
+        panel.m_taskEntryPrefab = entry;
+        return Panel("tasks", panel, "TASKS");
     }
 }

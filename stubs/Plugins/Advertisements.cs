@@ -1,5 +1,5 @@
 // Plain stand-in, written for this project, for the Unity Ads SDK (UnityEngine.Advertisements), members as the game
-// calls them. No advert is ever loaded: IsReady answers false, and Show shows nothing and reports Failed.
+// calls them. An advert is ready once the SDK is initialized; Show logs it and reports it watched to the end.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -28,19 +28,19 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId)
         {
             isInitialized = true;
-            Debug.Log("[Ads stand-in] initialized (no adverts are loaded)");
+            Debug.Log("[Ads stand-in] initialized");
         }
 
         public static bool IsReady(string placementId)
         {
-            return false;
+            return isInitialized;
         }
 
         public static void Show(string placementId, ShowOptions options)
         {
-            Debug.Log("[Ads stand-in] " + placementId + " not shown");
+            Debug.Log("[Ads stand-in] " + placementId + " shown to the end");
             if (options != null && options.resultCallback != null)
-                options.resultCallback(ShowResult.Failed);
+                options.resultCallback(ShowResult.Finished);
         }
     }
 }

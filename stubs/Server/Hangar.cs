@@ -167,8 +167,8 @@ namespace Server
         }
 
         /// <summary>
-        /// A task whose steps are all made pays its coins, times the account's level, and its money
-        /// once.
+        /// A task whose steps are all made pays once what its row shows: its money where it has any,
+        /// else its coins times the account's level.
         /// </summary>
         private static void FinishTask(Client client, Cl2Rc_TryToFinishTask.Request request, Cl2Rc_TryToFinishTask.Response response)
         {
@@ -184,8 +184,10 @@ namespace Server
                 && !account.DoneTasks.Contains(request.m_taskId))
             {
                 account.DoneTasks.Add(request.m_taskId);
-                account.Golds += task.coins_reward.Value * Math.Max(1, account.Level);
-                account.Money += task.money_reward.Value;
+                if (task.money_reward.Value > 0)
+                    account.Money += task.money_reward.Value;
+                else
+                    account.Golds += task.coins_reward.Value * Math.Max(1, account.Level);
                 response.m_success = true;
             }
 

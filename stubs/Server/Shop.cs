@@ -25,6 +25,16 @@ namespace Server
         /// The rewarded-video tokens handed out and not yet finished, with their kind.
         /// </summary>
         public Dictionary<string, string> AdsTokens = new Dictionary<string, string>();
+        /// <summary>
+        /// The week's xp, and the place and reward of the week that ended last, told once.
+        /// </summary>
+        public int WeekXp;
+        public int OldPosition;
+        public int OldReward;
+        /// <summary>
+        /// The chain adverts watched to the end and not yet paid.
+        /// </summary>
+        public int ChainViews;
     }
 
     public class Shop
@@ -46,6 +56,12 @@ namespace Server
         /// </summary>
         public static readonly int[] WeekRewards = { -500, -300, -200, -100, -50, 14400, 13560, 11245, 10150, 9899 };
         public const int WeekMaxXp = 100000;
+
+        /// <summary>
+        /// The week's length: the seconds of the setting WEEK_SECONDS (WEEK_SECONDS=60 dotnet Server.dll ...), else a week.
+        /// </summary>
+        public static TimeSpan WeekLength = TimeSpan.FromSeconds(int.Parse(Environment.GetEnvironmentVariable("WEEK_SECONDS") ?? "604800"));
+        private DateTime m_weekStart = DateTime.UtcNow;
 
         private readonly Host m_host;
 
@@ -72,16 +88,11 @@ namespace Server
                 response.m_bSuccess = true;
             });
             host.Handle<Cl2Rc_FinishRevardedAds.Request, Cl2Rc_FinishRevardedAds.Response>(EType.Cl2Rc_FinishRevardedAds, FinishRevardedAds);
-            host.Handle<Cl2Rc_TryToGetChainAward.Request, Cl2Rc_TryToGetChainAward.Response>(EType.Cl2Rc_TryToGetChainAward, (client, request, response) =>
-            {
-                // The static data holds no ads chain, so there is no award to give.
-                response.m_bSuccess = false;
-                response.m_golds = client.Account.Golds;
-                response.m_money = client.Account.Money;
-            });
+            host.Handle<Cl2Rc_TryToGetChainAward.Request, Cl2Rc_TryToGetChainAward.Response>(EType.Cl2Rc_TryToGetChainAward, GetChainAward);
             host.Handle<Cl2Rc_TryToPickupDailyBonus.Request, Cl2Rc_TryToPickupDailyBonus.Response>(EType.Cl2Rc_TryToPickupDailyBonus, PickupDailyBonus);
             host.Handle<Cl2Rc_GetWeekEventData.Request, Cl2Rc_GetWeekEventData.Response>(EType.Cl2Rc_GetWeekEventData, GetWeekEventData);
             host.Lobby.LoggedIn += OfferSale;
+            host.Lobby.LoggedIn += RestartGifts;
         }
 
         /// <summary>
@@ -241,6 +252,8 @@ namespace Server
                 account.AdsTokens.Remove(request.m_token);
                 if (type == "u")
                     account.Golds += AdsGiftGolds;
+                if (type == "chain")
+                    account.ChainViews++;
                 response.m_bSuccess = true;
             }
             response.m_golds = account.Golds;
@@ -253,6 +266,7 @@ namespace Server
         private void PickupDailyBonus(Client client, Cl2Rc_TryToPickupDailyBonus.Request request, Cl2Rc_TryToPickupDailyBonus.Response response)
         {
             var account = client.Account;
+            RestartGifts(account);
             if (account.PickedGifts >= DailyCounts.Length)
             {
                 response.m_result = EPickupDailyResult.GET_ALL_GIFTS;
@@ -282,22 +296,81 @@ namespace Server
         /// <summary>
         /// The week's standing by xp among the server's accounts: the top ten (lowest first, as the
         /// client reverses them), the account's place and reward, and the xp of all against the
-        /// event's goal. There is no past week here, so no old reward.
+        /// event's goal, and once the place and reward of the week that ended last.
         /// </summary>
         private void GetWeekEventData(Client client, Cl2Rc_GetWeekEventData.Request request, Cl2Rc_GetWeekEventData.Response response)
         {
             var account = client.Account;
-            var ranked = m_host.Lobby.Accounts.Where(a => a.Xp > 0).OrderByDescending(a => a.Xp).ToList();
+            EndWeek();
+            response.m_oldPosition = account.OldPosition;
+            response.m_oldReward = account.OldReward;
+            account.OldPosition = account.OldReward = 0;
+            var ranked = Ranked();
             var top = ranked.Take(WeekRewards.Length).Reverse().ToList();
 
             int position = ranked.IndexOf(account) + 1;
             response.m_selfPosition = position;
-            response.m_selfXp = account.Xp;
+            response.m_selfXp = account.WeekXp;
             response.m_selfReward = position > 0 && position <= WeekRewards.Length ? WeekRewards[position - 1] : 0;
-            response.m_currXpCount = Math.Min(WeekMaxXp, ranked.Sum(a => a.Xp));
+            response.m_currXpCount = Math.Min(WeekMaxXp, ranked.Sum(a => a.WeekXp));
             response.m_maxXpCount = WeekMaxXp;
-            response.m_topXp = top.Select(a => a.Xp).ToArray();
+            response.m_topXp = top.Select(a => a.WeekXp).ToArray();
             response.m_topNames = top.Select(a => a.Name).ToArray();
+        }
+
+        private List<Account> Ranked()
+        {
+            return m_host.Lobby.Accounts.Where(a => a.WeekXp > 0).OrderByDescending(a => a.WeekXp).ToList();
+        }
+
+        /// <summary>
+        /// Once the week's length has passed: the top ten are paid their places' rewards, which
+        /// they are told of once, and the week's xp starts again.
+        /// </summary>
+        private void EndWeek()
+        {
+            if (DateTime.UtcNow < m_weekStart + WeekLength)
+                return;
+            var ranked = Ranked();
+            for (int i = 0; i < ranked.Count && i < WeekRewards.Length; ++i)
+            {
+                ranked[i].OldPosition = i + 1;
+                ranked[i].OldReward = WeekRewards[i];
+                if (WeekRewards[i] > 0)
+                    ranked[i].Golds += WeekRewards[i];
+                else
+                    ranked[i].Money -= WeekRewards[i];
+            }
+            foreach (var account in m_host.Lobby.Accounts)
+                account.WeekXp = 0;
+            m_weekStart = DateTime.UtcNow;
+        }
+
+        /// <summary>
+        /// After the last day the table starts over, once the next gift is due.
+        /// </summary>
+        private static void RestartGifts(Account account)
+        {
+            if (account.PickedGifts >= DailyCounts.Length && account.SecondsToPickup == 0)
+                account.PickedGifts = 0;
+        }
+
+        /// <summary>
+        /// A step of the ads chain, paid as its row tells for a chain advert watched to the end.
+        /// </summary>
+        private static void GetChainAward(Client client, Cl2Rc_TryToGetChainAward.Request request, Cl2Rc_TryToGetChainAward.Response response)
+        {
+            var account = client.Account;
+            StaticData.ads_chain step;
+            if (account.ChainViews > 0 && StaticDb.Instance.ads_chain.TryGetValue(request.m_chainId, out step))
+            {
+                account.ChainViews--;
+                account.Golds += step.coins_reward.Value;
+                account.Money += step.money_reward.Value;
+                response.m_bSuccess = true;
+            }
+            response.m_golds = account.Golds;
+            response.m_money = account.Money;
         }
     }
 }

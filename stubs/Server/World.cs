@@ -408,6 +408,7 @@ namespace Server
                     avatar.Account.Golds += golds;
                     avatar.Account.Money += money;
                     avatar.Account.Xp += xp;
+                    avatar.Account.EndBattle(xp, ref golds, ref money);
                     avatar.Account.BattleVehicleId = 0;
                 }
                 end.m_arAddGolds[avatar.Id] = golds;

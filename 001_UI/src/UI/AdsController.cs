@@ -4,10 +4,12 @@ using Allevik;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
+using UI.Extensions;
 
 namespace UI
 {
@@ -18,6 +20,8 @@ namespace UI
         public float m_animationTime = 1.33f;
         bool m_moving;
         public Ease m_easeType = Ease.InOutBack;
+        public AdsViewButton m_stepPrefab;
+        public Transform m_stepsContainer;
 
         void Awake()
         {
@@ -30,6 +34,24 @@ namespace UI
         {
             m_adsButton.anchoredPosition = Vector2.zero;
             StartCoroutine(ShowAdsStock());
+            FillSteps();
+        }
+
+        /// <summary>
+        /// A button for each step of the ads chain with its reward: the first open to watch, the
+        /// others shut; a step whose cooldown ends opens again.
+        /// </summary>
+        void FillSteps()
+        {
+            m_stepsContainer.FillContainer(StaticDb.Instance.ads_chain.Values.ToList(), m_stepPrefab, (data, view, i) =>
+            {
+                view.SetView(data);
+                view.OnCooldownFinish = view.Enable;
+                if (i == 0)
+                    view.Enable();
+                else
+                    view.Disable(0);
+            });
         }
 
         IEnumerator ShowAdsStock()

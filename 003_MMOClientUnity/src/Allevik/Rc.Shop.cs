@@ -91,9 +91,10 @@ namespace MMO.Client.Unity.Allevik
 
         public void OnWeekEventData(Cl2Rc_GetWeekEventData.Response response)
         {
-            var topPlayers = new SortedDictionary<int, string>();
+            // Xp and name in the server's order, lowest first; players of equal xp keep a row each.
+            var topPlayers = new KeyValuePair<int, string>[response.m_topXp.Length];
             for (int i = 0; i < response.m_topXp.Length; ++i)
-                topPlayers[response.m_topXp[i]] = response.m_topNames[i];
+                topPlayers[i] = new KeyValuePair<int, string>(response.m_topXp[i], response.m_topNames[i]);
 
             WeekXpEvent = new WeekXpEvent
             {

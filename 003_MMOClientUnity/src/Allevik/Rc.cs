@@ -208,10 +208,11 @@ namespace MMO.Client.Unity.Allevik
         }
 
         /// <summary>
-        /// The battle's rewards for the account's avatar.
+        /// The battle's rewards for the account's avatar; the battles ended are counted ("BattleEnded").
         /// </summary>
         public void OnGameEnd(GameEnd data, string avatarId)
         {
+            UnityEngine.PlayerPrefs.SetInt("BattleEnded", UnityEngine.PlayerPrefs.GetInt("BattleEnded") + 1);
             int value;
             if (data.m_arAddGolds.TryGetValue(avatarId, out value))
                 Golds += value;

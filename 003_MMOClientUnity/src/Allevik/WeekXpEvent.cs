@@ -19,6 +19,6 @@ namespace MMO.Client.Unity.Allevik
 		/// <summary>
 		/// В это дереве лежат данные: ключ - позиция игрока в топе, значенине - его имя
 		/// </summary>
-		public SortedDictionary<int, string> TopPlayers { get; set; }
+		public KeyValuePair<int, string>[] TopPlayers { get; set; }
 	}
 }

@@ -5,6 +5,7 @@ namespace StaticData {
   /// The static data tables, each a row by its id.
   /// </summary>
   public class Data {
+    public Dictionary<long, ads_chain> ads_chain = new Dictionary<long, ads_chain>();
     public Dictionary<long, bullet> bullet = new Dictionary<long, bullet>();
     public Dictionary<long, codex_entry> codex_entry = new Dictionary<long, codex_entry>();
     public Dictionary<long, equipment_entry> equipment_entry = new Dictionary<long, equipment_entry>();

@@ -34,6 +34,8 @@ namespace UI
 
         public NavigationController m_navigationController;
         public VehicleChanger m_vehicleChanger;
+        public DailyRewards.DailyRewardsDlg m_dailyRewardsPrefab;
+        public WeekEventController m_weekEventPrefab;
 
         public static HangarData HangarDataStorage
         {
@@ -69,6 +71,22 @@ namespace UI
         public void OpenPanel(string panelName)
         {
             m_navigationController.OpenPanel(panelName);
+        }
+
+        /// <summary>
+        /// The daily gifts' dialog, which closes its window after a pickup.
+        /// </summary>
+        public void OnOpenDailyRewards()
+        {
+            UIManager.Instance().ShowDialog(m_dailyRewardsPrefab, (dialog, window) => dialog.ModalWindow = window);
+        }
+
+        /// <summary>
+        /// The week event's rating, from the week's data that the hangar fetched.
+        /// </summary>
+        public void OnOpenWeekEvent()
+        {
+            UIManager.Instance().ShowDialog(m_weekEventPrefab, (view, window) => view.Show(window));
         }
 
         /// <summary>

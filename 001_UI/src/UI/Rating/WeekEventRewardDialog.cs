@@ -38,6 +38,7 @@ namespace UI.Rating
 				info.SetData(weekEvent.SelfPosition, Game.Instance.LocalizeString(Allevik.RcClient.Instance.Rc.UserName),
 							  weekEvent.SelfXp, weekEvent.SelfReward));
 
+			m_reward = weekEvent.OldReward;
 			// Cleared on setup, not on close, so the controller will not offer this reward again.
 			RcClient.Instance.Rc.WeekXpEvent.OldReward = 0;
 			RcClient.Instance.Rc.WeekXpEvent.OldPosition = 0;
