@@ -1,6 +1,8 @@
 // The engine's part for scene "MainHangar": its root scripts as the code finds them, the prefabs
 // whose component the code looks up, and the hangar dialogs that the Start scene's UIManager holds.
+using System.Linq;
 using LevelObjects;
+using MMO.Common.Operations;
 using UI;
 using UI.Arsenal;
 using UI.Hangar.Collections;
@@ -39,12 +41,13 @@ public static class MainHangar
     {
         ui.m_lackOfGameCurrency = EngineLoop.Prefab<GameCurrencyInfo>().gameObject;
         ui.m_upgradeNotification = EngineLoop.Prefab<UpgradeNotificationInfo>().gameObject;
+        ui.m_upgradeNotification.GetComponent<UpgradeNotificationInfo>().m_upgradeSprites = Sprites(4);
     }
 
     public static void Place()
     {
         var navigation = EngineLoop.Prefab<NavigationController>();
-        navigation.m_panels = new NavigationController.PanelInfo[0];
+        navigation.m_panels = new[] { PlaceCollectionsPanel(), PlaceUpgradesPanel() };
         var changer = EngineLoop.Prefab<VehicleChanger>();
         changer.gameObject.AddComponent<Animator>();
         var hangar = EngineLoop.Prefab<HangarController>();
@@ -94,5 +97,170 @@ public static class MainHangar
         gold.m_bIsMoney = money;
         gold.gameObject.AddComponent<Text>();
         EngineLoop.Activate(gold);
+    }
+
+    /// <summary>
+    /// The collections panel, by the name the vehicle panel leads back to: its tab and title items,
+    /// and the collection view that a title opens, with a template for each collection of the data
+    /// (its slots named as the data's slots strings), the vehicle entry and the dialogs it shows.
+    /// </summary>
+    public static NavigationController.PanelInfo PlaceCollectionsPanel()
+    {
+        var view = EngineLoop.Prefab<CollectionViewContoller>();
+        view.m_deepPanel = Under<DeepPanel>(view.transform);
+        view.m_slotsCanvasGroup.gameObject.AddComponent<ScrollRect>();
+        view.m_vehiclePrefab = CollectionEntry();
+        view.m_tankInfoPrefab = VehicleInfo();
+        view.m_collectionInfoPrefab = EngineLoop.Prefab<CollectionInfoView>();
+        view.m_collectionInfoPrefab.m_redBonus = BonusInfo(view.m_collectionInfoPrefab.transform);
+        view.m_collectionInfoPrefab.m_blueBonus = BonusInfo(view.m_collectionInfoPrefab.transform);
+        view.m_collectionInfoPrefab.m_greenBonus = BonusInfo(view.m_collectionInfoPrefab.transform);
+        view.m_collectionTemplates = StaticDb.Instance.vehicle_collections.Values.GroupBy(row => row.collection_id.Value).Select(rows =>
+        {
+            var keeper = EngineLoop.Prefab<CollectionKeeper>();
+            keeper.name = rows.Key.ToString();
+            keeper.m_slots = rows.SelectMany(row => row.slots.Value.Split(';')).Distinct().Select(slot => Child(slot, keeper.transform)).ToArray();
+            return keeper;
+        }).ToArray();
+        Inactive(view);
+
+        var panel = EngineLoop.Prefab<CollectionsController>();
+        panel.m_tabPrefab = EngineLoop.Prefab<TabView>().gameObject;
+        var title = EngineLoop.Prefab<CollectionTitleView>();
+        Move(title.m_normalContainer, title.m_collectionIcon, title.m_collectionName, title.m_representationVehicleIcon);
+        title.m_wipContainer.gameObject.SetActive(false);
+        panel.m_collectionPrefab = title.gameObject;
+        panel.m_collectionContainer = panel.m_collectionCanvasGroupContainer.transform;
+        panel.m_collectionViewController = view;
+        Inactive(panel);
+        return new NavigationController.PanelInfo { m_name = "collections", m_panel = panel.gameObject, m_headerKey = "COLLECTIONS" };
+    }
+
+    /// <summary>
+    /// The upgrades panel, opened by NavigationController.OnUpgradeButton: the four elements that
+    /// slide in (named as the code keeps their hidden places), the vehicle's stats, the upgrade
+    /// view, a button for each upgrade type and the running upgrade's dialog.
+    /// </summary>
+    public static NavigationController.PanelInfo PlaceUpgradesPanel()
+    {
+        var panel = EngineLoop.Prefab<UpgradesController>();
+        var elements = new[] { "ChangeTankPanel", "Chracteristics", "Upgrade", "Footer" }.Select(name => Child(name, panel.transform)).ToArray();
+        panel.m_mainScreenElements = panel.gameObject.AddComponent<ToggleContainer>();
+        panel.m_mainScreenElements.m_objects = elements.Select(element => element.gameObject).ToArray();
+
+        panel.m_tankInfoView = Under<TankInfoView>(elements[1]);
+        panel.m_tankInfoView.m_armor = Under<CharacteristicView>(elements[1]);
+        panel.m_tankInfoView.m_damage = Under<CharacteristicView>(elements[1]);
+        panel.m_tankInfoView.m_attackSpeed = Under<CharacteristicView>(elements[1]);
+        panel.m_tankInfoView.m_velocity = Under<CharacteristicView>(elements[1]);
+
+        var info = panel.m_upgradeInfoView = Under<UpgradeInfoView>(elements[2]);
+        Move(info.m_buttonStartUpgrade.transform, info.m_iconPrice, info.m_startPrice);
+        Move(info.m_startContent, info.m_buttonStartUpgrade, info.m_startTime);
+        Move(info.m_buttonAccelerateUpgrade.transform, info.m_acceleratePrice);
+        Move(info.m_progressContent, info.m_buttonAccelerateUpgrade, info.m_progressTime);
+        info.m_upgradeIcons = Sprites(4);
+        info.m_priceIcons = Sprites(2);
+
+        panel.m_upgradeButtons = new[] { EUpgradeType.eARMOR, EUpgradeType.eCANNON, EUpgradeType.eTOWER, EUpgradeType.eENGINE }.Select(type =>
+        {
+            var button = Under<UpgradeButton>(elements[3]);
+            button.m_eType = type;
+            return button;
+        }).ToArray();
+
+        var current = EngineLoop.Prefab<CurrentUpgradeInfoView>();
+        Move(current.m_accelerateButton.transform, current.m_acceleratePrice);
+        panel.m_currentUpgradeModal = current.gameObject;
+        panel.m_upgradeSprites = Sprites(4);
+        Inactive(panel);
+        return new NavigationController.PanelInfo { m_name = "upgrades", m_panel = panel.gameObject, m_headerKey = "UPGRADES" };
+    }
+
+    /// <summary>
+    /// A panel of the scene that stays inactive until it is opened.
+    /// </summary>
+    private static void Inactive(Component panel)
+    {
+        panel.gameObject.SetActive(false);
+        EngineLoop.Activate(panel);
+    }
+
+    private static T Under<T>(Transform parent) where T : Component
+    {
+        var script = EngineLoop.Prefab<T>();
+        script.transform.SetParent(parent, false);
+        return script;
+    }
+
+    private static Transform Child(string name, Transform parent)
+    {
+        var child = new GameObject(name, typeof(RectTransform)).transform;
+        child.SetParent(parent, false);
+        return child;
+    }
+
+    private static void Move(Transform parent, params Component[] children)
+    {
+        foreach (var child in children)
+            child.transform.SetParent(parent, false);
+    }
+
+    /// <summary>
+    /// Blank art.
+    /// </summary>
+    private static Sprite[] Sprites(int count)
+    {
+        return Enumerable.Range(0, count).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
+    }
+
+    /// <summary>
+    /// A vehicle entry: the normal, locked and locked-level parts, the price and the selected mark.
+    /// </summary>
+    private static CollectionEntryView CollectionEntry()
+    {
+        var entry = EngineLoop.Prefab<CollectionEntryView>();
+        Move(entry.m_normalContainer, entry.m_normalNameText, entry.m_normalLevelText, entry.m_classIcon, entry.m_vehicleIcon);
+        Move(entry.m_lockedContainer, entry.m_lockedNameText);
+        Move(entry.m_lockedLevelContainer, entry.m_lockedLevelText);
+        Move(entry.m_priceContent, entry.m_coinsIcon, entry.m_moneyIcon, entry.m_priceText);
+        Move(entry.m_infoButton.transform, entry.m_infoIcon);
+        entry.m_lockedContainer.gameObject.SetActive(false);
+        entry.m_lockedLevelContainer.gameObject.SetActive(false);
+        entry.m_selectedContent.gameObject.AddComponent<Text>().text = "selected";
+        entry.m_selectedContent.gameObject.SetActive(false);
+        return entry;
+    }
+
+    /// <summary>
+    /// The bonus of one colour: a row for each stat, its name and its value.
+    /// </summary>
+    private static CollectionBonusInfoView BonusInfo(Transform parent)
+    {
+        var bonus = Under<CollectionBonusInfoView>(parent);
+        Program.Label(bonus.m_armorContainer, "UPGRADE_NAME_eARMOR");
+        Program.Label(bonus.m_damageContainer, "UPGRADE_NAME_eCANNON");
+        Program.Label(bonus.m_attackSpeedContainer, "UPGRADE_NAME_eTOWER");
+        Program.Label(bonus.m_velocityContainer, "UPGRADE_NAME_eENGINE");
+        Move(bonus.m_armorContainer, bonus.m_armorValue);
+        Move(bonus.m_damageContainer, bonus.m_damageValue);
+        Move(bonus.m_attackSpeedContainer, bonus.m_attackSpeedValue);
+        Move(bonus.m_velocityContainer, bonus.m_velocityValue);
+        return bonus;
+    }
+
+    /// <summary>
+    /// The vehicle dialog: its stats, and the description in a part of its own that hides when empty.
+    /// </summary>
+    private static VehicleInfoView VehicleInfo()
+    {
+        var info = EngineLoop.Prefab<VehicleInfoView>();
+        Move(Child("Description", info.transform), info.m_descriptionText);
+        Move(info.m_priceButton.transform, info.m_coinsIcon, info.m_cubesIcon, info.m_priceText);
+        info.m_armor = Under<CharacteristicView>(info.transform);
+        info.m_damage = Under<CharacteristicView>(info.transform);
+        info.m_attackSpeed = Under<CharacteristicView>(info.transform);
+        info.m_velocity = Under<CharacteristicView>(info.transform);
+        return info;
     }
 }
