@@ -1,6 +1,8 @@
 // The engine's part for scene "MainHangar": its root scripts as the code finds them, the prefabs
 // whose component the code looks up, and the hangar dialogs that the Start scene's UIManager holds.
+using System.Linq;
 using LevelObjects;
+using MMO.Common.Operations;
 using UI;
 using UI.Arsenal;
 using UI.Hangar.Collections;
@@ -39,6 +41,7 @@ public static class MainHangar
     {
         ui.m_lackOfGameCurrency = EngineLoop.Prefab<GameCurrencyInfo>().gameObject;
         ui.m_upgradeNotification = EngineLoop.Prefab<UpgradeNotificationInfo>().gameObject;
+        ui.m_upgradeNotification.GetComponent<UpgradeNotificationInfo>().m_upgradeSprites = Sprites(4);
     }
 
     public static void Place()
@@ -47,6 +50,8 @@ public static class MainHangar
         navigation.m_panels = new[]
         {
             PlaceVehiclesPanel(),
+            PlaceCollectionsPanel(),
+            PlaceUpgradesPanel(),
         };
         var changer = EngineLoop.Prefab<VehicleChanger>();
         changer.gameObject.AddComponent<Animator>();
@@ -74,7 +79,7 @@ public static class MainHangar
         var slots = EngineLoop.Place<VehicleSlotsView>();
         var slot = EngineLoop.Prefab<VehicleSlotView>();
         slot.gameObject.AddComponent<CanvasGroup>();
-        var vehicleButton = Holder(slot, "Vehicle");
+        var vehicleButton = Child("Vehicle", slot.transform);
         vehicleButton.gameObject.AddComponent<Button>();
         slot.m_vehicleContent.SetParent(vehicleButton, false);
         slot.m_emptyContent.gameObject.AddComponent<Button>();
@@ -93,8 +98,8 @@ public static class MainHangar
         for (int i = 0; i < 3; ++i)
         {
             int cup = i + 1;
-            buy.m_pivots[i] = Holder(buy, "Pivot" + cup);
-            var thimble = Child<Thimble>(buy, "Thimble" + cup);
+            buy.m_pivots[i] = Child("Pivot" + cup, buy.transform);
+            var thimble = Under<Thimble>(buy.transform);
             thimble.onClick.AddListener(() => buy.OnSelect(cup));
             buy.m_thimble[i] = thimble.transform;
         }
@@ -115,55 +120,21 @@ public static class MainHangar
         panel.m_vehicleContainer.gameObject.AddComponent<CanvasGroup>();
 
         var tab = (Button)EngineLoop.Prefab(typeof(Button));
-        Child<Text>(tab, "Name");
-        Child<Image>(tab, "Selected");
+        Under<Text>(tab.transform);
+        Under<Image>(tab.transform);
         panel.m_tabPrefab = tab.gameObject;
 
-        var card = EngineLoop.Prefab<VehicleLevelGroupInfoView>();
-        card.m_priceContent.gameObject.AddComponent<Button>();
-        card.m_selectedContent.gameObject.SetActive(false);
-        card.m_lockedContainer.gameObject.SetActive(false);
-        card.m_lockedLevelContainer.gameObject.SetActive(false);
-        panel.m_vehicleInfoPrefab = card.gameObject;
+        panel.m_vehicleInfoPrefab = VehicleCard<VehicleLevelGroupInfoView>().gameObject;
 
-        var info = EngineLoop.Prefab<VehicleInfoView>();
-        info.m_armor = Child<CharacteristicView>(info, "Armor");
-        info.m_damage = Child<CharacteristicView>(info, "Damage");
-        info.m_attackSpeed = Child<CharacteristicView>(info, "AttackSpeed");
-        info.m_velocity = Child<CharacteristicView>(info, "Velocity");
-        Program.Label(info.m_loadButton.transform, "BUTTON.LOAD");
-        info.m_descriptionText.transform.SetParent(Holder(info, "Description"), false);
-        panel.m_tankInfoPrefab = info.gameObject;
+        panel.m_tankInfoPrefab = VehicleInfo().gameObject;
 
         return Panel("vehicles", panel, "VEHICLES");
     }
 
     private static NavigationController.PanelInfo Panel(string name, Component panel, string headerKey)
     {
-        panel.gameObject.SetActive(false);
-        EngineLoop.Activate(panel);
+        Inactive(panel);
         return new NavigationController.PanelInfo { m_name = name, m_panel = panel.gameObject, m_headerKey = headerKey };
-    }
-
-    /// <summary>
-    /// A child of a template, with its fields filled as a prefab's are.
-    /// </summary>
-    private static T Child<T>(Component parent, string name) where T : Component
-    {
-        var child = (T)EngineLoop.Prefab(typeof(T));
-        child.name = name;
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
-    /// <summary>
-    /// A blank child of a template, holding other children.
-    /// </summary>
-    private static Transform Holder(Component parent, string name)
-    {
-        var holder = new GameObject(name).transform;
-        holder.SetParent(parent.transform, false);
-        return holder;
     }
 
     private static void Gold(bool money)
@@ -172,5 +143,170 @@ public static class MainHangar
         gold.m_bIsMoney = money;
         gold.gameObject.AddComponent<Text>();
         EngineLoop.Activate(gold);
+    }
+
+    /// <summary>
+    /// The collections panel, by the name the vehicle panel leads back to: its tab and title items,
+    /// and the collection view that a title opens, with a template for each collection of the data
+    /// (its slots named as the data's slots strings), the vehicle entry and the dialogs it shows.
+    /// </summary>
+    public static NavigationController.PanelInfo PlaceCollectionsPanel()
+    {
+        var view = EngineLoop.Prefab<CollectionViewContoller>();
+        view.m_deepPanel = Under<DeepPanel>(view.transform);
+        view.m_slotsCanvasGroup.gameObject.AddComponent<ScrollRect>();
+        view.m_vehiclePrefab = VehicleCard<CollectionEntryView>();
+        view.m_tankInfoPrefab = VehicleInfo();
+        view.m_collectionInfoPrefab = EngineLoop.Prefab<CollectionInfoView>();
+        view.m_collectionInfoPrefab.m_redBonus = BonusInfo(view.m_collectionInfoPrefab.transform);
+        view.m_collectionInfoPrefab.m_blueBonus = BonusInfo(view.m_collectionInfoPrefab.transform);
+        view.m_collectionInfoPrefab.m_greenBonus = BonusInfo(view.m_collectionInfoPrefab.transform);
+        view.m_collectionTemplates = StaticDb.Instance.vehicle_collections.Values.GroupBy(row => row.collection_id.Value).Select(rows =>
+        {
+            var keeper = EngineLoop.Prefab<CollectionKeeper>();
+            keeper.name = rows.Key.ToString();
+            keeper.m_slots = rows.SelectMany(row => row.slots.Value.Split(';')).Distinct().Select(slot => Child(slot, keeper.transform)).ToArray();
+            return keeper;
+        }).ToArray();
+        Inactive(view);
+
+        var panel = EngineLoop.Prefab<CollectionsController>();
+        panel.m_tabPrefab = EngineLoop.Prefab<TabView>().gameObject;
+        var title = EngineLoop.Prefab<CollectionTitleView>();
+        Move(title.m_normalContainer, title.m_collectionIcon, title.m_collectionName, title.m_representationVehicleIcon);
+        title.m_wipContainer.gameObject.SetActive(false);
+        panel.m_collectionPrefab = title.gameObject;
+        panel.m_collectionContainer = panel.m_collectionCanvasGroupContainer.transform;
+        panel.m_collectionViewController = view;
+        return Panel("collections", panel, "COLLECTIONS");
+    }
+
+    /// <summary>
+    /// The upgrades panel, opened by NavigationController.OnUpgradeButton: the four elements that
+    /// slide in (named as the code keeps their hidden places), the vehicle's stats, the upgrade
+    /// view, a button for each upgrade type and the running upgrade's dialog.
+    /// </summary>
+    public static NavigationController.PanelInfo PlaceUpgradesPanel()
+    {
+        var panel = EngineLoop.Prefab<UpgradesController>();
+        var elements = new[] { "ChangeTankPanel", "Chracteristics", "Upgrade", "Footer" }.Select(name => Child(name, panel.transform)).ToArray();
+        panel.m_mainScreenElements = panel.gameObject.AddComponent<ToggleContainer>();
+        panel.m_mainScreenElements.m_objects = elements.Select(element => element.gameObject).ToArray();
+
+        panel.m_tankInfoView = Under<TankInfoView>(elements[1]);
+        panel.m_tankInfoView.m_armor = Under<CharacteristicView>(elements[1]);
+        panel.m_tankInfoView.m_damage = Under<CharacteristicView>(elements[1]);
+        panel.m_tankInfoView.m_attackSpeed = Under<CharacteristicView>(elements[1]);
+        panel.m_tankInfoView.m_velocity = Under<CharacteristicView>(elements[1]);
+
+        var info = panel.m_upgradeInfoView = Under<UpgradeInfoView>(elements[2]);
+        Move(info.m_buttonStartUpgrade.transform, info.m_iconPrice, info.m_startPrice);
+        Move(info.m_startContent, info.m_buttonStartUpgrade, info.m_startTime);
+        Move(info.m_buttonAccelerateUpgrade.transform, info.m_acceleratePrice);
+        Move(info.m_progressContent, info.m_buttonAccelerateUpgrade, info.m_progressTime);
+        info.m_upgradeIcons = Sprites(4);
+        info.m_priceIcons = Sprites(2);
+
+        panel.m_upgradeButtons = new[] { EUpgradeType.eARMOR, EUpgradeType.eCANNON, EUpgradeType.eTOWER, EUpgradeType.eENGINE }.Select(type =>
+        {
+            var button = Under<UpgradeButton>(elements[3]);
+            button.m_eType = type;
+            return button;
+        }).ToArray();
+
+        var current = EngineLoop.Prefab<CurrentUpgradeInfoView>();
+        Move(current.m_accelerateButton.transform, current.m_acceleratePrice);
+        panel.m_currentUpgradeModal = current.gameObject;
+        panel.m_upgradeSprites = Sprites(4);
+        return Panel("upgrades", panel, "UPGRADES");
+    }
+
+    /// <summary>
+    /// A panel of the scene that stays inactive until it is opened.
+    /// </summary>
+    private static void Inactive(Component panel)
+    {
+        panel.gameObject.SetActive(false);
+        EngineLoop.Activate(panel);
+    }
+
+    private static T Under<T>(Transform parent) where T : Component
+    {
+        var script = EngineLoop.Prefab<T>();
+        script.transform.SetParent(parent, false);
+        return script;
+    }
+
+    private static Transform Child(string name, Transform parent)
+    {
+        var child = new GameObject(name, typeof(RectTransform)).transform;
+        child.SetParent(parent, false);
+        return child;
+    }
+
+    private static void Move(Transform parent, params Component[] children)
+    {
+        foreach (var child in children)
+            child.transform.SetParent(parent, false);
+    }
+
+    /// <summary>
+    /// Blank art.
+    /// </summary>
+    private static Sprite[] Sprites(int count)
+    {
+        return Enumerable.Range(0, count).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
+    }
+
+    /// <summary>
+    /// A vehicle's card: the normal, locked and locked-level parts, the price and the selected mark.
+    /// </summary>
+    private static T VehicleCard<T>() where T : VehicleLevelGroupInfoView
+    {
+        var entry = EngineLoop.Prefab<T>();
+        entry.m_priceContent.gameObject.AddComponent<Button>();
+        Move(entry.m_normalContainer, entry.m_normalNameText, entry.m_normalLevelText, entry.m_classIcon, entry.m_vehicleIcon);
+        Move(entry.m_lockedContainer, entry.m_lockedNameText);
+        Move(entry.m_lockedLevelContainer, entry.m_lockedLevelText);
+        Move(entry.m_priceContent, entry.m_coinsIcon, entry.m_moneyIcon, entry.m_priceText);
+        Move(entry.m_infoButton.transform, entry.m_infoIcon);
+        entry.m_lockedContainer.gameObject.SetActive(false);
+        entry.m_lockedLevelContainer.gameObject.SetActive(false);
+        entry.m_selectedContent.gameObject.AddComponent<Text>().text = "selected";
+        entry.m_selectedContent.gameObject.SetActive(false);
+        return entry;
+    }
+
+    /// <summary>
+    /// The bonus of one colour: a row for each stat, its name and its value.
+    /// </summary>
+    private static CollectionBonusInfoView BonusInfo(Transform parent)
+    {
+        var bonus = Under<CollectionBonusInfoView>(parent);
+        Program.Label(bonus.m_armorContainer, "UPGRADE_NAME_eARMOR");
+        Program.Label(bonus.m_damageContainer, "UPGRADE_NAME_eCANNON");
+        Program.Label(bonus.m_attackSpeedContainer, "UPGRADE_NAME_eTOWER");
+        Program.Label(bonus.m_velocityContainer, "UPGRADE_NAME_eENGINE");
+        Move(bonus.m_armorContainer, bonus.m_armorValue);
+        Move(bonus.m_damageContainer, bonus.m_damageValue);
+        Move(bonus.m_attackSpeedContainer, bonus.m_attackSpeedValue);
+        Move(bonus.m_velocityContainer, bonus.m_velocityValue);
+        return bonus;
+    }
+
+    /// <summary>
+    /// The vehicle dialog: its stats, and the description in a part of its own that hides when empty.
+    /// </summary>
+    private static VehicleInfoView VehicleInfo()
+    {
+        var info = EngineLoop.Prefab<VehicleInfoView>();
+        Move(Child("Description", info.transform), info.m_descriptionText);
+        Program.Label(info.m_loadButton.transform, "BUTTON.LOAD");
+        Move(info.m_priceButton.transform, info.m_coinsIcon, info.m_cubesIcon, info.m_priceText);
+        info.m_armor = Under<CharacteristicView>(info.transform);
+        info.m_damage = Under<CharacteristicView>(info.transform);
+        info.m_attackSpeed = Under<CharacteristicView>(info.transform);
+        info.m_velocity = Under<CharacteristicView>(info.transform);
+        return info;
     }
 }
