@@ -1,5 +1,5 @@
 // Plain stand-in of the lobby server's accounting at a battle's end, written for this project: the
-// week's xp, the rewards of the levels reached and a step of each open task.
+// week's xp, the reward of a new level and a step of each open task.
 using System.Linq;
 using MMO.Common.NetData;
 
@@ -8,14 +8,15 @@ namespace Server
     public partial class Account
     {
         /// <summary>
-        /// After a battle whose xp is already added to Xp: the rewards of each level that it reached
-        /// are paid, and added to the battle's golds and money; each open task of the day counts a
-        /// step, which the client is told of.
+        /// After a battle whose xp is already added to Xp: where the level rose, the new level's
+        /// rewards (as the level-up notice shows them) are paid and added to the battle's golds and
+        /// money; each open task of the day counts a step, which the client is told of.
         /// </summary>
         public void EndBattle(int xp, ref int golds, ref int money)
         {
             WeekXp += xp;
-            foreach (var level in StaticDb.Instance.levelup.Values.Where(l => l.xp.Value > Xp - xp && l.xp.Value <= Xp))
+            StaticData.levelup level;
+            if (Level != MMO.Client.Unity.Allevik.Rc.Xp2Level(Xp - xp) && StaticDb.Instance.levelup.TryGetValue(Level, out level))
             {
                 golds += level.coins_reward.Value;
                 money += level.money_reward.Value;
