@@ -59,7 +59,7 @@ namespace UI
             {
                 var h = (Cl2Rc_TryToFinishTask.Handler) handler;
                 
-                
+
                 UIManager.Instance().HideProcess();
                 if (!h.Response.m_success) return;
 
