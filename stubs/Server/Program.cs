@@ -177,8 +177,9 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [login:password[:golds:money] ...]: the accounts given log in with a password
-    /// (with those balances); any new device gets an account of its own.
+    /// Server.exe [port] [week=SECONDS] [login:password[:golds:money] ...]: the week event's length (a
+    /// week by default); the accounts given log in with a password (with those balances); any new
+    /// device gets an account of its own.
     /// </summary>
     public static class Program
     {
@@ -188,6 +189,11 @@ namespace Server
             var host = new Host(port);
             foreach (var arg in args.Skip(1))
             {
+                if (arg.StartsWith("week="))
+                {
+                    Shop.WeekLength = TimeSpan.FromSeconds(int.Parse(arg.Substring(5)));
+                    continue;
+                }
                 var fields = arg.Split(':');
                 var account = host.Lobby.AddAccount(fields[0], fields[1]);
                 if (fields.Length > 3)

@@ -58,9 +58,9 @@ namespace Server
         public const int WeekMaxXp = 100000;
 
         /// <summary>
-        /// The week's length: the seconds of the setting WEEK_SECONDS (WEEK_SECONDS=60 dotnet Server.dll ...), else a week.
+        /// The week's length: a week, unless the command line gives week=SECONDS.
         /// </summary>
-        public static TimeSpan WeekLength = TimeSpan.FromSeconds(int.Parse(Environment.GetEnvironmentVariable("WEEK_SECONDS") ?? "604800"));
+        public static TimeSpan WeekLength = TimeSpan.FromDays(7);
         private DateTime m_weekStart = DateTime.UtcNow;
 
         private readonly Host m_host;
