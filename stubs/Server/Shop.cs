@@ -174,6 +174,7 @@ namespace Server
             }
             response.m_coins = account.Golds;
             response.m_money = account.Money;
+            response.m_vipSeconds = (int)Math.Max(0, (account.VipExpires - DateTime.UtcNow).TotalSeconds);
         }
 
         /// <summary>

@@ -11,8 +11,8 @@ namespace UI
 {
     /// <summary>
     /// The hangar's shop panel: the goods of one category (GoodShopEntry's "account", "coins",
-    /// "money", "storage"), or under "stocks" the starter packs on offer now. Whoever opens it
-    /// sets s_currentCategory first.
+    /// "money", "storage"), or under "stocks" the starter packs on offer now and the vehicles
+    /// offered at a discount. Whoever opens it sets s_currentCategory first.
     /// </summary>
     public class ShopPanel : MonoBehaviour, ITransition
     {
@@ -96,6 +96,10 @@ namespace UI
             {
                 var pack = StaticDb.Instance.starter_pack[packId];
                 m_goodsContainer.AddToContainer(m_packViewPrefab, view => view.SetView(this, pack, StocksManager.Instance.ActiveStockSecondsLeft));
+            }
+            foreach (var stock in StaticDb.Instance.stocks.Values)
+            {
+                m_goodsContainer.AddToContainer(m_goodViewPrefab, view => view.SetView(this, stock, StocksManager.Instance.ActiveStockSecondsLeft));
             }
         }
 

@@ -22,6 +22,10 @@ namespace MMO.Common.Operations
             public bool m_success;
             public int m_coins;
             public int m_money;
+            /// <summary>
+            /// Seconds of VIP left after the attempt.
+            /// </summary>
+            public int m_vipSeconds;
         }
     }
 }

@@ -141,6 +141,23 @@ namespace MMO.Client.Unity.Allevik
             Equipments[equipmentId] = response.m_count;
             Golds = response.m_golds;
             Money = response.m_money;
+
+            // Recorded for the first vehicle whose slots hold the equipment, at its price (above
+            // zero in coins, below zero in money).
+            int price = StaticDb.Instance.equipment_entry[equipmentId].price.Value;
+            foreach (var vehicle in VehiclesEquipments)
+            {
+                if (!vehicle.Value.ContainsKey(equipmentId))
+                    continue;
+                if (!EquipmentBuyInfo.ContainsKey(vehicle.Key))
+                    EquipmentBuyInfo[vehicle.Key] = new Dictionary<int, EquipmentBuyEntry>();
+                EquipmentBuyEntry entry;
+                if (!EquipmentBuyInfo[vehicle.Key].TryGetValue(equipmentId, out entry))
+                    EquipmentBuyInfo[vehicle.Key][equipmentId] = entry = new EquipmentBuyEntry { m_id = equipmentId };
+                entry.m_price_soft += Math.Max(0, price);
+                entry.m_price_hard += Math.Max(0, -price);
+                break;
+            }
         }
 
         public void OnEquipmentSlots(int itemId, int[] slotTypes, int[] slotCounts)

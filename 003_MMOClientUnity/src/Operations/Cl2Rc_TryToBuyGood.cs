@@ -17,7 +17,7 @@ namespace MMO.Client.Unity.Operations
             }
 
             /// <summary>
-            /// A bought good leaves the balances that the server reports.
+            /// A bought good leaves the balances and the VIP time that the server reports.
             /// </summary>
             public override EOpRet OnStart()
             {
@@ -25,6 +25,7 @@ namespace MMO.Client.Unity.Operations
                 {
                     m_rc.Golds = Response.m_coins;
                     m_rc.Money = Response.m_money;
+                    m_rc.VipExpires = DateTime.UtcNow.AddSeconds(Response.m_vipSeconds);
                 }
                 return EOpRet.SUCCESS;
             }
