@@ -102,6 +102,7 @@ public static class Program
         Label(start.m_startState, "START_SCREEN.TITLE");
         Label(start.m_connectFauledDlg, "START_SCREEN.CONNECT_FAILED");
         Label(start.m_loginFauled, "START_SCREEN.UPDATE_NEEDED");
+        MainHangar.PlaceOptions(ui.m_options);
     }
 
     /// <summary>

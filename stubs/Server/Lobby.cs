@@ -100,7 +100,7 @@ namespace Server
 
             response.m_eLoginType = ELoginType.eNORMAL;
             response.m_accountId = account.Id;
-            response.m_accountType = (int)EAccountType.eNORMAL;
+            response.m_accountType = account.AccountType;
             response.m_token = account.Token;
             response.m_guid = account.Guid;
             response.m_name = account.Name;
@@ -126,7 +126,8 @@ namespace Server
         public Account NewAccount(string deviceId)
         {
             var account = new Account { Id = Accounts.Count + 1, Guid = System.Guid.NewGuid().ToString("N"), DeviceId = deviceId };
-            account.Name = "player" + account.Id;
+            // A name not chosen yet begins with '?', as the client's ChangeNameDlg reads it.
+            account.Name = "?player" + account.Id;
             Accounts.Add(account);
             return account;
         }

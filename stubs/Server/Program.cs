@@ -177,8 +177,8 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [login:password[:golds:money] ...]: the accounts given log in with a password
-    /// (with those balances); any new device gets an account of its own.
+    /// Server.exe [port] [login:password[:golds:money[:accountType]] ...]: the accounts given log in with a
+    /// password (with those balances and type, 777 or 999 a moderator); any new device gets an account of its own.
     /// </summary>
     public static class Program
     {
@@ -195,6 +195,8 @@ namespace Server
                     account.Golds = int.Parse(fields[2]);
                     account.Money = int.Parse(fields[3]);
                 }
+                if (fields.Length > 4)
+                    account.AccountType = int.Parse(fields[4]);
             }
             host.Start();
             Console.WriteLine("Server stand-in listening on 127.0.0.1:" + host.Port);

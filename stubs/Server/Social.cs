@@ -24,6 +24,10 @@ namespace Server
         /// </summary>
         public string PlatformPlayer = "";
         public int MigrateAttempts = 3;
+        /// <summary>
+        /// EAccountType: 777 and 999 are the chat's moderators.
+        /// </summary>
+        public int AccountType = (int)EAccountType.eNORMAL;
     }
 
     /// <summary>
@@ -203,7 +207,7 @@ namespace Server
         {
             var me = Me(client);
             int time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            int accountType = (int)EAccountType.eNORMAL;
+            int accountType = me.AccountType;
 
             if (request.m_type == EChatMessageType.ePRIVATE)
             {

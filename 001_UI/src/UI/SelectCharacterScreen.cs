@@ -147,7 +147,7 @@ namespace UI
         {
             if (Allevik.RcClient.Instance.Rc.Group != null)
             {
-                Lobby.SelectedVehicle = SelectedVehicle;
+                Lobby.SelectedVehicle = HangarController.CurrentVehicleId;
                 foreach (MMO.Client.Unity.Allevik.Group.MemberInfo info in Allevik.RcClient.Instance.Rc.Group.Members)
                 {
                     if (info == null)
@@ -214,16 +214,14 @@ namespace UI
                             return;
                         
                         int iGroupVehicleCount = 0;
-                        bool bAllMemberReady = false;
+                        bool bAllMemberReady = true;
                         foreach (var member in members)
                         {
                             if (member == null)
                                 continue;
 
-                            // bAllMemberReady becomes true as soon as any one non-null member is
-                            // ready, not only when every member is ready.
-                            if (member.ready)// include yourself
-                                bAllMemberReady = true;
+                            if (!member.ready)// include yourself
+                                bAllMemberReady = false;
                             iGroupVehicleCount++;
                         }
 

@@ -211,6 +211,7 @@ namespace UI.Social.Chat
                 case EChatMessageType.ePRIVATE:
                 {
                     m_privateChatButtonsPanel.gameObject.SetActive(true);
+                    m_addToGroupBtn.gameObject.SetActive(true);
                     m_removeFriendBtn.interactable = true;
                 }
                     break;

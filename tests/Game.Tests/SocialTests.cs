@@ -1,0 +1,228 @@
+using System;
+using System.Linq;
+using Allevik;
+using MMO.Client.Unity.Allevik;
+using MMO.Common;
+using MMO.Common.NetData;
+using MMO.Common.Operations;
+using UI;
+using UnityEngine;
+using Xunit;
+using Cl2Rc_AddFriendSuccess = MMO.Client.Unity.Operations.Cl2Rc_AddFriendSuccess;
+using Cl2Rc_AddToGroupSuccess = MMO.Client.Unity.Operations.Cl2Rc_AddToGroupSuccess;
+using Cl2Rc_ChatMessage = MMO.Client.Unity.Operations.Cl2Rc_ChatMessage;
+using Cl2Rc_GroupAction = MMO.Client.Unity.Operations.Cl2Rc_GroupAction;
+using Cl2Rc_TryAddFriend = MMO.Client.Unity.Operations.Cl2Rc_TryAddFriend;
+using Cl2Rc_TryAddToGroup = MMO.Client.Unity.Operations.Cl2Rc_TryAddToGroup;
+using Cl2Rc_TryChangeName = MMO.Client.Unity.Operations.Cl2Rc_TryChangeName;
+using Cl2Rc_TryToRefreshItems = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems;
+using Login = MMO.Client.Unity.Operations.Login;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Two players on the server stand-in: the game's RcClient.Instance and a second RcClient,
+    /// each logged in as a new account.
+    /// </summary>
+    [Collection("Rc")]
+    public class SocialTests
+    {
+        private static RcClient s_other;
+
+        private readonly Server.Account m_me;
+        private readonly Server.Account m_friend;
+        private readonly Rc m_rc;
+        private readonly Rc m_otherRc;
+
+        public SocialTests()
+        {
+            var server = RcServer.Connect();
+            if (s_other == null)
+            {
+                s_other = new RcClient();
+                s_other.Init();
+                // A new Rc makes itself Rc.Instance; the game's own stays the one the screens use.
+                typeof(Rc).GetProperty("Instance").SetValue(null, RcClient.Instance.Rc);
+                Assert.True(s_other.Connect());
+                Pump(() => s_other.ConnectState == ERcConnectState.CONNECT);
+            }
+            m_me = server.Lobby.AddAccount(Guid.NewGuid().ToString("N"), "pw");
+            m_friend = server.Lobby.AddAccount(Guid.NewGuid().ToString("N"), "pw");
+            m_rc = LogIn(RcClient.Instance.Rc, m_me);
+            m_otherRc = LogIn(s_other.Rc, m_friend);
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            RcServer.Pump(() =>
+            {
+                s_other.OnUpdate();
+                return done();
+            });
+        }
+
+        private static Rc LogIn(Rc rc, Server.Account account)
+        {
+            bool answered = false;
+            Login.SendRequest(rc, rc.Guid, account.Login, MMO.Common.Utils.String.Hash("pw"), "device", "info",
+                MMO.Common.Operations.Login.ELoginFrom.Android, (handler, ret) => answered = true);
+            Pump(() => answered);
+            Assert.Equal(account.Id, rc.AccountId);
+            return rc;
+        }
+
+        private void MakeFriends()
+        {
+            Rc2Cl_AddFriendRequest request = null;
+            Action<Rc2Cl_AddFriendRequest> onRequest = data => request = data;
+            m_otherRc.OnAddFriendRequest += onRequest;
+            Cl2Rc_TryAddFriend.SendRequest(m_rc, m_friend.Id, null);
+            Pump(() => request != null);
+            m_otherRc.OnAddFriendRequest -= onRequest;
+            Assert.Equal(m_me.Id, request.m_senderAccId);
+
+            Cl2Rc_AddFriendSuccess.SendRequest(m_otherRc, request.m_senderAccId);
+            Pump(() => m_rc.Friends.Exists(f => f.id == m_friend.Id) && m_otherRc.Friends.Exists(f => f.id == m_me.Id));
+        }
+
+        /// <summary>
+        /// The inviter leads; the invited joins once it accepts.
+        /// </summary>
+        private void MakeGroup()
+        {
+            Rc2Cl_GroupRequest request = null;
+            Action<Rc2Cl_GroupRequest> onRequest = data => request = data;
+            m_otherRc.OnGroupRequest += onRequest;
+            Cl2Rc_TryAddToGroup.SendRequest(m_rc, m_friend.Id, null);
+            Pump(() => request != null);
+            m_otherRc.OnGroupRequest -= onRequest;
+
+            Cl2Rc_AddToGroupSuccess.SendRequest(m_otherRc, request.m_accId);
+            Pump(() => Members(m_rc).Length == 2 && Members(m_otherRc).Length == 2);
+        }
+
+        private static int[] Members(Rc rc)
+        {
+            return rc.Group == null ? new int[0] : rc.Group.Members.Where(m => m != null).Select(m => m.accountId).ToArray();
+        }
+
+        /// <summary>
+        /// The game's client leaves the group, as the other tests expect it in none.
+        /// </summary>
+        private void LeaveGroup()
+        {
+            Cl2Rc_GroupAction.SendRequest(m_rc, EGroupAction.eEXIT);
+            Pump(() => m_rc.Group == null && m_otherRc.Group == null);
+        }
+
+        [Fact]
+        public void AnAcceptedFriendRequestPutsEachInTheOthersListOnline()
+        {
+            MakeFriends();
+            Assert.True(m_rc.Friends.Find(f => f.id == m_friend.Id).online);
+            var me = m_otherRc.Friends.Find(f => f.id == m_me.Id);
+            Assert.True(me.online);
+            Assert.Equal(m_me.Name, me.name);
+        }
+
+        [Fact]
+        public void APrivateMessageReachesTheFriendAndCountsUnreadThereOnly()
+        {
+            MakeFriends();
+            Cl2Rc_ChatMessage.SendRequest(m_rc, m_friend.Id, EChatMessageType.ePRIVATE, "hello");
+            Pump(() => m_otherRc.GetChatMessages(m_me.Id).Any() && m_rc.GetChatMessages(m_friend.Id).Any());
+
+            var message = m_otherRc.GetChatMessages(m_me.Id).Single();
+            Assert.Equal("hello", message.m_strMessage);
+            Assert.Equal(m_me.Id, message.m_iAccId);
+            Assert.Contains(m_me.Id, m_otherRc.NotReadedMessages);
+            Assert.DoesNotContain(m_friend.Id, m_rc.NotReadedMessages);
+        }
+
+        [Fact]
+        public void AnAcceptedGroupInvitationShowsBothMembersWithTheInviterLeading()
+        {
+            MakeGroup();
+            try
+            {
+                Assert.Equal(new[] { m_me.Id, m_friend.Id }, Members(m_rc));
+                Assert.Equal(new[] { m_me.Id, m_friend.Id }, Members(m_otherRc));
+            }
+            finally
+            {
+                LeaveGroup();
+            }
+        }
+
+        [Fact]
+        public void TheFirstNameChangeIsFreeThenItCostsAndATakenNameIsRefused()
+        {
+            m_me.Money = Server.Social.ChangeNamePrice + 5;
+            Assert.StartsWith("?", m_rc.UserName);
+
+            string first = m_me.Id + "a";
+            Assert.Equal(0, Change(first));
+            Assert.Equal(first, m_rc.UserName);
+            Assert.Equal(Server.Social.ChangeNamePrice + 5, m_rc.Money);
+
+            string second = m_me.Id + "b";
+            Assert.Equal(0, Change(second));
+            Assert.Equal(second, m_rc.UserName);
+            Assert.Equal(5, m_rc.Money);
+
+            Assert.Equal(2, Change(m_friend.Name));
+            Assert.Equal(second, m_rc.UserName);
+        }
+
+        private int Change(string name)
+        {
+            Cl2Rc_TryChangeName.Handler answered = null;
+            Cl2Rc_TryChangeName.SendRequest(m_rc, name, (handler, ret) => answered = (Cl2Rc_TryChangeName.Handler)handler);
+            Pump(() => answered != null);
+            return answered.Response.m_iErrorCode;
+        }
+
+        /// <summary>
+        /// The leader's fight press starts the group's lobby only once every member is ready.
+        /// </summary>
+        [Fact]
+        public void TheLeadersStartGoesOutOnlyWhenEveryMemberIsReady()
+        {
+            bool answered = false;
+            Cl2Rc_TryToRefreshItems.SendRequest(m_rc, (handler, ret) => answered = true);
+            Pump(() => answered);
+            HangarController.SelectedSlot = 0;
+            MakeGroup();
+            int starts = 0;
+            Action<Rc2Cl_ChangeGroupState> onState = data => starts += data.m_state == (byte)EGroupStateCommand.eSTART_LOBBY ? 1 : 0;
+            m_otherRc.OnChangeGroupState += onState;
+            try
+            {
+                EngineLoop.Place<GlobalDataStorageManager>();
+                EngineLoop.Place<UIManager>();
+                var screen = EngineLoop.Place<SelectCharacterScreen>();
+                answered = false;
+                Cl2Rc_GroupAction.SendRequest(m_rc, EGroupAction.eREADY, (handler, ret) => answered = true);
+                Pump(() => answered);
+
+                screen.OnPressStartBtn();
+                // Answered after the press's request, so a start it sent has reached the member.
+                answered = false;
+                Cl2Rc_GroupAction.SendRequest(m_rc, EGroupAction.eREADY, (handler, ret) => answered = true);
+                Pump(() => answered);
+                Cl2Rc_GroupAction.SendRequest(m_otherRc, EGroupAction.eREADY);
+                Pump(() => m_rc.Group.Members.All(m => m == null || m.ready) && m_otherRc.Group.Members.All(m => m == null || m.ready));
+                Assert.Equal(0, starts);
+
+                screen.OnPressStartBtn();
+                Pump(() => starts > 0);
+            }
+            finally
+            {
+                m_otherRc.OnChangeGroupState -= onState;
+                EngineLoop.Reset();
+                LeaveGroup();
+            }
+        }
+    }
+}
