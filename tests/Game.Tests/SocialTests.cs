@@ -88,16 +88,16 @@ namespace Game.Tests
         /// <summary>
         /// The inviter leads; the invited joins once it accepts.
         /// </summary>
-        private void MakeGroup()
+        private void MakeGroup(Rc leader, Rc member)
         {
             Rc2Cl_GroupRequest request = null;
             Action<Rc2Cl_GroupRequest> onRequest = data => request = data;
-            m_otherRc.OnGroupRequest += onRequest;
-            Cl2Rc_TryAddToGroup.SendRequest(m_rc, m_friend.Id, null);
+            member.OnGroupRequest += onRequest;
+            Cl2Rc_TryAddToGroup.SendRequest(leader, member.AccountId, null);
             Pump(() => request != null);
-            m_otherRc.OnGroupRequest -= onRequest;
+            member.OnGroupRequest -= onRequest;
 
-            Cl2Rc_AddToGroupSuccess.SendRequest(m_otherRc, request.m_accId);
+            Cl2Rc_AddToGroupSuccess.SendRequest(member, request.m_accId);
             Pump(() => Members(m_rc).Length == 2 && Members(m_otherRc).Length == 2);
         }
 
@@ -142,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void AnAcceptedGroupInvitationShowsBothMembersWithTheInviterLeading()
         {
-            MakeGroup();
+            MakeGroup(m_rc, m_otherRc);
             try
             {
                 Assert.Equal(new[] { m_me.Id, m_friend.Id }, Members(m_rc));
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFirstNameChangeIsFreeThenItCostsAndATakenNameIsRefused()
+        public void TheFirstNameChangeIsFreeThenItCostsAndATakenNameOrShortMoneyIsRefused()
         {
             m_me.Money = Server.Social.ChangeNamePrice + 5;
             Assert.StartsWith("?", m_rc.UserName);
@@ -171,7 +171,9 @@ namespace Game.Tests
             Assert.Equal(5, m_rc.Money);
 
             Assert.Equal(2, Change(m_friend.Name));
+            Assert.Equal(1, Change(m_me.Id + "c"));
             Assert.Equal(second, m_rc.UserName);
+            Assert.Equal(5, m_rc.Money);
         }
 
         private int Change(string name)
@@ -183,16 +185,50 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The leader's fight press starts the group's lobby only once every member is ready.
+        /// The account's items as the hangar fetches them, its first slot selected.
         /// </summary>
-        [Fact]
-        public void TheLeadersStartGoesOutOnlyWhenEveryMemberIsReady()
+        private void RefreshItems()
         {
             bool answered = false;
             Cl2Rc_TryToRefreshItems.SendRequest(m_rc, (handler, ret) => answered = true);
             Pump(() => answered);
             HangarController.SelectedSlot = 0;
-            MakeGroup();
+        }
+
+        /// <summary>
+        /// VehicleList selects vehicle 2 at the least, which a new account does not own; the ready
+        /// press takes the hangar's current vehicle into the battle.
+        /// </summary>
+        [Fact]
+        public void AReadyMemberGoesInTheHangarsVehicleThatItOwns()
+        {
+            RefreshItems();
+            MakeGroup(m_otherRc, m_rc);
+            try
+            {
+                var screen = EngineLoop.Place<SelectCharacterScreen>();
+                screen.SelectedVehicle = 2;
+                screen.OnPressStartReady();
+                Pump(() => m_otherRc.Group.Members.All(m => m == null || m.accountId != m_me.Id || m.ready));
+                Assert.True(m_rc.HasVehicle(Lobby.SelectedVehicle));
+                Assert.Equal(HangarController.CurrentVehicleId, Lobby.SelectedVehicle);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                LeaveGroup();
+            }
+        }
+
+        /// <summary>
+        /// The leader's fight press starts the group's lobby only once every member is ready.
+        /// </summary>
+        [Fact]
+        public void TheLeadersStartGoesOutOnlyWhenEveryMemberIsReady()
+        {
+            RefreshItems();
+            MakeGroup(m_rc, m_otherRc);
+            bool answered;
             int starts = 0;
             Action<Rc2Cl_ChangeGroupState> onState = data => starts += data.m_state == (byte)EGroupStateCommand.eSTART_LOBBY ? 1 : 0;
             m_otherRc.OnChangeGroupState += onState;
