@@ -221,8 +221,8 @@ public static class MainHangar
         chat.m_addToGroupBtn.transform.SetParent(chat.m_privateChatButtonsPanel, false);
         Program.Label(chat.m_addToGroupBtn.transform, "SOCIAL.ADD_TO_GROUP");
         chat.m_removeFriendBtn.transform.SetParent(chat.m_privateChatButtonsPanel, false);
-        chat.m_playerChatName.transform.SetParent(chat.m_privateChatButtonsPanel, false);
         Program.Label(chat.m_removeFriendBtn.transform, "SOCIAL.REMOVE_FRIEND");
+        chat.m_playerChatName.transform.SetParent(chat.m_privateChatButtonsPanel, false);
 
         var friends = Child<FriendList>(social, "Friends");
         friends.m_chatView = chat;
