@@ -177,9 +177,9 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [week=SECONDS] [login:password[:golds:money] ...]: the week event's length (a
-    /// week by default); the accounts given log in with a password (with those balances); any new
-    /// device gets an account of its own.
+    /// Server.exe [port] [week=SECONDS] [login:password[:golds:money[:accountType]] ...]: the week
+    /// event's length (a week by default); the accounts given log in with a password (with those
+    /// balances and type, 777 or 999 a moderator); any new device gets an account of its own.
     /// </summary>
     public static class Program
     {
@@ -201,6 +201,8 @@ namespace Server
                     account.Golds = int.Parse(fields[2]);
                     account.Money = int.Parse(fields[3]);
                 }
+                if (fields.Length > 4)
+                    account.AccountType = int.Parse(fields[4]);
             }
             host.Start();
             Console.WriteLine("Server stand-in listening on 127.0.0.1:" + host.Port);
