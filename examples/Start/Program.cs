@@ -7,7 +7,7 @@
 // A press invokes the method Member of the live script Type (Type#N: the N-th of them) with the
 // argument, as a click would;
 // where Member names a field path ending in a value (e.g. LoginPasswordView.m_login.text:tanker) it
-// is set, as typing would.
+// is set, as typing would. A press "-" only lets the frames of one press run, as a player waits.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -139,6 +139,8 @@ public static class Program
     private static void Press(string press)
     {
         Console.WriteLine("> " + press);
+        if (press == "-")
+            return;
         var colon = press.IndexOf(':');
         var path = (colon < 0 ? press : press.Substring(0, colon)).Split('.');
         var argument = colon < 0 ? null : press.Substring(colon + 1);
