@@ -39,14 +39,6 @@ namespace Game.Tests
             return account;
         }
 
-        private static T Await<T>(Func<Action<IOperationHandler, EOpRet>, T> send) where T : class, IOperationHandler
-        {
-            IOperationHandler answered = null;
-            send((handler, ret) => answered = handler);
-            RcServer.Pump(() => answered != null);
-            return (T)answered;
-        }
-
         /// <summary>
         /// A battle's end that brings the account xp, as the server accounts it and the client
         /// takes its share.
@@ -87,7 +79,7 @@ namespace Game.Tests
         {
             var account = LogInNew();
             var rc = RcClient.Instance.Rc;
-            Await(done => Cl2Rc_GetDailyBonus.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_GetDailyBonus.SendRequest(rc, done));
             int golds = rc.Golds;
             try
             {
@@ -108,14 +100,14 @@ namespace Game.Tests
             Assert.Equal(1, rc.LastPickedGift);
             Assert.Equal(golds + Server.Shop.DailyCounts[0], rc.Golds);
 
-            var again = Await(done => Cl2Rc_TryToPickupDailyBonus.SendRequest(rc, done));
+            var again = RcServer.Await(done => Cl2Rc_TryToPickupDailyBonus.SendRequest(rc, done));
             Assert.Equal(EPickupDailyResult.OLD_GIFT_TABLE, again.Response.m_result);
             Assert.Equal(1, rc.LastPickedGift);
             Assert.True(rc.AvaliablePickupGiftTime > DateTime.UtcNow);
 
             account.PickedGifts = Server.Shop.DailyCounts.Length;
             account.NextGiftPickup = DateTime.UtcNow;
-            Assert.Equal(EPickupDailyResult.SUCCESS, Await(done => Cl2Rc_TryToPickupDailyBonus.SendRequest(rc, done)).Response.m_result);
+            Assert.Equal(EPickupDailyResult.SUCCESS, RcServer.Await(done => Cl2Rc_TryToPickupDailyBonus.SendRequest(rc, done)).Response.m_result);
             Assert.Equal(1, rc.LastPickedGift);
         }
 
@@ -124,7 +116,7 @@ namespace Game.Tests
         {
             var account = LogInNew();
             var rc = RcClient.Instance.Rc;
-            Await(done => Cl2Rc_TryToRefreshTasks.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_TryToRefreshTasks.SendRequest(rc, done));
             EndBattle(account, 0);
             RcServer.Pump(() => rc.Tasks[2] == 1);
 
@@ -166,7 +158,7 @@ namespace Game.Tests
                 other.WeekXp = 1000000;
             account.WeekXp = 1000001;
 
-            Await(done => Cl2Rc_GetWeekEventData.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_GetWeekEventData.SendRequest(rc, done));
             Assert.Equal(1, rc.WeekXpEvent.SelfPosition);
             Assert.Equal(new[] { account.Name, tied[0].Name, tied[1].Name }, rc.WeekXpEvent.TopPlayers.Reverse().Take(3).Select(p => p.Value));
 
@@ -259,7 +251,7 @@ namespace Game.Tests
             var account = LogInNew();
             var rc = RcClient.Instance.Rc;
             Advertisement.Initialize("test");
-            string token = Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "u", done)).Response.m_token;
+            string token = RcServer.Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "u", done)).Response.m_token;
             try
             {
                 var button = EngineLoop.Place<ShowAdsBtn>();
@@ -273,14 +265,14 @@ namespace Game.Tests
             {
                 EngineLoop.Reset();
             }
-            Assert.False(Await(done => Cl2Rc_FinishRevardedAds.SendRequest(rc, token, true, done)).Response.m_bSuccess);
+            Assert.False(RcServer.Await(done => Cl2Rc_FinishRevardedAds.SendRequest(rc, token, true, done)).Response.m_bSuccess);
 
             var step = StaticDb.Instance.ads_chain[2];
-            Assert.False(Await(done => Cl2Rc_TryToGetChainAward.SendRequest(rc, 2, done)).Response.m_bSuccess);
-            token = Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "chain", done)).Response.m_token;
-            Assert.True(Await(done => Cl2Rc_FinishRevardedAds.SendRequest(rc, token, true, done)).Response.m_bSuccess);
+            Assert.False(RcServer.Await(done => Cl2Rc_TryToGetChainAward.SendRequest(rc, 2, done)).Response.m_bSuccess);
+            token = RcServer.Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "chain", done)).Response.m_token;
+            Assert.True(RcServer.Await(done => Cl2Rc_FinishRevardedAds.SendRequest(rc, token, true, done)).Response.m_bSuccess);
             int golds = account.Golds;
-            Assert.True(Await(done => Cl2Rc_TryToGetChainAward.SendRequest(rc, 2, done)).Response.m_bSuccess);
+            Assert.True(RcServer.Await(done => Cl2Rc_TryToGetChainAward.SendRequest(rc, 2, done)).Response.m_bSuccess);
             Assert.Equal(golds + step.coins_reward.Value, rc.Golds);
         }
     }

@@ -39,34 +39,26 @@ namespace Game.Tests
             account.Golds = golds;
             Assert.Equal(ELoginType.eNORMAL, RcServer.LogIn(account.Login, "pw").Response.m_eLoginType);
             var rc = RcClient.Instance.Rc;
-            Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
             HangarController.SelectedSlot = 0;
             return rc;
         }
 
-        private static T Await<T>(Func<Action<IOperationHandler, EOpRet>, T> send) where T : class, IOperationHandler
-        {
-            IOperationHandler answered = null;
-            send((handler, ret) => answered = handler);
-            RcServer.Pump(() => answered != null);
-            return (T)answered;
-        }
-
         private static void BuySlot(Rc rc)
         {
-            Await(done => Cl2Rc_TryToBuySlot.SendRequest(rc, VehicleSet, done));
+            RcServer.Await(done => Cl2Rc_TryToBuySlot.SendRequest(rc, VehicleSet, done));
         }
 
         private static void BuyVehicle(Rc rc, int vehicleId)
         {
-            Assert.True(Await(done => rc.TryBuyVehicle(vehicleId, string.Empty, string.Empty, string.Empty, done)).Response.m_bSuccess);
+            Assert.True(RcServer.Await(done => rc.TryBuyVehicle(vehicleId, string.Empty, string.Empty, string.Empty, done)).Response.m_bSuccess);
         }
 
         [Fact]
         public void ABoughtSlotIsEmptyAndCostsItsPriceAndIsRefusedWhenShort()
         {
             var rc = LogInNew(1000);
-            var prices = Await(done => Cl2Rc_GetServerVariables.SendRequest(rc, new[] { "slot_coins_price", "slot_money_price" }, done)).Response.m_variables;
+            var prices = RcServer.Await(done => Cl2Rc_GetServerVariables.SendRequest(rc, new[] { "slot_coins_price", "slot_money_price" }, done)).Response.m_variables;
 
             BuySlot(rc);
             Assert.Equal(2, rc.VehicleSlots.Count);
@@ -88,7 +80,7 @@ namespace Game.Tests
             Assert.True(rc.HasVehicle(2));
             Assert.Equal(1000 - StaticDb.Instance.vehicle[2].gold_price.Value, rc.Golds);
 
-            Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, VehicleSet, 2, HangarController.SelectedSlot + 1, -1, done));
+            RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, VehicleSet, 2, HangarController.SelectedSlot + 1, -1, done));
             Assert.Equal(new[] { 2 }, rc.VehicleSlots);
             Assert.Equal(2, HangarController.CurrentVehicleId);
         }
@@ -116,11 +108,11 @@ namespace Game.Tests
             int armor = UpgradesController.ApplyUpgradeParams(vehicleId).hardness.Value;
             int money = rc.Money;
 
-            Await(done => Cl2Rc_TryStartUpgrade.SendRequest(rc, EUpgradeType.eARMOR, vehicleId, false, done));
+            RcServer.Await(done => Cl2Rc_TryStartUpgrade.SendRequest(rc, EUpgradeType.eARMOR, vehicleId, false, done));
             Assert.Equal(1000 - step.price_coins.Value, rc.Golds);
             Assert.Equal(armor, UpgradesController.ApplyUpgradeParams(vehicleId).hardness.Value);
 
-            Await(done => Cl2Rc_TryEndUpgrade.SendRequest(rc, rc.ActiveUpgrade.UpgradeType, rc.ActiveUpgrade.ItemId, true, done));
+            RcServer.Await(done => Cl2Rc_TryEndUpgrade.SendRequest(rc, rc.ActiveUpgrade.UpgradeType, rc.ActiveUpgrade.ItemId, true, done));
             Assert.Null(rc.ActiveUpgrade);
             Assert.Equal(money - UpgradeInfoView.CalcAcceleratePrice(step.required_time.Value), rc.Money);
             Assert.Equal(armor + step.armor.Value, UpgradesController.ApplyUpgradeParams(vehicleId).hardness.Value);

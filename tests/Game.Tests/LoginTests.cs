@@ -49,6 +49,17 @@ namespace Game.Tests
             return answered;
         }
 
+        /// <summary>
+        /// Sends an operation, as a screen does, and waits for its answer.
+        /// </summary>
+        public static T Await<T>(Func<Action<IOperationHandler, EOpRet>, T> send) where T : class, IOperationHandler
+        {
+            IOperationHandler answered = null;
+            send((handler, ret) => answered = handler);
+            Pump(() => answered != null);
+            return (T)answered;
+        }
+
         public static void Pump(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();

@@ -29,16 +29,8 @@ namespace Game.Tests
             account.Money = money;
             RcServer.LogIn(account.Login, "pw");
             var rc = RcClient.Instance.Rc;
-            Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
             return rc;
-        }
-
-        private static T Await<T>(Func<Action<IOperationHandler, EOpRet>, T> send) where T : class, IOperationHandler
-        {
-            IOperationHandler answered = null;
-            send((handler, ret) => answered = handler);
-            RcServer.Pump(() => answered != null);
-            return (T)answered;
         }
 
         private static StaticData.goods Good(string type)
@@ -51,13 +43,13 @@ namespace Game.Tests
         {
             var rc = LogInNew(0, 100);
             var coins = Good("coins");
-            Assert.True(Await(done => rc.TryBuyGold(coins.count.Value, done)).Response.m_bSuccess);
+            Assert.True(RcServer.Await(done => rc.TryBuyGold(coins.count.Value, done)).Response.m_bSuccess);
             Assert.Equal(coins.count.Value, rc.Golds);
             Assert.Equal(100 - coins.money_price.Value, rc.Money);
 
             var vip = Good("account");
             Assert.True(rc.VipExpires < DateTime.UtcNow);
-            Await(done => Cl2Rc_TryToBuyGood.SendRequest(rc, vip.id.Value, done));
+            RcServer.Await(done => Cl2Rc_TryToBuyGood.SendRequest(rc, vip.id.Value, done));
             Assert.Equal(100 - coins.money_price.Value - vip.money_price.Value, rc.Money);
             Assert.InRange(rc.VipExpires, DateTime.UtcNow.AddDays(vip.count.Value).AddMinutes(-1), DateTime.UtcNow.AddDays(vip.count.Value));
         }
@@ -71,7 +63,7 @@ namespace Game.Tests
 
             Assert.Equal(PurchaseProcessingResult.Pending, UnityPurchasing.TestApprove(box.in_app_id.Value, "order", "token"));
             // Answers come in order: once a later request is answered, so is the purchase.
-            Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
             Assert.Equal(100, rc.Money);
             Assert.True(UnityPurchasing.TestIsPending(box.in_app_id.Value));
         }
@@ -83,14 +75,14 @@ namespace Game.Tests
             var item = rc.Items[0];
             int loaded = item.eq_slot1_type.Value;
             var entry = StaticDb.Instance.equipment_entry[loaded];
-            Await(done => Cl2Rc_TryBuyEquipment.SendRequest(rc, loaded, done));
+            RcServer.Await(done => Cl2Rc_TryBuyEquipment.SendRequest(rc, loaded, done));
             Assert.Equal(1000 - entry.price.Value, rc.Golds);
             Assert.Equal(entry.pack_size.Value, rc.EquipmentCount(loaded));
             Assert.Equal(entry.price.Value, rc.EquipmentBuyInfo[item.vehicle_id.Value][loaded].m_price_soft);
 
             var other = StaticDb.Instance.equipment_entry.Values.First(e => e.id.Value != loaded && e.type.Value == entry.type.Value);
-            Await(done => Cl2Rc_TryBuyEquipment.SendRequest(rc, other.id.Value, done));
-            Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, StaticDb.Instance.set_type[2].name.Value, other.id.Value, 1, item.id.Value, done));
+            RcServer.Await(done => Cl2Rc_TryBuyEquipment.SendRequest(rc, other.id.Value, done));
+            RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, StaticDb.Instance.set_type[2].name.Value, other.id.Value, 1, item.id.Value, done));
             Assert.Equal(other.id.Value, rc.VehicleEquipmentSlots[item.id.Value][0]);
             Assert.Equal(other.id.Value, item.eq_slot1_type.Value);
             Assert.Equal(other.pack_size.Value, item.eq_slot1_count.Value);
