@@ -29,6 +29,10 @@ namespace ExitGames.Client.Photon
         private readonly object m_lock = new object();
         // Callbacks that do not come from a received message (status changes, connect errors).
         private readonly Queue<Action> m_pending = new Queue<Action>();
+        // Requests made while Service dispatches; they go out at the end of that Service, as
+        // Photon sends its outgoing commands.
+        private readonly List<WireMessage> m_outgoing = new List<WireMessage>();
+        private bool m_bInService;
 
         private State m_state = State.Disconnected;
         // Raised by every Connect and Disconnect, so a connect attempt that finishes late is dropped.
@@ -114,10 +118,12 @@ namespace ExitGames.Client.Photon
         }
 
         /// <summary>
-        /// Hands everything that has arrived to the listener, then sends a ping when one is due.
+        /// Hands everything that has arrived to the listener, then sends the requests made meanwhile
+        /// and a ping when one is due.
         /// </summary>
         public void Service()
         {
+            m_bInService = true;
             while (true)
             {
                 Action pending = null;
@@ -147,11 +153,18 @@ namespace ExitGames.Client.Photon
                 else
                     break;
             }
+            m_bInService = false;
 
             WireConnection connection = null;
             int now = LocalTime;
             lock (m_lock)
             {
+                if (m_state == State.Connected)
+                {
+                    foreach (var request in m_outgoing)
+                        m_connection.Send(request);
+                }
+                m_outgoing.Clear();
                 if (m_state == State.Connected && now - m_iLastPingTime >= PingIntervalMs)
                 {
                     connection = m_connection;
@@ -169,13 +182,19 @@ namespace ExitGames.Client.Photon
         public bool OpCustom(byte customOpCode, Dictionary<byte, object> customOpParameters, bool sendReliable)
         {
             WireConnection connection;
+            var message = new WireMessage { Kind = WireMessageKind.OperationRequest, Code = customOpCode, Parameters = customOpParameters };
             lock (m_lock)
             {
                 connection = m_state == State.Connected ? m_connection : null;
+                if (connection != null && m_bInService)
+                {
+                    m_outgoing.Add(message);
+                    return true;
+                }
             }
             if (connection == null)
                 return false;
-            return connection.Send(new WireMessage { Kind = WireMessageKind.OperationRequest, Code = customOpCode, Parameters = customOpParameters });
+            return connection.Send(message);
         }
 
         private void ConnectInBackground(string host, int port, string applicationName, int attempt)

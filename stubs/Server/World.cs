@@ -1,7 +1,8 @@
 // Plain stand-in of the game server's world, written for this project: the avatars of the clients
 // that entered it, their moves and looks passed on to the others. A battle asked for in the lobby
-// (GameRequest) adds one AI-flagged tank of the other team; shots hit the nearest enemy in the line
-// of fire, dead tanks respawn, and the match ends (GameEnd) when a team reaches the kills to win or
+// (GameRequest) adds one AI-flagged tank of the other team; moving tanks go on at their velocity,
+// shots hit the nearest enemy in the line of fire, dead tanks respawn when their count ends (a
+// player earlier for money), and the match ends (GameEnd) when a team reaches the kills to win or
 // the time runs out.
 using System;
 using System.Collections.Generic;
@@ -34,6 +35,11 @@ namespace Server
         public long LastAttackMs = long.MinValue / 2;
         public long DiedMs;
         public float SpawnX, SpawnZ;
+        // Players only: the velocity of the last Move, kept up until the next, and the money paid
+        // for early respawns this battle.
+        public float VelX, VelZ;
+        public bool Moving;
+        public int SpentMoney;
         // AI only: whether it drives, and where to.
         public bool Running = true;
         public float TargetX;
@@ -48,6 +54,10 @@ namespace Server
         public const int KillsToWin = 5;
         public const long MatchMs = 5 * 60 * 1000;
         public const long RespawnAiMs = 5000;
+        /// <summary>
+        /// The early respawn's price; the client's RespTimeDlg lets it be pressed from this money on.
+        /// </summary>
+        public const int RespawnPrice = 2;
         public const float Range = 30.0f;
         public const float HitRadius = 1.5f;
 
@@ -58,6 +68,11 @@ namespace Server
         private readonly Dictionary<int, int> m_teamKills = new Dictionary<int, int>();
         private long m_matchStartMs = -1;
         private long m_lastAiMoveMs;
+
+        /// <summary>
+        /// A dead player's wait for the respawn: the count that the client's RespTimeDlg shows.
+        /// </summary>
+        public long RespawnPlayerMs = 10000;
 
         public World(Host host)
         {
@@ -70,7 +85,7 @@ namespace Server
             host.Handle<GameRequest.Request, GameRequest.Response>(EType.GameRequest, GameRequest);
             host.Handle<TryAttack.Request, TryAttack.Response>(EType.TryAttack, TryAttack);
             host.Handle<CreateExplosion.Request, CreateExplosion.Response>(EType.CreateExplosion, CreateExplosion);
-            host.Handle<Cl2Sv_TryToRespawn.Request, Cl2Sv_TryToRespawn.Response>(EType.Cl2Sv_TryToRespawn, (client, request, response) => Respawn(client.Avatar));
+            host.Handle<Cl2Sv_TryToRespawn.Request, Cl2Sv_TryToRespawn.Response>(EType.Cl2Sv_TryToRespawn, (client, request, response) => EarlyRespawn(client.Avatar));
             host.Handle<Cl2Sv_TryToChangeVehicle.Request, Cl2Sv_TryToChangeVehicle.Response>(EType.Cl2Sv_TryToChangeVehicle, ChangeVehicle);
             host.Handle<Cl2Sv_ChangeAiState.Request, Cl2Sv_ChangeAiState.Response>(EType.Cl2Sv_ChangeAiState, ChangeAiState);
         }
@@ -96,8 +111,11 @@ namespace Server
             bool bBattle = account != null && account.Token == request.m_strToken && account.BattleVehicleId > 0;
             var avatar = new Avatar { Id = "avatar" + (++m_nextId), Client = client, Account = account, X = 5 * m_avatars.Count };
             avatar.SpawnX = avatar.X;
-            avatar.Properties[(byte)ItemFields.Name] = "player" + request.m_iAccountId;
-            avatar.Properties[(byte)ItemFields.Team] = m_avatars.Count(a => !a.IsAi) % 2 + 1;
+            avatar.Properties[(byte)ItemFields.Name] = account != null ? account.Name : "player" + request.m_iAccountId;
+            avatar.Properties[(byte)ItemFields.Xp] = account != null ? account.Xp : 0;
+            // A group's members land on one team.
+            var mate = account != null && account.Group != null ? m_avatars.Find(a => a.Account != null && a.Account.Group == account.Group) : null;
+            avatar.Properties[(byte)ItemFields.Team] = mate != null ? mate.Team : m_avatars.Count(a => !a.IsAi) % 2 + 1;
             avatar.Properties[(byte)ItemFields.Ai] = false;
             SetVehicle(avatar, bBattle ? account.BattleVehicleId : 1);
             avatar.Properties[(byte)ItemFields.Weapon] = 1;
@@ -134,7 +152,7 @@ namespace Server
         {
             if (m_matchStartMs < 0)
             {
-                m_matchStartMs = Now;
+                m_matchStartMs = m_lastAiMoveMs = Now;
                 m_teamKills.Clear();
             }
             if (m_avatars.Exists(a => a.IsAi))
@@ -182,8 +200,8 @@ namespace Server
         }
 
         /// <summary>
-        /// Drives the AI tank, brings it back after a while when dead, and ends the match when the
-        /// time is up.
+        /// Drives the AI tank and the moving players, brings the dead back when their count ends, and
+        /// ends the match when the time is up.
         /// </summary>
         public void Update()
         {
@@ -202,12 +220,22 @@ namespace Server
                 return;
             m_lastAiMoveMs = now;
 
-            foreach (var ai in m_avatars.FindAll(a => a.IsAi))
+            foreach (var ai in m_avatars.ToArray())
             {
                 if (ai.State == EItemStates.Death)
                 {
-                    if (now - ai.DiedMs >= RespawnAiMs)
+                    if (now - ai.DiedMs >= (ai.IsAi ? RespawnAiMs : RespawnPlayerMs))
                         Respawn(ai);
+                    continue;
+                }
+                if (!ai.IsAi)
+                {
+                    if (ai.Moving && ai.State == EItemStates.Idle)
+                    {
+                        ai.X += ai.VelX * dt;
+                        ai.Z += ai.VelZ * dt;
+                        SendMoved(ai, ai.VelX, ai.VelZ, true);
+                    }
                     continue;
                 }
                 if (!ai.Running)
@@ -219,12 +247,20 @@ namespace Server
                 float speed = (int)ai.Properties[(byte)ItemFields.Velocity];
                 float step = Math.Sign(ai.TargetX - ai.X) * Math.Min(speed * dt, Math.Abs(ai.TargetX - ai.X));
                 ai.X += step;
-                SendToOthers(ai, new ItemMoved
-                {
-                    m_itemType = (byte)EItemType.Avatar, m_itemId = ai.Id, m_fTargetPosX = ai.X, m_fTargetPosY = ai.Y, m_fTargetPosZ = ai.Z,
-                    m_fSvVelX = Math.Sign(step) * speed, m_fSvVelY = 0, m_bMove = true
-                });
+                SendMoved(ai, Math.Sign(step) * speed, 0, true);
             }
+        }
+
+        /// <summary>
+        /// The avatar's place and velocity (z in the event's y, as the client reads it) to the others.
+        /// </summary>
+        private void SendMoved(Avatar avatar, float velX, float velZ, bool bMove)
+        {
+            SendToOthers(avatar, new ItemMoved
+            {
+                m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_fTargetPosX = avatar.X, m_fTargetPosY = avatar.Y, m_fTargetPosZ = avatar.Z,
+                m_fSvVelX = velX, m_fSvVelY = velZ, m_bMove = bMove
+            });
         }
 
         /// <summary>
@@ -299,7 +335,7 @@ namespace Server
         {
             int hp = Math.Max(0, (int)target.Properties[(byte)ItemFields.Hp] - damage);
             SetProperty(target, ItemFields.Hp, hp);
-            SendToAll(new Sv2Cl_DamagedTargets(new[] { target.Id }, -damage));
+            SendToAll(new Sv2Cl_DamagedTargets(new[] { target.Id }, damage));
             if (hp > 0)
                 return;
 
@@ -336,8 +372,24 @@ namespace Server
             }
             avatar.X = avatar.SpawnX;
             avatar.Z = avatar.SpawnZ;
+            avatar.Moving = false;
             SendToAll(new ItemTeleport { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_fTargetX = avatar.X, m_fTargetY = avatar.Y, m_fTargetZ = avatar.Z, m_fRotation = avatar.Rotation });
             ChangeState(avatar, EItemStates.Idle);
+        }
+
+        /// <summary>
+        /// A dead player's respawn before the count ends, for RespawnPrice of the account's money;
+        /// refused when the money is short.
+        /// </summary>
+        private void EarlyRespawn(Avatar avatar)
+        {
+            if (avatar == null || avatar.State != EItemStates.Death || avatar.Account == null || avatar.Account.Money < RespawnPrice)
+                return;
+
+            avatar.Account.Money -= RespawnPrice;
+            avatar.SpentMoney += RespawnPrice;
+            avatar.Client.Send(new Sv2Cl_SpentMoney(avatar.SpentMoney, RespawnPrice));
+            Respawn(avatar);
         }
 
         private void ChangeVehicle(Client client, Cl2Sv_TryToChangeVehicle.Request request, Cl2Sv_TryToChangeVehicle.Response response)
@@ -451,11 +503,11 @@ namespace Server
             avatar.X = request.m_fTargetPosX;
             avatar.Y = request.m_fTargetPosY;
             avatar.Z = request.m_fTargetPosZ;
-            SendToOthers(avatar, new ItemMoved
-            {
-                m_itemType = request.m_itemType, m_itemId = avatar.Id, m_fTargetPosX = avatar.X, m_fTargetPosY = avatar.Y, m_fTargetPosZ = avatar.Z,
-                m_fSvVelX = request.m_fControllAxisX, m_fSvVelY = request.m_fControllAxisY, m_bMove = request.m_bMove
-            });
+            // The client sends its velocity as the control axes, z in y; the tank goes on at it.
+            avatar.Moving = request.m_bMove;
+            avatar.VelX = request.m_bMove ? request.m_fControllAxisX : 0;
+            avatar.VelZ = request.m_bMove ? request.m_fControllAxisY : 0;
+            SendMoved(avatar, request.m_fControllAxisX, request.m_fControllAxisY, request.m_bMove);
         }
 
         private void LookToPoint(Client client, LookToPoint.Request request, LookToPoint.Response response)
@@ -466,7 +518,7 @@ namespace Server
                 SendToOthers(avatar, new ItemLookToPoint { m_itemType = request.m_itemType, m_itemId = avatar.Id, m_fTargetX = request.m_fTargetPosX, m_fTargetY = request.m_fTargetPosY, m_fTargetZ = request.m_fTargetPosZ });
         }
 
-        private Avatar Find(string id)
+        public Avatar Find(string id)
         {
             return m_avatars.Find(avatar => avatar.Id == id);
         }

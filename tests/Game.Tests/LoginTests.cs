@@ -11,6 +11,7 @@ using Login = MMO.Client.Unity.Operations.Login;
 
 namespace Game.Tests
 {
+    [Collection("Rc")]
     public class LoginTests
     {
         static LoginTests()

@@ -41,7 +41,7 @@ namespace Npc
                 if (collider.tag == "Player" &&
                     parent.gameObject != Owner.gameObject)
                 {
-                    m_stateMachine.ChangeState(NpcStates.Attack);
+                    m_stateMachine.ChangeState(NpcStates.Looking);
                     break;
                 }
             }

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Allevik;
+using Core;
+using ExitGames.Client.Photon;
+using MMO.Client.Unity;
+using MMO.Client.Unity.Allevik;
+using MMO.Client.Unity.Items;
+using MMO.Client.Unity.World.Objects;
+using MMO.Client.Unity.World.Rules;
+using MMO.Common;
+using UnityEngine;
+using Xunit;
+using Login = MMO.Client.Unity.Operations.Login;
+
+namespace Game.Tests
+{
+    [Collection("Rc")]
+    public class BattleTests : IDisposable
+    {
+        private class Listener : IGameListener
+        {
+            public MyItem Player;
+            public readonly List<Item> Added = new List<Item>();
+            public readonly List<EItemStates> PlayerStates = new List<EItemStates>();
+
+            public bool IsDebugLogEnabled { get { return false; } }
+            public void LogDebug(NetGame game, string message) { }
+            public void LogError(NetGame game, string message) { }
+            public void OnConnect(NetGame game) { }
+            public void OnSpawnLocalPlayer(NetGame game, Item item, string strPrefabName, Vector3 pos)
+            {
+                Player = (MyItem)item;
+                Player.StateChanged += (state, old) => PlayerStates.Add(state);
+                // As the Player view does; the client calls it on every damage.
+                Player.OnGetDamage += (target, damage) => { };
+            }
+            public void OnDisconnect(NetGame game, StatusCode returnCode) { }
+            public void OnItemAdded(NetGame game, Item item) { Added.Add(item); }
+            public void OnItemRemoved(NetGame game, Item item) { }
+            public void OnSceneObjectAdded(SceneObjectWrapper so) { }
+            public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { }
+            public void OnGameEnd(int iWinnerTeam, List<PlayerInfo> arPlayersInfo) { }
+        }
+
+        private readonly Server.Host m_server = new Server.Host(0);
+        private readonly Listener m_listener = new Listener();
+        private Server.Account m_account;
+        private NetGame m_game;
+        private string m_level;
+
+        static BattleTests()
+        {
+            var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mmo-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", data);
+        }
+
+        public BattleTests()
+        {
+            m_account = m_server.Lobby.AddAccount("gunner", "secret");
+            m_account.Xp = 250;
+            m_server.Start();
+        }
+
+        public void Dispose()
+        {
+            // The next test starts from a lobby connection not yet made.
+            RcClient.Instance.Disconnect();
+            RcClient.Instance.Init();
+            m_server.Stop();
+        }
+
+        private void Pump(Func<bool> done, int timeoutMs = 10000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < timeoutMs, "timed out");
+                RcClient.Instance.OnUpdate();
+                if (m_game != null)
+                    m_game.OnUpdate();
+                EngineLoop.Tick(0.005f);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        /// <summary>
+        /// Logs in, asks for a battle as the Lobby does, and enters the world of the game server
+        /// named in the answer, with the bot's properties in.
+        /// </summary>
+        private ForeignItem EnterBattle()
+        {
+            GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + m_server.Port; return data; });
+            RcClient.Instance.Init();
+            var rc = RcClient.Instance.Rc;
+            Assert.True(RcClient.Instance.Connect());
+            Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
+            bool bLoggedIn = false;
+            Login.SendRequest(rc, rc.Guid, "gunner", MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
+                (handler, ret) => bLoggedIn = true);
+            Pump(() => bLoggedIn);
+
+            string host = null;
+            rc.OnRequestJoinGame += (h, level) => { host = h; m_level = level; };
+            MMO.Client.Unity.Operations.GameRequest.SendRequest(rc, 2);
+            Pump(() => host != null);
+
+            m_game = new NetGame(m_listener, new GameSettings { ServerAddress = host, ApplicationName = "MMO" });
+            Assert.True(m_game.Init(new Peer(m_game, ConnectionProtocol.Udp, false)));
+            Pump(() => m_game.State == MMO.Client.Unity.GameStates.GameState.Connected);
+            m_game.EnterToWorld();
+            Pump(() => m_listener.Player != null && m_listener.Player.Team != 0 && m_listener.Added.Any(item => item.IsAi));
+            var bot = (ForeignItem)m_listener.Added.First(item => item.IsAi);
+
+            // Stopped, as a bot's state machine stops it to aim.
+            MMO.Client.Unity.Operations.Cl2Sv_ChangeAiState.SendRequest(m_game, bot.Id, MMO.Common.Operations.EChangeAiStateType.Run, 0, "", null);
+            Pump(() => !m_server.World.Find(bot.Id).Running);
+            Pump(() => bot.Position.x == m_server.World.Find(bot.Id).X);
+            return bot;
+        }
+
+        private static int Hp(Item item)
+        {
+            return (int)item.Property[(byte)ItemFields.Hp];
+        }
+
+        [Fact]
+        public void MatchmakingEntersTheWorldWithTheAccountsTankAndABotOfTheOtherTeam()
+        {
+            var bot = EnterBattle();
+
+            Assert.Equal(Server.World.Name, m_level);
+            var player = m_listener.Player;
+            Assert.Equal(m_account.Name, player.Name);
+            Assert.Equal(250, player.Xp);
+            Assert.Equal(2, (int)player.Property[(byte)ItemFields.VehicleId]);
+            Assert.Equal(3 - player.Team, bot.Team);
+        }
+
+        [Fact]
+        public void AShotLowersTheTargetsHpAsDamageAndAKillCounts()
+        {
+            var bot = EnterBattle();
+            var player = m_listener.Player;
+            int damage = 0;
+            bot.OnGetDamage += (item, value) => damage = value;
+            int hp = Hp(bot);
+
+            var from = player.Position;
+            Assert.True(player.TryAttack(from, bot.Position - from));
+            Pump(() => Hp(bot) < hp && damage != 0);
+            Assert.Equal(hp - 10, Hp(bot));
+            Assert.Equal(10, damage);
+
+            // The last hp: the next shot kills.
+            m_server.World.Find(bot.Id).Properties[(byte)ItemFields.Hp] = 5;
+            var botStates = new List<EItemStates>();
+            bot.StateChanged += (state, old) => botStates.Add(state);
+            Pump(() => { player.TryAttack(from, bot.Position - from); return botStates.Contains(EItemStates.Death); });
+            Pump(() => (int)player.Property[(byte)ItemFields.Kills] == 1);
+            Assert.Equal(1, (int)bot.Property[(byte)ItemFields.Deaths]);
+        }
+
+        [Fact]
+        public void ADeadPlayerComesBackWhenTheCountEndsAndEarlierForMoney()
+        {
+            var bot = EnterBattle();
+            var player = m_listener.Player;
+            m_server.World.RespawnPlayerMs = 500;
+            Action killByBot = () =>
+            {
+                m_listener.PlayerStates.Clear();
+                m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp] = 5;
+                // Fired again until the server's cooldown lets a shot through.
+                Pump(() => { bot.TryAttack(bot.Position, player.Position - bot.Position); return m_listener.PlayerStates.Contains(EItemStates.Death); });
+            };
+
+            killByBot();
+            Pump(() => m_listener.PlayerStates.Last() == EItemStates.Idle);
+            Assert.Equal((int)player.Property[(byte)ItemFields.HpMax], Hp(player));
+
+            // Early: before the count ends, for the price, which the client hears of.
+            m_server.World.RespawnPlayerMs = 60000;
+            m_account.Money = 3;
+            RcClient.Instance.Rc.Money = 3;
+            killByBot();
+            MMO.Client.Unity.Operations.Cl2Sv_TryToRespawn.SendRequest(m_game, null);
+            Pump(() => m_listener.PlayerStates.Last() == EItemStates.Idle);
+            Assert.Equal(1, m_account.Money);
+            Pump(() => RcClient.Instance.Rc.Money == 1);
+
+            // Short of money, it stays dead.
+            killByBot();
+            bool bAnswered = false;
+            MMO.Client.Unity.Operations.Cl2Sv_TryToRespawn.SendRequest(m_game, (handler, ret) => bAnswered = true);
+            Pump(() => bAnswered);
+            Assert.Equal(EItemStates.Death, m_listener.PlayerStates.Last());
+            Assert.Equal(1, m_account.Money);
+        }
+    }
+}
