@@ -38,6 +38,7 @@ public static class Program
                 wait = float.Parse(pair[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        Battle.PlaceFactory();
         SceneManager.sceneLoaded += (scene, mode) => PlaceScene(scene.name);
         SceneManager.LoadScene("Start");
         Run(wait);
@@ -65,6 +66,12 @@ public static class Program
                 break;
             case "MainHangar":
                 MainHangar.Place();
+                break;
+            case "Lobby":
+                Lobby.Place();
+                break;
+            default:
+                Battle.Place(name);
                 break;
         }
     }

@@ -1,0 +1,102 @@
+// The engine's part for the battle level (named by the server): the camera, the rules with their
+// canvas, the world scene and the listener that enters the world; and the Factory's battle prefabs
+// (the player's and the other tanks with their labels and damage indicators, the shield effect).
+using LevelObjects;
+using MMO.Client.Unity.World;
+using MMO.Client.Unity.World.Rules;
+using Rules;
+using UI;
+using UI.Battle;
+using UnityEngine;
+using Utils;
+
+public static class Battle
+{
+    /// <summary>
+    /// Adds the battle prefabs to the "ObjectsFactory" resource (made here when none is), before
+    /// the Factory first loads it; with no tank models, slot 0 serves every vehicle.
+    /// </summary>
+    public static void PlaceFactory()
+    {
+        var factory = Resources.Load("ObjectsFactory") as Factory;
+        if (factory == null)
+        {
+            factory = ScriptableObject.CreateInstance<Factory>();
+            EngineLoop.AddResource("ObjectsFactory", factory);
+        }
+        if (factory.m_tanks == null || factory.m_tanks.Length == 0)
+            factory.m_tanks = new[] { EngineLoop.Prefab<TankView>() };
+        // The body that the Player takes its collider's size from.
+        foreach (var tank in factory.m_tanks)
+        {
+            if (tank != null && tank.GetComponent<BoxCollider>() == null)
+                tank.gameObject.AddComponent<BoxCollider>();
+        }
+        factory.m_respShieldEffect = Effect("shield");
+
+        var player = Tank<Player>();
+        player.m_uiViewPrefab = Label();
+        player.m_explosionEffect = Effect("explosion");
+        player.m_vehiclekickEffect = Effect("vehicle kick");
+        var foreign = Tank<ForeignPlayer>();
+        foreign.m_uiViewPrefab = player.m_uiViewPrefab;
+        foreign.m_explosionEffect = player.m_explosionEffect;
+        foreign.m_vehiclekickEffect = player.m_vehiclekickEffect;
+        factory.m_arObjects = new[]
+        {
+            new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
+            new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = foreign.transform }
+        };
+    }
+
+    /// <summary>
+    /// A tank's root: its body for the physics (tagged "Player", as the bots look for it), sound;
+    /// the collider comes with the tank's view.
+    /// </summary>
+    private static T Tank<T>() where T : Component
+    {
+        var tank = EngineLoop.Prefab<T>();
+        tank.gameObject.AddComponent<Rigidbody>();
+        tank.gameObject.AddComponent<AudioSource>();
+        tank.gameObject.tag = "Player";
+        return tank;
+    }
+
+    /// <summary>
+    /// The name and hp label with its damage indicators.
+    /// </summary>
+    private static ObjectLable Label()
+    {
+        var label = EngineLoop.Prefab<ObjectLable>();
+        var spawner = label.gameObject.AddComponent<DamageIndicatorSpawner>();
+        EngineLoop.Fill(spawner);
+        spawner.m_indicatorPrefab = EngineLoop.Prefab<DamageIndicatorView>();
+        spawner.m_indicatorPrefab.gameObject.AddComponent<Animator>();
+        spawner.m_indicatorPrefab.gameObject.AddComponent<ObjectInPool>();
+        return label;
+    }
+
+    private static Transform Effect(string name)
+    {
+        var effect = EngineLoop.Prefab<ObjectInPool>();
+        effect.name = name;
+        return effect.transform;
+    }
+
+    public static void Place(string name)
+    {
+        var camera = EngineLoop.Place<Camera>();
+        camera.gameObject.tag = "MainCamera";
+        camera.gameObject.AddComponent<GameCamera>();
+
+        var rules = EngineLoop.Place<GameRules>();
+        // The map of the world that the server gives (100 by 100, in cells of 10) and its minimap.
+        rules.m_map = EngineLoop.Place<Map>();
+        rules.m_map.width = rules.m_map.height = 10;
+        rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
+        rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
+        var scene = EngineLoop.Place<Scene>();
+        scene.m_rules = scene.gameObject.AddComponent<SceneRules>();
+        EngineLoop.Place<EnterToWorldListener>();
+    }
+}
