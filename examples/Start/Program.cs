@@ -146,6 +146,16 @@ public static class Program
 
         var type = typeof(UIManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == path[0]);
         var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+        // A static method needs no live script: Joystick.SetValue:move,0,1,0,0 holds a finger on
+        // the "move" stick, as the stick would set it.
+        var call = type == null || target != null || path.Length != 2 ? null : type.GetMethod(path[1], BindingFlags.Public | BindingFlags.Static);
+        if (call != null)
+        {
+            var parameters = call.GetParameters();
+            var values = (argument ?? "").Split(new[] { ',' }, Math.Max(1, parameters.Length));
+            call.Invoke(null, parameters.Select((p, i) => Convert(values[i], p.ParameterType)).ToArray());
+            return;
+        }
         if (target == null)
         {
             Console.WriteLine("  no active " + path[0]);
@@ -182,6 +192,11 @@ public static class Program
 
     private static object Convert(string value, Type type)
     {
+        if (type == typeof(Vector4))
+        {
+            var v = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new Vector4(v[0], v[1], v[2], v[3]);
+        }
         return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 
