@@ -83,6 +83,42 @@ public static class Battle
         return effect.transform;
     }
 
+    /// <summary>
+    /// The battle's interface on the rules' canvas: the respawn count, the empty-ammo dialogs and
+    /// the team list.
+    /// </summary>
+    private static void PlaceUi(Transform canvas)
+    {
+        var ui = Dialog<BattleUi>(canvas);
+        var resp = ui.m_respTimeCounter = Dialog<RespTimeDlg>(ui.transform);
+        resp.m_normalContainer.gameObject.AddComponent<CanvasGroup>();
+        resp.m_preparingContainer.gameObject.AddComponent<CanvasGroup>();
+        resp.m_slotPrefab = EngineLoop.Prefab<VehicleRespawnSlot>().gameObject;
+        ui.emptyAmmoDialog = Dialog<EmptyAmmoDlg>(ui.transform);
+        ui.emptyAmmoDialog.gameObject.AddComponent<CanvasGroup>();
+        ui.emptyAmmoFinalDialog = Dialog<EmptyAmmoFinalDlg>(ui.transform);
+        ui.m_battleMenu = Dialog<BattleMenuDlg>(ui.transform);
+        ui.m_teamListDlg = Dialog<TeamListDlg>(ui.transform);
+        ui.m_teamListDlg.m_elementPref = EngineLoop.Prefab<InGameTeamListElement>();
+        ui.m_finalDlgPref = EngineLoop.Prefab<GameFinalDlg>();
+        ui.m_finalDlgPref.m_teamListElementPref = EngineLoop.Prefab<TeamListElement>();
+        ui.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// A script on an inactive child, its fields filled as the scene holds them; it wakes when
+    /// shown.
+    /// </summary>
+    private static T Dialog<T>(Transform parent) where T : Component
+    {
+        var dialog = new GameObject(typeof(T).Name);
+        dialog.SetActive(false);
+        dialog.transform.SetParent(parent, false);
+        var script = dialog.AddComponent<T>();
+        EngineLoop.Fill(script);
+        return script;
+    }
+
     public static void Place(string name)
     {
         var camera = EngineLoop.Place<Camera>();
@@ -95,6 +131,7 @@ public static class Battle
         rules.m_map.width = rules.m_map.height = 10;
         rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
         rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
+        PlaceUi(rules.m_canvas.transform);
         var scene = EngineLoop.Place<Scene>();
         scene.m_rules = scene.gameObject.AddComponent<SceneRules>();
         EngineLoop.Place<EnterToWorldListener>();
