@@ -87,10 +87,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Logs in, asks for a battle as the Lobby does, and enters the world of the game server
-        /// named in the answer, with the bot's properties in.
+        /// Logs in and asks for a battle as the Lobby does; gives the game server's address.
         /// </summary>
-        private ForeignItem EnterBattle()
+        private string Join()
         {
             GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + m_server.Port; return data; });
             RcClient.Instance.Init();
@@ -106,7 +105,15 @@ namespace Game.Tests
             rc.OnRequestJoinGame += (h, level) => { host = h; m_level = level; };
             MMO.Client.Unity.Operations.GameRequest.SendRequest(rc, 2);
             Pump(() => host != null);
+            return host;
+        }
 
+        /// <summary>
+        /// Enters the world of the battle asked for, with the bot's properties in.
+        /// </summary>
+        private ForeignItem EnterBattle()
+        {
+            string host = Join();
             m_game = new NetGame(m_listener, new GameSettings { ServerAddress = host, ApplicationName = "MMO" });
             Assert.True(m_game.Init(new Peer(m_game, ConnectionProtocol.Udp, false)));
             Pump(() => m_game.State == MMO.Client.Unity.GameStates.GameState.Connected);
@@ -137,6 +144,32 @@ namespace Game.Tests
             Assert.Equal(250, player.Xp);
             Assert.Equal(2, (int)player.Property[(byte)ItemFields.VehicleId]);
             Assert.Equal(3 - player.Team, bot.Team);
+        }
+
+        [Fact]
+        public void ABotWithThePlayerInViewFiresAtIt()
+        {
+            Battle.PlaceFactory();
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> place = (scene, mode) => Battle.Place(scene.name);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += place;
+            try
+            {
+                // As the Lobby does on the server's answer, and then on the connection.
+                Core.Game.Instance.Init(new GameSettings { ServerAddress = Join(), ApplicationName = "MMO" });
+                Pump(() => Core.Game.Instance.NetGame.State == MMO.Client.Unity.GameStates.GameState.Connected);
+                UnityEngine.SceneManagement.SceneManager.LoadScene(m_level);
+
+                Pump(() => Core.Game.Instance.NetGame.Avatar != null && Core.Game.Instance.NetGame.Avatar.Team != 0);
+                var player = Core.Game.Instance.NetGame.Avatar;
+                Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax], 20000);
+                Assert.Contains(m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp], new object[] { Hp(player) });
+            }
+            finally
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= place;
+                Core.Game.Instance.EndGame();
+                EngineLoop.Reset();
+            }
         }
 
         [Fact]
