@@ -2,7 +2,8 @@
 // that entered it, their moves and looks passed on to the others. A battle asked for in the lobby
 // (GameRequest) adds one AI-flagged tank of the other team; moving tanks go on at their velocity,
 // shots hit the nearest enemy in the line of fire, dead tanks respawn when their count ends (a
-// player earlier for money), and the match ends (GameEnd) when a team reaches the kills to win or
+// player earlier for money), a tank whose ammo equipment is spent is kicked (VehicleKick) and comes
+// back as the dead do, and the match ends (GameEnd) when a team reaches the kills to win or
 // the time runs out.
 using System;
 using System.Collections.Generic;
@@ -118,6 +119,7 @@ namespace Server
             avatar.Properties[(byte)ItemFields.Team] = mate != null ? mate.Team : m_avatars.Count(a => !a.IsAi) % 2 + 1;
             avatar.Properties[(byte)ItemFields.Ai] = false;
             SetVehicle(avatar, bBattle ? account.BattleVehicleId : 1);
+            SetEquipment(avatar);
             avatar.Properties[(byte)ItemFields.Weapon] = 1;
             avatar.Properties[(byte)ItemFields.AttackCooldown] = 1000;
             avatar.Properties[(byte)ItemFields.Kills] = 0;
@@ -182,6 +184,50 @@ namespace Server
             avatar.Properties[(byte)ItemFields.Velocity] = (int)vehicle.speed.Value;
         }
 
+        /// <summary>
+        /// The equipment that the account's item of the avatar's vehicle carries: entry id to count.
+        /// </summary>
+        private static void SetEquipment(Avatar avatar)
+        {
+            var equipment = new Dictionary<int, int>();
+            var item = avatar.Account != null ? avatar.Account.Items.Find(i => i.VehicleId == (int)avatar.Properties[(byte)ItemFields.VehicleId]) : null;
+            for (int i = 0; item != null && i < item.SlotTypes.Length; ++i)
+            {
+                if (item.SlotTypes[i] > 0)
+                    equipment[item.SlotTypes[i]] = equipment.ContainsKey(item.SlotTypes[i]) ? equipment[item.SlotTypes[i]] + item.SlotCounts[i] : item.SlotCounts[i];
+            }
+            avatar.Properties[(byte)ItemFields.Equipment] = equipment;
+        }
+
+        /// <summary>
+        /// A shot of an equipment's weapon spends its bullets from the avatar and the account's item;
+        /// false when the equipment carried for the weapon has too few. A tank left without ammo is
+        /// kicked.
+        /// </summary>
+        private bool SpendAmmo(Avatar avatar, StaticData.weapon weapon)
+        {
+            object value;
+            var equipment = avatar.Properties.TryGetValue((byte)ItemFields.Equipment, out value) ? new Dictionary<int, int>((Dictionary<int, int>)value) : null;
+            var entries = equipment == null ? new List<int>() : equipment.Keys.Where(id => StaticDb.Instance.equipment_entry[id].weapon_id.Value == weapon.id.Value).ToList();
+            if (entries.Count == 0)
+                return true;
+            int entry = entries.Find(id => equipment[id] >= weapon.bullets_per_attack.Value);
+            if (entry == 0)
+                return false;
+
+            equipment[entry] -= weapon.bullets_per_attack.Value;
+            var item = avatar.Account.Items.Find(i => i.VehicleId == (int)avatar.Properties[(byte)ItemFields.VehicleId]);
+            int slot = Array.IndexOf(item.SlotTypes, entry);
+            item.SlotCounts[slot] = Math.Max(0, item.SlotCounts[slot] - weapon.bullets_per_attack.Value);
+            SetProperty(avatar, ItemFields.Equipment, equipment);
+            if (equipment.All(pair => pair.Value <= 0 || StaticDb.Instance.equipment_entry[pair.Key].type.Value != "ammo"))
+            {
+                ChangeState(avatar, EItemStates.VehicleKick);
+                avatar.DiedMs = Now;
+            }
+            return true;
+        }
+
         public void Leave(Client client)
         {
             var avatar = client.Avatar;
@@ -222,7 +268,7 @@ namespace Server
 
             foreach (var ai in m_avatars.ToArray())
             {
-                if (ai.State == EItemStates.Death)
+                if (ai.State == EItemStates.Death || ai.State == EItemStates.VehicleKick)
                 {
                     if (now - ai.DiedMs >= (ai.IsAi ? RespawnAiMs : RespawnPlayerMs))
                         Respawn(ai);
@@ -274,7 +320,7 @@ namespace Server
             if (attacker == null || (request.m_isAi && !attacker.IsAi) || attacker.State != EItemStates.Idle
                 || !StaticDb.Instance.weapon.TryGetValue(request.m_iWeaponId, out weapon))
                 return;
-            if (Now - attacker.LastAttackMs < (long)(weapon.cooldown.Value * 1000))
+            if (Now - attacker.LastAttackMs < (long)(weapon.cooldown.Value * 1000) || !SpendAmmo(attacker, weapon))
                 return;
 
             attacker.LastAttackMs = Now;
@@ -352,16 +398,18 @@ namespace Server
         }
 
         /// <summary>
-        /// A dead tank comes back at full health where it entered, in the vehicle chosen for it.
+        /// A dead or kicked tank comes back at full health where it entered, in the vehicle chosen for
+        /// it.
         /// </summary>
         private void Respawn(Avatar avatar)
         {
-            if (avatar == null || avatar.State != EItemStates.Death)
+            if (avatar == null || (avatar.State != EItemStates.Death && avatar.State != EItemStates.VehicleKick))
                 return;
 
             if (avatar.NextVehicleId > 0)
             {
                 SetVehicle(avatar, avatar.NextVehicleId);
+                SetEquipment(avatar);
                 avatar.NextVehicleId = 0;
                 avatar.Revision++;
                 SendToAll(new ItemPropertiesChanged { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_newValues = new Dictionary<byte, object>(avatar.Properties), m_revisionId = avatar.Revision });
@@ -383,7 +431,7 @@ namespace Server
         /// </summary>
         private void EarlyRespawn(Avatar avatar)
         {
-            if (avatar == null || avatar.State != EItemStates.Death || avatar.Account == null || avatar.Account.Money < RespawnPrice)
+            if (avatar == null || (avatar.State != EItemStates.Death && avatar.State != EItemStates.VehicleKick) || avatar.Account == null || avatar.Account.Money < RespawnPrice)
                 return;
 
             avatar.Account.Money -= RespawnPrice;

@@ -34,11 +34,15 @@ namespace Game.Tests
             {
                 Player = (MyItem)item;
                 Player.StateChanged += (state, old) => PlayerStates.Add(state);
-                // As the Player view does; the client calls it on every damage.
                 Player.OnGetDamage += (target, damage) => { };
             }
             public void OnDisconnect(NetGame game, StatusCode returnCode) { }
-            public void OnItemAdded(NetGame game, Item item) { Added.Add(item); }
+            public void OnItemAdded(NetGame game, Item item)
+            {
+                Added.Add(item);
+                // As the tanks' views do; the client calls it on every damage.
+                item.OnGetDamage += (target, damage) => { };
+            }
             public void OnItemRemoved(NetGame game, Item item) { }
             public void OnSceneObjectAdded(SceneObjectWrapper so) { }
             public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { }
@@ -231,6 +235,24 @@ namespace Game.Tests
             Pump(() => bAnswered);
             Assert.Equal(EItemStates.Death, m_listener.PlayerStates.Last());
             Assert.Equal(1, m_account.Money);
+        }
+
+        [Fact]
+        public void ATankThatSpendsItsLastAmmoIsKicked()
+        {
+            // The battle vehicle carries its ammo equipment (rockets), one shot left.
+            m_account.AddVehicle(2, false).SlotCounts[0] = 1;
+            var bot = EnterBattle();
+            var player = m_listener.Player;
+            Pump(() => player.EquipmentWeapons.ContainsKey(1));
+            Assert.Equal(1, player.EquipmentWeapons[1].CurrBulletsCount);
+
+            // As EquipmentBattleController selects the ammo.
+            player.EquipmentWeapon = player.EquipmentWeapons[1];
+            Assert.True(player.TryAttack(player.Position, bot.Position - player.Position));
+            Pump(() => m_listener.PlayerStates.Contains(EItemStates.VehicleKick));
+            Assert.False(player.EquipmentWeapons[1].IsHaveBullets);
+            Assert.Equal(0, m_account.Items.Find(item => item.VehicleId == 2).SlotCounts[0]);
         }
     }
 }
