@@ -7,7 +7,10 @@ using MMO.Client.Unity.World.Rules;
 using Rules;
 using UI;
 using UI.Battle;
+using System.Linq;
+using UI.Hangar.Equipment;
 using UnityEngine;
+using UnityEngine.UI;
 using Utils;
 
 public static class Battle
@@ -84,12 +87,24 @@ public static class Battle
     }
 
     /// <summary>
-    /// The battle's interface on the rules' canvas: the respawn count, the empty-ammo dialogs and
-    /// the team list.
+    /// The battle's interface on the rules' canvas: the briefing, the respawn count, the empty-ammo
+    /// dialogs, the team list, the equipment's buttons and the hp bar.
     /// </summary>
     private static void PlaceUi(Transform canvas)
     {
         var ui = Dialog<BattleUi>(canvas);
+        var briefing = ui.m_brifingDlg.gameObject.AddComponent<BrifingScreen>();
+        briefing.m_arSlides = new[] { new GameObject("slide 1").transform, new GameObject("slide 2").transform };
+        foreach (var slide in briefing.m_arSlides)
+            slide.SetParent(ui.m_brifingDlg, false);
+        var equipment = Dialog<EquipmentBattleController>(ui.transform);
+        equipment.m_buttonPrefab = EngineLoop.Prefab<EquipmentBattleButton>();
+        equipment.m_buttonPrefab.gameObject.AddComponent<Image>();
+        equipment.m_buttonPrefab.gameObject.AddComponent<ButtonContentAnimator>();
+        equipment.m_buttonPrefab.m_buttonSprites = new[] { EquipmentType.AMMO, EquipmentType.BONUS, EquipmentType.SPECIAL, EquipmentType.WEAPON }
+            .Select(type => new EquipmentBattleButtonSprites { m_equipmentType = type }).ToArray();
+        equipment.gameObject.SetActive(true);
+        Dialog<LocalPlayerHpBar>(ui.transform).gameObject.SetActive(true);
         var resp = ui.m_respTimeCounter = Dialog<RespTimeDlg>(ui.transform);
         resp.m_normalContainer.gameObject.AddComponent<CanvasGroup>();
         resp.m_preparingContainer.gameObject.AddComponent<CanvasGroup>();
