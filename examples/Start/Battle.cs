@@ -1,13 +1,14 @@
 // The engine's part for the battle level (named by the server): the camera, the rules with their
 // canvas, the world scene and the listener that enters the world; and the Factory's battle prefabs
 // (the player's and the other tanks with their labels and damage indicators, the shield effect).
+using System.Linq;
 using LevelObjects;
 using MMO.Client.Unity.World;
+using MMO.Client.Unity.World.Objects;
 using MMO.Client.Unity.World.Rules;
 using Rules;
 using UI;
 using UI.Battle;
-using System.Linq;
 using UI.Hangar.Equipment;
 using UnityEngine;
 using UnityEngine.UI;
@@ -88,7 +89,7 @@ public static class Battle
 
     /// <summary>
     /// The battle's interface on the rules' canvas: the briefing, the respawn count, the empty-ammo
-    /// dialogs, the team list, the equipment's buttons and the hp bar.
+    /// dialogs, the team list, the equipment's buttons, the hp bar and the kill list.
     /// </summary>
     private static void PlaceUi(Transform canvas)
     {
@@ -105,6 +106,9 @@ public static class Battle
             .Select(type => new EquipmentBattleButtonSprites { m_equipmentType = type }).ToArray();
         equipment.gameObject.SetActive(true);
         Dialog<LocalPlayerHpBar>(ui.transform).gameObject.SetActive(true);
+        var kills = Dialog<KillList>(ui.transform);
+        kills.m_cellPref = EngineLoop.Prefab<KillListElement>();
+        kills.gameObject.SetActive(true);
         var resp = ui.m_respTimeCounter = Dialog<RespTimeDlg>(ui.transform);
         resp.m_normalContainer.gameObject.AddComponent<CanvasGroup>();
         resp.m_preparingContainer.gameObject.AddComponent<CanvasGroup>();
@@ -147,8 +151,19 @@ public static class Battle
         rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
         rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
         PlaceUi(rules.m_canvas.transform);
-        var scene = EngineLoop.Place<Scene>();
-        scene.m_rules = scene.gameObject.AddComponent<SceneRules>();
+        PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();
+    }
+
+    /// <summary>
+    /// The world scene and its rules (CTF), under the id that the server's kill events name.
+    /// </summary>
+    public static void PlaceWorld()
+    {
+        var scene = EngineLoop.Place<Scene>();
+        var rules = new GameObject("rules");
+        rules.transform.SetParent(scene.transform, false);
+        rules.AddComponent<UniqueId>().id = 1;
+        scene.m_rules = rules.AddComponent<CTF>();
     }
 }

@@ -3,7 +3,7 @@
 // (GameRequest) adds one AI-flagged tank of the other team; moving tanks go on at their velocity,
 // shots hit the nearest enemy in the line of fire, dead tanks respawn when their count ends (a
 // player earlier for money), a tank whose ammo equipment is spent is kicked (VehicleKick) and comes
-// back as the dead do, and the match ends (GameEnd) when a team reaches the kills to win or
+// back as the dead do, a kill goes to the level's rules as their kill event, and the match ends (GameEnd) when a team reaches the kills to win or
 // the time runs out.
 using System;
 using System.Collections.Generic;
@@ -61,6 +61,10 @@ namespace Server
         public const int RespawnPrice = 2;
         public const float Range = 30.0f;
         public const float HitRadius = 1.5f;
+        /// <summary>
+        /// The level's rules object (its UniqueId), to which the kill events go.
+        /// </summary>
+        public const int RulesObjectId = 1;
 
         private readonly Host m_host;
         private readonly List<Avatar> m_avatars = new List<Avatar>();
@@ -389,6 +393,11 @@ namespace Server
             target.DiedMs = Now;
             SetProperty(target, ItemFields.Deaths, (int)target.Properties[(byte)ItemFields.Deaths] + 1);
             SetProperty(attacker, ItemFields.Kills, (int)attacker.Properties[(byte)ItemFields.Kills] + 1);
+            SendToAll(new SceneObjectEvent(RulesObjectId, 0, new Dictionary<byte, object>
+            {
+                { (byte)ItemFields.Killer, attacker.Properties[(byte)ItemFields.Name] }, { (byte)ItemFields.Target, target.Properties[(byte)ItemFields.Name] },
+                { (byte)ItemFields.KillerIsAi, attacker.IsAi }, { (byte)ItemFields.TargetIsAi, target.IsAi }
+            }));
 
             int kills;
             m_teamKills.TryGetValue(attacker.Team, out kills);

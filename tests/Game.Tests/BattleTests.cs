@@ -25,6 +25,7 @@ namespace Game.Tests
             public MyItem Player;
             public readonly List<Item> Added = new List<Item>();
             public readonly List<EItemStates> PlayerStates = new List<EItemStates>();
+            public readonly List<string> Kills = new List<string>();
 
             public bool IsDebugLogEnabled { get { return false; } }
             public void LogDebug(NetGame game, string message) { }
@@ -45,7 +46,7 @@ namespace Game.Tests
             }
             public void OnItemRemoved(NetGame game, Item item) { }
             public void OnSceneObjectAdded(SceneObjectWrapper so) { }
-            public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { }
+            public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { Kills.Add(killer + " > " + target); }
             public void OnGameEnd(int iWinnerTeam, List<PlayerInfo> arPlayersInfo) { }
         }
 
@@ -73,6 +74,7 @@ namespace Game.Tests
             // The next test starts from a lobby connection not yet made.
             RcClient.Instance.Disconnect();
             RcClient.Instance.Init();
+            EngineLoop.Reset();
             m_server.Stop();
         }
 
@@ -121,6 +123,9 @@ namespace Game.Tests
             m_game = new NetGame(m_listener, new GameSettings { ServerAddress = host, ApplicationName = "MMO" });
             Assert.True(m_game.Init(new Peer(m_game, ConnectionProtocol.Udp, false)));
             Pump(() => m_game.State == MMO.Client.Unity.GameStates.GameState.Connected);
+            // The level's world, as the level loaded on the connection holds it.
+            Battle.PlaceWorld();
+            Pump(() => m_game.Scene != null);
             m_game.EnterToWorld();
             Pump(() => m_listener.Player != null && m_listener.Player.Team != 0 && m_listener.Added.Any(item => item.IsAi));
             var bot = (ForeignItem)m_listener.Added.First(item => item.IsAi);
@@ -196,8 +201,9 @@ namespace Game.Tests
             var botStates = new List<EItemStates>();
             bot.StateChanged += (state, old) => botStates.Add(state);
             Pump(() => { player.TryAttack(from, bot.Position - from); return botStates.Contains(EItemStates.Death); });
-            Pump(() => (int)player.Property[(byte)ItemFields.Kills] == 1);
+            Pump(() => (int)player.Property[(byte)ItemFields.Kills] == 1 && m_listener.Kills.Count == 1);
             Assert.Equal(1, (int)bot.Property[(byte)ItemFields.Deaths]);
+            Assert.Equal(player.Name + " > NPC.NAME", m_listener.Kills[0]);
         }
 
         [Fact]
