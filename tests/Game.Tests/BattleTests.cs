@@ -153,6 +153,22 @@ namespace Game.Tests
             Assert.Equal(250, player.Xp);
             Assert.Equal(2, (int)player.Property[(byte)ItemFields.VehicleId]);
             Assert.Equal(3 - player.Team, bot.Team);
+
+            // A member of the player's group, sent to the same battle, lands on the player's team.
+            var mate = m_server.Lobby.AddAccount("mate", "secret");
+            m_account.Group = mate.Group = new Server.SocialGroup();
+            mate.Token = "mate's token";
+            mate.BattleVehicleId = 1;
+            Rc.Instance.AccountId = mate.Id;
+            Rc.Instance.Token = mate.Token;
+            var listener = new Listener();
+            var game = new NetGame(listener, new GameSettings { ServerAddress = "127.0.0.1:" + m_server.Port, ApplicationName = "MMO" });
+            Assert.True(game.Init(new Peer(game, ConnectionProtocol.Udp, false)));
+            Pump(() => { game.OnUpdate(); return game.State == MMO.Client.Unity.GameStates.GameState.Connected; });
+            game.EnterToWorld();
+            Pump(() => { game.OnUpdate(); return listener.Player != null && listener.Player.Team != 0; });
+            Assert.Equal(player.Team, listener.Player.Team);
+            Assert.Equal("player" + mate.Id, listener.Player.Name);
         }
 
         [Fact]
