@@ -3,8 +3,8 @@
 // (GameRequest) adds one AI-flagged tank of the other team; moving tanks go on at their velocity,
 // shots hit the nearest enemy in the line of fire, dead tanks respawn when their count ends (a
 // player earlier for money), a tank whose ammo equipment is spent is kicked (VehicleKick) and comes
-// back as the dead do, a kill goes to the level's rules as their kill event, and the match ends (GameEnd) when a team reaches the kills to win or
-// the time runs out.
+// back as the dead do, a kill goes to the level's rules as their kill event, and the match ends
+// (GameEnd) when a team reaches the kills to win or the time runs out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -270,22 +270,26 @@ namespace Server
                 return;
             m_lastAiMoveMs = now;
 
-            foreach (var ai in m_avatars.ToArray())
+            foreach (var player in m_avatars.FindAll(a => !a.IsAi))
             {
-                if (ai.State == EItemStates.Death || ai.State == EItemStates.VehicleKick)
+                if ((player.State == EItemStates.Death || player.State == EItemStates.VehicleKick) && now - player.DiedMs >= RespawnPlayerMs)
                 {
-                    if (now - ai.DiedMs >= (ai.IsAi ? RespawnAiMs : RespawnPlayerMs))
-                        Respawn(ai);
-                    continue;
+                    Respawn(player);
                 }
-                if (!ai.IsAi)
+                else if (player.Moving && player.State == EItemStates.Idle)
                 {
-                    if (ai.Moving && ai.State == EItemStates.Idle)
-                    {
-                        ai.X += ai.VelX * dt;
-                        ai.Z += ai.VelZ * dt;
-                        SendMoved(ai, ai.VelX, ai.VelZ, true);
-                    }
+                    player.X += player.VelX * dt;
+                    player.Z += player.VelZ * dt;
+                    SendMoved(player, player.VelX, player.VelZ, true);
+                }
+            }
+
+            foreach (var ai in m_avatars.FindAll(a => a.IsAi))
+            {
+                if (ai.State == EItemStates.Death)
+                {
+                    if (now - ai.DiedMs >= RespawnAiMs)
+                        Respawn(ai);
                     continue;
                 }
                 if (!ai.Running)
