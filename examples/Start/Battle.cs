@@ -1,6 +1,7 @@
 // The engine's part for the battle level (named by the server): the camera, the rules with their
-// canvas, the world scene and the listener that enters the world; and the Factory's battle prefabs
-// (the player's and the other tanks with their labels and damage indicators, the shield effect).
+// map, minimap and canvas holding the battle's interface, the world scene with its rules object,
+// and the listener that enters the world; and the Factory's battle prefabs (the player's and the
+// other tanks with their labels and damage indicators, the effects).
 using System.Linq;
 using LevelObjects;
 using MMO.Client.Unity.World;
@@ -147,6 +148,7 @@ public static class Battle
         var rules = EngineLoop.Place<GameRules>();
         // The map of the world that the server gives (100 by 100, in cells of 10) and its minimap.
         rules.m_map = EngineLoop.Place<Map>();
+        rules.m_map.m_name = name;
         rules.m_map.width = rules.m_map.height = 10;
         rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
         rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
