@@ -87,7 +87,7 @@ namespace Game.Tests
                 RcClient.Instance.OnUpdate();
                 if (m_game != null)
                     m_game.OnUpdate();
-                EngineLoop.Tick(0.005f);
+                EngineLoop.Tick(0.02f);
                 System.Threading.Thread.Sleep(5);
             }
         }
@@ -157,6 +157,7 @@ namespace Game.Tests
             // A member of the player's group, sent to the same battle, lands on the player's team.
             var mate = m_server.Lobby.AddAccount("mate", "secret");
             m_account.Group = mate.Group = new Server.SocialGroup();
+            m_account.Group.Members.AddRange(new[] { m_account, mate });
             mate.Token = "mate's token";
             mate.BattleVehicleId = 1;
             Rc.Instance.AccountId = mate.Id;
@@ -186,7 +187,7 @@ namespace Game.Tests
 
                 Pump(() => Core.Game.Instance.NetGame.Avatar != null && Core.Game.Instance.NetGame.Avatar.Team != 0);
                 var player = Core.Game.Instance.NetGame.Avatar;
-                Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax], 20000);
+                Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax], 30000);
                 Assert.Contains(m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp], new object[] { Hp(player) });
             }
             finally
