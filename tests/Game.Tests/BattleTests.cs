@@ -199,6 +199,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADrivenTankGoesOnAtItsVelocityUntilItStops()
+        {
+            EnterBattle();
+            var player = m_listener.Player;
+            var avatar = m_server.World.Find(player.Id);
+
+            // As MobileController sends it: the place, and the velocity with z in y.
+            player.RequestMove(new Vector3(0, 0, 1), new Vector3(0, 10, 0), true);
+            Pump(() => avatar.Z > 3);
+            player.RequestMove(new Vector3(0, 0, 5), Vector3.zero, false);
+            Pump(() => avatar.Z == 5);
+            System.Threading.Thread.Sleep(300);
+            Assert.Equal(5, avatar.Z);
+            Assert.Equal(0, avatar.X);
+        }
+
+        [Fact]
         public void AShotLowersTheTargetsHpAsDamageAndAKillCounts()
         {
             var bot = EnterBattle();
