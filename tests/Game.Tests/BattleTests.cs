@@ -35,7 +35,6 @@ namespace Game.Tests
             {
                 Player = (MyItem)item;
                 Player.StateChanged += (state, old) => PlayerStates.Add(state);
-                Player.OnGetDamage += (target, damage) => { };
             }
             public void OnDisconnect(NetGame game, StatusCode returnCode) { }
             public void OnItemAdded(NetGame game, Item item)
@@ -52,7 +51,7 @@ namespace Game.Tests
 
         private readonly Server.Host m_server = new Server.Host(0);
         private readonly Listener m_listener = new Listener();
-        private Server.Account m_account;
+        private readonly Server.Account m_account;
         private NetGame m_game;
         private string m_level;
 
