@@ -254,8 +254,11 @@ namespace Game.Tests
             };
 
             killByBot();
+            // The vehicle chosen in RespTimeDlg comes back.
+            MMO.Client.Unity.Operations.Cl2Sv_TryToChangeVehicle.SendRequest(m_game, 1, null);
             Pump(() => m_listener.PlayerStates.Last() == EItemStates.Idle);
-            Assert.Equal((int)player.Property[(byte)ItemFields.HpMax], Hp(player));
+            Assert.Equal(1, (int)player.Property[(byte)ItemFields.VehicleId]);
+            Assert.Equal(StaticDb.Instance.vehicle[1].hardness.Value, Hp(player));
 
             // Early: before the count ends, for the price, which the client hears of.
             m_server.World.RespawnPlayerMs = 60000;
