@@ -40,6 +40,7 @@ public static class Program
         }
 
         MainHangar.PlaceFactory();
+        Battle.PlaceFactory();
         SceneManager.sceneLoaded += (scene, mode) => PlaceScene(scene.name);
         SceneManager.LoadScene("Start");
         Run(wait);
@@ -70,6 +71,12 @@ public static class Program
                 break;
             case "SaleRoom":
                 SaleRoom.Place();
+                break;
+            case "Lobby":
+                Lobby.Place();
+                break;
+            default:
+                Battle.Place(name);
                 break;
         }
     }
@@ -151,6 +158,16 @@ public static class Program
         var nth = hash < 0 ? 1 : int.Parse(path[0].Substring(hash + 1));
         var type = typeof(UIManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
         var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).Skip(nth - 1).FirstOrDefault();
+        // A static method needs no live script: Joystick.SetValue:move,0,1,0,0 holds a finger on
+        // the "move" stick, as the stick would set it.
+        var call = type == null || target != null || path.Length != 2 ? null : type.GetMethod(path[1], BindingFlags.Public | BindingFlags.Static);
+        if (call != null)
+        {
+            var parameters = call.GetParameters();
+            var values = (argument ?? "").Split(new[] { ',' }, Math.Max(1, parameters.Length));
+            call.Invoke(null, parameters.Select((p, i) => Convert(values[i], p.ParameterType)).ToArray());
+            return;
+        }
         if (target == null)
         {
             Console.WriteLine("  no active " + path[0]);
@@ -195,6 +212,11 @@ public static class Program
 
     private static object Convert(string value, Type type)
     {
+        if (type == typeof(Vector4))
+        {
+            var v = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new Vector4(v[0], v[1], v[2], v[3]);
+        }
         return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 

@@ -1,8 +1,10 @@
 // Plain stand-in of the game server's world, written for this project: the avatars of the clients
 // that entered it, their moves and looks passed on to the others. A battle asked for in the lobby
-// (GameRequest) adds one AI-flagged tank of the other team; shots hit the nearest enemy in the line
-// of fire, dead tanks respawn, and the match ends (GameEnd) when a team reaches the kills to win or
-// the time runs out.
+// (GameRequest) adds one AI-flagged tank of the other team; moving tanks go on at their velocity,
+// shots hit the nearest enemy in the line of fire, dead tanks respawn when their count ends (a
+// player earlier for money), a tank whose ammo equipment is spent is kicked (VehicleKick) and comes
+// back as the dead do, a kill goes to the level's rules as their kill event, and the match ends
+// (GameEnd) when a team reaches the kills to win or the time runs out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +36,11 @@ namespace Server
         public long LastAttackMs = long.MinValue / 2;
         public long DiedMs;
         public float SpawnX, SpawnZ;
+        // Players only: the velocity of the last Move, kept up until the next, and the money paid
+        // for early respawns this battle.
+        public float VelX, VelZ;
+        public bool Moving;
+        public int SpentMoney;
         // AI only: whether it drives, and where to.
         public bool Running = true;
         public float TargetX;
@@ -48,8 +55,16 @@ namespace Server
         public const int KillsToWin = 5;
         public const long MatchMs = 5 * 60 * 1000;
         public const long RespawnAiMs = 5000;
+        /// <summary>
+        /// The early respawn's price; the client's RespTimeDlg lets it be pressed from this money on.
+        /// </summary>
+        public const int RespawnPrice = 2;
         public const float Range = 30.0f;
         public const float HitRadius = 1.5f;
+        /// <summary>
+        /// The level's rules object (its UniqueId), to which the kill events go.
+        /// </summary>
+        public const int RulesObjectId = 1;
 
         private readonly Host m_host;
         private readonly List<Avatar> m_avatars = new List<Avatar>();
@@ -58,6 +73,11 @@ namespace Server
         private readonly Dictionary<int, int> m_teamKills = new Dictionary<int, int>();
         private long m_matchStartMs = -1;
         private long m_lastAiMoveMs;
+
+        /// <summary>
+        /// A dead player's wait for the respawn: the count that the client's RespTimeDlg shows.
+        /// </summary>
+        public long RespawnPlayerMs = 10000;
 
         public World(Host host)
         {
@@ -70,7 +90,7 @@ namespace Server
             host.Handle<GameRequest.Request, GameRequest.Response>(EType.GameRequest, GameRequest);
             host.Handle<TryAttack.Request, TryAttack.Response>(EType.TryAttack, TryAttack);
             host.Handle<CreateExplosion.Request, CreateExplosion.Response>(EType.CreateExplosion, CreateExplosion);
-            host.Handle<Cl2Sv_TryToRespawn.Request, Cl2Sv_TryToRespawn.Response>(EType.Cl2Sv_TryToRespawn, (client, request, response) => Respawn(client.Avatar));
+            host.Handle<Cl2Sv_TryToRespawn.Request, Cl2Sv_TryToRespawn.Response>(EType.Cl2Sv_TryToRespawn, (client, request, response) => EarlyRespawn(client.Avatar));
             host.Handle<Cl2Sv_TryToChangeVehicle.Request, Cl2Sv_TryToChangeVehicle.Response>(EType.Cl2Sv_TryToChangeVehicle, ChangeVehicle);
             host.Handle<Cl2Sv_ChangeAiState.Request, Cl2Sv_ChangeAiState.Response>(EType.Cl2Sv_ChangeAiState, ChangeAiState);
         }
@@ -96,10 +116,14 @@ namespace Server
             bool bBattle = account != null && account.Token == request.m_strToken && account.BattleVehicleId > 0;
             var avatar = new Avatar { Id = "avatar" + (++m_nextId), Client = client, Account = account, X = 5 * m_avatars.Count };
             avatar.SpawnX = avatar.X;
-            avatar.Properties[(byte)ItemFields.Name] = "player" + request.m_iAccountId;
-            avatar.Properties[(byte)ItemFields.Team] = m_avatars.Count(a => !a.IsAi) % 2 + 1;
+            avatar.Properties[(byte)ItemFields.Name] = account != null ? account.Name : "player" + request.m_iAccountId;
+            avatar.Properties[(byte)ItemFields.Xp] = account != null ? account.Xp : 0;
+            // A group's members land on one team.
+            var mate = account != null && account.Group != null ? m_avatars.Find(a => a.Account != null && a.Account.Group == account.Group) : null;
+            avatar.Properties[(byte)ItemFields.Team] = mate != null ? mate.Team : m_avatars.Count(a => !a.IsAi) % 2 + 1;
             avatar.Properties[(byte)ItemFields.Ai] = false;
             SetVehicle(avatar, bBattle ? account.BattleVehicleId : 1);
+            SetEquipment(avatar);
             avatar.Properties[(byte)ItemFields.Weapon] = 1;
             avatar.Properties[(byte)ItemFields.AttackCooldown] = 1000;
             avatar.Properties[(byte)ItemFields.Kills] = 0;
@@ -134,7 +158,7 @@ namespace Server
         {
             if (m_matchStartMs < 0)
             {
-                m_matchStartMs = Now;
+                m_matchStartMs = m_lastAiMoveMs = Now;
                 m_teamKills.Clear();
             }
             if (m_avatars.Exists(a => a.IsAi))
@@ -164,6 +188,50 @@ namespace Server
             avatar.Properties[(byte)ItemFields.Velocity] = (int)vehicle.speed.Value;
         }
 
+        /// <summary>
+        /// The equipment that the account's item of the avatar's vehicle carries: entry id to count.
+        /// </summary>
+        private static void SetEquipment(Avatar avatar)
+        {
+            var equipment = new Dictionary<int, int>();
+            var item = avatar.Account != null ? avatar.Account.Items.Find(i => i.VehicleId == (int)avatar.Properties[(byte)ItemFields.VehicleId]) : null;
+            for (int i = 0; item != null && i < item.SlotTypes.Length; ++i)
+            {
+                if (item.SlotTypes[i] > 0)
+                    equipment[item.SlotTypes[i]] = equipment.ContainsKey(item.SlotTypes[i]) ? equipment[item.SlotTypes[i]] + item.SlotCounts[i] : item.SlotCounts[i];
+            }
+            avatar.Properties[(byte)ItemFields.Equipment] = equipment;
+        }
+
+        /// <summary>
+        /// A shot of an equipment's weapon spends its bullets from the avatar and the account's item;
+        /// false when the equipment carried for the weapon has too few. A tank left without ammo is
+        /// kicked.
+        /// </summary>
+        private bool SpendAmmo(Avatar avatar, StaticData.weapon weapon)
+        {
+            object value;
+            var equipment = avatar.Properties.TryGetValue((byte)ItemFields.Equipment, out value) ? new Dictionary<int, int>((Dictionary<int, int>)value) : null;
+            var entries = equipment == null ? new List<int>() : equipment.Keys.Where(id => StaticDb.Instance.equipment_entry[id].weapon_id.Value == weapon.id.Value).ToList();
+            if (entries.Count == 0)
+                return true;
+            int entry = entries.Find(id => equipment[id] >= weapon.bullets_per_attack.Value);
+            if (entry == 0)
+                return false;
+
+            equipment[entry] -= weapon.bullets_per_attack.Value;
+            var item = avatar.Account.Items.Find(i => i.VehicleId == (int)avatar.Properties[(byte)ItemFields.VehicleId]);
+            int slot = Array.IndexOf(item.SlotTypes, entry);
+            item.SlotCounts[slot] = Math.Max(0, item.SlotCounts[slot] - weapon.bullets_per_attack.Value);
+            SetProperty(avatar, ItemFields.Equipment, equipment);
+            if (equipment.All(pair => pair.Value <= 0 || StaticDb.Instance.equipment_entry[pair.Key].type.Value != "ammo"))
+            {
+                ChangeState(avatar, EItemStates.VehicleKick);
+                avatar.DiedMs = Now;
+            }
+            return true;
+        }
+
         public void Leave(Client client)
         {
             var avatar = client.Avatar;
@@ -182,8 +250,8 @@ namespace Server
         }
 
         /// <summary>
-        /// Drives the AI tank, brings it back after a while when dead, and ends the match when the
-        /// time is up.
+        /// Drives the AI tank and the moving players, brings the dead back when their count ends, and
+        /// ends the match when the time is up.
         /// </summary>
         public void Update()
         {
@@ -202,6 +270,20 @@ namespace Server
                 return;
             m_lastAiMoveMs = now;
 
+            foreach (var player in m_avatars.FindAll(a => !a.IsAi))
+            {
+                if ((player.State == EItemStates.Death || player.State == EItemStates.VehicleKick) && now - player.DiedMs >= RespawnPlayerMs)
+                {
+                    Respawn(player);
+                }
+                else if (player.Moving && player.State == EItemStates.Idle)
+                {
+                    player.X += player.VelX * dt;
+                    player.Z += player.VelZ * dt;
+                    SendMoved(player, player.VelX, player.VelZ, true);
+                }
+            }
+
             foreach (var ai in m_avatars.FindAll(a => a.IsAi))
             {
                 if (ai.State == EItemStates.Death)
@@ -219,12 +301,20 @@ namespace Server
                 float speed = (int)ai.Properties[(byte)ItemFields.Velocity];
                 float step = Math.Sign(ai.TargetX - ai.X) * Math.Min(speed * dt, Math.Abs(ai.TargetX - ai.X));
                 ai.X += step;
-                SendToOthers(ai, new ItemMoved
-                {
-                    m_itemType = (byte)EItemType.Avatar, m_itemId = ai.Id, m_fTargetPosX = ai.X, m_fTargetPosY = ai.Y, m_fTargetPosZ = ai.Z,
-                    m_fSvVelX = Math.Sign(step) * speed, m_fSvVelY = 0, m_bMove = true
-                });
+                SendMoved(ai, Math.Sign(step) * speed, 0, true);
             }
+        }
+
+        /// <summary>
+        /// The avatar's place and velocity (z in the event's y, as the client reads it) to the others.
+        /// </summary>
+        private void SendMoved(Avatar avatar, float velX, float velZ, bool bMove)
+        {
+            SendToOthers(avatar, new ItemMoved
+            {
+                m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_fTargetPosX = avatar.X, m_fTargetPosY = avatar.Y, m_fTargetPosZ = avatar.Z,
+                m_fSvVelX = velX, m_fSvVelY = velZ, m_bMove = bMove
+            });
         }
 
         /// <summary>
@@ -238,7 +328,7 @@ namespace Server
             if (attacker == null || (request.m_isAi && !attacker.IsAi) || attacker.State != EItemStates.Idle
                 || !StaticDb.Instance.weapon.TryGetValue(request.m_iWeaponId, out weapon))
                 return;
-            if (Now - attacker.LastAttackMs < (long)(weapon.cooldown.Value * 1000))
+            if (Now - attacker.LastAttackMs < (long)(weapon.cooldown.Value * 1000) || !SpendAmmo(attacker, weapon))
                 return;
 
             attacker.LastAttackMs = Now;
@@ -299,7 +389,7 @@ namespace Server
         {
             int hp = Math.Max(0, (int)target.Properties[(byte)ItemFields.Hp] - damage);
             SetProperty(target, ItemFields.Hp, hp);
-            SendToAll(new Sv2Cl_DamagedTargets(new[] { target.Id }, -damage));
+            SendToAll(new Sv2Cl_DamagedTargets(new[] { target.Id }, damage));
             if (hp > 0)
                 return;
 
@@ -307,6 +397,11 @@ namespace Server
             target.DiedMs = Now;
             SetProperty(target, ItemFields.Deaths, (int)target.Properties[(byte)ItemFields.Deaths] + 1);
             SetProperty(attacker, ItemFields.Kills, (int)attacker.Properties[(byte)ItemFields.Kills] + 1);
+            SendToAll(new SceneObjectEvent(RulesObjectId, 0, new Dictionary<byte, object>
+            {
+                { (byte)ItemFields.Killer, attacker.Properties[(byte)ItemFields.Name] }, { (byte)ItemFields.Target, target.Properties[(byte)ItemFields.Name] },
+                { (byte)ItemFields.KillerIsAi, attacker.IsAi }, { (byte)ItemFields.TargetIsAi, target.IsAi }
+            }));
 
             int kills;
             m_teamKills.TryGetValue(attacker.Team, out kills);
@@ -316,16 +411,18 @@ namespace Server
         }
 
         /// <summary>
-        /// A dead tank comes back at full health where it entered, in the vehicle chosen for it.
+        /// A dead or kicked tank comes back at full health where it entered, in the vehicle chosen for
+        /// it.
         /// </summary>
         private void Respawn(Avatar avatar)
         {
-            if (avatar == null || avatar.State != EItemStates.Death)
+            if (avatar == null || (avatar.State != EItemStates.Death && avatar.State != EItemStates.VehicleKick))
                 return;
 
             if (avatar.NextVehicleId > 0)
             {
                 SetVehicle(avatar, avatar.NextVehicleId);
+                SetEquipment(avatar);
                 avatar.NextVehicleId = 0;
                 avatar.Revision++;
                 SendToAll(new ItemPropertiesChanged { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_newValues = new Dictionary<byte, object>(avatar.Properties), m_revisionId = avatar.Revision });
@@ -336,8 +433,24 @@ namespace Server
             }
             avatar.X = avatar.SpawnX;
             avatar.Z = avatar.SpawnZ;
+            avatar.Moving = false;
             SendToAll(new ItemTeleport { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id, m_fTargetX = avatar.X, m_fTargetY = avatar.Y, m_fTargetZ = avatar.Z, m_fRotation = avatar.Rotation });
             ChangeState(avatar, EItemStates.Idle);
+        }
+
+        /// <summary>
+        /// A dead player's respawn before the count ends, for RespawnPrice of the account's money;
+        /// refused when the money is short.
+        /// </summary>
+        private void EarlyRespawn(Avatar avatar)
+        {
+            if (avatar == null || (avatar.State != EItemStates.Death && avatar.State != EItemStates.VehicleKick) || avatar.Account == null || avatar.Account.Money < RespawnPrice)
+                return;
+
+            avatar.Account.Money -= RespawnPrice;
+            avatar.SpentMoney += RespawnPrice;
+            avatar.Client.Send(new Sv2Cl_SpentMoney(avatar.SpentMoney, RespawnPrice));
+            Respawn(avatar);
         }
 
         private void ChangeVehicle(Client client, Cl2Sv_TryToChangeVehicle.Request request, Cl2Sv_TryToChangeVehicle.Response response)
@@ -452,11 +565,11 @@ namespace Server
             avatar.X = request.m_fTargetPosX;
             avatar.Y = request.m_fTargetPosY;
             avatar.Z = request.m_fTargetPosZ;
-            SendToOthers(avatar, new ItemMoved
-            {
-                m_itemType = request.m_itemType, m_itemId = avatar.Id, m_fTargetPosX = avatar.X, m_fTargetPosY = avatar.Y, m_fTargetPosZ = avatar.Z,
-                m_fSvVelX = request.m_fControllAxisX, m_fSvVelY = request.m_fControllAxisY, m_bMove = request.m_bMove
-            });
+            // The client sends its velocity as the control axes, z in y; the tank goes on at it.
+            avatar.Moving = request.m_bMove;
+            avatar.VelX = request.m_bMove ? request.m_fControllAxisX : 0;
+            avatar.VelZ = request.m_bMove ? request.m_fControllAxisY : 0;
+            SendMoved(avatar, request.m_fControllAxisX, request.m_fControllAxisY, request.m_bMove);
         }
 
         private void LookToPoint(Client client, LookToPoint.Request request, LookToPoint.Response response)
@@ -467,7 +580,7 @@ namespace Server
                 SendToOthers(avatar, new ItemLookToPoint { m_itemType = request.m_itemType, m_itemId = avatar.Id, m_fTargetX = request.m_fTargetPosX, m_fTargetY = request.m_fTargetPosY, m_fTargetZ = request.m_fTargetPosZ });
         }
 
-        private Avatar Find(string id)
+        public Avatar Find(string id)
         {
             return m_avatars.Find(avatar => avatar.Id == id);
         }

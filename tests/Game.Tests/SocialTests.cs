@@ -210,8 +210,8 @@ namespace Game.Tests
                 screen.SelectedVehicle = 2;
                 screen.OnPressStartReady();
                 Pump(() => m_otherRc.Group.Members.All(m => m == null || m.accountId != m_me.Id || m.ready));
-                Assert.True(m_rc.HasVehicle(Lobby.SelectedVehicle));
-                Assert.Equal(HangarController.CurrentVehicleId, Lobby.SelectedVehicle);
+                Assert.True(m_rc.HasVehicle(UI.Lobby.SelectedVehicle));
+                Assert.Equal(HangarController.CurrentVehicleId, UI.Lobby.SelectedVehicle);
             }
             finally
             {

@@ -72,10 +72,19 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (var go in Registry.LiveGameObjects())
+            // An OnDestroy may make new objects (a singleton looked up again): they go as well.
+            bool any = true;
+            for (int pass = 0; pass < 10 && any; pass++)
             {
-                if (go.m_transform.m_parent == null)
-                    Registry.DestroyNow(go);
+                any = false;
+                foreach (var go in Registry.LiveGameObjects())
+                {
+                    if (go.m_transform.m_parent == null)
+                    {
+                        Registry.DestroyNow(go);
+                        any = true;
+                    }
+                }
             }
             Registry.Clear();
             Scheduler.Clear();

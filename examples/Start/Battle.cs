@@ -1,0 +1,171 @@
+// The engine's part for the battle level (named by the server): the camera, the rules with their
+// map, minimap and canvas holding the battle's interface, the world scene with its rules object,
+// and the listener that enters the world; and the Factory's battle prefabs (the player's and the
+// other tanks with their labels and damage indicators, the effects).
+using System.Linq;
+using LevelObjects;
+using MMO.Client.Unity.World;
+using MMO.Client.Unity.World.Objects;
+using MMO.Client.Unity.World.Rules;
+using Rules;
+using UI;
+using UI.Battle;
+using UI.Hangar.Equipment;
+using UnityEngine;
+using UnityEngine.UI;
+using Utils;
+
+public static class Battle
+{
+    /// <summary>
+    /// Adds the battle prefabs to the "ObjectsFactory" resource (made here when none is), before
+    /// the Factory first loads it; with no tank models, slot 0 serves every vehicle.
+    /// </summary>
+    public static void PlaceFactory()
+    {
+        var factory = Resources.Load("ObjectsFactory") as Factory;
+        if (factory == null)
+        {
+            factory = ScriptableObject.CreateInstance<Factory>();
+            EngineLoop.AddResource("ObjectsFactory", factory);
+        }
+        if (factory.m_tanks == null || factory.m_tanks.Length == 0)
+            factory.m_tanks = new[] { EngineLoop.Prefab<TankView>() };
+        // The body that the Player takes its collider's size from.
+        foreach (var tank in factory.m_tanks)
+        {
+            if (tank != null && tank.GetComponent<BoxCollider>() == null)
+                tank.gameObject.AddComponent<BoxCollider>();
+        }
+        factory.m_respShieldEffect = Effect("shield");
+
+        var player = Tank<Player>();
+        player.m_uiViewPrefab = Label();
+        player.m_explosionEffect = Effect("explosion");
+        player.m_vehiclekickEffect = Effect("vehicle kick");
+        var foreign = Tank<ForeignPlayer>();
+        foreign.m_uiViewPrefab = player.m_uiViewPrefab;
+        foreign.m_explosionEffect = player.m_explosionEffect;
+        foreign.m_vehiclekickEffect = player.m_vehiclekickEffect;
+        factory.m_arObjects = new[]
+        {
+            new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
+            new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = foreign.transform }
+        };
+    }
+
+    /// <summary>
+    /// A tank's root: its body for the physics (tagged "Player", as the bots look for it), sound;
+    /// the collider comes with the tank's view.
+    /// </summary>
+    private static T Tank<T>() where T : Component
+    {
+        var tank = EngineLoop.Prefab<T>();
+        tank.gameObject.AddComponent<Rigidbody>();
+        tank.gameObject.AddComponent<AudioSource>();
+        tank.gameObject.tag = "Player";
+        return tank;
+    }
+
+    /// <summary>
+    /// The name and hp label with its damage indicators.
+    /// </summary>
+    private static ObjectLable Label()
+    {
+        var label = EngineLoop.Prefab<ObjectLable>();
+        var spawner = label.gameObject.AddComponent<DamageIndicatorSpawner>();
+        EngineLoop.Fill(spawner);
+        spawner.m_indicatorPrefab = EngineLoop.Prefab<DamageIndicatorView>();
+        spawner.m_indicatorPrefab.gameObject.AddComponent<Animator>();
+        spawner.m_indicatorPrefab.gameObject.AddComponent<ObjectInPool>();
+        return label;
+    }
+
+    private static Transform Effect(string name)
+    {
+        var effect = EngineLoop.Prefab<ObjectInPool>();
+        effect.name = name;
+        return effect.transform;
+    }
+
+    /// <summary>
+    /// The battle's interface on the rules' canvas: the briefing, the respawn count, the empty-ammo
+    /// dialogs, the team list, the equipment's buttons, the hp bar and the kill list.
+    /// </summary>
+    private static void PlaceUi(Transform canvas)
+    {
+        var ui = Dialog<BattleUi>(canvas);
+        var briefing = ui.m_brifingDlg.gameObject.AddComponent<BrifingScreen>();
+        briefing.m_arSlides = new[] { new GameObject("slide 1").transform, new GameObject("slide 2").transform };
+        foreach (var slide in briefing.m_arSlides)
+            slide.SetParent(ui.m_brifingDlg, false);
+        var equipment = Dialog<EquipmentBattleController>(ui.transform);
+        equipment.m_buttonPrefab = EngineLoop.Prefab<EquipmentBattleButton>();
+        equipment.m_buttonPrefab.gameObject.AddComponent<Image>();
+        equipment.m_buttonPrefab.gameObject.AddComponent<ButtonContentAnimator>();
+        equipment.m_buttonPrefab.m_buttonSprites = new[] { EquipmentType.AMMO, EquipmentType.BONUS, EquipmentType.SPECIAL, EquipmentType.WEAPON }
+            .Select(type => new EquipmentBattleButtonSprites { m_equipmentType = type }).ToArray();
+        equipment.gameObject.SetActive(true);
+        Dialog<LocalPlayerHpBar>(ui.transform).gameObject.SetActive(true);
+        var kills = Dialog<KillList>(ui.transform);
+        kills.m_cellPref = EngineLoop.Prefab<KillListElement>();
+        kills.gameObject.SetActive(true);
+        var resp = ui.m_respTimeCounter = Dialog<RespTimeDlg>(ui.transform);
+        resp.m_normalContainer.gameObject.AddComponent<CanvasGroup>();
+        resp.m_preparingContainer.gameObject.AddComponent<CanvasGroup>();
+        resp.m_slotPrefab = EngineLoop.Prefab<VehicleRespawnSlot>().gameObject;
+        ui.emptyAmmoDialog = Dialog<EmptyAmmoDlg>(ui.transform);
+        ui.emptyAmmoDialog.gameObject.AddComponent<CanvasGroup>();
+        ui.emptyAmmoFinalDialog = Dialog<EmptyAmmoFinalDlg>(ui.transform);
+        ui.m_battleMenu = Dialog<BattleMenuDlg>(ui.transform);
+        ui.m_teamListDlg = Dialog<TeamListDlg>(ui.transform);
+        ui.m_teamListDlg.m_elementPref = EngineLoop.Prefab<InGameTeamListElement>();
+        ui.m_finalDlgPref = EngineLoop.Prefab<GameFinalDlg>();
+        ui.m_finalDlgPref.m_teamListElementPref = EngineLoop.Prefab<TeamListElement>();
+        ui.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// A script on an inactive child, its fields filled as the scene holds them; it wakes when
+    /// shown.
+    /// </summary>
+    private static T Dialog<T>(Transform parent) where T : Component
+    {
+        var dialog = new GameObject(typeof(T).Name);
+        dialog.SetActive(false);
+        dialog.transform.SetParent(parent, false);
+        var script = dialog.AddComponent<T>();
+        EngineLoop.Fill(script);
+        return script;
+    }
+
+    public static void Place(string name)
+    {
+        var camera = EngineLoop.Place<Camera>();
+        camera.gameObject.tag = "MainCamera";
+        camera.gameObject.AddComponent<GameCamera>();
+
+        var rules = EngineLoop.Place<GameRules>();
+        // The map of the world that the server gives (100 by 100, in cells of 10) and its minimap.
+        rules.m_map = EngineLoop.Place<Map>();
+        rules.m_map.m_name = name;
+        rules.m_map.width = rules.m_map.height = 10;
+        rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
+        rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
+        PlaceUi(rules.m_canvas.transform);
+        PlaceWorld();
+        EngineLoop.Place<EnterToWorldListener>();
+    }
+
+    /// <summary>
+    /// The world scene and its rules (CTF), under the id that the server's kill events name.
+    /// </summary>
+    public static void PlaceWorld()
+    {
+        var scene = EngineLoop.Place<Scene>();
+        var rules = new GameObject("rules");
+        rules.transform.SetParent(scene.transform, false);
+        rules.AddComponent<UniqueId>().id = 1;
+        scene.m_rules = rules.AddComponent<CTF>();
+    }
+}
