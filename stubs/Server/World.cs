@@ -49,7 +49,7 @@ namespace Server
         public bool IsAi { get { return (bool)Properties[(byte)ItemFields.Ai]; } }
     }
 
-    public class World
+    public partial class World
     {
         public const string Name = "Level1";
         public const int KillsToWin = 5;
