@@ -65,11 +65,7 @@ namespace Game.Tests
         {
             EngineLoop.Place<Canvas>();
             var ui = EngineLoop.Prefab<UIManager>();
-            var window = EngineLoop.Prefab<ModalWindow>();
-            window.gameObject.AddComponent<CanvasGroup>();
-            window.m_mainWindow.gameObject.AddComponent<ContentSizeFitter>();
-            window.m_mainWindow.gameObject.AddComponent<LayoutElement>();
-            ui.m_modalWindowPrefab = window.gameObject;
+            ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
             ui.m_proccessPrefab = EngineLoop.Prefab<ProcessView>().gameObject;
             EngineLoop.Activate(ui);
         }
