@@ -52,6 +52,16 @@ public static class Battle
             new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
             new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = foreign.transform }
         };
+        // The drops (0: a repair kit, picked up by driving into it) and the interactors (1: the
+        // shield), each with its label.
+        var drop = EngineLoop.Prefab<DropView>();
+        drop.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        Program.Label(drop.transform, "LEVEL.REPAIR_KIT");
+        factory.m_drops = new[] { drop };
+        var shield = EngineLoop.Prefab<ShieldInteractorView>();
+        shield.m_effect = Effect("shield on");
+        Program.Label(shield.transform, "LEVEL.SHIELD");
+        factory.m_interactors = new InteractorView[] { null, shield };
     }
 
     /// <summary>
@@ -99,6 +109,10 @@ public static class Battle
         briefing.m_arSlides = new[] { new GameObject("slide 1").transform, new GameObject("slide 2").transform };
         foreach (var slide in briefing.m_arSlides)
             slide.SetParent(ui.m_brifingDlg, false);
+        // Each slide's text; the first shows until next or prev.
+        Program.Label(briefing.m_arSlides[0], "BRIEFING.SLIDE_1");
+        Program.Label(briefing.m_arSlides[1], "BRIEFING.SLIDE_2");
+        briefing.m_arSlides[1].gameObject.SetActive(false);
         var equipment = Dialog<EquipmentBattleController>(ui.transform);
         equipment.m_buttonPrefab = EngineLoop.Prefab<EquipmentBattleButton>();
         equipment.m_buttonPrefab.gameObject.AddComponent<Image>();
@@ -145,7 +159,7 @@ public static class Battle
         camera.gameObject.tag = "MainCamera";
         camera.gameObject.AddComponent<GameCamera>();
 
-        var rules = EngineLoop.Place<GameRules>();
+        var rules = EngineLoop.Place<DestroyBase>();
         // The map of the world that the server gives (100 by 100, in cells of 10) and its minimap.
         rules.m_map = EngineLoop.Place<Map>();
         rules.m_map.m_name = name;
@@ -167,5 +181,58 @@ public static class Battle
         rules.transform.SetParent(scene.transform, false);
         rules.AddComponent<UniqueId>().id = 1;
         scene.m_rules = rules.AddComponent<CTF>();
+
+        // The level's objects, under the ids and at the places that the server stand-in gives them
+        // (stubs/Server/World.Scene.cs): the bases (red is team 1's), which DestroyBase shows, and the
+        // bonus generator.
+        var red = Base(scene.transform, 2, "red base", -25);
+        var blue = Base(scene.transform, 3, "blue base", 25);
+        var destroyBase = Object.FindObjectOfType<DestroyBase>();
+        if (destroyBase != null)
+        {
+            destroyBase.m_redFlag = red;
+            destroyBase.m_blueFlag = blue;
+        }
+        PlaceGenerator(scene.transform);
+    }
+
+    /// <summary>
+    /// A base: its body, which shots and the bots aim at, on a child tagged "Base".
+    /// </summary>
+    private static Destroyable Base(Transform scene, int id, string name, float z)
+    {
+        var bas = new GameObject(name);
+        bas.transform.SetParent(scene, false);
+        bas.transform.position = new Vector3(0, 0, z);
+        bas.AddComponent<UniqueId>().id = id;
+        var body = new GameObject("body");
+        body.tag = "Base";
+        body.transform.SetParent(bas.transform, false);
+        body.AddComponent<BoxCollider>().size = new Vector3(6, 4, 6);
+        return bas.AddComponent<Destroyable>();
+    }
+
+    /// <summary>
+    /// The bonus generator (a trigger), whose view with its label shows while it holds the bonus;
+    /// a view for each bonus id (1: the shield).
+    /// </summary>
+    private static void PlaceGenerator(Transform scene)
+    {
+        var generator = new GameObject("bonus generator");
+        generator.transform.SetParent(scene, false);
+        generator.transform.position = new Vector3(-8, 0, 0);
+        generator.AddComponent<UniqueId>().id = 4;
+        generator.AddComponent<BoxCollider>().isTrigger = true;
+        var view = new GameObject("bonus").transform;
+        view.SetParent(generator.transform, false);
+        Program.Label(view, "LEVEL.BONUS");
+        var types = new[] { new GameObject("no bonus").transform, new GameObject("shield").transform };
+        foreach (var type in types)
+            type.SetParent(view, false);
+        // The script is internal to the game's assembly.
+        var script = typeof(Destroyable).Assembly.GetType("MMO.Server.World.Objects.BonusGenerator");
+        var component = generator.AddComponent(script);
+        script.GetField("m_view").SetValue(component, view);
+        script.GetField("m_types").SetValue(component, types);
     }
 }

@@ -1,5 +1,7 @@
 // The engine's part for scene "Lobby": the matchmaking screen on its canvas, which asks for the
-// battle and loads the level that the server names.
+// battle and loads the level that the server names, and the hint shown while it waits (a text and
+// its background, one of each for every hint).
+using System.Linq;
 using UnityEngine;
 
 public static class Lobby
@@ -9,5 +11,10 @@ public static class Lobby
         var canvas = EngineLoop.Place<Canvas>();
         var lobby = EngineLoop.Place<UI.Lobby>();
         lobby.transform.SetParent(canvas.transform, false);
+        var hints = EngineLoop.Prefab<UI.LobbyHintController>();
+        hints.m_hintKeys = new[] { "LOBBY.HINT_1", "LOBBY.HINT_2", "LOBBY.HINT_3" };
+        hints.m_backgroundImages = hints.m_hintKeys.Select(key => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
+        hints.transform.SetParent(canvas.transform, false);
+        EngineLoop.Activate(hints);
     }
 }

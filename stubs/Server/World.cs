@@ -87,6 +87,7 @@ namespace Server
             host.Handle<Move.Request, Move.Response>(EType.Move, Move);
             host.Handle<LookToPoint.Request, LookToPoint.Response>(EType.LookToPoint, LookToPoint);
             host.Handle<ExitWorld.Request, ExitWorld.Response>(EType.ExitWorld, (client, request, response) => Leave(client));
+            HandleScene();
             host.Handle<GameRequest.Request, GameRequest.Response>(EType.GameRequest, GameRequest);
             host.Handle<TryAttack.Request, TryAttack.Response>(EType.TryAttack, TryAttack);
             host.Handle<CreateExplosion.Request, CreateExplosion.Response>(EType.CreateExplosion, CreateExplosion);
@@ -149,6 +150,8 @@ namespace Server
 
             if (bBattle)
                 StartBattle(avatar);
+            if (bBattle)
+                SendScene(client);
         }
 
         /// <summary>
@@ -160,6 +163,7 @@ namespace Server
             {
                 m_matchStartMs = m_lastAiMoveMs = Now;
                 m_teamKills.Clear();
+                ResetScene();
             }
             if (m_avatars.Exists(a => a.IsAi))
                 return;
@@ -224,7 +228,7 @@ namespace Server
             int slot = Array.IndexOf(item.SlotTypes, entry);
             item.SlotCounts[slot] = Math.Max(0, item.SlotCounts[slot] - weapon.bullets_per_attack.Value);
             SetProperty(avatar, ItemFields.Equipment, equipment);
-            if (equipment.All(pair => pair.Value <= 0 || StaticDb.Instance.equipment_entry[pair.Key].type.Value != "ammo"))
+            if (StaticDb.Instance.equipment_entry[entry].type.Value == "ammo" && equipment.All(pair => pair.Value <= 0 || StaticDb.Instance.equipment_entry[pair.Key].type.Value != "ammo"))
             {
                 ChangeState(avatar, EItemStates.VehicleKick);
                 avatar.DiedMs = Now;
@@ -269,6 +273,7 @@ namespace Server
             if (dt < 0.2f)
                 return;
             m_lastAiMoveMs = now;
+            UpdateScene(now);
 
             foreach (var player in m_avatars.FindAll(a => !a.IsAi))
             {
@@ -333,6 +338,8 @@ namespace Server
 
             attacker.LastAttackMs = Now;
             response.m_bSuccess = true;
+            if (Interact(attacker, weapon))
+                return;
 
             float dirX = request.m_fSpawnDirX, dirZ = request.m_fSpawnDirZ;
             float length = (float)Math.Sqrt(dirX * dirX + dirZ * dirZ);
@@ -356,6 +363,8 @@ namespace Server
                     target = other;
                 }
             }
+            if (HitBase(attacker, request.m_fSpawnPosX, request.m_fSpawnPosZ, dirX, dirZ, nearest, StaticDb.Instance.bullet[weapon.bullet_id.Value].power.Value))
+                return;
             if (target != null)
                 Damage(attacker, target, StaticDb.Instance.bullet[weapon.bullet_id.Value].power.Value);
         }
@@ -387,6 +396,8 @@ namespace Server
 
         private void Damage(Avatar attacker, Avatar target, int damage)
         {
+            if (Shielded(target))
+                return;
             int hp = Math.Max(0, (int)target.Properties[(byte)ItemFields.Hp] - damage);
             SetProperty(target, ItemFields.Hp, hp);
             SendToAll(new Sv2Cl_DamagedTargets(new[] { target.Id }, damage));
@@ -395,6 +406,7 @@ namespace Server
 
             ChangeState(target, EItemStates.Death);
             target.DiedMs = Now;
+            AddDrop(target.X, target.Z);
             SetProperty(target, ItemFields.Deaths, (int)target.Properties[(byte)ItemFields.Deaths] + 1);
             SetProperty(attacker, ItemFields.Kills, (int)attacker.Properties[(byte)ItemFields.Kills] + 1);
             SendToAll(new SceneObjectEvent(RulesObjectId, 0, new Dictionary<byte, object>

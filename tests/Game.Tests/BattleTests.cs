@@ -165,6 +165,8 @@ namespace Game.Tests
             var game = new NetGame(listener, new GameSettings { ServerAddress = "127.0.0.1:" + m_server.Port, ApplicationName = "MMO" });
             Assert.True(game.Init(new Peer(game, ConnectionProtocol.Udp, false)));
             Pump(() => { game.OnUpdate(); return game.State == MMO.Client.Unity.GameStates.GameState.Connected; });
+            // Its level's world, which the server's scene objects reach.
+            game.SetActiveScene(m_game.Scene);
             game.EnterToWorld();
             Pump(() => { game.OnUpdate(); return listener.Player != null && listener.Player.Team != 0; });
             Assert.Equal(player.Team, listener.Player.Team);
