@@ -53,7 +53,7 @@ public static class Battle
             new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = foreign.transform }
         };
         // The drops (0: a repair kit, picked up by driving into it) and the interactors (1: the
-        // shield), each with its label.
+        // shield, 2: the repair), each with its label.
         var drop = EngineLoop.Prefab<DropView>();
         drop.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         Program.Label(drop.transform, "LEVEL.REPAIR_KIT");
@@ -61,7 +61,10 @@ public static class Battle
         var shield = EngineLoop.Prefab<ShieldInteractorView>();
         shield.m_effect = Effect("shield on");
         Program.Label(shield.transform, "LEVEL.SHIELD");
-        factory.m_interactors = new InteractorView[] { null, shield };
+        var repair = EngineLoop.Prefab<InteractorView>();
+        repair.m_effect = shield.m_effect;
+        Program.Label(repair.transform, "LEVEL.REPAIRING");
+        factory.m_interactors = new InteractorView[] { null, shield, repair };
     }
 
     /// <summary>

@@ -2,9 +2,9 @@
 // bases (Destroyable: red is team 1's, blue team 2's) whose hp the other team's shots lower, and a
 // bonus generator that gives its bonus (the shield) to the tank that drives into it and fills again
 // after its cooldown; their ids and places are the level's (examples/Start/Battle.cs). Repair kits
-// (drop items) lie on the level and where a tank dies, and heal the tank that picks them up. The
-// shield is an interactor, put on a tank by the generator or by the bonus equipment's weapon; while
-// it lasts the tank takes no damage.
+// (drop items) lie on the level and where a tank dies, and heal the tank that picks them up; the
+// repair kit equipment (its weapon "repair") heals the tank that uses it. The shield and the repair
+// are interactors on the tank for a while; while the shield lasts the tank takes no damage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,9 +48,10 @@ namespace Server
         public const int BaseHp = 200;
         public const float BaseRadius = 3;
         public const int ShieldInteractorId = 1;
+        public const int RepairInteractorId = 2;
         public const int RepairCount = 30;
 
-        public long ShieldMs = 5000;
+        public long InteractorMs = 5000;
         public long BonusCooldownMs = 15000;
 
         private readonly List<SceneObject> m_sceneObjects = new List<SceneObject>();
@@ -165,19 +166,26 @@ namespace Server
         }
 
         /// <summary>
-        /// The shield weapon (of the bonus equipment) puts the shield on the tank that fires it.
+        /// The repair weapon (of the repair kit equipment) heals the tank that fires it, which shows
+        /// the repair for a while.
         /// </summary>
         private bool Interact(Avatar attacker, StaticData.weapon weapon)
         {
-            if (weapon.name.Value != "shield")
+            if (weapon.name.Value != "repair")
                 return false;
-            AddInteractor(attacker, ShieldInteractorId);
+            AddInteractor(attacker, RepairInteractorId);
+            Heal(attacker, RepairCount);
             return true;
+        }
+
+        private void Heal(Avatar avatar, int hp)
+        {
+            SetProperty(avatar, ItemFields.Hp, Math.Min((int)avatar.Properties[(byte)ItemFields.HpMax], (int)avatar.Properties[(byte)ItemFields.Hp] + hp));
         }
 
         private void AddInteractor(Avatar avatar, int interactorId)
         {
-            var interactor = new Interactor { InstanceId = ++m_nextInstanceId, InteractorId = interactorId, Avatar = avatar, EndMs = Now + ShieldMs };
+            var interactor = new Interactor { InstanceId = ++m_nextInstanceId, InteractorId = interactorId, Avatar = avatar, EndMs = Now + InteractorMs };
             m_interactors.Add(interactor);
             SendToAll(Created(interactor));
         }
@@ -243,7 +251,7 @@ namespace Server
                     return;
                 m_drops.Remove(drop);
                 SendToAll(new ItemDestroyed { m_itemType = (byte)EItemType.Drop, m_itemId = drop.Id });
-                SetProperty(picker, ItemFields.Hp, Math.Min((int)picker.Properties[(byte)ItemFields.HpMax], (int)picker.Properties[(byte)ItemFields.Hp] + drop.Count));
+                Heal(picker, drop.Count);
             }
             response.m_bSuccess = true;
         }

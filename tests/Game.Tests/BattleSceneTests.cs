@@ -183,16 +183,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARepairKitHealsTheTankThatTakesItAndTheGeneratorsBonusComesBackAfterItsCooldown()
+        public void ARepairKitHealsTheTankThatTakesItAndTheGeneratorsShieldKeepsShotsOffTillItComesBack()
         {
-            EnterBattle();
+            var bot = EnterBattle();
             var player = m_listener.Player;
+            var avatar = m_server.World.Find(player.Id);
             Pump(() => m_listener.Added.OfType<Drop>().Any());
             var drop = m_listener.Added.OfType<Drop>().First();
             Assert.Equal(Server.World.RepairCount, drop.m_dropCount);
 
             // As DropView does when the tank drives into it.
-            m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp] = 50;
+            avatar.Properties[(byte)ItemFields.Hp] = 50;
             bool bPicked = false;
             TryPickUp.SendRequest(m_game, player, drop.Id, (handler, ret) => bPicked = Success(handler));
             Pump(() => bPicked && drop.IsDestroyed && Hp(player) == 80);
@@ -201,10 +202,11 @@ namespace Game.Tests
             Pump(() => bAgain != null);
             Assert.False(bAgain);
 
-            // As BonusGenerator does: its bonus (the shield) goes to the tank, and comes back.
+            // As BonusGenerator does: its bonus, the shield, goes to the tank; shots do nothing to
+            // it while it lasts; the bonus comes back after the cooldown.
             var generator = UnityEngine.Object.FindObjectsOfType<SceneObjectWrapper>().First(o => o.Id == Server.World.GeneratorId);
             Pump(() => (bool)generator.GetProperty((byte)ItemFields.HaveBonus));
-            m_server.World.BonusCooldownMs = 500;
+            m_server.World.BonusCooldownMs = 1000;
             int interactor = 0;
             player.AddInteractor += (item, id, instance) => interactor = id;
             TryPickUp.SendRequest(m_game, player, generator, null);
@@ -213,6 +215,11 @@ namespace Game.Tests
             TryPickUp.SendRequest(m_game, player, generator, (handler, ret) => bAgain = Success(handler));
             Pump(() => bAgain != null);
             Assert.False(bAgain);
+
+            var botAvatar = m_server.World.Find(bot.Id);
+            long last = botAvatar.LastAttackMs;
+            Pump(() => { bot.TryAttack(bot.Position, player.Position - bot.Position); return botAvatar.LastAttackMs != last; });
+            Assert.Equal(80, avatar.Properties[(byte)ItemFields.Hp]);
             Pump(() => (bool)generator.GetProperty((byte)ItemFields.HaveBonus));
         }
 
@@ -240,36 +247,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBonusEquipmentPutsAShieldOnTheTankThatKeepsShotsOffUntilItEnds()
+        public void TheRepairKitEquipmentHealsTheTankWhichShowsTheRepairUntilItEnds()
         {
-            // The battle vehicle carries one bonus (the shield) beside its ammo.
+            // The battle vehicle carries one repair kit and no ammo: using it is no shot that spends
+            // the last ammo.
             var vehicle = m_account.AddVehicle(2, false);
-            vehicle.SlotTypes[1] = 2;
-            vehicle.SlotCounts[1] = 1;
+            vehicle.SlotTypes[0] = 2;
+            vehicle.SlotCounts[0] = 1;
             // The level's interactor views, in the factory that the views use (made by an earlier test
             // where one ran before).
             Battle.PlaceFactory();
             Factory.Instance.m_interactors = ((Factory)Resources.Load("ObjectsFactory")).m_interactors;
-            var bot = EnterBattle();
+            EnterBattle();
             var player = m_listener.Player;
             Pump(() => player.EquipmentWeapons.ContainsKey(2));
             var view = new GameObject("tank").AddComponent<LevelObjects.ItemView>();
             view.AttachTo(player);
-            m_server.World.ShieldMs = 2000;
+            m_server.World.InteractorMs = 1000;
+            m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp] = 50;
 
             // As EquipmentBattleController's bonus button does.
             Assert.True(player.EquipmentWeapons[2].TryAttack(player.Position, Vector3.forward));
-            Pump(() => view.GetComponentInChildren<ShieldInteractorView>() != null);
-            Assert.Equal(0, vehicle.SlotCounts[1]);
-            Assert.DoesNotContain(EItemStates.VehicleKick, new[] { m_server.World.Find(player.Id).State });
-
-            var avatar = m_server.World.Find(player.Id);
-            var botAvatar = m_server.World.Find(bot.Id);
-            long last = botAvatar.LastAttackMs;
-            Pump(() => { bot.TryAttack(bot.Position, player.Position - bot.Position); return botAvatar.LastAttackMs != last; });
-            Assert.Equal(avatar.Properties[(byte)ItemFields.HpMax], avatar.Properties[(byte)ItemFields.Hp]);
-
-            Pump(() => view.GetComponentInChildren<ShieldInteractorView>() == null);
+            Pump(() => view.GetComponentInChildren<InteractorView>() != null && Hp(player) == 80);
+            Assert.Equal(Server.World.RepairInteractorId, view.GetComponentInChildren<InteractorView>().InteractorId);
+            Assert.Equal(0, vehicle.SlotCounts[0]);
+            Assert.Equal(EItemStates.Idle, m_server.World.Find(player.Id).State);
+            Pump(() => view.GetComponentInChildren<InteractorView>() == null);
         }
     }
 }
