@@ -38,6 +38,7 @@ public static class Battle
                 tank.gameObject.AddComponent<BoxCollider>();
         }
         factory.m_respShieldEffect = Effect("shield");
+        factory.m_weaponSprites = new Sprite[StaticDb.Instance.weapon.Keys.Max() + 1];
 
         var player = Tank<Player>();
         player.m_uiViewPrefab = Label();
@@ -64,6 +65,7 @@ public static class Battle
         tank.gameObject.AddComponent<Rigidbody>();
         tank.gameObject.AddComponent<AudioSource>();
         tank.gameObject.tag = "Player";
+        tank.gameObject.AddComponent<UI.MiniMap.SimpleElement>().m_updatePos = true;
         return tank;
     }
 
@@ -122,7 +124,41 @@ public static class Battle
         ui.m_teamListDlg.m_elementPref = EngineLoop.Prefab<InGameTeamListElement>();
         ui.m_finalDlgPref = EngineLoop.Prefab<GameFinalDlg>();
         ui.m_finalDlgPref.m_teamListElementPref = EngineLoop.Prefab<TeamListElement>();
+        // The screens' part: the team list's two button states, the end's titles, the console, the
+        // timer and the weapon slot.
+        ui.m_teamListStates = new[] { Holder(ui.transform, "team list shown"), Holder(ui.transform, "team list hidden") };
+        Program.Label(ui.m_finalDlgPref.m_victory, "BATTLE.VICTORY");
+        Program.Label(ui.m_finalDlgPref.m_defeat, "BATTLE.DEFEAT");
+        var console = Dialog<ConsolePanel>(ui.transform);
+        foreach (var part in new Component[] { console.m_input, console.m_messages, console.m_messagePrefab })
+            part.transform.SetParent(console.m_console, false);
+        console.gameObject.SetActive(true);
+        var timer = Holder(ui.transform, "timer");
+        timer.gameObject.AddComponent<Text>();
+        timer.gameObject.AddComponent<BattleTimer>();
+        Dialog<LocalPlayerWeaponSlot>(ui.transform).gameObject.SetActive(true);
+        // Each reward of EmptyAmmoFinalDlg in a box of its own, which it hides when there is none.
+        ui.emptyAmmoFinalDialog.hardReward.transform.SetParent(Holder(ui.emptyAmmoFinalDialog.transform, "money reward"), false);
+        ui.emptyAmmoFinalDialog.softReward.transform.SetParent(Holder(ui.emptyAmmoFinalDialog.transform, "coins reward"), false);
         ui.gameObject.SetActive(true);
+    }
+
+    private static Transform Holder(Transform parent, string name)
+    {
+        var holder = new GameObject(name, typeof(RectTransform)).transform;
+        holder.SetParent(parent, false);
+        return holder;
+    }
+
+    /// <summary>
+    /// The two teams' bases whose hp the rules show, and to which the end of the battle pans.
+    /// </summary>
+    private static void PlaceBases(DestroyBase rules)
+    {
+        rules.m_redFlag = new GameObject("red base").AddComponent<Destroyable>();
+        rules.m_redFlag.transform.position = new Vector3(-40, 0, 0);
+        rules.m_blueFlag = new GameObject("blue base").AddComponent<Destroyable>();
+        rules.m_blueFlag.transform.position = new Vector3(40, 0, 0);
     }
 
     /// <summary>
@@ -145,13 +181,16 @@ public static class Battle
         camera.gameObject.tag = "MainCamera";
         camera.gameObject.AddComponent<GameCamera>();
 
-        var rules = EngineLoop.Place<GameRules>();
+        var rules = EngineLoop.Place<DestroyBase>();
+        PlaceBases(rules);
         // The map of the world that the server gives (100 by 100, in cells of 10) and its minimap.
         rules.m_map = EngineLoop.Place<Map>();
         rules.m_map.m_name = name;
         rules.m_map.width = rules.m_map.height = 10;
         rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
         rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
+        rules.m_miniMap.m_arPrefabs = new[] { (RectTransform)EngineLoop.Prefab<Image>().transform };
+        rules.m_miniMap.m_layers = new[] { (RectTransform)Holder(rules.m_miniMap.transform, "layer") };
         PlaceUi(rules.m_canvas.transform);
         PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();

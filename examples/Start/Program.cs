@@ -156,7 +156,7 @@ public static class Program
         var hash = path[0].IndexOf('#');
         var typeName = hash < 0 ? path[0] : path[0].Substring(0, hash);
         var nth = hash < 0 ? 1 : int.Parse(path[0].Substring(hash + 1));
-        var type = typeof(UIManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
+        var type = typeof(UIManager).Assembly.GetTypes().Concat(new[] { typeof(EngineLoop) }).FirstOrDefault(t => t.Name == typeName);
         var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).Skip(nth - 1).FirstOrDefault();
         // A static method needs no live script: Joystick.SetValue:move,0,1,0,0 holds a finger on
         // the "move" stick, as the stick would set it.

@@ -177,8 +177,8 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [week=SECONDS] [login:password[:golds:money[:accountType]] ...]: the week
-    /// event's length (a week by default); the accounts given log in with a password (with those
+    /// Server.exe [port] [week=SECONDS] [match=SECONDS] [login:password[:golds:money[:accountType]] ...]: the week
+    /// event's length (a week by default), a battle's length (five minutes by default); the accounts given log in with a password (with those
     /// balances and type, 777 or 999 a moderator); any new device gets an account of its own.
     /// </summary>
     public static class Program
@@ -192,6 +192,11 @@ namespace Server
                 if (arg.StartsWith("week="))
                 {
                     Shop.WeekLength = TimeSpan.FromSeconds(int.Parse(arg.Substring(5)));
+                    continue;
+                }
+                if (arg.StartsWith("match="))
+                {
+                    World.MatchMs = int.Parse(arg.Substring(6)) * 1000L;
                     continue;
                 }
                 var fields = arg.Split(':');

@@ -53,7 +53,7 @@ namespace Server
     {
         public const string Name = "Level1";
         public const int KillsToWin = 5;
-        public const long MatchMs = 5 * 60 * 1000;
+        public static long MatchMs = 5 * 60 * 1000;
         public const long RespawnAiMs = 5000;
         /// <summary>
         /// The early respawn's price; the client's RespTimeDlg lets it be pressed from this money on.

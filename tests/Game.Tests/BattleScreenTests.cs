@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Allevik;
+using Core;
+using MMO.Client.Unity.Allevik;
+using MMO.Client.Unity.Items;
+using MMO.Common;
+using UI;
+using UI.Battle;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Login = MMO.Client.Unity.Operations.Login;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The battle's screens as the program shows them: the level placed as examples/Start places
+    /// it, the battle joined as the Lobby joins it, against a server stand-in of its own.
+    /// </summary>
+    [Collection("Rc")]
+    public class BattleScreenTests : IDisposable
+    {
+        private readonly Server.Host m_server = new Server.Host(0);
+        private readonly Server.Account m_account;
+        private readonly UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> m_place = (scene, mode) =>
+        {
+            if (scene.name == Server.World.Name)
+                Battle.Place(scene.name);
+        };
+
+        public BattleScreenTests()
+        {
+            m_account = m_server.Lobby.AddAccount("screens", "secret");
+            m_server.Start();
+            // The Factory of an earlier test holds prefabs that its EngineLoop.Reset destroyed.
+            typeof(LevelObjects.Factory).GetField("s_factory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            Battle.PlaceFactory();
+            SceneManager.sceneLoaded += m_place;
+        }
+
+        public void Dispose()
+        {
+            SceneManager.sceneLoaded -= m_place;
+            Core.Game.Instance.EndGame();
+            RcClient.Instance.Disconnect();
+            RcClient.Instance.Init();
+            EngineLoop.Reset();
+            m_server.Stop();
+        }
+
+        private static void Pump(Func<bool> done, int timeoutMs = 20000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < timeoutMs, "timed out");
+                RcClient.Instance.OnUpdate();
+                EngineLoop.Tick(0.02f);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        /// <summary>
+        /// Logs in, asks for a battle in vehicle 2 and enters its level as the Lobby does; gives
+        /// the player's item once the bot is in, the bot stopped on the server.
+        /// </summary>
+        private MyItem EnterBattle()
+        {
+            GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + m_server.Port; return data; });
+            EngineLoop.Place<UIManager>();
+            RcClient.Instance.Init();
+            var rc = RcClient.Instance.Rc;
+            Assert.True(RcClient.Instance.Connect());
+            Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
+            bool bLoggedIn = false;
+            Login.SendRequest(rc, rc.Guid, "screens", MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
+                (handler, ret) => bLoggedIn = true);
+            Pump(() => bLoggedIn);
+            bool bItems = false;
+            MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems.SendRequest(rc, (handler, ret) => bItems = true);
+            Pump(() => bItems);
+
+            string level = null;
+            rc.OnRequestJoinGame += (host, name) =>
+            {
+                Core.Game.Instance.Init(new GameSettings { ServerAddress = host, ApplicationName = "MMO" });
+                level = name;
+            };
+            MMO.Client.Unity.Operations.GameRequest.SendRequest(rc, 2);
+            Pump(() => level != null && Core.Game.Instance.NetGame.State == MMO.Client.Unity.GameStates.GameState.Connected);
+            SceneManager.LoadScene(level);
+            Pump(() => Core.Game.Instance.NetGame.Avatar != null && Core.Game.Instance.NetGame.Avatar.Team != 0 && Bot() != null);
+            m_server.World.Find(Bot().Id).Running = false;
+            return (MyItem)Core.Game.Instance.NetGame.Avatar;
+        }
+
+        private static MMO.Client.Unity.Item Bot()
+        {
+            Dictionary<string, MMO.Client.Unity.Item> items;
+            return Core.Game.Instance.NetGame.TryGetItems(EItemType.Avatar, out items) ? items.Values.FirstOrDefault(item => item.IsAi) : null;
+        }
+
+        /// <summary>
+        /// The player's shots until the bot, at its last hp, dies.
+        /// </summary>
+        private void KillBot(MyItem player)
+        {
+            var bot = m_server.World.Find(Bot().Id);
+            bot.Properties[(byte)ItemFields.Hp] = 5;
+            Pump(() =>
+            {
+                var target = Bot().Position;
+                player.TryAttack(player.Position, target - player.Position);
+                return bot.State == EItemStates.Death;
+            });
+        }
+
+        [Fact]
+        public void TheEndOfAWonMatchShowsVictoryWithTheRewardsAndItsExitGoesToTheHangarWithTheNewBalances()
+        {
+            var player = EnterBattle();
+            int golds = m_account.Golds, money = m_account.Money, xp = m_account.Xp;
+            KillBot(player);
+            long matchMs = Server.World.MatchMs;
+            Server.World.MatchMs = 0;
+            try
+            {
+                Pump(() => UnityEngine.Object.FindObjectOfType<GameFinalDlg>() != null);
+            }
+            finally
+            {
+                Server.World.MatchMs = matchMs;
+            }
+
+            var dialog = UnityEngine.Object.FindObjectOfType<GameFinalDlg>();
+            Assert.True(dialog.m_victory.gameObject.activeSelf);
+            Assert.False(dialog.m_defeat.gameObject.activeSelf);
+            var rows = dialog.GetComponentsInChildren<TeamListElement>();
+            Assert.Equal(2, rows.Length);
+            var mine = rows.Single(row => row.m_selected.gameObject.activeSelf);
+            Assert.Equal(new[] { m_account.Name, "1", "0", (m_account.Golds - golds).ToString(), (m_account.Money - money).ToString(), "200" },
+                new[] { mine.m_name.text, mine.m_kills.text, mine.m_death.text, mine.m_golds.text, mine.m_money.text, mine.m_xp.text });
+            Assert.True(m_account.Golds > golds);
+            Assert.Equal(xp + 200, m_account.Xp);
+
+            dialog.m_exit.onClick.Invoke();
+            Pump(() => SceneManager.GetActiveScene().name == "MainHangar");
+            var rc = RcClient.Instance.Rc;
+            Assert.Equal(new[] { m_account.Golds, m_account.Money, m_account.Xp }, new[] { rc.Golds, rc.Money, rc.Xp });
+            Assert.Null(Core.Game.Instance.NetGame);
+        }
+
+        [Fact]
+        public void AKillShowsInTheKillList()
+        {
+            var player = EnterBattle();
+            KillBot(player);
+
+            Pump(() => UnityEngine.Object.FindObjectOfType<KillListElement>() != null);
+            var cell = UnityEngine.Object.FindObjectOfType<KillListElement>();
+            Assert.Equal(m_account.Name, cell.m_killer.text);
+            Assert.Equal("NPC.NAME", cell.m_target.text);
+        }
+
+        [Fact]
+        public void OutOfAmmoAtADeathOpensEmptyAmmoFinalDlgWhoseExitGoesToTheHangar()
+        {
+            // The battle vehicle, the only one in the slots, carries one rocket.
+            m_account.VehicleSlots[0] = 2;
+            m_account.AddVehicle(2, false).SlotCounts[0] = 1;
+            HangarController.SelectedSlot = 0;
+            m_server.World.RespawnPlayerMs = 60000;
+            var player = EnterBattle();
+            Pump(() => player.EquipmentWeapons.Count > 0);
+
+            // As the rockets' button selects them, and the shot.
+            player.EquipmentWeapon = player.EquipmentWeapons.Values.Single();
+            Assert.True(player.TryAttack(player.Position, Bot().Position - player.Position));
+            Pump(() => m_server.World.Find(player.Id).State == EItemStates.VehicleKick);
+            Pump(() => UnityEngine.Object.FindObjectOfType<EmptyAmmoDlg>() != null);
+            Pump(() => UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>() != null);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<RespTimeDlg>());
+
+            UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>().OnExit();
+            Pump(() => SceneManager.GetActiveScene().name == "MainHangar");
+            Assert.Null(Core.Game.Instance.NetGame);
+        }
+    }
+}
