@@ -177,9 +177,10 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [week=SECONDS] [match=SECONDS] [login:password[:golds:money[:accountType]] ...]: the week
-    /// event's length (a week by default), a battle's length (five minutes by default); the accounts given log in with a password (with those
-    /// balances and type, 777 or 999 a moderator); any new device gets an account of its own.
+    /// Server.exe [port] [week=SECONDS] [match=SECONDS] [login:password[:golds:money[:accountType]] ...]:
+    /// the week event's length (a week by default), a battle's length (five minutes by default); the
+    /// accounts given log in with a password (with those balances and type, 777 or 999 a moderator);
+    /// any new device gets an account of its own.
     /// </summary>
     public static class Program
     {
