@@ -1,22 +1,16 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using Allevik;
-using Core;
-using ExitGames.Client.Photon;
 using LevelObjects;
 using MMO.Client.Unity;
 using MMO.Client.Unity.Allevik;
 using MMO.Client.Unity.Items;
 using MMO.Client.Unity.World.Objects;
-using MMO.Client.Unity.World.Rules;
 using MMO.Common;
 using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Login = MMO.Client.Unity.Operations.Login;
 using TryPickUp = MMO.Client.Unity.Operations.TryPickUp;
 
 namespace Game.Tests
@@ -26,109 +20,10 @@ namespace Game.Tests
     /// briefing, drops and the bonus generator, the bases, the interactors.
     /// </summary>
     [Collection("Rc")]
-    public class BattleSceneTests : IDisposable
+    public class BattleSceneTests : BattleHarness
     {
-        private class Listener : IGameListener
+        public BattleSceneTests() : base("scout")
         {
-            public MyItem Player;
-            public readonly List<Item> Added = new List<Item>();
-
-            public bool IsDebugLogEnabled { get { return false; } }
-            public void LogDebug(NetGame game, string message) { }
-            public void LogError(NetGame game, string message) { }
-            public void OnConnect(NetGame game) { }
-            public void OnSpawnLocalPlayer(NetGame game, Item item, string strPrefabName, Vector3 pos) { Player = (MyItem)item; }
-            public void OnDisconnect(NetGame game, StatusCode returnCode) { }
-            public void OnItemAdded(NetGame game, Item item)
-            {
-                Added.Add(item);
-                item.OnGetDamage += (target, damage) => { };
-            }
-            public void OnItemRemoved(NetGame game, Item item) { }
-            public void OnSceneObjectAdded(SceneObjectWrapper so) { }
-            public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { }
-            public void OnGameEnd(int iWinnerTeam, List<PlayerInfo> arPlayersInfo) { }
-        }
-
-        private readonly Server.Host m_server = new Server.Host(0);
-        private readonly Listener m_listener = new Listener();
-        private readonly Server.Account m_account;
-        private NetGame m_game;
-
-        static BattleSceneTests()
-        {
-            var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mmo-tests-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", data);
-        }
-
-        public BattleSceneTests()
-        {
-            m_account = m_server.Lobby.AddAccount("scout", "secret");
-            m_server.Start();
-        }
-
-        public void Dispose()
-        {
-            RcClient.Instance.Disconnect();
-            RcClient.Instance.Init();
-            EngineLoop.Reset();
-            m_server.Stop();
-        }
-
-        private void Pump(Func<bool> done, int timeoutMs = 10000)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.ElapsedMilliseconds < timeoutMs, "timed out");
-                RcClient.Instance.OnUpdate();
-                if (m_game != null)
-                    m_game.OnUpdate();
-                EngineLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
-        }
-
-        private void LogIn()
-        {
-            GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + m_server.Port; return data; });
-            RcClient.Instance.Init();
-            var rc = RcClient.Instance.Rc;
-            Assert.True(RcClient.Instance.Connect());
-            Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
-            bool bLoggedIn = false;
-            Login.SendRequest(rc, rc.Guid, "scout", MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
-                (handler, ret) => bLoggedIn = true);
-            Pump(() => bLoggedIn);
-        }
-
-        /// <summary>
-        /// Enters the battle asked for in vehicle 2, in the level's world; gives the bot, stopped.
-        /// </summary>
-        private ForeignItem EnterBattle()
-        {
-            LogIn();
-            string host = null;
-            RcClient.Instance.Rc.OnRequestJoinGame += (h, level) => host = h;
-            MMO.Client.Unity.Operations.GameRequest.SendRequest(RcClient.Instance.Rc, 2);
-            Pump(() => host != null);
-            m_game = new NetGame(m_listener, new GameSettings { ServerAddress = host, ApplicationName = "MMO" });
-            Assert.True(m_game.Init(new Peer(m_game, ConnectionProtocol.Udp, false)));
-            Pump(() => m_game.State == MMO.Client.Unity.GameStates.GameState.Connected);
-            Battle.PlaceWorld();
-            Pump(() => m_game.Scene != null);
-            m_game.EnterToWorld();
-            Pump(() => m_listener.Player != null && m_listener.Player.Team != 0 && m_listener.Added.Any(item => item.IsAi));
-            var bot = (ForeignItem)m_listener.Added.First(item => item.IsAi);
-            MMO.Client.Unity.Operations.Cl2Sv_ChangeAiState.SendRequest(m_game, bot.Id, MMO.Common.Operations.EChangeAiStateType.Run, 0, "", null);
-            Pump(() => !m_server.World.Find(bot.Id).Running);
-            Pump(() => bot.Position.x == m_server.World.Find(bot.Id).X);
-            return bot;
-        }
-
-        private static int Hp(Item item)
-        {
-            return (int)item.Property[(byte)ItemFields.Hp];
         }
 
         private static bool Success(IOperationHandler handler)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using Allevik;
 using Core;
@@ -12,7 +11,6 @@ using UI.Battle;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Login = MMO.Client.Unity.Operations.Login;
 
 namespace Game.Tests
 {
@@ -21,46 +19,35 @@ namespace Game.Tests
     /// it, the battle joined as the Lobby joins it, against a server stand-in of its own.
     /// </summary>
     [Collection("Rc")]
-    public class BattleScreenTests : IDisposable
+    public class BattleScreenTests : BattleHarness
     {
-        private readonly Server.Host m_server = new Server.Host(0);
-        private readonly Server.Account m_account;
         private readonly UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, LoadSceneMode> m_place = (scene, mode) =>
         {
             if (scene.name == Server.World.Name)
                 Battle.Place(scene.name);
         };
 
-        public BattleScreenTests()
+        public BattleScreenTests() : base("screens")
         {
-            m_account = m_server.Lobby.AddAccount("screens", "secret");
-            m_server.Start();
             // The Factory of an earlier test holds prefabs that its EngineLoop.Reset destroyed.
             typeof(LevelObjects.Factory).GetField("s_factory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Battle.PlaceFactory();
             SceneManager.sceneLoaded += m_place;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             SceneManager.sceneLoaded -= m_place;
             Core.Game.Instance.EndGame();
-            RcClient.Instance.Disconnect();
-            RcClient.Instance.Init();
-            EngineLoop.Reset();
-            m_server.Stop();
+            base.Dispose();
         }
 
-        private static void Pump(Func<bool> done, int timeoutMs = 20000)
+        /// <summary>
+        /// A whole match may pass in a wait: a longer one than the harness's.
+        /// </summary>
+        private new void Pump(Func<bool> done)
         {
-            var watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.ElapsedMilliseconds < timeoutMs, "timed out");
-                RcClient.Instance.OnUpdate();
-                EngineLoop.Tick(0.02f);
-                System.Threading.Thread.Sleep(5);
-            }
+            base.Pump(done, 20000);
         }
 
         /// <summary>
@@ -69,16 +56,9 @@ namespace Game.Tests
         /// </summary>
         private MyItem EnterBattle()
         {
-            GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + m_server.Port; return data; });
             EngineLoop.Place<UIManager>();
-            RcClient.Instance.Init();
+            LogIn();
             var rc = RcClient.Instance.Rc;
-            Assert.True(RcClient.Instance.Connect());
-            Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
-            bool bLoggedIn = false;
-            Login.SendRequest(rc, rc.Guid, "screens", MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
-                (handler, ret) => bLoggedIn = true);
-            Pump(() => bLoggedIn);
             bool bItems = false;
             MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems.SendRequest(rc, (handler, ret) => bItems = true);
             Pump(() => bItems);

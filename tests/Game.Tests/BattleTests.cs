@@ -17,10 +17,13 @@ using Login = MMO.Client.Unity.Operations.Login;
 
 namespace Game.Tests
 {
-    [Collection("Rc")]
-    public class BattleTests : IDisposable
+    /// <summary>
+    /// What the battle tests share: a server stand-in of their own with one account, the lobby's
+    /// login, and a battle joined and entered as the Lobby and the level do.
+    /// </summary>
+    public abstract class BattleHarness : IDisposable
     {
-        private class Listener : IGameListener
+        protected class Listener : IGameListener
         {
             public MyItem Player;
             public readonly List<Item> Added = new List<Item>();
@@ -49,26 +52,25 @@ namespace Game.Tests
             public void OnGameEnd(int iWinnerTeam, List<PlayerInfo> arPlayersInfo) { }
         }
 
-        private readonly Server.Host m_server = new Server.Host(0);
-        private readonly Listener m_listener = new Listener();
-        private readonly Server.Account m_account;
-        private NetGame m_game;
-        private string m_level;
+        protected readonly Server.Host m_server = new Server.Host(0);
+        protected readonly Listener m_listener = new Listener();
+        protected readonly Server.Account m_account;
+        protected NetGame m_game;
+        protected string m_level;
 
-        static BattleTests()
+        static BattleHarness()
         {
             var data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mmo-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", data);
         }
 
-        public BattleTests()
+        protected BattleHarness(string login)
         {
-            m_account = m_server.Lobby.AddAccount("gunner", "secret");
-            m_account.Xp = 250;
+            m_account = m_server.Lobby.AddAccount(login, "secret");
             m_server.Start();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             // The next test starts from a lobby connection not yet made.
             RcClient.Instance.Disconnect();
@@ -77,7 +79,7 @@ namespace Game.Tests
             m_server.Stop();
         }
 
-        private void Pump(Func<bool> done, int timeoutMs = 10000)
+        protected void Pump(Func<bool> done, int timeoutMs = 10000)
         {
             var watch = Stopwatch.StartNew();
             while (!done())
@@ -92,9 +94,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Logs in and asks for a battle as the Lobby does; gives the game server's address.
+        /// Logs the account in to the lobby server, as the start screen does.
         /// </summary>
-        private string Join()
+        protected void LogIn()
         {
             GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + m_server.Port; return data; });
             RcClient.Instance.Init();
@@ -102,10 +104,19 @@ namespace Game.Tests
             Assert.True(RcClient.Instance.Connect());
             Pump(() => RcClient.Instance.ConnectState == ERcConnectState.CONNECT);
             bool bLoggedIn = false;
-            Login.SendRequest(rc, rc.Guid, "gunner", MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
+            Login.SendRequest(rc, rc.Guid, m_account.Login, MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
                 (handler, ret) => bLoggedIn = true);
             Pump(() => bLoggedIn);
+        }
 
+        /// <summary>
+        /// Logs in and asks for a battle in vehicle 2 as the Lobby does; gives the game server's
+        /// address.
+        /// </summary>
+        protected string Join()
+        {
+            LogIn();
+            var rc = RcClient.Instance.Rc;
             string host = null;
             rc.OnRequestJoinGame += (h, level) => { host = h; m_level = level; };
             MMO.Client.Unity.Operations.GameRequest.SendRequest(rc, 2);
@@ -116,7 +127,7 @@ namespace Game.Tests
         /// <summary>
         /// Enters the world of the battle asked for, with the bot's properties in.
         /// </summary>
-        private ForeignItem EnterBattle()
+        protected ForeignItem EnterBattle()
         {
             string host = Join();
             m_game = new NetGame(m_listener, new GameSettings { ServerAddress = host, ApplicationName = "MMO" });
@@ -136,9 +147,18 @@ namespace Game.Tests
             return bot;
         }
 
-        private static int Hp(Item item)
+        protected static int Hp(Item item)
         {
             return (int)item.Property[(byte)ItemFields.Hp];
+        }
+    }
+
+    [Collection("Rc")]
+    public class BattleTests : BattleHarness
+    {
+        public BattleTests() : base("gunner")
+        {
+            m_account.Xp = 250;
         }
 
         [Fact]
