@@ -143,28 +143,21 @@ public static class Battle
         ui.m_finalDlgPref.m_teamListElementPref = EngineLoop.Prefab<TeamListElement>();
         // The screens' part: the team list's two button states, the end's titles, the console, the
         // timer and the weapon slot.
-        ui.m_teamListStates = new[] { Holder(ui.transform, "team list shown"), Holder(ui.transform, "team list hidden") };
+        ui.m_teamListStates = new[] { Program.Child("team list shown", ui.transform), Program.Child("team list hidden", ui.transform) };
         Program.Label(ui.m_finalDlgPref.m_victory, "BATTLE.VICTORY");
         Program.Label(ui.m_finalDlgPref.m_defeat, "BATTLE.DEFEAT");
         var console = Dialog<ConsolePanel>(ui.transform);
         foreach (var part in new Component[] { console.m_input, console.m_messages, console.m_messagePrefab })
             part.transform.SetParent(console.m_console, false);
         console.gameObject.SetActive(true);
-        var timer = Holder(ui.transform, "timer");
+        var timer = Program.Child("timer", ui.transform);
         timer.gameObject.AddComponent<Text>();
         timer.gameObject.AddComponent<BattleTimer>();
         Dialog<LocalPlayerWeaponSlot>(ui.transform).gameObject.SetActive(true);
         // Each reward of EmptyAmmoFinalDlg in a box of its own, which it hides when there is none.
-        ui.emptyAmmoFinalDialog.hardReward.transform.SetParent(Holder(ui.emptyAmmoFinalDialog.transform, "money reward"), false);
-        ui.emptyAmmoFinalDialog.softReward.transform.SetParent(Holder(ui.emptyAmmoFinalDialog.transform, "coins reward"), false);
+        ui.emptyAmmoFinalDialog.hardReward.transform.SetParent(Program.Child("money reward", ui.emptyAmmoFinalDialog.transform), false);
+        ui.emptyAmmoFinalDialog.softReward.transform.SetParent(Program.Child("coins reward", ui.emptyAmmoFinalDialog.transform), false);
         ui.gameObject.SetActive(true);
-    }
-
-    private static Transform Holder(Transform parent, string name)
-    {
-        var holder = new GameObject(name, typeof(RectTransform)).transform;
-        holder.SetParent(parent, false);
-        return holder;
     }
 
     /// <summary>
@@ -195,7 +188,7 @@ public static class Battle
         rules.m_miniMap = EngineLoop.Place<UI.MiniMap.View>();
         rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
         rules.m_miniMap.m_arPrefabs = new[] { (RectTransform)EngineLoop.Prefab<Image>().transform };
-        rules.m_miniMap.m_layers = new[] { (RectTransform)Holder(rules.m_miniMap.transform, "layer") };
+        rules.m_miniMap.m_layers = new[] { (RectTransform)Program.Child("layer", rules.m_miniMap.transform) };
         PlaceUi(rules.m_canvas.transform);
         PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();

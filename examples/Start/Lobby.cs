@@ -1,7 +1,6 @@
 // The engine's part for scene "Lobby": the matchmaking screen on its canvas, which asks for the
 // battle and loads the level that the server names, and the hint shown while it waits (a text and
 // its background, one of each for every hint).
-using System.Linq;
 using UnityEngine;
 
 public static class Lobby
@@ -13,7 +12,7 @@ public static class Lobby
         lobby.transform.SetParent(canvas.transform, false);
         var hints = EngineLoop.Prefab<UI.LobbyHintController>();
         hints.m_hintKeys = new[] { "LOBBY.HINT_1", "LOBBY.HINT_2", "LOBBY.HINT_3" };
-        hints.m_backgroundImages = hints.m_hintKeys.Select(key => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
+        hints.m_backgroundImages = Program.Sprites(hints.m_hintKeys.Length);
         hints.transform.SetParent(canvas.transform, false);
         EngineLoop.Activate(hints);
     }

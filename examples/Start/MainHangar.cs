@@ -54,7 +54,7 @@ public static class MainHangar
     {
         ui.m_lackOfGameCurrency = EngineLoop.Prefab<GameCurrencyInfo>().gameObject;
         ui.m_upgradeNotification = EngineLoop.Prefab<UpgradeNotificationInfo>().gameObject;
-        ui.m_upgradeNotification.GetComponent<UpgradeNotificationInfo>().m_upgradeSprites = Sprites(4);
+        ui.m_upgradeNotification.GetComponent<UpgradeNotificationInfo>().m_upgradeSprites = Program.Sprites(4);
     }
 
     public static void Place()
@@ -99,7 +99,7 @@ public static class MainHangar
         var slots = EngineLoop.Place<VehicleSlotsView>();
         var slot = EngineLoop.Prefab<VehicleSlotView>();
         slot.gameObject.AddComponent<CanvasGroup>();
-        var vehicleButton = Child("Vehicle", slot.transform);
+        var vehicleButton = Program.Child("Vehicle", slot.transform);
         vehicleButton.gameObject.AddComponent<Button>();
         slot.m_vehicleContent.SetParent(vehicleButton, false);
         slot.m_emptyContent.gameObject.AddComponent<Button>();
@@ -118,7 +118,7 @@ public static class MainHangar
         for (int i = 0; i < 3; ++i)
         {
             int cup = i + 1;
-            buy.m_pivots[i] = Child("Pivot" + cup, buy.transform);
+            buy.m_pivots[i] = Program.Child("Pivot" + cup, buy.transform);
             var thimble = Under<Thimble>(buy.transform);
             thimble.onClick.AddListener(() => buy.OnSelect(cup));
             buy.m_thimble[i] = thimble.transform;
@@ -175,7 +175,7 @@ public static class MainHangar
         buyInfo.buyInfoContentDialog.softCurrency.transform.SetParent(buyInfo.buyInfoContentDialog.softView, false);
         buyInfo.buyInfoContentDialog.hardCurrency.transform.SetParent(buyInfo.buyInfoContentDialog.hardView, false);
         var boughtEquipment = EngineLoop.Prefab<EquipmentBuyInfoItem>();
-        boughtEquipment.EquipmentImage.transform.SetParent(Child("Background", boughtEquipment.transform), false);
+        boughtEquipment.EquipmentImage.transform.SetParent(Program.Child("Background", boughtEquipment.transform), false);
         boughtEquipment.EquipmentImage.transform.parent.gameObject.AddComponent<Image>();
         buyInfo.buyInfoContentDialog.prefabEquipmentInfo = boughtEquipment;
         EngineLoop.Activate(buyInfo);
@@ -240,7 +240,7 @@ public static class MainHangar
         {
             var keeper = EngineLoop.Prefab<CollectionKeeper>();
             keeper.name = rows.Key.ToString();
-            keeper.m_slots = rows.SelectMany(row => row.slots.Value.Split(';')).Distinct().Select(slot => Child(slot, keeper.transform)).ToArray();
+            keeper.m_slots = rows.SelectMany(row => row.slots.Value.Split(';')).Distinct().Select(slot => Program.Child(slot, keeper.transform)).ToArray();
             return keeper;
         }).ToArray();
         Inactive(view);
@@ -264,7 +264,7 @@ public static class MainHangar
     public static NavigationController.PanelInfo PlaceUpgradesPanel()
     {
         var panel = EngineLoop.Prefab<UpgradesController>();
-        var elements = new[] { "ChangeTankPanel", "Chracteristics", "Upgrade", "Footer" }.Select(name => Child(name, panel.transform)).ToArray();
+        var elements = new[] { "ChangeTankPanel", "Chracteristics", "Upgrade", "Footer" }.Select(name => Program.Child(name, panel.transform)).ToArray();
         panel.m_mainScreenElements = panel.gameObject.AddComponent<ToggleContainer>();
         panel.m_mainScreenElements.m_objects = elements.Select(element => element.gameObject).ToArray();
 
@@ -279,8 +279,8 @@ public static class MainHangar
         Move(info.m_startContent, info.m_buttonStartUpgrade, info.m_startTime);
         Move(info.m_buttonAccelerateUpgrade.transform, info.m_acceleratePrice);
         Move(info.m_progressContent, info.m_buttonAccelerateUpgrade, info.m_progressTime);
-        info.m_upgradeIcons = Sprites(4);
-        info.m_priceIcons = Sprites(2);
+        info.m_upgradeIcons = Program.Sprites(4);
+        info.m_priceIcons = Program.Sprites(2);
 
         panel.m_upgradeButtons = new[] { EUpgradeType.eARMOR, EUpgradeType.eCANNON, EUpgradeType.eTOWER, EUpgradeType.eENGINE }.Select(type =>
         {
@@ -292,7 +292,7 @@ public static class MainHangar
         var current = EngineLoop.Prefab<CurrentUpgradeInfoView>();
         Move(current.m_accelerateButton.transform, current.m_acceleratePrice);
         panel.m_currentUpgradeModal = current.gameObject;
-        panel.m_upgradeSprites = Sprites(4);
+        panel.m_upgradeSprites = Program.Sprites(4);
         return Panel("upgrades", panel, "UPGRADES");
     }
 
@@ -312,25 +312,10 @@ public static class MainHangar
         return script;
     }
 
-    private static Transform Child(string name, Transform parent)
-    {
-        var child = new GameObject(name, typeof(RectTransform)).transform;
-        child.SetParent(parent, false);
-        return child;
-    }
-
     private static void Move(Transform parent, params Component[] children)
     {
         foreach (var child in children)
             child.transform.SetParent(parent, false);
-    }
-
-    /// <summary>
-    /// Blank art.
-    /// </summary>
-    private static Sprite[] Sprites(int count)
-    {
-        return Enumerable.Range(0, count).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
     }
 
     /// <summary>
@@ -375,7 +360,7 @@ public static class MainHangar
     private static VehicleInfoView VehicleInfo()
     {
         var info = EngineLoop.Prefab<VehicleInfoView>();
-        Move(Child("Description", info.transform), info.m_descriptionText);
+        Move(Program.Child("Description", info.transform), info.m_descriptionText);
         Program.Label(info.m_loadButton.transform, "BUTTON.LOAD");
         Move(info.m_priceButton.transform, info.m_coinsIcon, info.m_cubesIcon, info.m_priceText);
         info.m_armor = Under<CharacteristicView>(info.transform);
@@ -393,7 +378,7 @@ public static class MainHangar
     {
         var panel = EngineLoop.Prefab<ShopPanel>();
         var good = EngineLoop.Prefab<ShopGoodView>();
-        var count = Child("Count", good.transform);
+        var count = Program.Child("Count", good.transform);
         good.m_coinsContainer.SetParent(count, false);
         good.m_moneyContainer.SetParent(count, false);
         good.m_coinsCountText.transform.SetParent(good.m_coinsContainer, false);
@@ -524,8 +509,8 @@ public static class MainHangar
         panel.m_equipmentViewPrefab = EngineLoop.Prefab<EquipmentView>();
 
         var info = EngineLoop.Prefab<EquipmentInfoView>();
-        info.priceSoft.transform.SetParent(Child("Soft", info.priceContainer.transform), false);
-        info.priceHard.transform.SetParent(Child("Hard", info.priceContainer.transform), false);
+        info.priceSoft.transform.SetParent(Program.Child("Soft", info.priceContainer.transform), false);
+        info.priceHard.transform.SetParent(Program.Child("Hard", info.priceContainer.transform), false);
         Program.Label(info.m_buyandloadButton.transform, "BUTTON.LOAD");
         Program.Label(info.m_sellunloadButton.transform, "BUTTON.UNLOAD");
         panel.m_equipmentInfoViewPrefab = info;
@@ -717,7 +702,7 @@ public static class MainHangar
         button.gameObject.AddComponent<Button>();
         button.m_arLanguages = new[] { ELanguage.RU, ELanguage.EN, ELanguage.PL }.Select(language =>
         {
-            var view = Child(language.ToString(), button.transform);
+            var view = Program.Child(language.ToString(), button.transform);
             view.gameObject.AddComponent<Text>().text = language.ToString();
             return new LanguageContentView { m_eName = language, m_view = view };
         }).ToArray();

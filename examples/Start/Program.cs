@@ -125,6 +125,24 @@ public static class Program
         label.SetActive(true);
     }
 
+    /// <summary>
+    /// A blank child that holds other parts of a scene's object.
+    /// </summary>
+    public static Transform Child(string name, Transform parent)
+    {
+        var child = new GameObject(name, typeof(RectTransform)).transform;
+        child.SetParent(parent, false);
+        return child;
+    }
+
+    /// <summary>
+    /// Blank art.
+    /// </summary>
+    public static Sprite[] Sprites(int count)
+    {
+        return Enumerable.Range(0, count).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToArray();
+    }
+
     public static GameObject ModalWindowPrefab()
     {
         var window = EngineLoop.Prefab<ModalWindow>();
