@@ -1,7 +1,7 @@
 // The engine's part for the battle level (named by the server): the camera, the rules with their
-// map, minimap and canvas holding the battle's interface, the world scene with its rules object,
-// and the listener that enters the world; and the Factory's battle prefabs (the player's and the
-// other tanks with their labels and damage indicators, the effects).
+// map, minimap and canvas holding the battle's interface, the world scene with its rules object and
+// a radar hide zone, and the listener that enters the world; and the Factory's battle prefabs (the
+// player's and the other tanks with their labels, damage indicators and radar marks, the effects).
 using System.Linq;
 using LevelObjects;
 using MMO.Client.Unity.World;
@@ -48,6 +48,18 @@ public static class Battle
         foreign.m_uiViewPrefab = player.m_uiViewPrefab;
         foreign.m_explosionEffect = player.m_explosionEffect;
         foreign.m_vehiclekickEffect = player.m_vehiclekickEffect;
+        // Its body, which the level's triggers meet (a radar hide zone looks for the ItemView on it),
+        // and its radar marks, which blink.
+        Object.DestroyImmediate(foreign.m_charController.gameObject);
+        foreign.m_charController = foreign.gameObject.AddComponent<CharacterController>();
+        foreach (var mark in new[] { foreign.m_radarTeam1, foreign.m_radarTeam2 })
+        {
+            mark.gameObject.AddComponent<MeshRenderer>();
+            mark.gameObject.AddComponent<EnamyRadarView>();
+        }
+        // Their names in place of their art.
+        foreign.m_radarTeam1.gameObject.AddComponent<Text>().text = "enemy's radar mark";
+        foreign.m_radarTeam2.gameObject.AddComponent<Text>().text = "ally's radar mark";
         factory.m_arObjects = new[]
         {
             new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
@@ -217,6 +229,14 @@ public static class Battle
             destroyBase.m_blueFlag = blue;
         }
         PlaceGenerator(scene.transform);
+        // A zone that hides a tank from the enemy's radar, over the far end of the bot's run (x 10
+        // to 30 at z 20); out of the rays' way, as the bots look through it.
+        var zone = new GameObject("radar hide zone");
+        zone.layer = LayerMask.NameToLayer("Ignore Raycast");
+        zone.transform.SetParent(scene.transform, false);
+        zone.transform.position = new Vector3(30, 0, 20);
+        zone.AddComponent<BoxCollider>().size = new Vector3(12, 10, 12);
+        zone.AddComponent<EnamyRadarHideZone>();
     }
 
     /// <summary>

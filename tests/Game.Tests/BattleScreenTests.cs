@@ -29,8 +29,7 @@ namespace Game.Tests
 
         public BattleScreenTests() : base("screens")
         {
-            // The Factory of an earlier test holds prefabs that its EngineLoop.Reset destroyed.
-            typeof(LevelObjects.Factory).GetField("s_factory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            DropFactory();
             Battle.PlaceFactory();
             SceneManager.sceneLoaded += m_place;
         }
@@ -143,6 +142,22 @@ namespace Game.Tests
             var cell = UnityEngine.Object.FindObjectOfType<KillListElement>();
             Assert.Equal(m_account.Name, cell.m_killer.text);
             Assert.Equal("NPC.NAME", cell.m_target.text);
+        }
+
+        [Fact]
+        public void TheEnemysRadarMarkBlinksAndHidesWhileItIsInTheLevelsHideZone()
+        {
+            EnterBattle();
+            var bot = UnityEngine.Object.FindObjectOfType<LevelObjects.ForeignPlayer>();
+            Pump(() => bot.m_radarTeam1.gameObject.activeSelf && !bot.m_radarTeam2.gameObject.activeSelf);
+            var mark = bot.m_radarTeam1.GetComponent<MeshRenderer>();
+            Pump(() => !mark.enabled);
+
+            // Driving again, the bot reaches the zone at the far end of its run, then leaves it.
+            m_server.World.Find(Bot().Id).Running = true;
+            Pump(() => !bot.m_radarTeam1.gameObject.activeSelf);
+            Assert.False(bot.m_radarTeam2.gameObject.activeSelf);
+            Pump(() => bot.m_radarTeam1.gameObject.activeSelf);
         }
 
         [Fact]

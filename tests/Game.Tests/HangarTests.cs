@@ -6,6 +6,7 @@ using MMO.Common.Operations;
 using MMO.DbProxy.StaticData.Collections;
 using UI;
 using UI.Arsenal;
+using UI.Navigation;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -97,6 +98,42 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 2 }, rc.VehicleSlots);
             Assert.True(CollectionsManager.TryToGetCollection(rc.VehicleSlots, out collection));
             Assert.Same(StaticDb.Instance.vehicle_collections[2], collection);
+        }
+
+        [Fact]
+        public void TwoFingersZoomAnOpenCollectionInAndOut()
+        {
+            LogInNew(0);
+            try
+            {
+                MainHangar.PlaceFactory();
+                // The Start scene's manager with its dialogs' window and the options that the hangar takes.
+                var ui = EngineLoop.Place<UIManager>();
+                ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
+                ui.m_options = EngineLoop.Prefab<OptionsDlg>();
+                MainHangar.Place();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
+                UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<UI.Controls.UIZoomController>() != null; });
+                var collection = UnityEngine.Object.FindObjectOfType<UI.Controls.UIZoomController>().transform;
+
+                // Fingers moving apart zoom in by a step a frame; moving together, out.
+                EngineLoop.Pinch(30);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1.05f, collection.localScale.x, 3);
+                EngineLoop.Pinch(-30);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1.0f, collection.localScale.x, 3);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                BattleHarness.DropFactory();
+                // The hangar's screens stay subscribed to this Rc.
+                RcClient.Instance.Disconnect();
+                RcClient.Instance.Init();
+            }
         }
 
         [Fact]

@@ -31,6 +31,10 @@ namespace Game.Tests
             {
                 s_host = new Server.Host(0);
                 s_host.Start();
+            }
+            // A test that left the hangar's screens subscribed to the Rc gave the next one a new Rc.
+            if (RcClient.Instance.ConnectState != ERcConnectState.CONNECT)
+            {
                 GameSettings.SaveSetting(data => { data.m_host = "127.0.0.1:" + s_host.Port; return data; });
                 RcClient.Instance.Settings.ServerAddress = GameSettings.SettingsDataStorage.m_host;
                 Assert.True(RcClient.Instance.Connect());

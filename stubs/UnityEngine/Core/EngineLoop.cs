@@ -277,6 +277,17 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Two fingers on the screen during the next frame, moved apart by the spread since the frame
+        /// before (together when it is negative), as a pinch.
+        /// </summary>
+        public static void Pinch(float spread)
+        {
+            var delta = new Vector2(spread / 2.0f, 0.0f);
+            Input.Touch(new Touch { fingerId = 0, position = new Vector2(100.0f, 100.0f) - delta, deltaPosition = -delta, phase = TouchPhase.Moved },
+                new Touch { fingerId = 1, position = new Vector2(200.0f, 100.0f) + delta, deltaPosition = delta, phase = TouchPhase.Moved });
+        }
+
+        /// <summary>
         /// Resources.Load(path) gives this asset (a template GameObject gives its component when one is
         /// asked for), before any file under the Resources folder.
         /// </summary>

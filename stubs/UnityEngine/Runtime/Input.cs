@@ -1,4 +1,5 @@
-// Plain stand-in for the Unity engine written for this project: no keyboard, mouse or touch; keys can be pressed through EngineLoop.PressKey.
+// Plain stand-in for the Unity engine written for this project: no keyboard, mouse or screen; keys can be pressed
+// through EngineLoop.PressKey, and two fingers put on the screen through EngineLoop.Pinch.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,6 +34,8 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> s_pressed = new HashSet<KeyCode>();
         static int s_pressedFrame = -1;
+        static Touch[] s_touches = new Touch[0];
+        static int s_touchFrame = -1;
 
         internal static void Press(KeyCode key)
         {
@@ -40,6 +43,12 @@ namespace UnityEngine
                 s_pressed.Clear();
             s_pressedFrame = Time.frameCount + 1;
             s_pressed.Add(key);
+        }
+
+        internal static void Touch(params Touch[] touches)
+        {
+            s_touches = touches;
+            s_touchFrame = Time.frameCount + 1;
         }
 
         // True during the one frame after EngineLoop.PressKey.
@@ -53,19 +62,22 @@ namespace UnityEngine
             get { return Vector3.zero; }
         }
 
+        // The touches of EngineLoop.Pinch during the one frame after it.
         public static int touchCount
         {
-            get { return 0; }
+            get { return touches.Length; }
         }
 
         public static Touch[] touches
         {
-            get { return new Touch[0]; }
+            get { return s_touchFrame == Time.frameCount ? (Touch[])s_touches.Clone() : new Touch[0]; }
         }
 
         public static Touch GetTouch(int index)
         {
-            throw new UnityException("Index out of bounds.");
+            if (index < 0 || index >= touchCount)
+                throw new UnityException("Index out of bounds.");
+            return s_touches[index];
         }
     }
 }
