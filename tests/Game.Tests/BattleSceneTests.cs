@@ -149,10 +149,8 @@ namespace Game.Tests
             var vehicle = m_account.AddVehicle(2, false);
             vehicle.SlotTypes[0] = 2;
             vehicle.SlotCounts[0] = 1;
-            // The level's interactor views, in the factory that the views use (made by an earlier test
-            // where one ran before).
+            // The level's interactor views, in the factory that the views use.
             Battle.PlaceFactory();
-            Factory.Instance.m_interactors = ((Factory)Resources.Load("ObjectsFactory")).m_interactors;
             EnterBattle();
             var player = m_listener.Player;
             Pump(() => player.EquipmentWeapons.ContainsKey(2));

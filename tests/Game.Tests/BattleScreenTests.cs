@@ -29,7 +29,6 @@ namespace Game.Tests
 
         public BattleScreenTests() : base("screens")
         {
-            DropFactory();
             Battle.PlaceFactory();
             SceneManager.sceneLoaded += m_place;
         }

@@ -147,15 +147,6 @@ namespace Game.Tests
             return bot;
         }
 
-        /// <summary>
-        /// The Factory of an earlier test holds prefabs that its EngineLoop.Reset destroyed: it is
-        /// loaded again.
-        /// </summary>
-        public static void DropFactory()
-        {
-            typeof(LevelObjects.Factory).GetField("s_factory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        }
-
         protected static int Hp(Item item)
         {
             return (int)item.Property[(byte)ItemFields.Hp];

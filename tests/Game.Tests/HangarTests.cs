@@ -129,7 +129,6 @@ namespace Game.Tests
             finally
             {
                 EngineLoop.Reset();
-                BattleHarness.DropFactory();
                 // The hangar's screens stay subscribed to this Rc.
                 RcClient.Instance.Disconnect();
                 RcClient.Instance.Init();

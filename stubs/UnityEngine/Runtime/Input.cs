@@ -65,12 +65,12 @@ namespace UnityEngine
         // The touches of EngineLoop.Pinch during the one frame after it.
         public static int touchCount
         {
-            get { return touches.Length; }
+            get { return s_touchFrame == Time.frameCount ? s_touches.Length : 0; }
         }
 
         public static Touch[] touches
         {
-            get { return s_touchFrame == Time.frameCount ? (Touch[])s_touches.Clone() : new Touch[0]; }
+            get { return touchCount > 0 ? (Touch[])s_touches.Clone() : new Touch[0]; }
         }
 
         public static Touch GetTouch(int index)

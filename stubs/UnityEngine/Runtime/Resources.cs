@@ -53,8 +53,11 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
         }
 
+        // The handed-in assets end with the run: a script that still holds one finds it destroyed.
         internal static void Clear()
         {
+            foreach (var asset in s_assets.Values)
+                Object.DestroyImmediate(asset);
             s_assets.Clear();
         }
 
