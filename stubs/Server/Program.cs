@@ -59,8 +59,6 @@ namespace Server
 
         public int Port { get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; } }
 
-        public IEnumerable<Client> Clients { get { return m_clients; } }
-
         public void Handle(EType type, OperationHandler handler)
         {
             m_handlers[type] = handler;

@@ -58,10 +58,9 @@ namespace UI
             Cl2Rc_TryToFinishTask.SendRequest(RcClient.Instance.Rc, m_data.id.Value, (handler, ret) =>
             {
                 var h = (Cl2Rc_TryToFinishTask.Handler) handler;
-                
-
                 UIManager.Instance().HideProcess();
                 if (!h.Response.m_success) return;
+                
 
                 // Redrawn from the client's task state after a successful finish.
                 SetView(m_data.id.Value,

@@ -117,13 +117,13 @@ namespace UI
             {
                 // Stored upgrade levels are clamped against the vehicle's upgrade table before
                 // they are displayed.
-                m_armor.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_armor.Value),EUpgradeType.eARMOR, data.hardness.Value);
+                m_armor.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_armor.Value),EUpgradeType.eARMOR,data.hardness.Value);
 
-                m_damage.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_gun.Value),EUpgradeType.eCANNON, data.damage.Value); 
+                m_damage.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_gun.Value),EUpgradeType.eCANNON,data.damage.Value); 
 
-                m_attackSpeed.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_tower.Value),EUpgradeType.eTOWER, data.attackspeed.Value);
+                m_attackSpeed.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_tower.Value),EUpgradeType.eTOWER,data.attackspeed.Value);
 
-                m_velocity.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_engine.Value),EUpgradeType.eENGINE, data.speed.Value);
+                m_velocity.UpdateView(RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(data.upgrade_table.Value, vehicleItem.upgrade_engine.Value),EUpgradeType.eENGINE,data.speed.Value);
 
             }
 

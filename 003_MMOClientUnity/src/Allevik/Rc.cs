@@ -159,8 +159,7 @@ namespace MMO.Client.Unity.Allevik
         }
 
         /// <summary>
-        /// Runs each frame: hands what the server sent to the listeners and ticks the operations
-        /// that wait for a response.
+        /// Runs each frame: hands what the server sent to the listeners.
         /// </summary>
         public void Update()
         {
@@ -168,7 +167,6 @@ namespace MMO.Client.Unity.Allevik
                 return;
 
             m_peer.Service();
-            m_peer.OpManager.Update();
             UpgradeManager.Update();
         }
 

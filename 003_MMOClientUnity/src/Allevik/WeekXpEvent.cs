@@ -17,7 +17,7 @@ namespace MMO.Client.Unity.Allevik
 		public int OldPosition { get; set; }
 
 		/// <summary>
-		/// В это дереве лежат данные: ключ - позиция игрока в топе, значенине - его имя
+		/// В этом массиве лежат данные по возрастанию опыта: ключ - опыт игрока в топе, значенине - его имя
 		/// </summary>
 		public KeyValuePair<int, string>[] TopPlayers { get; set; }
 	}

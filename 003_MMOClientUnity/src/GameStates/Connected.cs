@@ -142,7 +142,6 @@ namespace MMO.Client.Unity.GameStates
 
 		public void OnUpdate()
 		{
-			m_game.OpManager.Update();
 		}
 
 		public bool OnEventReceive(EventData eventData)

@@ -133,22 +133,6 @@ namespace UnityEngine
                 a.z + (sign * b.z - a.z) * t, a.w + (sign * b.w - a.w) * t));
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            var d = Dot(a, b);
-            if (d < 0.0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                d = -d;
-            }
-            if (d > 0.9995f)
-                return Lerp(a, b, t);
-            var theta = Mathf.Acos(d);
-            var sa = Mathf.Sin((1.0f - t) * theta) / Mathf.Sin(theta);
-            var sb = Mathf.Sin(t * theta) / Mathf.Sin(theta);
-            return new Quaternion(a.x * sa + b.x * sb, a.y * sa + b.y * sb, a.z * sa + b.z * sb, a.w * sa + b.w * sb);
-        }
 
         static Quaternion Normalize(Quaternion q)
         {

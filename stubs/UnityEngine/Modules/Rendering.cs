@@ -203,22 +203,10 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int GetQualityLevel()
-        {
-            return s_level;
-        }
-
+        // Nothing is rendered, so the level has no effect.
         public static void SetQualityLevel(int index)
         {
-            s_level = index;
         }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
-            s_level = index;
-        }
-
-        static int s_level;
     }
 
     public sealed class ParticleSystem : Component

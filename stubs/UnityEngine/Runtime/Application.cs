@@ -38,13 +38,6 @@ namespace UnityEngine
         Editor = 5
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
-    }
-
     public static class Application
     {
         public static bool isPlaying
@@ -78,11 +71,6 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
-        }
 
         /// <summary>UNITY_STANDIN_DATA, or a folder "unity-standin" in the temp folder.</summary>
         public static string persistentDataPath

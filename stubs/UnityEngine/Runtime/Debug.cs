@@ -22,11 +22,6 @@ namespace UnityEngine
             Write(string.Empty, message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(string.Empty, string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Write("Warning: ", message);

@@ -121,12 +121,6 @@ namespace UnityEngine
                 Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            lock (s_lock)
-                Values.Clear();
-        }
-
         // The engine also saves when the program ends.
         static void SaveOnExit()
         {

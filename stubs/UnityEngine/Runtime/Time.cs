@@ -8,8 +8,6 @@ namespace UnityEngine
         internal static bool s_inFixedStep;
 
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1.0f;
@@ -24,17 +22,9 @@ namespace UnityEngine
             get { return s_smoothDeltaTime; }
         }
 
-        // The sum of the unscaled frame times: the loop's own clock, not the wall clock.
-        public static float realtimeSinceStartup
-        {
-            get { return unscaledTime; }
-        }
-
         internal static void BeginFrame(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
             s_deltaTime = dt * timeScale;
             s_smoothDeltaTime = frameCount == 1 ? s_deltaTime : s_smoothDeltaTime + (s_deltaTime - s_smoothDeltaTime) * 0.2f;
             time += s_deltaTime;

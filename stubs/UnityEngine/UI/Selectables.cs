@@ -345,13 +345,6 @@ namespace UnityEngine.UI
             RefreshShownValue();
         }
 
-        public void ClearOptions()
-        {
-            options.Clear();
-            m_value = 0;
-            RefreshShownValue();
-        }
-
         // No list is shown: a click does nothing.
         public virtual void OnPointerClick(PointerEventData eventData)
         {

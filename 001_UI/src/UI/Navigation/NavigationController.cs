@@ -38,11 +38,6 @@ namespace UI.Navigation
         private readonly FixedStack<GameObject> m_history = new FixedStack<GameObject>(c_historySize);
         private readonly Dictionary<GameObject, string> m_headerNames = new Dictionary<GameObject, string>();
 
-        public GameObject CurrentPanel
-        {
-            get { return m_currentPanel; }
-        }
-
         private void Awake()
         {
             foreach (var panel in m_panels ?? new PanelInfo[0])

@@ -58,7 +58,7 @@ namespace UI.Social.Chat
             }
             else
             {
-                // Chat moderator and admin names are coloured; other account types stay plain.
+                // Developer and admin names are coloured; other account types stay plain.
                 switch ((EAccountType)iAccType)
                 {
                     case EAccountType.eCHAT_MODERATOR:
