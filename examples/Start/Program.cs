@@ -149,6 +149,14 @@ public static class Program
         window.gameObject.AddComponent<CanvasGroup>();
         window.m_mainWindow.gameObject.AddComponent<ContentSizeFitter>();
         window.m_mainWindow.gameObject.AddComponent<LayoutElement>();
+        // The buttons in their row, which the window shows and hides, each with its one text.
+        window.m_okayButton.transform.SetParent(window.m_buttonsContainer, false);
+        window.m_buttonsSpacer.SetParent(window.m_buttonsContainer, false);
+        window.m_noButton.transform.SetParent(window.m_buttonsContainer, false);
+        UnityEngine.Object.DestroyImmediate(window.m_okayButtonText.gameObject);
+        UnityEngine.Object.DestroyImmediate(window.m_noButtonText.gameObject);
+        window.m_okayButtonText = window.m_okayButton.GetComponentInChildren<Text>(true);
+        window.m_noButtonText = window.m_noButton.GetComponentInChildren<Text>(true);
         return window.gameObject;
     }
 

@@ -133,6 +133,14 @@ namespace Game.Tests
                 card.m_buyButton.onClick.Invoke();
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(" / " + coins.money_price.Value, UnityEngine.Object.FindObjectOfType<GameCurrencyInfo>().m_needCount.text);
+
+                // Its window, used again by a dialog without buttons, hides the lack dialog's.
+                var window = UnityEngine.Object.FindObjectOfType<ModalWindow>();
+                window.m_noButton.onClick.Invoke();
+                EngineLoop.Run(1, 0.05f);
+                ui.ShowDialog("PURCHASE");
+                Assert.True(window.isActiveAndEnabled);
+                Assert.False(window.m_okayButton.gameObject.activeInHierarchy || window.m_noButton.gameObject.activeInHierarchy);
             }
             finally
             {
