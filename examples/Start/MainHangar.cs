@@ -86,7 +86,7 @@ public static class MainHangar
         screen.m_orbitController = EngineLoop.Prefab<OrbitController>();
         screen.m_rewardDlg = Under<RewardDlg>(screen.transform);
         screen.m_migrateWindowPrefab = EngineLoop.Prefab<MigrateWindow>();
-        screen.m_warehouseNeedToBuyEquipmentPrefab = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
+        screen.m_warehouseNeedToBuyEquipmentPrefab = NeedToBuyEquipment();
         screen.m_buyGoldsDlgPref = EngineLoop.Prefab<BuyCoinsDlg>();
         EngineLoop.Activate(screen);
 
@@ -183,6 +183,16 @@ public static class MainHangar
         EngineLoop.Place<SocialController>();
         PlaceGroup();
         screen.m_optionsDlgPref = UIManager.Instance().m_options.transform;
+    }
+
+    /// <summary>
+    /// The dialog of the equipment missing before a fight: a row per item with its counts.
+    /// </summary>
+    private static WarehouseNeedToBuyEquipment NeedToBuyEquipment()
+    {
+        var dialog = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
+        dialog.m_missedEquipmentPrefab = EngineLoop.Prefab<MissedEquipmentView>();
+        return dialog;
     }
 
     /// <summary>
@@ -526,7 +536,7 @@ public static class MainHangar
         foreach (var content in new[] { slot.m_buyContent, slot.m_equipmentContent, slot.m_emptyContent, slot.m_lockedContent, slot.m_selectContent })
             content.gameObject.SetActive(false);
         slots.m_slotPrefab = slot;
-        slots.m_warehouseNeedToBuyEquipmentPrefab = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
+        slots.m_warehouseNeedToBuyEquipmentPrefab = NeedToBuyEquipment();
         panel.m_slots = slots;
         return Panel("equipment", panel, "EQUIP");
     }

@@ -6,6 +6,7 @@ using MMO.Common.Operations;
 using MMO.DbProxy.StaticData.Collections;
 using UI;
 using UI.Arsenal;
+using UI.Hangar.Warehouse;
 using UI.Navigation;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -100,18 +101,35 @@ namespace Game.Tests
             Assert.Same(StaticDb.Instance.vehicle_collections[2], collection);
         }
 
+        /// <summary>
+        /// The hangar as examples/Start places it, with the Start scene's managers, the dialogs'
+        /// window and the options that the hangar takes.
+        /// </summary>
+        private static void PlaceHangar()
+        {
+            MainHangar.PlaceFactory();
+            EngineLoop.Place<GlobalDataStorageManager>();
+            var ui = EngineLoop.Place<UIManager>();
+            ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
+            ui.m_options = EngineLoop.Prefab<OptionsDlg>();
+            MainHangar.Place();
+        }
+
+        private static void LeaveHangar()
+        {
+            EngineLoop.Reset();
+            // The hangar's screens stay subscribed to this Rc.
+            RcClient.Instance.Disconnect();
+            RcClient.Instance.Init();
+        }
+
         [Fact]
         public void TwoFingersZoomAnOpenCollectionInAndOut()
         {
             LogInNew(0);
             try
             {
-                MainHangar.PlaceFactory();
-                // The Start scene's manager with its dialogs' window and the options that the hangar takes.
-                var ui = EngineLoop.Place<UIManager>();
-                ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
-                ui.m_options = EngineLoop.Prefab<OptionsDlg>();
-                MainHangar.Place();
+                PlaceHangar();
                 UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
                 RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
                 UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
@@ -128,10 +146,27 @@ namespace Game.Tests
             }
             finally
             {
-                EngineLoop.Reset();
-                // The hangar's screens stay subscribed to this Rc.
-                RcClient.Instance.Disconnect();
-                RcClient.Instance.Init();
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
+        public void TheFightPressListsTheEquipmentMissingInTheDialog()
+        {
+            var rc = LogInNew(0);
+            RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, StaticDb.Instance.set_type[2].name.Value, -1, 1, rc.Items[0].id.Value, done));
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+                EngineLoop.Tick(0.02f);
+                var row = UnityEngine.Object.FindObjectOfType<MissedEquipmentView>();
+                Assert.Equal(Utils.TextUtils.VehicleName(1, StaticDb.Instance.vehicle[1].name.Value), row.m_name.text);
+                Assert.Equal("0 %", row.m_currentCount.text);
+            }
+            finally
+            {
+                LeaveHangar();
             }
         }
 
