@@ -90,6 +90,13 @@ public static class MainHangar
         screen.m_buyGoldsDlgPref = EngineLoop.Prefab<BuyCoinsDlg>();
         EngineLoop.Activate(screen);
 
+        // The current vehicle's equipment at a glance: a background, icon and count per slot.
+        var summary = EngineLoop.Prefab<EquipmentSlotsInfoView>();
+        summary.m_backgroundsSlots = Enumerable.Range(0, 4).Select(i => Under<Image>(summary.transform)).ToArray();
+        summary.m_iconsSlots = summary.m_backgroundsSlots.Select(background => Under<Image>(background.transform)).ToArray();
+        summary.m_countsSlots = summary.m_backgroundsSlots.Select(background => Under<Text>(background.transform)).ToArray();
+        EngineLoop.Activate(summary);
+
         var list = EngineLoop.Place<VehicleList>();
         list.m_root = screen;
         EngineLoop.Place<InfoBar>();
