@@ -1,6 +1,7 @@
 // The engine's part for scene "MainHangar": its root scripts as the code finds them, the prefabs
 // whose component the code looks up, and the hangar dialogs that the Start scene's UIManager holds.
 using System.Linq;
+using Assets.Scripts.UI;
 using LevelObjects;
 using MMO.Common.Operations;
 using UI;
@@ -83,7 +84,7 @@ public static class MainHangar
 
         var screen = EngineLoop.Prefab<SelectCharacterScreen>();
         screen.m_showAds = Under<ShowAdsBtn>(screen.transform);
-        screen.m_orbitController = EngineLoop.Prefab<OrbitController>();
+        screen.m_orbitController = Orbit(screen.m_hangarCamera, changer.m_spawnPoint, hangar.transform);
         screen.m_rewardDlg = Under<RewardDlg>(screen.transform);
         screen.m_migrateWindowPrefab = EngineLoop.Prefab<MigrateWindow>();
         screen.m_warehouseNeedToBuyEquipmentPrefab = NeedToBuyEquipment();
@@ -190,6 +191,22 @@ public static class MainHangar
         EngineLoop.Place<SocialController>();
         PlaceGroup();
         screen.m_optionsDlgPref = UIManager.Instance().m_options.transform;
+    }
+
+    /// <summary>
+    /// The hangar camera's orbit around the stage's tank, turned and zoomed by touches on the
+    /// panel over the stage; the camera starts behind the tank, looking down at it.
+    /// </summary>
+    private static OrbitController Orbit(Camera camera, Transform tank, Transform canvas)
+    {
+        var orbit = camera.gameObject.AddComponent<OrbitController>();
+        orbit._target = tank;
+        orbit.m_touchablePanel = Under<TouchablePanel>(canvas);
+        orbit.m_rotateYContains = new Vector2(5.0f, 60.0f);
+        orbit.m_zoomContains = new Vector2(10.0f, 30.0f);
+        camera.transform.rotation = Quaternion.Euler(20.0f, 0.0f, 0.0f);
+        camera.transform.position = tank.position + camera.transform.rotation * new Vector3(0.0f, 0.0f, -orbit._distance);
+        return orbit;
     }
 
     /// <summary>

@@ -171,6 +171,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADragTurnsTheHangarCameraAroundTheTankAndItEasesBack()
+        {
+            LogInNew(0);
+            try
+            {
+                PlaceHangar();
+                var camera = UnityEngine.Object.FindObjectOfType<SelectCharacterScreen>().m_hangarCamera.transform;
+                var tank = UnityEngine.Object.FindObjectOfType<VehicleChanger>().m_spawnPoint.position;
+                EngineLoop.Run(2, 0.02f);
+                var start = camera.rotation;
+                float yaw = camera.eulerAngles.y;
+                float distance = Vector3.Distance(camera.position, tank);
+
+                EngineLoop.Drag(40, 0);
+                EngineLoop.Run(2, 0.02f);
+                Assert.Equal(yaw + 10, camera.eulerAngles.y, 3);
+                Assert.Equal(distance, Vector3.Distance(camera.position, tank), 3);
+
+                EngineLoop.Run(30, 0.5f);
+                Assert.True(Quaternion.Angle(start, camera.rotation) < 0.1f);
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
         public void AnUpgradeStartedAndAcceleratedRaisesTheStatForItsPrices()
         {
             var rc = LogInNew(1000);

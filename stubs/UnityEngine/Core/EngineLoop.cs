@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -283,8 +284,26 @@ namespace UnityEngine
         public static void Pinch(float spread)
         {
             var delta = new Vector2(spread / 2.0f, 0.0f);
-            Input.Touch(new Touch { fingerId = 0, position = new Vector2(100.0f, 100.0f) - delta, deltaPosition = -delta, phase = TouchPhase.Moved },
+            Touch(new Touch { fingerId = 0, position = new Vector2(100.0f, 100.0f) - delta, deltaPosition = -delta, phase = TouchPhase.Moved },
                 new Touch { fingerId = 1, position = new Vector2(200.0f, 100.0f) + delta, deltaPosition = delta, phase = TouchPhase.Moved });
+        }
+
+        /// <summary>
+        /// One finger on the screen during the next frame, moved by (x, y) since the frame before, as a drag.
+        /// </summary>
+        public static void Drag(float x, float y)
+        {
+            var delta = new Vector2(x, y);
+            Touch(new Touch { fingerId = 0, position = new Vector2(100.0f, 100.0f) + delta, deltaPosition = delta, phase = TouchPhase.Moved });
+        }
+
+        // With no layout to tell what lies under the fingers, they enter every active script that takes
+        // the pointer's entering (as a panel over the whole screen would), then touch the screen.
+        static void Touch(params Touch[] touches)
+        {
+            foreach (var handler in Registry.FindLive(typeof(IPointerEnterHandler)))
+                ((IPointerEnterHandler)handler).OnPointerEnter(new PointerEventData());
+            Input.Touch(touches);
         }
 
         /// <summary>

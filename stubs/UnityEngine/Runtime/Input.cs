@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine written for this project: no keyboard, mouse or screen; keys can be pressed
-// through EngineLoop.PressKey, and two fingers put on the screen through EngineLoop.Pinch.
+// through EngineLoop.PressKey, and fingers put on the screen through EngineLoop.Pinch and EngineLoop.Drag.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -62,7 +62,7 @@ namespace UnityEngine
             get { return Vector3.zero; }
         }
 
-        // The touches of EngineLoop.Pinch during the one frame after it.
+        // The touches of EngineLoop.Pinch or Drag during the one frame after it.
         public static int touchCount
         {
             get { return s_touchFrame == Time.frameCount ? s_touches.Length : 0; }
