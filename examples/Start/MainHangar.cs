@@ -535,18 +535,22 @@ public static class MainHangar
 
     /// <summary>
     /// The current vehicle's equipment, "equipment": a card per equipment of its set, the
-    /// equipment dialog with its load and unload buttons, and the four equipment slots.
+    /// equipment dialog with its load and unload buttons (a locked item's condition and upgrade
+    /// button instead), and the four equipment slots.
     /// </summary>
     private static NavigationController.PanelInfo PlaceEquipmentPanel()
     {
         var panel = EngineLoop.Prefab<EquipmentController>();
         panel.m_equipmentViewPrefab = EngineLoop.Prefab<EquipmentView>();
+        Localize(panel.m_equipmentViewPrefab.m_conditionText, "EQUIPMENT.CONDITION");
 
         var info = EngineLoop.Prefab<EquipmentInfoView>();
         info.priceSoft.transform.SetParent(Program.Child("Soft", info.priceContainer.transform), false);
         info.priceHard.transform.SetParent(Program.Child("Hard", info.priceContainer.transform), false);
         Program.Label(info.m_buyandloadButton.transform, "BUTTON.LOAD");
         Program.Label(info.m_sellunloadButton.transform, "BUTTON.UNLOAD");
+        Program.Label(info.m_upgradeVehicleButton.transform, "UPGRADES");
+        Localize(info.m_conditionText, "EQUIPMENT.CONDITION");
         panel.m_equipmentInfoViewPrefab = info;
 
         var slots = Under<EquipmentSlotsView>(panel.transform);
