@@ -1,6 +1,7 @@
 // The engine's part for scene "MainHangar": its root scripts as the code finds them, the prefabs
 // whose component the code looks up, and the hangar dialogs that the Start scene's UIManager holds.
 using System.Linq;
+using Assets.Scripts.UI;
 using LevelObjects;
 using MMO.Common.Operations;
 using UI;
@@ -83,12 +84,19 @@ public static class MainHangar
 
         var screen = EngineLoop.Prefab<SelectCharacterScreen>();
         screen.m_showAds = Under<ShowAdsBtn>(screen.transform);
-        screen.m_orbitController = EngineLoop.Prefab<OrbitController>();
+        screen.m_orbitController = Orbit(screen.m_hangarCamera, changer.m_spawnPoint, hangar.transform);
         screen.m_rewardDlg = Under<RewardDlg>(screen.transform);
         screen.m_migrateWindowPrefab = EngineLoop.Prefab<MigrateWindow>();
-        screen.m_warehouseNeedToBuyEquipmentPrefab = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
+        screen.m_warehouseNeedToBuyEquipmentPrefab = NeedToBuyEquipment();
         screen.m_buyGoldsDlgPref = EngineLoop.Prefab<BuyCoinsDlg>();
         EngineLoop.Activate(screen);
+
+        // The current vehicle's equipment at a glance: a background, icon and count per slot.
+        var summary = EngineLoop.Prefab<EquipmentSlotsInfoView>();
+        summary.m_backgroundsSlots = Enumerable.Range(0, 4).Select(i => Under<Image>(summary.transform)).ToArray();
+        summary.m_iconsSlots = summary.m_backgroundsSlots.Select(background => Under<Image>(background.transform)).ToArray();
+        summary.m_countsSlots = summary.m_backgroundsSlots.Select(background => Under<Text>(background.transform)).ToArray();
+        EngineLoop.Activate(summary);
 
         var list = EngineLoop.Place<VehicleList>();
         list.m_root = screen;
@@ -183,6 +191,32 @@ public static class MainHangar
         EngineLoop.Place<SocialController>();
         PlaceGroup();
         screen.m_optionsDlgPref = UIManager.Instance().m_options.transform;
+    }
+
+    /// <summary>
+    /// The hangar camera's orbit around the stage's tank, turned and zoomed by touches on the
+    /// panel over the stage; the camera starts behind the tank, looking down at it.
+    /// </summary>
+    private static OrbitController Orbit(Camera camera, Transform tank, Transform canvas)
+    {
+        var orbit = camera.gameObject.AddComponent<OrbitController>();
+        orbit._target = tank;
+        orbit.m_touchablePanel = Under<TouchablePanel>(canvas);
+        orbit.m_rotateYContains = new Vector2(5.0f, 60.0f);
+        orbit.m_zoomContains = new Vector2(10.0f, 30.0f);
+        camera.transform.rotation = Quaternion.Euler(20.0f, 0.0f, 0.0f);
+        camera.transform.position = tank.position + camera.transform.rotation * new Vector3(0.0f, 0.0f, -orbit._distance);
+        return orbit;
+    }
+
+    /// <summary>
+    /// The dialog of the equipment missing before a fight: a row per item with its counts.
+    /// </summary>
+    private static WarehouseNeedToBuyEquipment NeedToBuyEquipment()
+    {
+        var dialog = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
+        dialog.m_missedEquipmentPrefab = EngineLoop.Prefab<MissedEquipmentView>();
+        return dialog;
     }
 
     /// <summary>
@@ -501,18 +535,22 @@ public static class MainHangar
 
     /// <summary>
     /// The current vehicle's equipment, "equipment": a card per equipment of its set, the
-    /// equipment dialog with its load and unload buttons, and the four equipment slots.
+    /// equipment dialog with its load and unload buttons (a locked item's condition and upgrade
+    /// button instead), and the four equipment slots.
     /// </summary>
     private static NavigationController.PanelInfo PlaceEquipmentPanel()
     {
         var panel = EngineLoop.Prefab<EquipmentController>();
         panel.m_equipmentViewPrefab = EngineLoop.Prefab<EquipmentView>();
+        Localize(panel.m_equipmentViewPrefab.m_conditionText, "EQUIPMENT.CONDITION");
 
         var info = EngineLoop.Prefab<EquipmentInfoView>();
         info.priceSoft.transform.SetParent(Program.Child("Soft", info.priceContainer.transform), false);
         info.priceHard.transform.SetParent(Program.Child("Hard", info.priceContainer.transform), false);
         Program.Label(info.m_buyandloadButton.transform, "BUTTON.LOAD");
         Program.Label(info.m_sellunloadButton.transform, "BUTTON.UNLOAD");
+        Program.Label(info.m_upgradeVehicleButton.transform, "UPGRADES");
+        Localize(info.m_conditionText, "EQUIPMENT.CONDITION");
         panel.m_equipmentInfoViewPrefab = info;
 
         var slots = Under<EquipmentSlotsView>(panel.transform);
@@ -526,7 +564,7 @@ public static class MainHangar
         foreach (var content in new[] { slot.m_buyContent, slot.m_equipmentContent, slot.m_emptyContent, slot.m_lockedContent, slot.m_selectContent })
             content.gameObject.SetActive(false);
         slots.m_slotPrefab = slot;
-        slots.m_warehouseNeedToBuyEquipmentPrefab = EngineLoop.Prefab<WarehouseNeedToBuyEquipment>();
+        slots.m_warehouseNeedToBuyEquipmentPrefab = NeedToBuyEquipment();
         panel.m_slots = slots;
         return Panel("equipment", panel, "EQUIP");
     }
