@@ -106,12 +106,7 @@ namespace Game.Tests
             LogInNew(0);
             try
             {
-                MainHangar.PlaceFactory();
-                // The Start scene's manager with its dialogs' window and the options that the hangar takes.
-                var ui = EngineLoop.Place<UIManager>();
-                ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
-                ui.m_options = EngineLoop.Prefab<OptionsDlg>();
-                MainHangar.Place();
+                PlaceHangar();
                 UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
                 RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
                 UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
@@ -128,11 +123,56 @@ namespace Game.Tests
             }
             finally
             {
-                EngineLoop.Reset();
-                // The hangar's screens stay subscribed to this Rc.
-                RcClient.Instance.Disconnect();
-                RcClient.Instance.Init();
+                LeaveHangar();
             }
+        }
+
+        [Fact]
+        public void AVehicleBoughtInTheCatalogueIsListedOnce()
+        {
+            var rc = LogInNew(1000);
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("vehicles");
+                var cards = UnityEngine.Object.FindObjectOfType<VehicleLevelListContoller>().m_vehicleContainer;
+                // The hangar's own refresh of the items is answered before the purchase.
+                bool refreshed = false;
+                rc.OnItemsRefreshed += () => refreshed = true;
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return refreshed; });
+                EngineLoop.Run(1, 0.02f);
+                int listed = cards.childCount;
+                Assert.True(listed > 0);
+
+                BuyVehicle(rc, 2);
+                EngineLoop.Run(1, 0.02f);
+                Assert.Equal(listed, cards.childCount);
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        /// <summary>
+        /// The hangar scene, with the Start scene's manager, its dialogs' window and the options
+        /// that the hangar takes.
+        /// </summary>
+        private static void PlaceHangar()
+        {
+            MainHangar.PlaceFactory();
+            var ui = EngineLoop.Place<UIManager>();
+            ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
+            ui.m_options = EngineLoop.Prefab<OptionsDlg>();
+            MainHangar.Place();
+        }
+
+        private static void LeaveHangar()
+        {
+            EngineLoop.Reset();
+            // The hangar's screens stay subscribed to this Rc.
+            RcClient.Instance.Disconnect();
+            RcClient.Instance.Init();
         }
 
         [Fact]

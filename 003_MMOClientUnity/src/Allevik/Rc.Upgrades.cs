@@ -182,7 +182,7 @@ namespace MMO.Client.Unity.Allevik
             {
                 VehicleSlots.Clear();
                 VehicleSlots.AddRange(response.m_slots);
-                RefreshSlotCountForVehicleList();
+                SlotsChanged();
                 if (OnBuySlot != null)
                     OnBuySlot();
                 return;
@@ -206,7 +206,7 @@ namespace MMO.Client.Unity.Allevik
             {
                 VehicleSlots.Clear();
                 VehicleSlots.AddRange(response.m_slots);
-                RefreshSlotCountForVehicleList();
+                SlotsChanged();
                 return;
             }
 
