@@ -107,8 +107,9 @@ namespace Server
         }
 
         /// <summary>
-        /// A vehicle for its money and gold prices; -1 asks for one that the account does not own
-        /// and can pay for. With an order it is a store purchase, which is refused.
+        /// A vehicle for its money and gold prices, refused for one that the account owns; -1 asks
+        /// for one that the account does not own and can pay for. With an order it is a store
+        /// purchase, which is refused.
         /// </summary>
         private void BuyVehicle(Client client, TryBuyVehicle.Request request, TryBuyVehicle.Response response)
         {
@@ -129,7 +130,8 @@ namespace Server
             StaticData.vehicle vehicle;
             if (!string.IsNullOrEmpty(request.m_strOrder) || !StaticDb.Instance.vehicle.TryGetValue(vehicleId, out vehicle))
                 return;
-            if (account.Money < vehicle.money_price.Value || account.Golds < vehicle.gold_price.Value)
+            if (account.Money < vehicle.money_price.Value || account.Golds < vehicle.gold_price.Value
+                || account.Items.Any(i => i.VehicleId == vehicleId))
                 return;
 
             account.Money -= vehicle.money_price.Value;

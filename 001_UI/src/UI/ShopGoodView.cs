@@ -181,11 +181,13 @@ namespace UI
             {
                 //Hide progress
                 UIManager.Instance().HideProcess();
-                //Show Purchase UI
-                var view = ShowPurchase();
-                // The stock result is shown without checking the response, so it appears whenever
-                // the callback runs.
-                view.SetView(stock);
+                var stockHandler = handler as MMO.Client.Unity.Operations.Cl2Rc_TryToBuyStock.Handler;
+                if (stockHandler.Response.m_success)
+                {
+                    //Show Purchase UI
+                    var view = ShowPurchase();
+                    view.SetView(stock);
+                }
             });
            
         }
