@@ -136,10 +136,11 @@ namespace Game.Tests
                 PlaceHangar();
                 UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("vehicles");
                 var cards = UnityEngine.Object.FindObjectOfType<VehicleLevelListContoller>().m_vehicleContainer;
-                // The hangar's own refresh of the items is answered before the purchase.
-                bool refreshed = false;
-                rc.OnItemsRefreshed += () => refreshed = true;
-                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return refreshed; });
+                // Answers come in order: once this one is, so are those that the hangar asked for.
+                EngineLoop.Run(1, 0.02f);
+                bool answered = false;
+                Cl2Rc_GetServerVariables.SendRequest(rc, new[] { "slot_coins_price" }, (handler, ret) => answered = true);
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return answered; });
                 EngineLoop.Run(1, 0.02f);
                 int listed = cards.childCount;
                 Assert.True(listed > 0);
