@@ -330,7 +330,8 @@ namespace Server
         /// <summary>
         /// A vehicle that the account owns goes to a vehicle slot (trading places with what was
         /// there if it stood in another); an equipment of the item's set goes to an equipment slot,
-        /// loaded with as many as the store holds up to its count in the set, or -1 empties it.
+        /// loaded from the store with as many as it holds up to its count in the set, or -1 empties
+        /// it. What the equipment slot held goes back to the store.
         /// </summary>
         private static void ChangeSlot(Client client, Cl2Rc_TryToChangeSlot.Request request, Cl2Rc_TryToChangeSlot.Response response)
         {
@@ -363,9 +364,9 @@ namespace Server
             {
                 if (request.m_id < 0)
                 {
+                    Unload(account, item, index);
                     item.EquipmentSlots[index] = -1;
                     item.SlotTypes[index] = -1;
-                    item.SlotCounts[index] = 0;
                     response.m_success = true;
                 }
                 else
@@ -373,16 +374,33 @@ namespace Server
                     int baseCount = BaseCount(item.EquipmentSetId, request.m_id);
                     if (baseCount > 0)
                     {
+                        Unload(account, item, index);
                         int stored;
                         account.Equipments.TryGetValue(request.m_id, out stored);
                         item.EquipmentSlots[index] = request.m_id;
                         item.SlotTypes[index] = request.m_id;
                         item.SlotCounts[index] = Math.Min(stored, baseCount);
+                        account.Equipments[request.m_id] = stored - item.SlotCounts[index];
                         response.m_success = true;
                     }
                 }
             }
             FillEquipmentSlots(item, out response.m_slots, out response.m_slotCounts);
+        }
+
+        /// <summary>
+        /// The equipment slot's items back to the store.
+        /// </summary>
+        private static void Unload(Account account, AccountItem item, int index)
+        {
+            int type = item.SlotTypes[index];
+            if (type >= 0)
+            {
+                int stored;
+                account.Equipments.TryGetValue(type, out stored);
+                account.Equipments[type] = stored + item.SlotCounts[index];
+            }
+            item.SlotCounts[index] = 0;
         }
 
         /// <summary>
