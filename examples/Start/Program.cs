@@ -81,7 +81,7 @@ public static class Program
         }
     }
 
-    private static void PlaceStart()
+    public static void PlaceStart()
     {
         EngineLoop.Place<AppEntry>();
         EngineLoop.Place<Canvas>();
@@ -109,6 +109,9 @@ public static class Program
         Label(start.m_startState, "START_SCREEN.TITLE");
         Label(start.m_connectFauledDlg, "START_SCREEN.CONNECT_FAILED");
         Label(start.m_loginFauled, "START_SCREEN.UPDATE_NEEDED");
+        // The message box holds its text and shows once a message comes.
+        start.m_messageText.transform.SetParent(start.m_message, false);
+        start.m_message.gameObject.SetActive(false);
         MainHangar.PlaceOptions(ui.m_options);
     }
 

@@ -177,10 +177,12 @@ namespace Server
     }
 
     /// <summary>
-    /// Server.exe [port] [week=SECONDS] [match=SECONDS] [login:password[:golds:money[:accountType]] ...]:
-    /// the week event's length (a week by default), a battle's length (five minutes by default); the
-    /// accounts given log in with a password (with those balances and type, 777 or 999 a moderator);
-    /// any new device gets an account of its own.
+    /// Server.exe [port] [week=SECONDS] [match=SECONDS] [web=PORT [version=TEXT] [message=TEXT]]
+    /// [login:password[:golds:money[:accountType]] ...]: the week event's length (a week by default),
+    /// a battle's length (five minutes by default); the web host's port, with the version and the
+    /// message that it serves (the protocol id and none by default); the accounts given log in with
+    /// a password (with those balances and type, 777 or 999 a moderator); any new device gets an
+    /// account of its own.
     /// </summary>
     public static class Program
     {
@@ -188,8 +190,24 @@ namespace Server
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 5055;
             var host = new Host(port);
+            Web web = null;
             foreach (var arg in args.Skip(1))
             {
+                if (arg.StartsWith("web="))
+                {
+                    web = new Web(int.Parse(arg.Substring(4)));
+                    continue;
+                }
+                if (arg.StartsWith("version="))
+                {
+                    web.Version = arg.Substring(8);
+                    continue;
+                }
+                if (arg.StartsWith("message="))
+                {
+                    web.Message = arg.Substring(8);
+                    continue;
+                }
                 if (arg.StartsWith("week="))
                 {
                     Shop.WeekLength = TimeSpan.FromSeconds(int.Parse(arg.Substring(5)));
@@ -212,6 +230,11 @@ namespace Server
             }
             host.Start();
             Console.WriteLine("Server stand-in listening on 127.0.0.1:" + host.Port);
+            if (web != null)
+            {
+                web.Start();
+                Console.WriteLine("Web host stand-in listening on 127.0.0.1:" + web.Port);
+            }
             Thread.Sleep(Timeout.Infinite);
         }
     }

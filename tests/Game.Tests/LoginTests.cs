@@ -6,6 +6,8 @@ using Core;
 using MMO.Client.Unity.Allevik;
 using MMO.Common;
 using MMO.Common.Operations;
+using UI;
+using UnityEngine;
 using Xunit;
 using Login = MMO.Client.Unity.Operations.Login;
 
@@ -95,6 +97,35 @@ namespace Game.Tests
             Assert.Equal(account.Name, rc.UserName);
             Assert.Equal(account.Golds, rc.Golds);
             Assert.Equal(account.Guid, rc.Guid);
+        }
+
+        [Fact]
+        public void TheStartShowsTheServedMessageAndNoConnectFailedDialog()
+        {
+            RcServer.Connect();
+            var web = new Server.Web(0) { Message = "Servers restart at noon" };
+            web.Start();
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_WEB", "127.0.0.1:" + web.Port);
+            try
+            {
+                Program.PlaceStart();
+                var start = UnityEngine.Object.FindObjectOfType<StartScreen>();
+                // Frames run until the message shows, then a little longer for the version's answer.
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return start.m_message.gameObject.activeSelf; });
+                int frames = 0;
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return ++frames == 40; });
+                Assert.Equal("Servers restart at noon", start.m_messageText.text);
+                Assert.False(start.m_connectFauledDlg.gameObject.activeSelf);
+                Assert.False(start.m_loginFauled.gameObject.activeSelf);
+
+                start.OnPressCloseMessage();
+                Assert.False(start.m_messageText.gameObject.activeInHierarchy);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_STANDIN_WEB", null);
+                EngineLoop.Reset();
+            }
         }
     }
 }

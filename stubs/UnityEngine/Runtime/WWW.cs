@@ -1,4 +1,6 @@
 // Plain stand-in for the Unity engine written for this project: a GET fetched in the background by HttpClient with a short timeout.
+// Whatever host the url names, the GET goes to the host:port that $UNITY_STANDIN_WEB names (this machine's web host
+// stand-in); without it nothing is fetched and the request fails.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -20,14 +22,21 @@ namespace UnityEngine
         public WWW(string url)
         {
             m_url = url;
-            Task.Run(() => Fetch());
+            var web = Environment.GetEnvironmentVariable("UNITY_STANDIN_WEB");
+            if (string.IsNullOrEmpty(web))
+            {
+                m_error = "no web host: $UNITY_STANDIN_WEB is not set";
+                m_done = true;
+                return;
+            }
+            Task.Run(() => Fetch("http://" + web + new Uri(url).PathAndQuery));
         }
 
-        async Task Fetch()
+        async Task Fetch(string url)
         {
             try
             {
-                using (var response = await s_client.GetAsync(m_url, m_cancel.Token).ConfigureAwait(false))
+                using (var response = await s_client.GetAsync(url, m_cancel.Token).ConfigureAwait(false))
                 {
                     m_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
