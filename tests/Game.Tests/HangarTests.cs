@@ -199,6 +199,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVehicleBoughtInTheCatalogueIsListedOnce()
+        {
+            var rc = LogInNew(1000);
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("vehicles");
+                var cards = UnityEngine.Object.FindObjectOfType<VehicleLevelListContoller>().m_vehicleContainer;
+                // Answers come in order: once this one is, so are those that the hangar asked for.
+                EngineLoop.Run(1, 0.02f);
+                bool answered = false;
+                Cl2Rc_GetServerVariables.SendRequest(rc, new[] { "slot_coins_price" }, (handler, ret) => answered = true);
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return answered; });
+                EngineLoop.Run(1, 0.02f);
+                int listed = cards.childCount;
+                Assert.True(listed > 0);
+
+                BuyVehicle(rc, 2);
+                EngineLoop.Run(1, 0.02f);
+                Assert.Equal(listed, cards.childCount);
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
         public void AnUpgradeStartedAndAcceleratedRaisesTheStatForItsPrices()
         {
             var rc = LogInNew(1000);
