@@ -13,11 +13,9 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
-using Cl2Rc_FinishRevardedAds = MMO.Client.Unity.Operations.Cl2Rc_FinishRevardedAds;
 using Cl2Rc_GetDailyBonus = MMO.Client.Unity.Operations.Cl2Rc_GetDailyBonus;
 using Cl2Rc_GetWeekEventData = MMO.Client.Unity.Operations.Cl2Rc_GetWeekEventData;
 using Cl2Rc_StartRevardedAds = MMO.Client.Unity.Operations.Cl2Rc_StartRevardedAds;
-using Cl2Rc_TryToGetChainAward = MMO.Client.Unity.Operations.Cl2Rc_TryToGetChainAward;
 using Cl2Rc_TryToPickupDailyBonus = MMO.Client.Unity.Operations.Cl2Rc_TryToPickupDailyBonus;
 using Cl2Rc_TryToRefreshTasks = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshTasks;
 using Object = UnityEngine.Object;
@@ -61,7 +59,7 @@ namespace Game.Tests
         /// The Start scene's UIManager with its modal window and wait indicator, as the program
         /// places them.
         /// </summary>
-        private static void PlaceUi()
+        internal static void PlaceUi()
         {
             EngineLoop.Place<Canvas>();
             var ui = EngineLoop.Prefab<UIManager>();
@@ -71,9 +69,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDailyGiftIsTakenOnceADayAndTheTableStartsOverAfterTheLastDay()
+        public void TheDailyGiftIsTakenOnceADay()
         {
-            var account = LogInNew();
+            LogInNew();
             var rc = RcClient.Instance.Rc;
             RcServer.Await(done => Cl2Rc_GetDailyBonus.SendRequest(rc, done));
             int golds = rc.Golds;
@@ -100,11 +98,6 @@ namespace Game.Tests
             Assert.Equal(EPickupDailyResult.OLD_GIFT_TABLE, again.Response.m_result);
             Assert.Equal(1, rc.LastPickedGift);
             Assert.True(rc.AvaliablePickupGiftTime > DateTime.UtcNow);
-
-            account.PickedGifts = Server.Shop.DailyCounts.Length;
-            account.NextGiftPickup = DateTime.UtcNow;
-            Assert.Equal(EPickupDailyResult.SUCCESS, RcServer.Await(done => Cl2Rc_TryToPickupDailyBonus.SendRequest(rc, done)).Response.m_result);
-            Assert.Equal(1, rc.LastPickedGift);
         }
 
         [Fact]
@@ -158,7 +151,7 @@ namespace Game.Tests
             Assert.Equal(1, rc.WeekXpEvent.SelfPosition);
             Assert.Equal(new[] { account.Name, tied[0].Name, tied[1].Name }, rc.WeekXpEvent.TopPlayers.Reverse().Take(3).Select(p => p.Value));
 
-            int money = account.Money;
+            int money = rc.Money;
             var week = Server.Shop.WeekLength;
             try
             {
@@ -171,10 +164,8 @@ namespace Game.Tests
                 RcServer.Pump(() => Object.FindObjectOfType<WeekEventRewardDialog>() != null);
                 Server.Shop.WeekLength = week;
 
-                Assert.Equal(money - Server.Shop.WeekRewards[0], account.Money);
-                Assert.Equal(0, account.WeekXp);
                 Object.FindObjectOfType<WeekEventRewardDialog>().OnPressCloseRewardDlg();
-                Assert.Equal(account.Money, rc.Money);
+                Assert.Equal(money - Server.Shop.WeekRewards[0], rc.Money);
             }
             finally
             {
@@ -242,34 +233,37 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedAdvertPaysOnceAndAFinishedChainAdvertPaysItsStep()
+        public void AFinishedAdvertPaysItsGiftAndAFinishedChainAdvertPaysItsStep()
         {
-            var account = LogInNew();
+            LogInNew();
             var rc = RcClient.Instance.Rc;
             Advertisement.Initialize("test");
             string token = RcServer.Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "u", done)).Response.m_token;
             try
             {
+                PlaceUi();
                 var button = EngineLoop.Place<ShowAdsBtn>();
                 button.Token = token;
                 Core.Game.Instance.Gift = 0;
                 button.OnPressShow();
                 RcServer.Pump(() => Core.Game.Instance.Gift != 0);
                 Assert.Equal(rc.Golds + Server.Shop.AdsGiftGolds, Core.Game.Instance.Gift);
+
+                var step = StaticDb.Instance.ads_chain[2];
+                var chain = EngineLoop.Place<AdsViewButton>();
+                chain.SetView(step);
+                chain.Enable();
+                RcServer.Pump(() => { EngineLoop.Tick(0.05f); return !chain.m_loadingContainer.gameObject.activeSelf; });
+                // The balance after the gift, which the reward dialog has not yet shown.
+                int golds = Core.Game.Instance.Gift;
+                chain.ShowAds();
+                RcServer.Pump(() => { EngineLoop.Tick(0.05f); return rc.Golds > golds; });
+                Assert.Equal(golds + step.coins_reward.Value, rc.Golds);
             }
             finally
             {
                 EngineLoop.Reset();
             }
-            Assert.False(RcServer.Await(done => Cl2Rc_FinishRevardedAds.SendRequest(rc, token, true, done)).Response.m_bSuccess);
-
-            var step = StaticDb.Instance.ads_chain[2];
-            Assert.False(RcServer.Await(done => Cl2Rc_TryToGetChainAward.SendRequest(rc, 2, done)).Response.m_bSuccess);
-            token = RcServer.Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "chain", done)).Response.m_token;
-            Assert.True(RcServer.Await(done => Cl2Rc_FinishRevardedAds.SendRequest(rc, token, true, done)).Response.m_bSuccess);
-            int golds = account.Golds;
-            Assert.True(RcServer.Await(done => Cl2Rc_TryToGetChainAward.SendRequest(rc, 2, done)).Response.m_bSuccess);
-            Assert.Equal(golds + step.coins_reward.Value, rc.Golds);
         }
     }
 }

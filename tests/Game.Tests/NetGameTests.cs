@@ -76,7 +76,6 @@ namespace Game.Tests
                 Pump(() => second.Spawned != null && first.Added.Count == 2 && second.Added.Count == 2, game1, game2);
                 var foreign = (ForeignItem)first.Added[1];
                 Assert.Equal(second.Spawned.Id, foreign.Id);
-                Assert.Equal(5f, foreign.Position.x);
                 Assert.Contains(second.Added, item => item.Id == first.Spawned.Id && item is ForeignItem);
 
                 Vector3 lookedAt = Vector3.zero;

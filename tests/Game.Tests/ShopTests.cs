@@ -116,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void CoinsShortOfMoneyShowTheLackDialogAndBuyNothing()
         {
-            LogInNew(0, 0);
+            var rc = LogInNew(0, 0);
             try
             {
                 EngineLoop.Place<Canvas>();
@@ -133,6 +133,9 @@ namespace Game.Tests
                 card.m_buyButton.onClick.Invoke();
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(" / " + coins.money_price.Value, UnityEngine.Object.FindObjectOfType<GameCurrencyInfo>().m_needCount.text);
+                // Answers come in order: once a later request is answered, so would a purchase be.
+                RcServer.Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+                Assert.Equal(0, rc.Golds);
 
                 // Its window, used again by a dialog without buttons, hides the lack dialog's.
                 var window = UnityEngine.Object.FindObjectOfType<ModalWindow>();

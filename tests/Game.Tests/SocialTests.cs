@@ -14,7 +14,6 @@ using Cl2Rc_ChatMessage = MMO.Client.Unity.Operations.Cl2Rc_ChatMessage;
 using Cl2Rc_GroupAction = MMO.Client.Unity.Operations.Cl2Rc_GroupAction;
 using Cl2Rc_TryAddFriend = MMO.Client.Unity.Operations.Cl2Rc_TryAddFriend;
 using Cl2Rc_TryAddToGroup = MMO.Client.Unity.Operations.Cl2Rc_TryAddToGroup;
-using Cl2Rc_TryChangeName = MMO.Client.Unity.Operations.Cl2Rc_TryChangeName;
 using Cl2Rc_TryToRefreshItems = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems;
 using Login = MMO.Client.Unity.Operations.Login;
 
@@ -159,29 +158,57 @@ namespace Game.Tests
         {
             m_me.Money = Server.Social.ChangeNamePrice + 5;
             Assert.StartsWith("?", m_rc.UserName);
+            try
+            {
+                DailyTests.PlaceUi();
+                UIManager.Instance().m_lackOfGameCurrency = EngineLoop.Prefab<GameCurrencyInfo>().gameObject;
+                var panel = EngineLoop.Prefab<AccountMainInfoView>();
+                panel.m_changeNameDialogContent = EngineLoop.Prefab<ChangeNameDlg>();
+                EngineLoop.Activate(panel);
 
-            string first = m_me.Id + "a";
-            Assert.Equal(0, Change(first));
-            Assert.Equal(first, m_rc.UserName);
-            Assert.Equal(Server.Social.ChangeNamePrice + 5, m_rc.Money);
+                string first = m_me.Id + "a";
+                ChangeName(OpenChangeName(panel), first);
+                Assert.Equal(first, panel.m_accountName.text);
+                Assert.Equal(Server.Social.ChangeNamePrice + 5, m_rc.Money);
 
-            string second = m_me.Id + "b";
-            Assert.Equal(0, Change(second));
-            Assert.Equal(second, m_rc.UserName);
-            Assert.Equal(5, m_rc.Money);
+                var dialog = OpenChangeName(panel);
+                ChangeName(dialog, m_friend.Name);
+                Assert.True(dialog.m_errorInvalidName.gameObject.activeSelf);
+                Assert.Equal(first, panel.m_accountName.text);
+                string second = m_me.Id + "b";
+                ChangeName(dialog, second);
+                Assert.Equal(second, panel.m_accountName.text);
+                Assert.Equal(5, m_rc.Money);
 
-            Assert.Equal(2, Change(m_friend.Name));
-            Assert.Equal(1, Change(m_me.Id + "c"));
-            Assert.Equal(second, m_rc.UserName);
-            Assert.Equal(5, m_rc.Money);
+                ChangeName(OpenChangeName(panel), m_me.Id + "c");
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameCurrencyInfo>());
+                Assert.Equal(second, panel.m_accountName.text);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
         }
 
-        private int Change(string name)
+        /// <summary>
+        /// Once the last dialog has closed, the account panel's dialog, in its window reused.
+        /// </summary>
+        private static ChangeNameDlg OpenChangeName(AccountMainInfoView panel)
         {
-            Cl2Rc_TryChangeName.Handler answered = null;
-            Cl2Rc_TryChangeName.SendRequest(m_rc, name, (handler, ret) => answered = (Cl2Rc_TryChangeName.Handler)handler);
-            Pump(() => answered != null);
-            return answered.Response.m_iErrorCode;
+            EngineLoop.Run(1, 0.05f);
+            panel.OnPushChangeName();
+            EngineLoop.Tick(0.05f);
+            return UnityEngine.Object.FindObjectsOfType<ChangeNameDlg>().Single(dialog => dialog.isActiveAndEnabled);
+        }
+
+        /// <summary>
+        /// The name typed and OK pressed, then the wait until the answer is shown.
+        /// </summary>
+        private static void ChangeName(ChangeNameDlg dialog, string name)
+        {
+            dialog.m_input.text = name;
+            dialog.OnPressOk();
+            Pump(() => UnityEngine.Object.FindObjectOfType<ProcessView>() == null);
         }
 
         /// <summary>
