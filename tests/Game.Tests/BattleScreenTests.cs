@@ -132,6 +132,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABotWithThePlayerAndItsBaseInViewFiresAtThePlayer()
+        {
+            // The bot, stopped, sees both; its sight ray from its own centre finds the player.
+            var player = EnterBattle();
+            Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax]);
+            Assert.Equal(m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp], Hp(player));
+        }
+
+        [Fact]
         public void AKillShowsInTheKillList()
         {
             var player = EnterBattle();

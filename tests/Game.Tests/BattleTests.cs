@@ -194,32 +194,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABotWithThePlayerInViewFiresAtIt()
-        {
-            Battle.PlaceFactory();
-            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> place = (scene, mode) => Battle.Place(scene.name);
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += place;
-            try
-            {
-                // As the Lobby does on the server's answer, and then on the connection.
-                Core.Game.Instance.Init(new GameSettings { ServerAddress = Join(), ApplicationName = "MMO" });
-                Pump(() => Core.Game.Instance.NetGame.State == MMO.Client.Unity.GameStates.GameState.Connected);
-                UnityEngine.SceneManagement.SceneManager.LoadScene(m_level);
-
-                Pump(() => Core.Game.Instance.NetGame.Avatar != null && Core.Game.Instance.NetGame.Avatar.Team != 0);
-                var player = Core.Game.Instance.NetGame.Avatar;
-                Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax], 30000);
-                Assert.Contains(m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp], new object[] { Hp(player) });
-            }
-            finally
-            {
-                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= place;
-                Core.Game.Instance.EndGame();
-                EngineLoop.Reset();
-            }
-        }
-
-        [Fact]
         public void ADrivenTankGoesOnAtItsVelocityUntilItStops()
         {
             EnterBattle();

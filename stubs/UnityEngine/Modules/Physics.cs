@@ -95,7 +95,8 @@ namespace UnityEngine
             return Vector3.Min(Vector3.Max(p, min), max);
         }
 
-        // Slab test; the distance along the ray to the box, 0 when the ray starts inside.
+        // Slab test; the distance along the ray to the box. As in the engine, a box that holds the ray's
+        // origin is not met.
         internal bool IntersectRay(Ray ray, out float distance)
         {
             float tMin = 0.0f, tMax = float.MaxValue;
@@ -129,7 +130,7 @@ namespace UnityEngine
                 }
             }
             distance = tMin;
-            return true;
+            return tMin > 0.0f;
         }
     }
 
