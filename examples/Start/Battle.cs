@@ -1,8 +1,10 @@
 // The engine's part for the battle level (named by the server): the camera, the rules with their
-// map, minimap and canvas holding the battle's interface, the world scene with its rules object and
-// a radar hide zone, and the listener that enters the world; and the Factory's battle prefabs (the
-// player's and the other tanks with their labels, damage indicators and radar marks, the effects).
+// map, minimap and canvas holding the on-screen controls and the battle's interface, the world scene
+// with its rules object and a radar hide zone, and the listener that enters the world; and the
+// Factory's battle prefabs (the player's and the other tanks with their labels, damage indicators
+// and radar marks, the effects).
 using System.Linq;
+using Core;
 using LevelObjects;
 using MMO.Client.Unity.World;
 using MMO.Client.Unity.World.Objects;
@@ -14,6 +16,7 @@ using UI.Hangar.Equipment;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
+using Utils.Joystick;
 
 public static class Battle
 {
@@ -173,6 +176,61 @@ public static class Battle
     }
 
     /// <summary>
+    /// The on-screen controls, a panel for each control mode (ControlsPanel shows the saved one): on the
+    /// left of the screen the "move" stick, on the right the "attack" stick, or the fire button of a
+    /// tank without a tower, which JoystickResolver picks; each in the JoystickPanel that places it. The
+    /// joystick mode's attack stick fires when pushed to its border; the gamepad mode's keeps its aim and
+    /// fires from its centre.
+    /// </summary>
+    private static void PlaceControls(Transform canvas)
+    {
+        foreach (var mode in new[] { GameSettings.PlayerControlMode.RIGHT_CONTROLS_JOYSTICK, GameSettings.PlayerControlMode.RIGHT_CONTROLS_GAMEPAD })
+        {
+            var panel = Program.Child(mode.ToString(), canvas).gameObject.AddComponent<ControlsPanel>();
+            panel.m_iId = (int)mode;
+            Stick(StickPanel("move", panel.transform, 320), "move stick", new Vector2(200, 200));
+            var attack = StickPanel("attack", panel.transform, 960);
+            bool joystick = mode == GameSettings.PlayerControlMode.RIGHT_CONTROLS_JOYSTICK;
+            var stick = Stick(attack, joystick ? "attack stick" : "attack pad", new Vector2(1080, 200));
+            stick.m_bReturn = stick.m_bZBorder = joystick;
+            stick.m_ZThreshold = joystick ? 0.8f : 0.3f;
+            var resolver = attack.gameObject.AddComponent<JoystickResolver>();
+            resolver.m_normalJoystick = stick;
+            resolver.m_sauJoystick = Stick(attack, "fire button", new Vector2(1080, 200));
+            resolver.m_sauJoystick.m_pushing = true;
+            resolver.m_sauJoystick.targetGraphic = resolver.m_sauJoystick.m_stick;
+        }
+    }
+
+    /// <summary>
+    /// The half of the screen (its centre at x) that holds a stick.
+    /// </summary>
+    private static JoystickPanel StickPanel(string name, Transform panel, float x)
+    {
+        var stickPanel = Program.Child(name, panel).gameObject.AddComponent<JoystickPanel>();
+        stickPanel.m_strName = name;
+        stickPanel.transform.position = new Vector2(x, 360);
+        ((RectTransform)stickPanel.transform).sizeDelta = new Vector2(640, 720);
+        return stickPanel;
+    }
+
+    /// <summary>
+    /// A stick of the panel's name at a point of the screen, its knob named in place of its art.
+    /// </summary>
+    private static Joystick Stick(JoystickPanel panel, string art, Vector2 position)
+    {
+        var stick = Program.Child(art, panel.transform).gameObject.AddComponent<Joystick>();
+        stick.m_name = panel.m_strName;
+        stick.m_bReturn = true;
+        EngineLoop.Fill(stick);
+        stick.m_stick.gameObject.AddComponent<Text>().text = art;
+        stick.transform.position = position;
+        ((RectTransform)stick.transform).sizeDelta = new Vector2(200, 200);
+        panel.m_joystick = panel.m_joystick ?? stick;
+        return stick;
+    }
+
+    /// <summary>
     /// A script on an inactive child, its fields filled as the scene holds them; it wakes when
     /// shown.
     /// </summary>
@@ -201,6 +259,7 @@ public static class Battle
         rules.m_miniMap.transform.SetParent(rules.m_canvas.transform, false);
         rules.m_miniMap.m_arPrefabs = new[] { (RectTransform)EngineLoop.Prefab<Image>().transform };
         rules.m_miniMap.m_layers = new[] { (RectTransform)Program.Child("layer", rules.m_miniMap.transform) };
+        PlaceControls(rules.m_canvas.transform);
         PlaceUi(rules.m_canvas.transform);
         PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();

@@ -176,8 +176,7 @@ public static class Program
         var nth = hash < 0 ? 1 : int.Parse(path[0].Substring(hash + 1));
         var type = typeof(UIManager).Assembly.GetTypes().Concat(new[] { typeof(EngineLoop) }).FirstOrDefault(t => t.Name == typeName);
         var target = type == null ? null : (object)UnityEngine.Object.FindObjectsOfType(type).Skip(nth - 1).FirstOrDefault();
-        // A static method needs no live script: Joystick.SetValue:move,0,1,0,0 holds a finger on
-        // the "move" stick, as the stick would set it.
+        // A static method needs no live script: EngineLoop.Touch:200,280 puts a finger on the screen.
         var call = type == null || target != null || path.Length != 2 ? null : type.GetMethod(path[1], BindingFlags.Public | BindingFlags.Static);
         if (call != null)
         {
@@ -230,11 +229,6 @@ public static class Program
 
     private static object Convert(string value, Type type)
     {
-        if (type == typeof(Vector4))
-        {
-            var v = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-            return new Vector4(v[0], v[1], v[2], v[3]);
-        }
         return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 

@@ -141,6 +141,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFingerOnTheMoveStickDrivesTheTankUntilItIsLifted()
+        {
+            var avatar = m_server.World.Find(EnterBattle().Id);
+            float x = avatar.X, z = avatar.Z;
+            var stick = UnityEngine.Object.FindObjectsOfType<Utils.Joystick.Joystick>().Single(j => j.m_name == "move");
+
+            EngineLoop.Touch(stick.transform.position.x, stick.transform.position.y + 80);
+            Pump(() => avatar.Moving && (avatar.X != x || avatar.Z != z));
+            EngineLoop.Lift();
+            Pump(() => !avatar.Moving);
+        }
+
+        [Fact]
+        public void TheSavedControlModesPanelIsTheOneShownAndFollowsAChange()
+        {
+            GameSettings.SaveSetting(data => { data.m_controlId = (byte)GameSettings.PlayerControlMode.RIGHT_CONTROLS_GAMEPAD; return data; });
+            try
+            {
+                EnterBattle();
+                var panel = UnityEngine.Object.FindObjectsOfType<ControlsPanel>().Single();
+                Assert.Equal((int)GameSettings.PlayerControlMode.RIGHT_CONTROLS_GAMEPAD, panel.m_iId);
+
+                // As the options' ControlSelector tells of a change.
+                Core.Game.Instance.OnChangeControlsMode((int)GameSettings.PlayerControlMode.RIGHT_CONTROLS_JOYSTICK);
+                Assert.False(panel.gameObject.activeSelf);
+                Assert.Equal((int)GameSettings.PlayerControlMode.RIGHT_CONTROLS_JOYSTICK, UnityEngine.Object.FindObjectsOfType<ControlsPanel>().Single().m_iId);
+            }
+            finally
+            {
+                GameSettings.SaveSetting(data => { data.m_controlId = 0; return data; });
+            }
+        }
+
+        [Fact]
         public void AKillShowsInTheKillList()
         {
             var player = EnterBattle();

@@ -19,6 +19,7 @@ namespace UnityEngine
         const int MaxFixedSteps = 5;
 
         static float s_fixedAccumulator;
+        static MonoBehaviour s_touched;
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -92,6 +93,8 @@ namespace UnityEngine
             SceneManager.Clear();
             QuitRequested = false;
             s_fixedAccumulator = 0.0f;
+            s_touched = null;
+            Input.Hold();
         }
 
         /// <summary>Runs frames of <paramref name="deltaTime"/> until <paramref name="seconds"/> of game time pass.</summary>
@@ -288,6 +291,40 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// A finger put on the screen at the point (pixels from the bottom left) and held there on the next
+        /// frames, until Lift; as the engine's event system does, the topmost active UI element under it
+        /// that takes pointer presses gets OnPointerDown.
+        /// </summary>
+        public static void Touch(float x, float y)
+        {
+            var position = new Vector2(x, y);
+            Input.Hold(new Touch { position = position, phase = TouchPhase.Stationary });
+            s_touched = null;
+            foreach (var go in ActiveObjects())
+            {
+                var rect = go.m_transform as RectTransform;
+                if (rect == null || !rect.rect.Contains(rect.InverseTransformPoint(position)))
+                    continue;
+                foreach (var c in go.m_components)
+                {
+                    if (c is EventSystems.IPointerDownHandler && ((MonoBehaviour)c).enabled)
+                        s_touched = (MonoBehaviour)c;
+                }
+            }
+            if (s_touched != null)
+                Lifecycle.Call(s_touched, "OnPointerDown", typeof(EventSystems.PointerEventData), new EventSystems.PointerEventData { position = position });
+        }
+
+        /// <summary>The held finger leaves the screen: the element that it went down on gets OnPointerUp.</summary>
+        public static void Lift()
+        {
+            Input.Hold();
+            if (s_touched != null && s_touched.IsAlive)
+                Lifecycle.Call(s_touched, "OnPointerUp", typeof(EventSystems.PointerEventData), new EventSystems.PointerEventData());
+            s_touched = null;
+        }
+
+        /// <summary>
         /// Resources.Load(path) gives this asset (a template GameObject gives its component when one is
         /// asked for), before any file under the Resources folder.
         /// </summary>
@@ -305,26 +342,34 @@ namespace UnityEngine
         public static List<string> ActiveTexts()
         {
             var list = new List<string>();
+            foreach (var go in ActiveObjects())
+            {
+                foreach (var c in go.m_components)
+                {
+                    var text = c as Text;
+                    var input = c as InputField;
+                    if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+                        list.Add(text.text);
+                    else if (input != null && input.enabled && input.textComponent == null && !string.IsNullOrEmpty(input.text))
+                        list.Add(input.text);
+                }
+            }
+            return list;
+        }
+
+        // Every active object in hierarchy order: root objects in creation order, children in sibling order.
+        static IEnumerable<GameObject> ActiveObjects()
+        {
             foreach (var go in Registry.LiveGameObjects())
             {
                 if (go.m_transform.m_parent != null || !go.activeInHierarchy)
                     continue;
                 foreach (var t in go.m_transform.AllInHierarchy())
                 {
-                    if (!t.m_gameObject.activeInHierarchy)
-                        continue;
-                    foreach (var c in t.m_gameObject.m_components)
-                    {
-                        var text = c as Text;
-                        var input = c as InputField;
-                        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
-                            list.Add(text.text);
-                        else if (input != null && input.enabled && input.textComponent == null && !string.IsNullOrEmpty(input.text))
-                            list.Add(input.text);
-                    }
+                    if (t.m_gameObject.activeInHierarchy)
+                        yield return t.m_gameObject;
                 }
             }
-            return list;
         }
     }
 }

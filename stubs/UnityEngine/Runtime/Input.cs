@@ -1,5 +1,6 @@
 // Plain stand-in for the Unity engine written for this project: no keyboard, mouse or screen; keys can be pressed
-// through EngineLoop.PressKey, and two fingers put on the screen through EngineLoop.Pinch.
+// through EngineLoop.PressKey, two fingers put on the screen through EngineLoop.Pinch, and one held there through
+// EngineLoop.Touch.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,6 +37,7 @@ namespace UnityEngine
         static int s_pressedFrame = -1;
         static Touch[] s_touches = new Touch[0];
         static int s_touchFrame = -1;
+        static Touch[] s_held = new Touch[0];
 
         internal static void Press(KeyCode key)
         {
@@ -51,6 +53,17 @@ namespace UnityEngine
             s_touchFrame = Time.frameCount + 1;
         }
 
+        internal static void Hold(params Touch[] touches)
+        {
+            s_held = touches;
+        }
+
+        // The touches of EngineLoop.Pinch during the one frame after it, else the held finger.
+        static Touch[] Current
+        {
+            get { return s_touchFrame == Time.frameCount ? s_touches : s_held; }
+        }
+
         // True during the one frame after EngineLoop.PressKey.
         public static bool GetKeyDown(KeyCode key)
         {
@@ -62,22 +75,21 @@ namespace UnityEngine
             get { return Vector3.zero; }
         }
 
-        // The touches of EngineLoop.Pinch during the one frame after it.
         public static int touchCount
         {
-            get { return s_touchFrame == Time.frameCount ? s_touches.Length : 0; }
+            get { return Current.Length; }
         }
 
         public static Touch[] touches
         {
-            get { return touchCount > 0 ? (Touch[])s_touches.Clone() : new Touch[0]; }
+            get { return (Touch[])Current.Clone(); }
         }
 
         public static Touch GetTouch(int index)
         {
             if (index < 0 || index >= touchCount)
                 throw new UnityException("Index out of bounds.");
-            return s_touches[index];
+            return Current[index];
         }
     }
 }
