@@ -1,8 +1,9 @@
 // The engine's part for the battle level (named by the server): the camera, the rules with their
-// map, minimap and canvas holding the on-screen controls and the battle's interface, the world scene
-// with its rules object and a radar hide zone, and the listener that enters the world; and the
-// Factory's battle prefabs (the player's and the other tanks with their labels, damage indicators
-// and radar marks, the effects).
+// map, minimap and canvas holding the on-screen controls, the battle's interface and the base's
+// warning, the world scene with its rules object, the bases' marks for allies and enemies, a radar
+// hide zone and the scenery, and the listener that enters the world; and the Factory's battle
+// prefabs (the player's and the other tanks with their labels, damage indicators and radar marks,
+// the effects).
 using System.Linq;
 using Core;
 using LevelObjects;
@@ -261,6 +262,11 @@ public static class Battle
         rules.m_miniMap.m_layers = new[] { (RectTransform)Program.Child("layer", rules.m_miniMap.transform) };
         PlaceControls(rules.m_canvas.transform);
         PlaceUi(rules.m_canvas.transform);
+        // The warning when the player's base falls to half hp, on a text of its own, left blank: the
+        // print lists a text whatever its alpha, and the stand-in's fades end at once.
+        var warning = Program.Child("base warning", rules.m_canvas.transform).gameObject;
+        warning.AddComponent<Text>();
+        warning.AddComponent<BaseNotify>();
         PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();
     }
@@ -296,6 +302,18 @@ public static class Battle
         zone.transform.position = new Vector3(30, 0, 20);
         zone.AddComponent<BoxCollider>().size = new Vector3(12, 10, 12);
         zone.AddComponent<EnamyRadarHideZone>();
+
+        // The scenery near the spawn, which its pool shows near the player, or hides as the options
+        // say; its names in place of its art.
+        var pool = new GameObject("scenery").AddComponent<DestructibleEnvPoolObj>();
+        pool.transform.SetParent(scene.transform, false);
+        foreach (var art in new[] { "tree", "rocks", "fence" })
+        {
+            var env = new GameObject(art).AddComponent<DestructibleEnv>();
+            env.transform.SetParent(pool.transform, false);
+            env.transform.position = new Vector3(6 * pool.transform.childCount, 0, 12);
+            env.gameObject.AddComponent<Text>().text = art;
+        }
     }
 
     /// <summary>
@@ -311,6 +329,17 @@ public static class Battle
         body.tag = "Base";
         body.transform.SetParent(bas.transform, false);
         body.AddComponent<BoxCollider>().size = new Vector3(6, 4, 6);
+        // Its marks, shown to its team's players (its team is its id less one, as the server gives
+        // them) or to the others; their names in place of their art.
+        foreach (var friend in new[] { true, false })
+        {
+            var mark = new GameObject("mark").AddComponent<TeamVisibleChange>();
+            mark.transform.SetParent(bas.transform, false);
+            mark.m_iTeamId = id - 1;
+            mark.m_bVisibleIfFriend = friend;
+            mark.m_bVisibleIfEnamy = !friend;
+            mark.gameObject.AddComponent<Text>().text = name + (friend ? ": our mark" : ": the enemy's mark");
+        }
         return bas.AddComponent<Destroyable>();
     }
 
