@@ -244,6 +244,14 @@ namespace Server
 
             client.Avatar = null;
             SendToOthers(avatar, new ItemUnsubscribed { m_itemType = (byte)EItemType.Avatar, m_itemId = avatar.Id });
+            // Out of ammo in every tank of its slots (as EmptyAmmoFinalDlg finds it), a player leaves the
+            // match with the level's end reward that the dialog shows.
+            var account = avatar.Account;
+            if (m_matchStartMs >= 0 && account != null && account.VehicleSlots.All(id => id <= 0 || account.Items.Find(i => i.VehicleId == id).SlotCounts.All(count => count <= 0)))
+            {
+                int golds, money;
+                PayEndReward(account, 1, out golds, out money);
+            }
 
             // A world without players ends its match and loses its AI tank.
             if (!m_avatars.Exists(a => a.Client != null))
@@ -522,16 +530,8 @@ namespace Server
                 int golds = 0, money = 0, xp = 0;
                 if (avatar.Account != null)
                 {
-                    StaticData.levelup level;
-                    if (StaticDb.Instance.levelup.TryGetValue(MMO.Client.Unity.Allevik.Rc.Xp2Level(avatar.Account.Xp), out level))
-                    {
-                        int mult = avatar.Team == winner ? 2 : 1;
-                        golds = level.coins_endgame_reward.Value * mult;
-                        money = level.money_endgame_reward.Value * mult;
-                    }
+                    PayEndReward(avatar.Account, avatar.Team == winner ? 2 : 1, out golds, out money);
                     xp = 100 * kills + (avatar.Team == winner ? 100 : 0);
-                    avatar.Account.Golds += golds;
-                    avatar.Account.Money += money;
                     avatar.Account.Xp += xp;
                     avatar.Account.EndBattle(xp, ref golds, ref money);
                     avatar.Account.BattleVehicleId = 0;
@@ -543,6 +543,22 @@ namespace Server
             SendToAll(end);
             m_matchStartMs = -1;
             m_teamKills.Clear();
+        }
+
+        /// <summary>
+        /// The end-game reward of the account's level, times mult, paid to it.
+        /// </summary>
+        private static void PayEndReward(Account account, int mult, out int golds, out int money)
+        {
+            golds = money = 0;
+            StaticData.levelup level;
+            if (StaticDb.Instance.levelup.TryGetValue(MMO.Client.Unity.Allevik.Rc.Xp2Level(account.Xp), out level))
+            {
+                golds = level.coins_endgame_reward.Value * mult;
+                money = level.money_endgame_reward.Value * mult;
+            }
+            account.Golds += golds;
+            account.Money += money;
         }
 
         private void SetProperty(Avatar avatar, ItemFields field, object value)

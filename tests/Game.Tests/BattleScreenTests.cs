@@ -203,7 +203,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OutOfAmmoAtADeathOpensEmptyAmmoFinalDlgWhoseExitGoesToTheHangar()
+        public void OutOfAmmoAtADeathOpensEmptyAmmoFinalDlgWhoseExitGoesToTheHangarWithItsReward()
         {
             // The battle vehicle, the only one in the slots, carries one rocket.
             m_account.VehicleSlots[0] = 2;
@@ -221,9 +221,12 @@ namespace Game.Tests
             Pump(() => UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>() != null);
             Assert.Null(UnityEngine.Object.FindObjectOfType<RespTimeDlg>());
 
+            int golds = m_account.Golds;
             UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>().OnExit();
             Pump(() => SceneManager.GetActiveScene().name == "MainHangar");
             Assert.Null(Core.Game.Instance.NetGame);
+            // The level's end reward that the dialog shows is paid as the player leaves.
+            Pump(() => m_account.Golds == golds + StaticDb.Instance.levelup[1].coins_endgame_reward.Value);
         }
     }
 }
