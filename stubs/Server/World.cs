@@ -3,8 +3,9 @@
 // (GameRequest) adds one AI-flagged tank of the other team; moving tanks go on at their velocity,
 // shots hit the nearest enemy in the line of fire, dead tanks respawn when their count ends (a
 // player earlier for money), a tank whose ammo equipment is spent is kicked (VehicleKick) and comes
-// back as the dead do, a kill goes to the level's rules as their kill event, and the match ends
-// (GameEnd) when a team reaches the kills to win or the time runs out.
+// back as the dead do (a player out of ammo in every tank leaves with the level's end reward), a
+// kill goes to the level's rules as their kill event, and the match ends (GameEnd) when a team
+// reaches the kills to win or the time runs out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
