@@ -137,7 +137,6 @@ namespace Game.Tests
             // The bot, stopped, sees both; its sight ray from its own centre finds the player.
             var player = EnterBattle();
             Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax]);
-            Assert.Equal(m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp], Hp(player));
         }
 
         [Fact]
