@@ -132,6 +132,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABotWithThePlayerAndItsBaseInViewFiresAtThePlayer()
+        {
+            // The bot, stopped, sees both; its sight ray from its own centre finds the player.
+            var player = EnterBattle();
+            Pump(() => Hp(player) < (int)player.Property[(byte)ItemFields.HpMax]);
+        }
+
+        [Fact]
+        public void AFingerOnTheMoveStickDrivesTheTankUntilItIsLifted()
+        {
+            var avatar = m_server.World.Find(EnterBattle().Id);
+            float x = avatar.X, z = avatar.Z;
+            var stick = UnityEngine.Object.FindObjectsOfType<Utils.Joystick.Joystick>().Single(j => j.m_name == "move");
+
+            EngineLoop.Touch(stick.transform.position.x, stick.transform.position.y + 80);
+            Pump(() => avatar.Moving && (avatar.X != x || avatar.Z != z));
+            EngineLoop.Lift();
+            Pump(() => !avatar.Moving);
+        }
+
+        [Fact]
+        public void TheSavedControlModesPanelIsTheOneShownAndFollowsAChange()
+        {
+            GameSettings.SaveSetting(data => { data.m_controlId = (byte)GameSettings.PlayerControlMode.RIGHT_CONTROLS_GAMEPAD; return data; });
+            try
+            {
+                EnterBattle();
+                var panel = UnityEngine.Object.FindObjectsOfType<ControlsPanel>().Single();
+                Assert.Equal((int)GameSettings.PlayerControlMode.RIGHT_CONTROLS_GAMEPAD, panel.m_iId);
+
+                // As the options' ControlSelector tells of a change.
+                Core.Game.Instance.OnChangeControlsMode((int)GameSettings.PlayerControlMode.RIGHT_CONTROLS_JOYSTICK);
+                Assert.False(panel.gameObject.activeSelf);
+                Assert.Equal((int)GameSettings.PlayerControlMode.RIGHT_CONTROLS_JOYSTICK, UnityEngine.Object.FindObjectsOfType<ControlsPanel>().Single().m_iId);
+            }
+            finally
+            {
+                GameSettings.SaveSetting(data => { data.m_controlId = 0; return data; });
+            }
+        }
+
+        [Fact]
         public void AKillShowsInTheKillList()
         {
             var player = EnterBattle();
@@ -160,7 +202,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OutOfAmmoAtADeathOpensEmptyAmmoFinalDlgWhoseExitGoesToTheHangar()
+        public void OutOfAmmoAtADeathOpensEmptyAmmoFinalDlgWhoseExitGoesToTheHangarWithItsReward()
         {
             // The battle vehicle, the only one in the slots, carries one rocket.
             m_account.VehicleSlots[0] = 2;
@@ -178,9 +220,12 @@ namespace Game.Tests
             Pump(() => UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>() != null);
             Assert.Null(UnityEngine.Object.FindObjectOfType<RespTimeDlg>());
 
+            int golds = m_account.Golds;
             UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>().OnExit();
             Pump(() => SceneManager.GetActiveScene().name == "MainHangar");
             Assert.Null(Core.Game.Instance.NetGame);
+            // The level's end reward that the dialog shows is paid as the player leaves.
+            Pump(() => m_account.Golds == golds + StaticDb.Instance.levelup[1].coins_endgame_reward.Value);
         }
     }
 }
