@@ -100,7 +100,8 @@ namespace Game.Tests
         public void TheEndOfAWonMatchShowsVictoryWithTheRewardsAndItsExitGoesToTheHangarWithTheNewBalances()
         {
             var player = EnterBattle();
-            int golds = m_account.Golds, money = m_account.Money, xp = m_account.Xp;
+            var rc = RcClient.Instance.Rc;
+            int golds = rc.Golds, money = rc.Money, xp = rc.Xp;
             KillBot(player);
             long matchMs = Server.World.MatchMs;
             Server.World.MatchMs = 0;
@@ -119,15 +120,12 @@ namespace Game.Tests
             var rows = dialog.GetComponentsInChildren<TeamListElement>();
             Assert.Equal(2, rows.Length);
             var mine = rows.Single(row => row.m_selected.gameObject.activeSelf);
-            Assert.Equal(new[] { m_account.Name, "1", "0", (m_account.Golds - golds).ToString(), (m_account.Money - money).ToString(), "200" },
-                new[] { mine.m_name.text, mine.m_kills.text, mine.m_death.text, mine.m_golds.text, mine.m_money.text, mine.m_xp.text });
-            Assert.True(m_account.Golds > golds);
-            Assert.Equal(xp + 200, m_account.Xp);
+            Assert.Equal(new[] { m_account.Name, "1", "0", "200" }, new[] { mine.m_name.text, mine.m_kills.text, mine.m_death.text, mine.m_xp.text });
+            Assert.True(int.Parse(mine.m_golds.text) > 0);
 
             dialog.m_exit.onClick.Invoke();
             Pump(() => SceneManager.GetActiveScene().name == "MainHangar");
-            var rc = RcClient.Instance.Rc;
-            Assert.Equal(new[] { m_account.Golds, m_account.Money, m_account.Xp }, new[] { rc.Golds, rc.Money, rc.Xp });
+            Assert.Equal(new[] { golds + int.Parse(mine.m_golds.text), money + int.Parse(mine.m_money.text), xp + 200 }, new[] { rc.Golds, rc.Money, rc.Xp });
             Assert.Null(Core.Game.Instance.NetGame);
         }
 
@@ -142,14 +140,18 @@ namespace Game.Tests
         [Fact]
         public void AFingerOnTheMoveStickDrivesTheTankUntilItIsLifted()
         {
-            var avatar = m_server.World.Find(EnterBattle().Id);
-            float x = avatar.X, z = avatar.Z;
+            EnterBattle();
+            var tank = UnityEngine.Object.FindObjectOfType<LevelObjects.Player>().transform;
+            var start = tank.position;
             var stick = UnityEngine.Object.FindObjectsOfType<Utils.Joystick.Joystick>().Single(j => j.m_name == "move");
 
             EngineLoop.Touch(stick.transform.position.x, stick.transform.position.y + 80);
-            Pump(() => avatar.Moving && (avatar.X != x || avatar.Z != z));
+            Pump(() => Vector3.Distance(start, tank.position) > 1);
             EngineLoop.Lift();
-            Pump(() => !avatar.Moving);
+            EngineLoop.Run(1, 0.02f);
+            var stopped = tank.position;
+            EngineLoop.Run(1, 0.02f);
+            Assert.Equal(stopped, tank.position);
         }
 
         [Fact]
@@ -179,7 +181,7 @@ namespace Game.Tests
             var player = EnterBattle();
             KillBot(player);
 
-            Pump(() => UnityEngine.Object.FindObjectOfType<KillListElement>() != null);
+            Pump(() => (int)player.Property[(byte)ItemFields.Kills] == 1 && UnityEngine.Object.FindObjectOfType<KillListElement>() != null);
             var cell = UnityEngine.Object.FindObjectOfType<KillListElement>();
             Assert.Equal(m_account.Name, cell.m_killer.text);
             Assert.Equal("NPC.NAME", cell.m_target.text);
@@ -220,12 +222,14 @@ namespace Game.Tests
             Pump(() => UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>() != null);
             Assert.Null(UnityEngine.Object.FindObjectOfType<RespTimeDlg>());
 
-            int golds = m_account.Golds;
-            UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>().OnExit();
+            var dialog = UnityEngine.Object.FindObjectOfType<EmptyAmmoFinalDlg>();
+            int golds = RcClient.Instance.Rc.Golds + int.Parse(dialog.softReward.text);
+            dialog.OnExit();
             Pump(() => SceneManager.GetActiveScene().name == "MainHangar");
             Assert.Null(Core.Game.Instance.NetGame);
-            // The level's end reward that the dialog shows is paid as the player leaves.
-            Pump(() => m_account.Golds == golds + StaticDb.Instance.levelup[1].coins_endgame_reward.Value);
+            // The level's end reward that the dialog shows is paid as the player leaves, and the
+            // next login brings it.
+            Pump(() => { LogIn(); return RcClient.Instance.Rc.Golds == golds; });
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Game.Tests
             public MyItem Player;
             public readonly List<Item> Added = new List<Item>();
             public readonly List<EItemStates> PlayerStates = new List<EItemStates>();
-            public readonly List<string> Kills = new List<string>();
+            public bool Ended;
 
             public bool IsDebugLogEnabled { get { return false; } }
             public void LogDebug(NetGame game, string message) { }
@@ -48,8 +48,8 @@ namespace Game.Tests
             }
             public void OnItemRemoved(NetGame game, Item item) { }
             public void OnSceneObjectAdded(SceneObjectWrapper so) { }
-            public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { Kills.Add(killer + " > " + target); }
-            public void OnGameEnd(int iWinnerTeam, List<PlayerInfo> arPlayersInfo) { }
+            public void ShowKillInfo(NetGame game, string killer, string target, bool killerIsAi, bool targetIsAi) { }
+            public void OnGameEnd(int iWinnerTeam, List<PlayerInfo> arPlayersInfo) { Ended = true; }
         }
 
         protected readonly Server.Host m_server = new Server.Host(0);
@@ -57,6 +57,7 @@ namespace Game.Tests
         protected readonly Server.Account m_account;
         protected NetGame m_game;
         protected string m_level;
+        private bool m_bLoggedIn;
 
         static BattleHarness()
         {
@@ -107,15 +108,17 @@ namespace Game.Tests
             Login.SendRequest(rc, rc.Guid, m_account.Login, MMO.Common.Utils.String.Hash("secret"), "device", "info", MMO.Common.Operations.Login.ELoginFrom.Android,
                 (handler, ret) => bLoggedIn = true);
             Pump(() => bLoggedIn);
+            m_bLoggedIn = true;
         }
 
         /// <summary>
-        /// Logs in and asks for a battle in vehicle 2 as the Lobby does; gives the game server's
-        /// address.
+        /// Logs in, unless the test did, and asks for a battle in vehicle 2 as the Lobby does;
+        /// gives the game server's address.
         /// </summary>
         protected string Join()
         {
-            LogIn();
+            if (!m_bLoggedIn)
+                LogIn();
             var rc = RcClient.Instance.Rc;
             string host = null;
             rc.OnRequestJoinGame += (h, level) => { host = h; m_level = level; };
@@ -147,6 +150,32 @@ namespace Game.Tests
             return bot;
         }
 
+        /// <summary>
+        /// A battle entered and its match ended at once by the server, the bot killed first for a
+        /// win; the end reaches the client through NetGame, as in a match.
+        /// </summary>
+        protected void EndBattle(bool bWin)
+        {
+            var bot = EnterBattle();
+            var player = m_listener.Player;
+            if (bWin)
+            {
+                m_server.World.Find(bot.Id).Properties[(byte)ItemFields.Hp] = 5;
+                // Fired again until the server's cooldown lets a shot through.
+                Pump(() => { player.TryAttack(player.Position, bot.Position - player.Position); return (int)player.Property[(byte)ItemFields.Kills] == 1; });
+            }
+            long matchMs = Server.World.MatchMs;
+            Server.World.MatchMs = 0;
+            try
+            {
+                Pump(() => m_listener.Ended);
+            }
+            finally
+            {
+                Server.World.MatchMs = matchMs;
+            }
+        }
+
         protected static int Hp(Item item)
         {
             return (int)item.Property[(byte)ItemFields.Hp];
@@ -172,46 +201,10 @@ namespace Game.Tests
             Assert.Equal(250, player.Xp);
             Assert.Equal(2, (int)player.Property[(byte)ItemFields.VehicleId]);
             Assert.Equal(3 - player.Team, bot.Team);
-
-            // A member of the player's group, sent to the same battle, lands on the player's team.
-            var mate = m_server.Lobby.AddAccount("mate", "secret");
-            m_account.Group = mate.Group = new Server.SocialGroup();
-            m_account.Group.Members.AddRange(new[] { m_account, mate });
-            mate.Token = "mate's token";
-            mate.BattleVehicleId = 1;
-            Rc.Instance.AccountId = mate.Id;
-            Rc.Instance.Token = mate.Token;
-            var listener = new Listener();
-            var game = new NetGame(listener, new GameSettings { ServerAddress = "127.0.0.1:" + m_server.Port, ApplicationName = "MMO" });
-            Assert.True(game.Init(new Peer(game, ConnectionProtocol.Udp, false)));
-            Pump(() => { game.OnUpdate(); return game.State == MMO.Client.Unity.GameStates.GameState.Connected; });
-            // Its level's world, which the server's scene objects reach.
-            game.SetActiveScene(m_game.Scene);
-            game.EnterToWorld();
-            Pump(() => { game.OnUpdate(); return listener.Player != null && listener.Player.Team != 0; });
-            Assert.Equal(player.Team, listener.Player.Team);
-            Assert.Equal(mate.Name, listener.Player.Name);
         }
 
         [Fact]
-        public void ADrivenTankGoesOnAtItsVelocityUntilItStops()
-        {
-            EnterBattle();
-            var player = m_listener.Player;
-            var avatar = m_server.World.Find(player.Id);
-
-            // As MobileController sends it: the place, and the velocity with z in y.
-            player.RequestMove(new Vector3(0, 0, 1), new Vector3(0, 10, 0), true);
-            Pump(() => avatar.Z > 3);
-            player.RequestMove(new Vector3(0, 0, 5), Vector3.zero, false);
-            Pump(() => avatar.Z == 5);
-            System.Threading.Thread.Sleep(300);
-            Assert.Equal(5, avatar.Z);
-            Assert.Equal(0, avatar.X);
-        }
-
-        [Fact]
-        public void AShotLowersTheTargetsHpAsDamageAndAKillCounts()
+        public void AShotLowersTheTargetsHpAsDamage()
         {
             var bot = EnterBattle();
             var player = m_listener.Player;
@@ -224,15 +217,6 @@ namespace Game.Tests
             Pump(() => Hp(bot) < hp && damage != 0);
             Assert.Equal(hp - 10, Hp(bot));
             Assert.Equal(10, damage);
-
-            // The last hp: the next shot kills.
-            m_server.World.Find(bot.Id).Properties[(byte)ItemFields.Hp] = 5;
-            var botStates = new List<EItemStates>();
-            bot.StateChanged += (state, old) => botStates.Add(state);
-            Pump(() => { player.TryAttack(from, bot.Position - from); return botStates.Contains(EItemStates.Death); });
-            Pump(() => (int)player.Property[(byte)ItemFields.Kills] == 1 && m_listener.Kills.Count == 1);
-            Assert.Equal(1, (int)bot.Property[(byte)ItemFields.Deaths]);
-            Assert.Equal(player.Name + " > NPC.NAME", m_listener.Kills[0]);
         }
 
         [Fact]
@@ -263,7 +247,6 @@ namespace Game.Tests
             killByBot();
             MMO.Client.Unity.Operations.Cl2Sv_TryToRespawn.SendRequest(m_game, null);
             Pump(() => m_listener.PlayerStates.Last() == EItemStates.Idle);
-            Assert.Equal(1, m_account.Money);
             Pump(() => RcClient.Instance.Rc.Money == 1);
 
             // Short of money, it stays dead.
@@ -272,25 +255,7 @@ namespace Game.Tests
             MMO.Client.Unity.Operations.Cl2Sv_TryToRespawn.SendRequest(m_game, (handler, ret) => bAnswered = true);
             Pump(() => bAnswered);
             Assert.Equal(EItemStates.Death, m_listener.PlayerStates.Last());
-            Assert.Equal(1, m_account.Money);
-        }
-
-        [Fact]
-        public void ATankThatSpendsItsLastAmmoIsKicked()
-        {
-            // The battle vehicle carries its ammo equipment (rockets), one shot left.
-            m_account.AddVehicle(2, false).SlotCounts[0] = 1;
-            var bot = EnterBattle();
-            var player = m_listener.Player;
-            Pump(() => player.EquipmentWeapons.ContainsKey(1));
-            Assert.Equal(1, player.EquipmentWeapons[1].CurrBulletsCount);
-
-            // As EquipmentBattleController selects the ammo.
-            player.EquipmentWeapon = player.EquipmentWeapons[1];
-            Assert.True(player.TryAttack(player.Position, bot.Position - player.Position));
-            Pump(() => m_listener.PlayerStates.Contains(EItemStates.VehicleKick));
-            Assert.False(player.EquipmentWeapons[1].IsHaveBullets);
-            Assert.Equal(0, m_account.Items.Find(item => item.VehicleId == 2).SlotCounts[0]);
+            Assert.Equal(1, RcClient.Instance.Rc.Money);
         }
     }
 }

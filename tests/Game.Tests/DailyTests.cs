@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Allevik;
-using MMO.Common;
-using MMO.Common.NetData;
 using MMO.Common.Operations;
 using UI;
 using UI.DailyRewards;
@@ -11,7 +8,6 @@ using UI.Hangar;
 using UI.Rating;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.UI;
 using Xunit;
 using Cl2Rc_GetDailyBonus = MMO.Client.Unity.Operations.Cl2Rc_GetDailyBonus;
 using Cl2Rc_GetWeekEventData = MMO.Client.Unity.Operations.Cl2Rc_GetWeekEventData;
@@ -24,35 +20,14 @@ namespace Game.Tests
 {
     /// <summary>
     /// Daily gifts, tasks, the week event, level-up, the tutorial and rewarded ads as their screens
-    /// run them against the server stand-in; a battle's end is the server's accounting of it
-    /// followed by the client's OnGameEnd.
+    /// run them against a server stand-in of their own; a battle's end comes from a match that
+    /// the server ends.
     /// </summary>
     [Collection("Rc")]
-    public class DailyTests
+    public class DailyTests : BattleHarness
     {
-        private static Server.Account LogInNew()
+        public DailyTests() : base("daily")
         {
-            var account = RcServer.Connect().Lobby.AddAccount(Guid.NewGuid().ToString("N"), "pw");
-            Assert.Equal(ELoginType.eNORMAL, RcServer.LogIn(account.Login, "pw").Response.m_eLoginType);
-            return account;
-        }
-
-        /// <summary>
-        /// A battle's end that brings the account xp, as the server accounts it and the client
-        /// takes its share.
-        /// </summary>
-        private static void EndBattle(Server.Account account, int xp)
-        {
-            int golds = 0, money = 0;
-            account.Xp += xp;
-            account.EndBattle(xp, ref golds, ref money);
-            var end = new GameEnd
-            {
-                m_arAddGolds = new Dictionary<string, int> { { "me", golds } },
-                m_arAddMoney = new Dictionary<string, int> { { "me", money } },
-                m_arXp = new Dictionary<string, int> { { "me", xp } }
-            };
-            RcClient.Instance.Rc.OnGameEnd(end, "me");
         }
 
         /// <summary>
@@ -71,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void TheDailyGiftIsTakenOnceADay()
         {
-            LogInNew();
+            LogIn();
             var rc = RcClient.Instance.Rc;
             RcServer.Await(done => Cl2Rc_GetDailyBonus.SendRequest(rc, done));
             int golds = rc.Golds;
@@ -103,14 +78,14 @@ namespace Game.Tests
         [Fact]
         public void ABattlesEndAdvancesTheTasksAndADoneTaskPaysWhatItsRowShows()
         {
-            var account = LogInNew();
+            LogIn();
             var rc = RcClient.Instance.Rc;
             RcServer.Await(done => Cl2Rc_TryToRefreshTasks.SendRequest(rc, done));
-            EndBattle(account, 0);
+            EndBattle(false);
             RcServer.Pump(() => rc.Tasks[2] == 1);
 
             var task = StaticDb.Instance.tasks[2];
-            account.Tasks[2] = task.step_count.Value;
+            m_account.Tasks[2] = task.step_count.Value;
             int golds = rc.Golds, money = rc.Money;
             try
             {
@@ -139,17 +114,16 @@ namespace Game.Tests
         [Fact]
         public void TheWeeksEndPaysThePlaceAndTheRewardDialogCreditsItOnClose()
         {
-            var account = LogInNew();
+            LogIn();
             var rc = RcClient.Instance.Rc;
-            var lobby = RcServer.Connect().Lobby;
-            var tied = new[] { lobby.NewAccount("a"), lobby.NewAccount("b") };
+            var tied = new[] { m_server.Lobby.NewAccount("a"), m_server.Lobby.NewAccount("b") };
             foreach (var other in tied)
                 other.WeekXp = 1000000;
-            account.WeekXp = 1000001;
+            m_account.WeekXp = 1000001;
 
             RcServer.Await(done => Cl2Rc_GetWeekEventData.SendRequest(rc, done));
             Assert.Equal(1, rc.WeekXpEvent.SelfPosition);
-            Assert.Equal(new[] { account.Name, tied[0].Name, tied[1].Name }, rc.WeekXpEvent.TopPlayers.Reverse().Take(3).Select(p => p.Value));
+            Assert.Equal(new[] { m_account.Name, tied[0].Name, tied[1].Name }, rc.WeekXpEvent.TopPlayers.Reverse().Take(3).Select(p => p.Value));
 
             int money = rc.Money;
             var week = Server.Shop.WeekLength;
@@ -177,20 +151,22 @@ namespace Game.Tests
         [Fact]
         public void ABattlesEndThatRaisesTheLevelPaysTheRewardThatLevelUpViewShowsOnTheReturn()
         {
-            var account = LogInNew();
-            var rc = RcClient.Instance.Rc;
+            // A win brings 200 xp, and the level's end reward twice.
             var level = StaticDb.Instance.levelup[2];
-            int golds = rc.Golds, money = rc.Money;
+            m_account.Xp = level.xp.Value - 200;
+            LogIn();
+            var rc = RcClient.Instance.Rc;
+            var reward = StaticDb.Instance.levelup[1];
+            int golds = rc.Golds + 2 * reward.coins_endgame_reward.Value, money = rc.Money + 2 * reward.money_endgame_reward.Value;
             try
             {
                 PlaceUi();
                 var view = EngineLoop.Prefab<LevelUpView>();
                 EngineLoop.Place<LevelUpViewController>().m_viewPrefab = view;
                 EngineLoop.Tick(0.02f);
-                EndBattle(account, level.xp.Value);
+                EndBattle(true);
                 Assert.Equal(golds + level.coins_reward.Value, rc.Golds);
                 Assert.Equal(money + level.money_reward.Value, rc.Money);
-                Assert.Equal(account.Golds, rc.Golds);
 
                 EngineLoop.Place<LevelUpViewController>().m_viewPrefab = view;
                 EngineLoop.Tick(0.02f);
@@ -205,10 +181,10 @@ namespace Game.Tests
         [Fact]
         public void TheNextLessonShowsAfterABattleAndIsSavedAsLearned()
         {
-            var account = LogInNew();
+            LogIn();
             PlayerPrefs.DeleteKey("BattleEnded");
             PlayerPrefs.DeleteKey("LearnedTutorials");
-            EndBattle(account, 0);
+            EndBattle(false);
             try
             {
                 Assert.True(ShowTutorial().gameObject.activeInHierarchy);
@@ -235,7 +211,7 @@ namespace Game.Tests
         [Fact]
         public void AFinishedAdvertPaysItsGiftAndAFinishedChainAdvertPaysItsStep()
         {
-            LogInNew();
+            LogIn();
             var rc = RcClient.Instance.Rc;
             Advertisement.Initialize("test");
             string token = RcServer.Await(done => Cl2Rc_StartRevardedAds.SendRequest(rc, "u", done)).Response.m_token;
