@@ -107,6 +107,9 @@ public static class Battle
         var spawner = label.gameObject.AddComponent<DamageIndicatorSpawner>();
         EngineLoop.Fill(spawner);
         spawner.m_indicatorPrefab = EngineLoop.Prefab<DamageIndicatorView>();
+        // The colours that the scene gives the damage and the heal (the print skips a transparent text).
+        spawner.m_indicatorPrefab.m_damageColor = Color.red;
+        spawner.m_indicatorPrefab.m_healColor = Color.green;
         spawner.m_indicatorPrefab.gameObject.AddComponent<Animator>();
         spawner.m_indicatorPrefab.gameObject.AddComponent<ObjectInPool>();
         return label;

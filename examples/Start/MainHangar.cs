@@ -581,6 +581,10 @@ public static class MainHangar
         panel.m_tabPrefab = EngineLoop.Prefab<TabView>();
 
         var entry = EngineLoop.Prefab<WarehouseEquipmentEntryView>();
+        // The count's colours that the scene gives (the print skips a transparent text).
+        entry.m_normalCountColor = Color.white;
+        entry.m_fewCountColor = Color.yellow;
+        entry.m_emptyCountColor = Color.red;
         var info = EngineLoop.Prefab<WarehouseEquipmentInfo>();
         var buy = EngineLoop.Prefab<BuyButton>();
         buy.m_buyText.transform.SetParent(buy.m_button.transform, false);

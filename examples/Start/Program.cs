@@ -99,6 +99,8 @@ public static class Program
         server.m_chooseServerWindowPrefab = EngineLoop.Prefab<ServerChooseController>();
         server.m_chooseServerWindowPrefab.gameObject.AddComponent<ToggleGroup>();
         server.m_chooseServerWindowPrefab.m_viewPrefab = EngineLoop.Prefab<ServerInfoEntryView>();
+        // The ping's colours that the scene gives, good to bad (the print skips a transparent text).
+        server.m_chooseServerWindowPrefab.m_viewPrefab.m_pingColors = new[] { Color.green, Color.yellow, Color.red };
         server.m_chooseServerWindowPrefab.gameObject.AddComponent<ModalWindowMember>();
 
         var start = EngineLoop.Place<StartScreen>();

@@ -355,8 +355,9 @@ namespace UnityEngine
         // ---- reading the screen ----
 
         /// <summary>
-        /// The non-empty text of every active and enabled Text (and of an InputField that has no Text
-        /// showing it) in hierarchy order: root objects in creation order, children in sibling order.
+        /// The non-empty text of every active and enabled Text that is not fully transparent (and of an
+        /// InputField that has no Text showing it) in hierarchy order: root objects in creation order,
+        /// children in sibling order.
         /// </summary>
         public static List<string> ActiveTexts()
         {
@@ -367,7 +368,7 @@ namespace UnityEngine
                 {
                     var text = c as Text;
                     var input = c as InputField;
-                    if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+                    if (text != null && text.enabled && text.color.a > 0 && !string.IsNullOrEmpty(text.text))
                         list.Add(text.text);
                     else if (input != null && input.enabled && input.textComponent == null && !string.IsNullOrEmpty(input.text))
                         list.Add(input.text);
