@@ -265,11 +265,8 @@ public static class Battle
         rules.m_miniMap.m_layers = new[] { (RectTransform)Program.Child("layer", rules.m_miniMap.transform) };
         PlaceControls(rules.m_canvas.transform);
         PlaceUi(rules.m_canvas.transform);
-        // The warning when the player's base falls to half hp, on a text of its own, left blank: the
-        // print lists a text whatever its alpha, and the stand-in's fades end at once.
-        var warning = Program.Child("base warning", rules.m_canvas.transform).gameObject;
-        warning.AddComponent<Text>();
-        warning.AddComponent<BaseNotify>();
+        // The warning, a label that flashes when the player's base falls to half hp.
+        Program.Label(rules.m_canvas.transform, "LEVEL.BASE_WARNING").AddComponent<BaseNotify>();
         PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();
     }

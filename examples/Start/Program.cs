@@ -118,9 +118,9 @@ public static class Program
     }
 
     /// <summary>
-    /// A localized text, as the scene's labels are.
+    /// A localized text, as the scene's labels are; its object.
     /// </summary>
-    public static void Label(Transform parent, string key)
+    public static GameObject Label(Transform parent, string key)
     {
         var label = new GameObject(key);
         label.SetActive(false);
@@ -128,6 +128,7 @@ public static class Program
         label.AddComponent<Text>();
         label.AddComponent<LocalizedText>().m_strKey = key;
         label.SetActive(true);
+        return label;
     }
 
     /// <summary>
