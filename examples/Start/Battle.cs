@@ -285,8 +285,8 @@ public static class Battle
         // The level's objects, under the ids and at the places that the server stand-in gives them
         // (stubs/Server/World.Scene.cs): the bases (red is team 1's), which DestroyBase shows, and the
         // bonus generator.
-        var red = Base(scene.transform, 2, "red base", -25);
-        var blue = Base(scene.transform, 3, "blue base", 25);
+        var red = Base(scene.transform, 2, "red base", new Vector3(20, 0, -5));
+        var blue = Base(scene.transform, 3, "blue base", new Vector3(0, 0, 25));
         var destroyBase = Object.FindObjectOfType<DestroyBase>();
         if (destroyBase != null)
         {
@@ -319,11 +319,11 @@ public static class Battle
     /// <summary>
     /// A base: its body, which shots and the bots aim at, on a child tagged "Base".
     /// </summary>
-    private static Destroyable Base(Transform scene, int id, string name, float z)
+    private static Destroyable Base(Transform scene, int id, string name, Vector3 position)
     {
         var bas = new GameObject(name);
         bas.transform.SetParent(scene, false);
-        bas.transform.position = new Vector3(0, 0, z);
+        bas.transform.position = position;
         bas.AddComponent<UniqueId>().id = id;
         var body = new GameObject("body");
         body.tag = "Base";

@@ -74,8 +74,9 @@ namespace Server
             m_sceneObjects.Clear();
             m_drops.Clear();
             m_interactors.Clear();
-            m_sceneObjects.Add(Base(RedBaseId, 1, -25));
-            m_sceneObjects.Add(Base(BlueBaseId, 2, 25));
+            // Team 1's base behind the first spawn, within a shot's range of the AI tank's run.
+            m_sceneObjects.Add(Base(RedBaseId, 1, 20, -5));
+            m_sceneObjects.Add(Base(BlueBaseId, 2, 0, 25));
             var generator = new SceneObject { Id = GeneratorId, X = -8, Radius = 1 };
             generator.Properties[(byte)ItemFields.BonusId] = ShieldInteractorId;
             generator.Properties[(byte)ItemFields.HaveBonus] = true;
@@ -85,9 +86,9 @@ namespace Server
             AddDrop(0, 8);
         }
 
-        private static SceneObject Base(int id, int team, float z)
+        private static SceneObject Base(int id, int team, float x, float z)
         {
-            var bas = new SceneObject { Id = id, Z = z, Radius = BaseRadius };
+            var bas = new SceneObject { Id = id, X = x, Z = z, Radius = BaseRadius };
             bas.Properties[(byte)ItemFields.Hp] = BaseHp;
             bas.Properties[(byte)ItemFields.HpMax] = BaseHp;
             bas.Properties[(byte)ItemFields.Team] = team;
