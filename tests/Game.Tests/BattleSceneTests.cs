@@ -31,8 +31,11 @@ namespace Game.Tests
             return ((TryPickUp.Handler)handler).Response.m_bSuccess;
         }
 
-        [Fact]
-        public void TheLobbyShowsAHintAndTheBriefingTurnsItsSlides()
+        /// <summary>
+        /// Logs in and loads the Lobby as the hangar's fight press does, each scene placed as
+        /// examples/Start places it; the level loads when the lobby is connected.
+        /// </summary>
+        private void FromTheLobby(Action test)
         {
             Battle.PlaceFactory();
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> place = (scene, mode) =>
@@ -54,6 +57,21 @@ namespace Game.Tests
                 HangarController.SelectedSlot = 0;
                 SceneManager.LoadScene("Lobby");
                 EngineLoop.Tick(0.02f);
+                test();
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= place;
+                Core.Game.Instance.EndGame();
+                EngineLoop.Reset();
+            }
+        }
+
+        [Fact]
+        public void TheLobbyShowsAHintAndTheBriefingTurnsItsSlides()
+        {
+            FromTheLobby(() =>
+            {
                 var hints = new[] { 1, 2, 3 }.Select(i => LocalizedText.GetText("LOBBY.HINT_" + i)).ToList();
                 Assert.Single(EngineLoop.ActiveTexts().Intersect(hints));
 
@@ -68,13 +86,31 @@ namespace Game.Tests
                 Assert.Equal(new[] { slides[0] }, EngineLoop.ActiveTexts().Intersect(slides));
                 briefing.OnPressPrev();
                 Assert.Equal(new[] { slides[1] }, EngineLoop.ActiveTexts().Intersect(slides));
-            }
-            finally
+            });
+        }
+
+        [Fact]
+        public void TheBotsShotsBringTheWarningUpWhenOurBaseFallsToHalfHp()
+        {
+            FromTheLobby(() =>
             {
-                SceneManager.sceneLoaded -= place;
-                Core.Game.Instance.EndGame();
-                EngineLoop.Reset();
-            }
+                Func<Player> local = () => Core.Game.Instance.Rules == null ? null : Core.Game.Instance.Rules.LocalPlayer;
+                Pump(() => local() != null && local().Item.Team != 0 && UnityEngine.Object.FindObjectsOfType<ForeignPlayer>().Any(p => p.Item != null));
+                var bot = (ForeignItem)UnityEngine.Object.FindObjectsOfType<ForeignPlayer>().First(p => p.Item != null).Item;
+                var bases = UnityEngine.Object.FindObjectsOfType<Destroyable>();
+                Pump(() => bases.All(b => b.hpMax == Server.World.BaseHp));
+                var own = bases.Single(b => b.teamId == local().Item.Team);
+                var warning = UnityEngine.Object.FindObjectOfType<BaseNotify>().GetComponent<UnityEngine.UI.Text>();
+                Assert.Equal(LocalizedText.GetText("LEVEL.BASE_WARNING"), warning.text);
+                Assert.DoesNotContain(warning.text, EngineLoop.ActiveTexts());
+
+                // As the bot's NpcAttack fires at the base from its run, until the shot that takes the
+                // base to half hp goes through the server's cooldown.
+                m_server.World.FindObject(own.Id).Properties[(byte)ItemFields.Hp] = Server.World.BaseHp / 2 + 10;
+                Pump(() => { bot.TryAttack(bot.Position, own.transform.position - bot.Position); return own.hp <= Server.World.BaseHp / 2; });
+                Pump(() => warning.color.a > 0);
+                Assert.Contains(warning.text, EngineLoop.ActiveTexts());
+            });
         }
 
         [Fact]
