@@ -107,6 +107,9 @@ public static class Battle
         var spawner = label.gameObject.AddComponent<DamageIndicatorSpawner>();
         EngineLoop.Fill(spawner);
         spawner.m_indicatorPrefab = EngineLoop.Prefab<DamageIndicatorView>();
+        // The colours that the scene gives the damage and the heal (the print skips a transparent text).
+        spawner.m_indicatorPrefab.m_damageColor = Color.red;
+        spawner.m_indicatorPrefab.m_healColor = Color.green;
         spawner.m_indicatorPrefab.gameObject.AddComponent<Animator>();
         spawner.m_indicatorPrefab.gameObject.AddComponent<ObjectInPool>();
         return label;
@@ -262,11 +265,8 @@ public static class Battle
         rules.m_miniMap.m_layers = new[] { (RectTransform)Program.Child("layer", rules.m_miniMap.transform) };
         PlaceControls(rules.m_canvas.transform);
         PlaceUi(rules.m_canvas.transform);
-        // The warning when the player's base falls to half hp, on a text of its own, left blank: the
-        // print lists a text whatever its alpha, and the stand-in's fades end at once.
-        var warning = Program.Child("base warning", rules.m_canvas.transform).gameObject;
-        warning.AddComponent<Text>();
-        warning.AddComponent<BaseNotify>();
+        // The warning, a label that flashes when the player's base falls to half hp.
+        Program.Label(rules.m_canvas.transform, "LEVEL.BASE_WARNING").AddComponent<BaseNotify>();
         PlaceWorld();
         EngineLoop.Place<EnterToWorldListener>();
     }
@@ -285,8 +285,8 @@ public static class Battle
         // The level's objects, under the ids and at the places that the server stand-in gives them
         // (stubs/Server/World.Scene.cs): the bases (red is team 1's), which DestroyBase shows, and the
         // bonus generator.
-        var red = Base(scene.transform, 2, "red base", -25);
-        var blue = Base(scene.transform, 3, "blue base", 25);
+        var red = Base(scene.transform, 2, "red base", new Vector3(20, 0, -5));
+        var blue = Base(scene.transform, 3, "blue base", new Vector3(0, 0, 25));
         var destroyBase = Object.FindObjectOfType<DestroyBase>();
         if (destroyBase != null)
         {
@@ -319,11 +319,11 @@ public static class Battle
     /// <summary>
     /// A base: its body, which shots and the bots aim at, on a child tagged "Base".
     /// </summary>
-    private static Destroyable Base(Transform scene, int id, string name, float z)
+    private static Destroyable Base(Transform scene, int id, string name, Vector3 position)
     {
         var bas = new GameObject(name);
         bas.transform.SetParent(scene, false);
-        bas.transform.position = new Vector3(0, 0, z);
+        bas.transform.position = position;
         bas.AddComponent<UniqueId>().id = id;
         var body = new GameObject("body");
         body.tag = "Base";

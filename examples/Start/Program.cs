@@ -99,6 +99,8 @@ public static class Program
         server.m_chooseServerWindowPrefab = EngineLoop.Prefab<ServerChooseController>();
         server.m_chooseServerWindowPrefab.gameObject.AddComponent<ToggleGroup>();
         server.m_chooseServerWindowPrefab.m_viewPrefab = EngineLoop.Prefab<ServerInfoEntryView>();
+        // The ping's colours that the scene gives, good to bad (the print skips a transparent text).
+        server.m_chooseServerWindowPrefab.m_viewPrefab.m_pingColors = new[] { Color.green, Color.yellow, Color.red };
         server.m_chooseServerWindowPrefab.gameObject.AddComponent<ModalWindowMember>();
 
         var start = EngineLoop.Place<StartScreen>();
@@ -116,9 +118,9 @@ public static class Program
     }
 
     /// <summary>
-    /// A localized text, as the scene's labels are.
+    /// A localized text, as the scene's labels are; its object.
     /// </summary>
-    public static void Label(Transform parent, string key)
+    public static GameObject Label(Transform parent, string key)
     {
         var label = new GameObject(key);
         label.SetActive(false);
@@ -126,6 +128,7 @@ public static class Program
         label.AddComponent<Text>();
         label.AddComponent<LocalizedText>().m_strKey = key;
         label.SetActive(true);
+        return label;
     }
 
     /// <summary>
