@@ -28,7 +28,6 @@ namespace UnityEngine
         public static Color green { get { return new Color(0.0f, 1.0f, 0.0f, 1.0f); } }
         public static Color blue { get { return new Color(0.0f, 0.0f, 1.0f, 1.0f); } }
         public static Color yellow { get { return new Color(1.0f, 0.921568632f, 0.0156862754f, 1.0f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1.0f); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {

@@ -198,7 +198,7 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static Color ambientGroundColor { get; set; } = Color.gray;
+        public static Color ambientGroundColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1.0f);
     }
 
     public static class QualitySettings
