@@ -81,28 +81,13 @@ namespace Game.Tests
             return Core.Game.Instance.NetGame.TryGetItems(EItemType.Avatar, out items) ? items.Values.FirstOrDefault(item => item.IsAi) : null;
         }
 
-        /// <summary>
-        /// The player's shots until the bot, at its last hp, dies.
-        /// </summary>
-        private void KillBot(MyItem player)
-        {
-            var bot = m_server.World.Find(Bot().Id);
-            bot.Properties[(byte)ItemFields.Hp] = 5;
-            Pump(() =>
-            {
-                var target = Bot().Position;
-                player.TryAttack(player.Position, target - player.Position);
-                return bot.State == EItemStates.Death;
-            });
-        }
-
         [Fact]
         public void TheEndOfAWonMatchShowsVictoryWithTheRewardsAndItsExitGoesToTheHangarWithTheNewBalances()
         {
             var player = EnterBattle();
             var rc = RcClient.Instance.Rc;
             int golds = rc.Golds, money = rc.Money, xp = rc.Xp;
-            KillBot(player);
+            KillBot(player, Bot());
             long matchMs = Server.World.MatchMs;
             Server.World.MatchMs = 0;
             try
@@ -179,7 +164,7 @@ namespace Game.Tests
         public void AKillShowsInTheKillList()
         {
             var player = EnterBattle();
-            KillBot(player);
+            KillBot(player, Bot());
 
             Pump(() => (int)player.Property[(byte)ItemFields.Kills] == 1 && UnityEngine.Object.FindObjectOfType<KillListElement>() != null);
             var cell = UnityEngine.Object.FindObjectOfType<KillListElement>();

@@ -157,13 +157,8 @@ namespace Game.Tests
         protected void EndBattle(bool bWin)
         {
             var bot = EnterBattle();
-            var player = m_listener.Player;
             if (bWin)
-            {
-                m_server.World.Find(bot.Id).Properties[(byte)ItemFields.Hp] = 5;
-                // Fired again until the server's cooldown lets a shot through.
-                Pump(() => { player.TryAttack(player.Position, bot.Position - player.Position); return (int)player.Property[(byte)ItemFields.Kills] == 1; });
-            }
+                KillBot(m_listener.Player, bot);
             long matchMs = Server.World.MatchMs;
             Server.World.MatchMs = 0;
             try
@@ -174,6 +169,17 @@ namespace Game.Tests
             {
                 Server.World.MatchMs = matchMs;
             }
+        }
+
+        /// <summary>
+        /// The player's shots until the bot, at its last hp, dies.
+        /// </summary>
+        protected void KillBot(MyItem player, Item bot)
+        {
+            var avatar = m_server.World.Find(bot.Id);
+            avatar.Properties[(byte)ItemFields.Hp] = 5;
+            // Fired again until the server's cooldown lets a shot through.
+            Pump(() => { player.TryAttack(player.Position, bot.Position - player.Position); return avatar.State == EItemStates.Death; });
         }
 
         protected static int Hp(Item item)
