@@ -227,6 +227,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACollectionEntryIsMarkedWhenAPurchasePutsItsVehicleInASlot()
+        {
+            var rc = LogInNew(2000);
+            BuySlot(rc);
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
+                UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
+                Func<int> marked = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<CollectionEntryView>(), e => e.m_selectedContent.gameObject.activeSelf).Length;
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return marked() == 1; });
+
+                BuyVehicle(rc, 2);
+                Assert.Equal(2, marked());
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
+        public void ALoadOrUnloadLeavesTheStoresCountAsTheServerHasIt()
+        {
+            var rc = LogInNew(0);
+            var account = RcServer.Connect().Lobby.Find(rc.AccountId);
+            int itemId = rc.Items[0].id.Value;
+            int rockets = rc.Items[0].eq_slot1_type.Value;
+            string equipmentSet = StaticDb.Instance.set_type[2].name.Value;
+
+            RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, equipmentSet, -1, 1, itemId, done));
+            Assert.True(rc.EquipmentCount(rockets) > 0);
+            Assert.Equal(account.Equipments[rockets], rc.EquipmentCount(rockets));
+
+            RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, equipmentSet, rockets, 1, itemId, done));
+            Assert.Equal(0, rc.EquipmentCount(rockets));
+            Assert.Equal(account.Equipments[rockets], rc.EquipmentCount(rockets));
+        }
+
+        [Fact]
         public void AnUpgradeStartedAndAcceleratedRaisesTheStatForItsPrices()
         {
             var rc = LogInNew(1000);

@@ -116,6 +116,7 @@ namespace UI
         private UnityEngine.UI.Button[] m_tabs;
         private RectTransform m_rectTransform;
         private CanvasGroup m_vehicleListCanvasGroup;
+        private Coroutine m_fillRoutine;
 
         void OnEnable()
         {
@@ -304,7 +305,10 @@ namespace UI
                     // vehicles show as locked. A delta of 1 shows them as the next group. A delta
                     // of zero or less leaves them in the normal look.
                     int deltaGroup = (index - moveTo);
-                    StartCoroutine(FillCurrentContainer(deltaGroup, vehicles));
+                    // A fill still running from an earlier refill stops, so the two do not interleave.
+                    if (m_fillRoutine != null)
+                        StopCoroutine(m_fillRoutine);
+                    m_fillRoutine = StartCoroutine(FillCurrentContainer(deltaGroup, vehicles));
                 });
         }
 

@@ -94,7 +94,7 @@ namespace MMO.Client.Unity.Allevik
             VehicleSlots.AddRange(response.m_vehicleSlots);
 
             RefreshVehicleEquipmentsCount();
-            SlotsChanged();
+            RefreshSlotCountForVehicleList();
             if (OnItemsRefreshed != null)
                 OnItemsRefreshed();
         }

@@ -182,7 +182,7 @@ namespace MMO.Client.Unity.Allevik
             {
                 VehicleSlots.Clear();
                 VehicleSlots.AddRange(response.m_slots);
-                SlotsChanged();
+                RefreshSlotCountForVehicleList();
                 if (OnBuySlot != null)
                     OnBuySlot();
                 return;
@@ -206,13 +206,34 @@ namespace MMO.Client.Unity.Allevik
             {
                 VehicleSlots.Clear();
                 VehicleSlots.AddRange(response.m_slots);
-                SlotsChanged();
+                RefreshSlotCountForVehicleList();
                 return;
             }
 
+            MoveSlotsToStore(itemId, 1);
             SetEquipmentSlots(itemId, response.m_slots, response.m_slotCounts);
+            MoveSlotsToStore(itemId, -1);
             if (OnEquipmentSlotChanged != null)
                 OnEquipmentSlotChanged();
+        }
+
+        /// <summary>
+        /// What the item's equipment slots hold goes back to the store (sign 1) or comes from it
+        /// (sign -1), as the server moves it on a load or unload.
+        /// </summary>
+        private void MoveSlotsToStore(int itemId, int sign)
+        {
+            item slotsItem = Items.Find(i => i.id.Value == itemId);
+            if (slotsItem == null)
+                return;
+
+            var types = new[] { slotsItem.eq_slot1_type, slotsItem.eq_slot2_type, slotsItem.eq_slot3_type, slotsItem.eq_slot4_type };
+            var counts = new[] { slotsItem.eq_slot1_count, slotsItem.eq_slot2_count, slotsItem.eq_slot3_count, slotsItem.eq_slot4_count };
+            for (int slot = 0; slot < types.Length; ++slot)
+            {
+                if (!types[slot].IsNull)
+                    Equipments[types[slot].Value] = EquipmentCount(types[slot].Value) + sign * counts[slot].GetValOrDefault(0);
+            }
         }
 
         /// <summary>

@@ -235,24 +235,9 @@ namespace MMO.Client.Unity.Allevik
         }
 
         /// <summary>
-        /// After a purchase, which OnItemHasBeenBought tells next: tells the listeners of the slots
-        /// that do not follow the purchase too, so that a list following both is filled once.
+        /// Tells the listeners of the vehicle slots (lists, collection entries) that they changed.
         /// </summary>
         public void RefreshSlotCountForVehicleList()
-        {
-            if (OnSlotChanged == null)
-                return;
-            foreach (Action handler in OnSlotChanged.GetInvocationList())
-            {
-                if (OnItemHasBeenBought == null || Array.TrueForAll(OnItemHasBeenBought.GetInvocationList(), bought => bought.Target != handler.Target))
-                    handler();
-            }
-        }
-
-        /// <summary>
-        /// Tells the listeners that the vehicle slots changed.
-        /// </summary>
-        private void SlotsChanged()
         {
             if (OnSlotChanged != null)
                 OnSlotChanged();
