@@ -123,6 +123,16 @@ namespace Game.Tests
             RcClient.Instance.Init();
         }
 
+        /// <summary>
+        /// The collections panel of the placed hangar, and in it the first collection.
+        /// </summary>
+        private static void OpenCollection()
+        {
+            UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
+            RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
+            UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
+        }
+
         [Fact]
         public void TwoFingersZoomAnOpenCollectionInAndOut()
         {
@@ -130,9 +140,7 @@ namespace Game.Tests
             try
             {
                 PlaceHangar();
-                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
-                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
-                UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
+                OpenCollection();
                 RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<UI.Controls.UIZoomController>() != null; });
                 var collection = UnityEngine.Object.FindObjectOfType<UI.Controls.UIZoomController>().transform;
 
@@ -234,9 +242,7 @@ namespace Game.Tests
             try
             {
                 PlaceHangar();
-                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("collections");
-                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<CollectionTitleView>() != null; });
-                UnityEngine.Object.FindObjectOfType<CollectionTitleView>().OnOpenCollection();
+                OpenCollection();
                 Func<int> marked = () => Array.FindAll(UnityEngine.Object.FindObjectsOfType<CollectionEntryView>(), e => e.m_selectedContent.gameObject.activeSelf).Length;
                 RcServer.Pump(() => { EngineLoop.Tick(0.02f); return marked() == 1; });
 
