@@ -91,17 +91,17 @@ public class AdsViewButton : MonoBehaviour
         CancelInvoke("CheckVideoAvaliable");
         
         m_button.interactable = false;
+        if (m_timerCor != null)
+        {
+            StopCoroutine(m_timerCor);
+        }
+
         // Zero or negative seconds just clears the timer, with no countdown and no
         // OnCooldownFinish call.
         if (secondsLeft <= 0)
         {
             m_timer.text = string.Empty;
             return;
-        }
-
-        if (m_timerCor != null)
-        {
-            StopCoroutine(m_timerCor);
         }
 
         m_timerCor = StartCoroutine(UpdateTimer(secondsLeft));

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Allevik;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Badge shown while the daily gift can be claimed, checked once a second.
@@ -17,18 +18,11 @@ public class EverydayBonusInformer : MonoBehaviour
     {
         while (true)
         {
-            // Deactivating this object here also stops the coroutine, so the badge cannot show
-            // itself again until something re-enables it.
-            if (DateTime.UtcNow < RcClient.Instance.Rc.AvaliablePickupGiftTime)
-            {
-                if (gameObject.activeSelf)
-                    gameObject.SetActive(false);
-            }
-            else
-            {
-                if (!gameObject.activeSelf)
-                    gameObject.SetActive(true);
-            }
+            // The badge's graphics are hidden, not this object: deactivating it would stop this
+            // coroutine, and the badge could not show itself again.
+            bool show = DateTime.UtcNow >= RcClient.Instance.Rc.AvaliablePickupGiftTime;
+            foreach (var graphic in GetComponentsInChildren<Graphic>(true))
+                graphic.enabled = show;
 
             yield return new WaitForSeconds(1);
         }

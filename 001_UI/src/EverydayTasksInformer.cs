@@ -1,6 +1,7 @@
 using System.Collections;
 using Allevik;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Badge shown while fewer than 4 daily tasks are done.
@@ -16,18 +17,11 @@ public class EverydayTasksInformer : MonoBehaviour
     {
         while (true)
         {
-            // Hiding the object stops this coroutine, so the badge stays hidden until re-enabled
-            // elsewhere.
-            if (RcClient.Instance.Rc.DoneTasks.Count >= 4)
-            {
-                if (gameObject.activeSelf)
-                    gameObject.SetActive(false);
-            }
-            else
-            {
-                if (!gameObject.activeSelf)
-                    gameObject.SetActive(true);
-            }
+            // The badge's graphics are hidden, not this object: deactivating it would stop this
+            // coroutine, and the badge could not show itself again.
+            bool show = RcClient.Instance.Rc.DoneTasks.Count < 4;
+            foreach (var graphic in GetComponentsInChildren<Graphic>(true))
+                graphic.enabled = show;
 
             yield return new WaitForSeconds(1);
         }

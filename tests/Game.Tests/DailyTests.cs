@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Allevik;
+using MMO.Common;
 using MMO.Common.Operations;
 using UI;
 using UI.DailyRewards;
@@ -8,6 +10,7 @@ using UI.Hangar;
 using UI.Rating;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.UI;
 using Xunit;
 using Cl2Rc_GetDailyBonus = MMO.Client.Unity.Operations.Cl2Rc_GetDailyBonus;
 using Cl2Rc_GetWeekEventData = MMO.Client.Unity.Operations.Cl2Rc_GetWeekEventData;
@@ -73,6 +76,80 @@ namespace Game.Tests
             Assert.Equal(EPickupDailyResult.OLD_GIFT_TABLE, again.Response.m_result);
             Assert.Equal(1, rc.LastPickedGift);
             Assert.True(rc.AvaliablePickupGiftTime > DateTime.UtcNow);
+        }
+
+        /// <summary>
+        /// A badge as the hangar places it: the informer with its text under it.
+        /// </summary>
+        private static void PlaceBadge<T>(string text) where T : Component
+        {
+            var badge = EngineLoop.Prefab<T>();
+            var label = new GameObject(text);
+            label.transform.SetParent(badge.transform, false);
+            label.AddComponent<Text>().text = text;
+            EngineLoop.Activate(badge);
+        }
+
+        [Fact]
+        public void TheGiftAndTaskBadgesShowAgainWhenANewDayMakesThemPending()
+        {
+            m_account.NextGiftPickup = DateTime.UtcNow.AddHours(1);
+            m_account.TasksExpire = DateTime.UtcNow.AddHours(1);
+            foreach (var task in StaticDb.Instance.tasks.Values)
+            {
+                m_account.Tasks[task.id.Value] = task.step_count.Value;
+                m_account.DoneTasks.Add(task.id.Value);
+            }
+            LogIn();
+            var rc = RcClient.Instance.Rc;
+            RcServer.Await(done => Cl2Rc_GetDailyBonus.SendRequest(rc, done));
+            RcServer.Await(done => Cl2Rc_TryToRefreshTasks.SendRequest(rc, done));
+            try
+            {
+                PlaceBadge<EverydayBonusInformer>("gift");
+                PlaceBadge<EverydayTasksInformer>("tasks");
+                EngineLoop.Tick(0.02f);
+                Assert.DoesNotContain("gift", EngineLoop.ActiveTexts());
+                Assert.DoesNotContain("tasks", EngineLoop.ActiveTexts());
+
+                // The next day: its gift is due and its tasks start again.
+                m_account.NextGiftPickup = DateTime.MinValue;
+                m_account.TasksExpire = DateTime.MinValue;
+                RcServer.Await(done => Cl2Rc_GetDailyBonus.SendRequest(rc, done));
+                RcServer.Await(done => Cl2Rc_TryToRefreshTasks.SendRequest(rc, done));
+                EngineLoop.Run(1.2f, 0.1f);
+                Assert.Contains("gift", EngineLoop.ActiveTexts());
+                Assert.Contains("tasks", EngineLoop.ActiveTexts());
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        [Fact]
+        public void ATaskRefreshWhoseExpiryIsAlreadyDueIsNotAskedAgainAtOnce()
+        {
+            LogIn();
+            int asked = 0;
+            // The server's answer at the day's last moment: no time left to the expiry.
+            m_server.Handle<Cl2Rc_TryToRefreshTasks.Request, Cl2Rc_TryToRefreshTasks.Response>(EType.Cl2Rc_TryToRefreshTasks, (client, request, response) =>
+            {
+                Interlocked.Increment(ref asked);
+                response.m_taskIds = response.m_progress = response.m_doneTaskIds = new int[0];
+            });
+            try
+            {
+                EngineLoop.Place<TasksController>();
+                Pump(() => RcClient.Instance.Rc.TasksExpires > DateTime.MinValue);
+                int frames = 0;
+                Pump(() => ++frames > 20);
+                Assert.Equal(1, Volatile.Read(ref asked));
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
         }
 
         [Fact]

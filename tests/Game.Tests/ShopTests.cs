@@ -11,6 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using Cl2Rc_TryBuyEquipment = MMO.Client.Unity.Operations.Cl2Rc_TryBuyEquipment;
 using Cl2Rc_TryToBuyGood = MMO.Client.Unity.Operations.Cl2Rc_TryToBuyGood;
+using Cl2Rc_TryToBuyStock = MMO.Client.Unity.Operations.Cl2Rc_TryToBuyStock;
 using Cl2Rc_TryToChangeSlot = MMO.Client.Unity.Operations.Cl2Rc_TryToChangeSlot;
 using Cl2Rc_TryToRefreshItems = MMO.Client.Unity.Operations.Cl2Rc_TryToRefreshItems;
 
@@ -106,6 +107,35 @@ namespace Game.Tests
                 var world = StaticDb.Instance.codex_entry.Values.Where(row => row.group.Value == "world" && row.show_in_game.Value > 0);
                 Assert.Equal(world.Select(row => LocalizedText.GetText(row.name_key.Value).ToUpper()), names);
                 Assert.NotEmpty(names);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        [Fact]
+        public void AnOfferThatTheServerRefusesShowsNoPurchase()
+        {
+            var rc = LogInNew(0, 100);
+            var stock = StaticDb.Instance.stocks.Values.First();
+            // Its vehicle bought once, the offer is refused.
+            Assert.True(RcServer.Await(done => Cl2Rc_TryToBuyStock.SendRequest(rc, stock.id.Value, done)).Response.m_success);
+            try
+            {
+                MainHangar.PlaceFactory();
+                EngineLoop.Place<StocksManager>();
+                DailyTests.PlaceUi();
+                var shop = EngineLoop.Prefab<ShopPanel>();
+                shop.m_buyResultPrefab = EngineLoop.Prefab<BuyResultView>().gameObject;
+                var card = EngineLoop.Place<ShopGoodView>();
+                card.SetView(shop, stock, 0);
+
+                card.m_buyButton.onClick.Invoke();
+                // Answers come in order: once a later request is answered, so is the purchase.
+                RcServer.Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+                EngineLoop.Tick(0.02f);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<BuyResultView>());
             }
             finally
             {

@@ -98,6 +98,7 @@ namespace UI
                 // with ad availability.
                 m_adsButton.DOAnchorPos(m_startPosition, m_animationTime).SetEase(m_easeType).OnComplete(() =>
                 {
+                    m_moving = false;
                     StartCoroutine(CheckForVideo());
                 });
             }
@@ -110,12 +111,15 @@ namespace UI
                 if (m_moving)
                 {
                     yield return null;
+                    continue;
                 }
 
                 bool videoIsReady = Advertisement.isSupported && Advertisement.IsReady("rewardedVideo");
-                if (m_adsButton.anchoredPosition == m_startPosition)
+                // Already where the video's state puts it: nothing to slide.
+                if (m_adsButton.anchoredPosition == (videoIsReady ? m_startPosition : Vector2.zero))
                 {
                     yield return null;
+                    continue;
                 }
 
                 m_moving = true;

@@ -40,7 +40,10 @@ namespace UI
             Cl2Rc_TryToRefreshTasks.SendRequest(RcClient.Instance.Rc, (handler, ret) =>
             {
                 m_loadingContainer.gameObject.SetActive(false);
-                StartUpdateTimer();
+                // A failed refresh, or an expiry already due, would end the timer at once and
+                // ask again without pause; the next OnEnable asks instead.
+                if (RcClient.Instance.Rc.TasksExpires > DateTime.UtcNow)
+                    StartUpdateTimer();
                 CreateTasksView();
             });
         }
@@ -72,7 +75,7 @@ namespace UI
         IEnumerator UpdateTimer()
         {
             // Ticks once a second. When the expiry passes, LoadTasks fetches new tasks and
-            // restarts this timer.
+            // restarts this timer if they expire later.
             while (RcClient.Instance.Rc.TasksExpires >= DateTime.UtcNow)
             {
                 var deltaTime = RcClient.Instance.Rc.TasksExpires - DateTime.UtcNow;
