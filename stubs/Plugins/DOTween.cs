@@ -104,6 +104,12 @@ namespace DG.Tweening
             return Done(() => target.alpha = start);
         }
 
+        // A canvas group's fade ends at once here, so none is left running to kill.
+        public static int DOKill(this CanvasGroup target, bool complete = false)
+        {
+            return 0;
+        }
+
         // On an inactive graphic, which no frame runs, it ends at once.
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {

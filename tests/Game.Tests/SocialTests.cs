@@ -6,6 +6,8 @@ using MMO.Common;
 using MMO.Common.NetData;
 using MMO.Common.Operations;
 using UI;
+using UI.Social.Chat;
+using UI.Social.Friends;
 using UnityEngine;
 using Xunit;
 using Cl2Rc_AddFriendSuccess = MMO.Client.Unity.Operations.Cl2Rc_AddFriendSuccess;
@@ -122,6 +124,48 @@ namespace Game.Tests
             var me = m_otherRc.Friends.Find(f => f.id == m_me.Id);
             Assert.True(me.online);
             Assert.Equal(m_me.Name, me.name);
+        }
+
+        /// <summary>
+        /// Two offline friends in the list; the second comes online (the other client logs in as
+        /// it) and its row moves above the first.
+        /// </summary>
+        [Fact]
+        public void AFriendComingOnlineMovesAboveTheOfflineFriends()
+        {
+            var server = RcServer.Connect();
+            var offline = server.Lobby.AddAccount(Guid.NewGuid().ToString("N"), "pw");
+            var comer = server.Lobby.AddAccount(Guid.NewGuid().ToString("N"), "pw");
+            foreach (var friend in new[] { offline, comer })
+            {
+                m_me.Friends.Add(friend.Id);
+                friend.Friends.Add(m_me.Id);
+            }
+            // At its login the account hears of its friends.
+            LogIn(m_rc, m_me);
+            Pump(() => m_rc.Friends.Exists(f => f.id == comer.Id));
+            try
+            {
+                var list = EngineLoop.Prefab<FriendList>();
+                list.m_chatView = EngineLoop.Prefab<ChatView>();
+                list.m_friendListItemPref = EngineLoop.Prefab<FriendListItem>();
+                EngineLoop.Activate(list);
+                EngineLoop.Tick(0.05f);
+                Assert.True(Row(list, offline.Id) < Row(list, comer.Id));
+
+                LogIn(s_other.Rc, comer);
+                Pump(() => m_rc.Friends.Find(f => f.id == comer.Id).online);
+                Assert.True(Row(list, comer.Id) < Row(list, offline.Id));
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        private static int Row(FriendList list, int friendId)
+        {
+            return Enumerable.Range(0, list.m_content.childCount).Single(i => list.m_content.GetChild(i).GetComponent<FriendListItem>().Id == friendId);
         }
 
         [Fact]

@@ -178,7 +178,7 @@ namespace Managers
 
         public void DeterminateIp()
         {
-            StartCoroutine(DeterminateIp_INTERNAL());
+            m_determinatingIp = StartCoroutine(DeterminateIp_INTERNAL());
         }
 
         private IEnumerator DeterminateIp_INTERNAL()
@@ -307,12 +307,12 @@ namespace Managers
             {
                 Debug.Log("Current host: " + pingPair.Key + " ping: " + pingPair.Value.Time);
 
+                var ping = pingPair.Value;
+                hosts.Add( pingPair.Key, new HostInfo(ping.Host,s_regularHostsNames[ping.Host],ping.MsTimes) );
                 if (pingPair.Value.Time < currentPingValue && pingPair.Value.IsDone)
                 {
                     currentPingValue = pingPair.Value.Time;
                     bestHost = pingPair.Key;
-                    var ping = pingPair.Value;
-                    hosts.Add( pingPair.Key, new HostInfo(ping.Host,s_regularHostsNames[ping.Host],ping.MsTimes) );
                 }
 
                 pingPair.Value.Dispose();

@@ -10,6 +10,12 @@ namespace UI
 	public class AnimateBtn : MonoBehaviour 
 	{
 		public Sprite m_animSprite;
+		private Sprite m_defSprite;
+		
+		void Awake()
+		{
+			m_defSprite = GetComponent<Image>().sprite;
+		}
 		
 		void OnEnable()
 		{
@@ -19,9 +25,9 @@ namespace UI
 		IEnumerator StartAnimateBtn()
 		{
 			var image = GetComponent<Image>();
-			// The default sprite is captured each time the object is enabled, so it is read from
-			// the image's sprite at that moment.
-			Sprite def = image.sprite;
+			// The default sprite is captured once in Awake, so an object disabled while the
+			// animation sprite shows still returns to its own sprite.
+			Sprite def = m_defSprite;
 			while(true)
 			{
 				yield return new WaitForSeconds(0.5f);

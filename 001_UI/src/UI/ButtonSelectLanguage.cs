@@ -25,7 +25,6 @@ namespace UI
                 switch(Application.systemLanguage)
                 {
                     case SystemLanguage.Russian:
-                    case SystemLanguage.Slovenian:
                     case SystemLanguage.Belarusian:
                     case SystemLanguage.Ukrainian:
                         lang = (int)ELanguage.RU;

@@ -107,10 +107,14 @@ namespace UI
             ConnectToServerFromNative();
 
             float timeToConnect = 25; // timeout 25 sec.
-            while (timeToConnect > 0)
+            while (timeToConnect > 0 && RcClient.Instance.ConnectState != ERcConnectState.CONNECT)
             {
                 yield return null;
                 timeToConnect -= Time.smoothDeltaTime;
+            }
+            if (RcClient.Instance.ConnectState == ERcConnectState.CONNECT)
+            {
+                yield break;
             }
 
             m_connectFauledDlg.gameObject.SetActive(true);
@@ -398,6 +402,10 @@ namespace UI
             {
                 GoogleAnalytics.Client.SendEventHit("Start", "LoginFauled", retCode.ToString());
                 Debug.Log("Login FAULED, code:" + retCode.ToString());
+                foreach (var btn in m_enterButtons)
+                {
+                    btn.interactable = true;
+                }
                 if (opHandler.Response.m_eLoginType == ELoginType.eFAULED)
                 {
                     SetConnectionState(false);

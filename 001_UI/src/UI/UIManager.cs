@@ -288,7 +288,10 @@ namespace UI
                 }
                 return false;
             });
-            currentWindow.Close();
+            if (currentWindow != null)
+            {
+                currentWindow.Close();
+            }
         }
 
         void OnDestroy()

@@ -34,6 +34,8 @@ namespace UI.Animations
         public void FadeIn()
         {
             gameObject.SetActive(true);
+            // A fade-out still running would deactivate the object once it completes.
+            m_canvasGroup.DOKill();
             // Starting from the minimum makes every fade-in run the full range, whatever the
             // current alpha is.
             m_canvasGroup.alpha = m_minAlpha;

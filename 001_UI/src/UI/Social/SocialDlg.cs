@@ -59,6 +59,8 @@ namespace UI.Social
       bool bValue = m_findFrienInput.text.Length >= 3;
       m_findFriendNameError.gameObject.SetActive(!bValue);
       m_findFriendWaitingContent.gameObject.SetActive(bValue);
+      if (!bValue)
+        return;
       
       Cl2Rc_FindFriend.SendRequest(Allevik.RcClient.Instance.Rc, m_findFrienInput.text, OnResiveUserNames);
 

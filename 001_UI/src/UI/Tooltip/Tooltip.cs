@@ -110,7 +110,7 @@ namespace UI.Tooltip
             {
                 // The time is clamped to the range 0 to m_hideTimeSeconds, so the loop ends even
                 // when the frame step overshoots.
-                m_canvasGroup.alpha = Mathf.SmoothStep(m_hideTimeSeconds, 0, time / m_hideTimeSeconds);
+                m_canvasGroup.alpha = Mathf.SmoothStep(0, 1, time / m_hideTimeSeconds);
                 time -= Time.smoothDeltaTime;
                 time = Mathf.Clamp(time, 0, m_hideTimeSeconds);
                 yield return null;

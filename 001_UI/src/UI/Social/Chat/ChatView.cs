@@ -265,7 +265,7 @@ namespace UI.Social.Chat
             if (m_activeType == EChatMessageType.eGLOBAL && RcClient.Instance.Rc.ChatBannedMinutesTime > 0)
             {
                 DateTime finalTime = DateTime.Now.AddMinutes(RcClient.Instance.Rc.ChatBannedMinutesTime);
-                StartCoroutine(OnNewMessage(0, string.Empty, LocalizedText.GetText("SOCIAL.CHAT_BANNED") + finalTime.ToShortDateString(),
+                StartCoroutine(OnNewMessage(0, string.Empty, LocalizedText.GetText("SOCIAL.CHAT_BANNED") + finalTime.ToShortDateString() + " " + finalTime.ToShortTimeString(),
                     0, "--:--", (int) EAccountType.eADMIN));
                 return;
             }

@@ -69,11 +69,10 @@ namespace UI.Social.Friends
                     Destroy(item.gameObject);
                 else
                 {
-                    // UpdateSort runs before Online is updated, so it orders by the old online
-                    // state.
-                    if (item.Online != state.m_online)
-                        UpdateSort();
+                    bool changed = item.Online != state.m_online;
                     item.Online = state.m_online;
+                    if (changed)
+                        UpdateSort();
                 }
             }
             else
