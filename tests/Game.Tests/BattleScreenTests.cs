@@ -161,6 +161,58 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTeamListHiddenAgainWhileItFadesInEndsHidden()
+        {
+            EnterBattle();
+            var ui = UnityEngine.Object.FindObjectOfType<BattleUi>();
+            var list = ui.m_teamListDlg;
+            ui.OnShowCommandsInfoDlg();
+            ui.OnShowCommandsInfoDlg();
+            Pump(() => !list.gameObject.activeSelf);
+
+            // Shown from its faded state, then hidden before it is whole.
+            ui.OnShowCommandsInfoDlg();
+            Pump(() => list.m_group.alpha > 0.25f);
+            ui.OnShowCommandsInfoDlg();
+            Pump(() => !list.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithThePlayersTankGoneTheBotsHpStillReachesItsLabel()
+        {
+            var player = EnterBattle();
+            var bot = Bot();
+            // As the server's removal of the player's item takes its tank from the level.
+            Core.Game.Instance.NetGame.RemoveItem(player);
+            Pump(() => UnityEngine.Object.FindObjectsOfType<ObjectLable>().Length == 1);
+            var label = UnityEngine.Object.FindObjectOfType<ObjectLable>();
+
+            int hpMax = (int)bot.Property[(byte)ItemFields.HpMax];
+            Pump(() => { player.TryAttack(player.Position, bot.Position - player.Position); return Hp(bot) < hpMax; });
+            Assert.Equal((float)Hp(bot) / hpMax, label.m_hpProgress.fillAmount);
+        }
+
+        [Fact]
+        public void RespTimeDlgKeepsTheChosenVehicleOfASlotBehindAnEmptyOne()
+        {
+            // Vehicle 1, an empty slot, then vehicle 2, the battle's, which is the chosen one.
+            m_account.VehicleSlots.AddRange(new[] { -1, 2 });
+            m_account.AddVehicle(2, false);
+            HangarController.SelectedSlot = 2;
+            try
+            {
+                var player = EnterBattle();
+                m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp] = 5;
+                Pump(() => UnityEngine.Object.FindObjectOfType<RespTimeDlg>() != null);
+                Assert.Equal(2, HangarController.SelectedSlot);
+            }
+            finally
+            {
+                HangarController.SelectedSlot = 0;
+            }
+        }
+
+        [Fact]
         public void AKillShowsInTheKillList()
         {
             var player = EnterBattle();

@@ -121,8 +121,8 @@ namespace UI
 				m_storedXp = avatar.Xp;
 			}
 
-			// Reads LocalPlayer.Item without a null check, unlike the reparenting step below.
-			if (transform.parent != null)
+			// Like the reparenting step below, compares only while the local player has its item.
+			if (transform.parent != null && Core.Game.Instance.Rules.LocalPlayer != null && Core.Game.Instance.Rules.LocalPlayer.Item != null)
 			{
 				if (transform.parent == (m_item.Team == Core.Game.Instance.Rules.LocalPlayer.Item.Team ? m_myTeamList : m_enamyTeamList))
 					return;
@@ -180,12 +180,13 @@ namespace UI
 
 		/// <summary>
 		/// The object is activated before the coroutine starts, since a coroutine cannot start on
-		/// an inactive object.
+		/// an inactive object; a fade still running is stopped first.
 		/// </summary>
 		public void Show(bool bShow)
 		{
 			if (bShow)
 				gameObject.SetActive(true);
+			StopAllCoroutines();
 			StartCoroutine(AnimateShow(bShow));
 		}
 

@@ -122,12 +122,12 @@ namespace UI
 			}
 
             // With no equipped vehicle, ShowTimer does nothing. Otherwise the first equipped entry
-            // is selected if the current choice is not among them.
+            // is selected if the current choice (a raw slot index) is not among them.
             if (availableVehiclesDictionary.Count <= 0)
             {
                 IsNoAvailableVehicle = true;                
             }
-            else if (!availableVehiclesDictionary.ContainsKey(HangarController.SelectedSlot))
+            else if (!availableVehiclesDictionary.Keys.Any(index => RemapSlot(index) == HangarController.SelectedSlot))
 				OnChangeVehicle(availableVehiclesDictionary.FirstOrDefault().Key);
 
 			if (availableVehicles.Count > 1)

@@ -123,7 +123,7 @@ namespace UI.Battle
 			Core.Game.Instance.OnLocalPlayerEmptyAmmoFinal += OmLocalPlayerEmptyAmmoFinal;
 			Core.Game.Instance.OnConnectPlayer += OnConnectPlayer;
 			StartCoroutine(UpdatePingTime());
-			
+			StartCoroutine(UpdateFrameTime());
 		}
 
 		void OnLocalPlayerDeath()
@@ -194,12 +194,11 @@ namespace UI.Battle
 		{
 			float fBattleTime = Time.time - m_fStartBattleTime;
 			// Ping is sampled every 0.5 s, so samples ≈ battle seconds × 2; e.g. 300 samples over
-			// 150 s at 80 ms give 24000 × 2 / 150 = 320, so this is twice the per-sample mean.
+			// 150 s at 80 ms give 24000 / (150 × 2) = 80, the per-sample mean.
 			// Battle time of zero would divide by zero.
-			float fAveragePing = m_iAccumPing * 2.0f  / fBattleTime;
-			// Same sampling rule as ping, but UpdateFrameTime is never started here, so the
-			// accumulator and minimum stay at their defaults unless started elsewhere.
-			float fAverageFps = m_iAccumFps * 2.0f / fBattleTime;
+			float fAveragePing = m_iAccumPing / (fBattleTime * 2.0f);
+			// Same sampling rule as ping; UpdateFrameTime starts with UpdatePingTime in Start.
+			float fAverageFps = m_iAccumFps / (fBattleTime * 2.0f);
 
 			GoogleAnalytics.Client.SendEventHit("Battle", "Length", "Length", (int)fBattleTime);
 			GoogleAnalytics.Client.SendEventHit("Battle", "AveragePing", "AveragePing", (int)fAveragePing);

@@ -66,8 +66,7 @@ namespace UI.MiniMap
         }
 
         /// <summary>
-        /// The element keeps its dictionary entry after destruction, so the map still holds the
-        /// key.
+        /// The element's entry goes with its icon, so later rebuilds never place a destroyed one.
         /// </summary>
         public void OnDestroyTile(SimpleElement tile)
         {
@@ -78,6 +77,7 @@ namespace UI.MiniMap
                 {
                     EntryPoint.AppEntry.DestroyGameObject(tileInfo.m_element.gameObject);
                 }
+                m_arTiles.Remove(tile);
             }
         }
 
