@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using ExitGames.Client.Photon;
 using MMO.Client.Unity;
 using MMO.Client.Unity.Allevik;
 using MMO.Client.Unity.Items;
+using MMO.Client.Unity.World;
 using MMO.Client.Unity.World.Objects;
 using MMO.Client.Unity.World.Rules;
+using MMO.Common;
 using UnityEngine;
+using Utils;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -94,6 +98,82 @@ namespace Game.Tests
             {
                 server.Stop();
             }
+        }
+    }
+
+    /// <summary>
+    /// The client library's scene objects and pool, each on engine stand-in objects of its own.
+    /// </summary>
+    public class SceneObjectsTests : IDisposable
+    {
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        private static ObjectInPool Pooled(string name)
+        {
+            var prefab = EngineLoop.Prefab<ObjectInPool>();
+            prefab.name = name;
+            return prefab;
+        }
+
+        [Fact]
+        public void APoolAtItsLimitStillRecyclesAfterAnotherPrefabsUnusedFirstInstanceIsTaken()
+        {
+            var pool = new ObjectsPool(null, true, 2);
+            ObjectInPool a = Pooled("a"), b = Pooled("b");
+            pool.Instantiate(b, Vector3.zero, Quaternion.identity).SetNoUse();
+            pool.Instantiate(a, Vector3.zero, Quaternion.identity);
+            pool.Instantiate(a, Vector3.zero, Quaternion.identity);
+            // At the limit, b's list hands out its unused first instance.
+            pool.Instantiate(b, Vector3.zero, Quaternion.identity);
+
+            pool.Instantiate(a, Vector3.zero, Quaternion.identity);
+            Assert.Equal(2, pool.Pool["a"].Count);
+        }
+
+        [Fact]
+        public void TheRulesOnTheScenesRootObjectAreWrittenWithNoParent()
+        {
+            var scene = new GameObject("Level1").AddComponent<Scene>();
+            scene.gameObject.AddComponent<UniqueId>();
+            scene.m_rules = scene.gameObject.AddComponent<CTF>();
+
+            var written = scene.ToSerialize();
+            Assert.Equal(-1, written.objects.Single(o => o.id == written.rulesObjectId).parentId);
+        }
+
+        [Fact]
+        public void SavingASceneWithoutRulesFailsAndKeepsTheFile()
+        {
+            var scene = new GameObject("Level1").AddComponent<Scene>();
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(file, "saved");
+                Assert.False(scene.Save(file));
+                Assert.Equal("saved", System.IO.File.ReadAllText(file));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AFramedObjectWithAnEmptyFrameShowsTheFrameOfItsHp()
+        {
+            var wall = new GameObject("wall").AddComponent<Destroyable>();
+            wall.m_eDamageAnimMode = EDamageAnimMode.FRAMES;
+            wall.m_damageEffect = new GameObject("dust").transform;
+            wall.m_hpFrames = new[] { new GameObject("rubble").transform, null, new GameObject("whole").transform };
+            // As Scene replicates it in the level's first seconds, without the damage effect.
+            wall.InReplication = true;
+
+            Assert.True(wall.SetProperty((byte)ItemFields.Hp, 2));
+            Assert.False(wall.m_hpFrames[0].gameObject.activeSelf);
+            Assert.True(wall.m_hpFrames[2].gameObject.activeSelf);
         }
     }
 }

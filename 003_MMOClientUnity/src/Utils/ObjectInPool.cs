@@ -38,8 +38,9 @@ namespace Utils
 					else
 					{
 						// Clears the follow target so a hidden object stops tracking its old
-						// parent.
+						// parent, and drops a delayed release so it cannot hit a later use.
 						m_transformParent=null;
+						CancelInvoke("SetNotUseDelayImpl");
 						gameObject.SetActive(false);
 						m_parentPool.Obj.OnNotUsed(this);
 					}

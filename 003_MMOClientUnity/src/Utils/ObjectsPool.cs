@@ -142,9 +142,9 @@ namespace Utils
 		{
 			if(m_iMaxPoolSize>0)
 			{
-				// At the limit, the first instance of this prefab's list is released and handed
-				// back for reuse.
-				if(m_iObjectsUsed==m_iMaxPoolSize)
+				// At (or, after taking an unused first instance, past) the limit, the first instance
+				// of this prefab's list is released and handed back for reuse.
+				if(m_iObjectsUsed>=m_iMaxPoolSize)
 				{
 					pool[0].Used=false;
 					return pool[0];

@@ -67,11 +67,9 @@ namespace MMO.Client.Unity.Weapon
             bulletRecord = StaticDb.Instance.bullet[m_record.bullet_id.Value];
             if (bulletRecord == null) return false;
 
-            if (MaxBulletsCount > 0)
-            {
-                if (m_record.bullets_per_attack.Value > m_iCurrBulletsCount)
-                    return false;
-            }
+            // The override decides, so an equipment weapon of capacity 0 counts as empty.
+            if (!IsHaveBullets)
+                return false;
 
             // True only means the request went out; ammo and cooldown change in the response.
             Operations.TryAttack.SendRequest(Owner.Game, Owner, Id, vFrom, vTo, TryAttack_Response);

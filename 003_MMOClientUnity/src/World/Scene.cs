@@ -198,7 +198,10 @@ namespace MMO.Client.Unity.World
 
         public bool Save(string strFileName)
         {
-            
+            // Serialized before the file is opened, so a scene without rules leaves it untouched.
+            SceneSerializeWrapper serializeScene = ToSerialize();
+            if (serializeScene == null)
+                return false;
             // FileMode.Create truncates any existing file with this name.
             using (FileStream fileStream = File.Open(strFileName, FileMode.Create))
             {
@@ -208,7 +211,7 @@ namespace MMO.Client.Unity.World
                     XmlSerializer serializer = new XmlSerializer(typeof(SceneSerializeWrapper), types);
                     // SceneObjectId is declared as an extra type because property values can be
                     // SceneObjectId, which the serializer cannot infer from object.
-                    serializer.Serialize(fileStream, ToSerialize());
+                    serializer.Serialize(fileStream, serializeScene);
                     fileStream.Close();
                     return true;
                 }

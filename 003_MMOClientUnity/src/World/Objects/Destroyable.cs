@@ -65,7 +65,8 @@ namespace MMO.Client.Unity.World.Objects
                         if (m_hpFrames.Length > hp && hp >= 0)
                         {
                             foreach (Transform tr in m_hpFrames)
-                                tr.gameObject.SetActive(false);
+                                if (tr != null)
+                                    tr.gameObject.SetActive(false);
 
                             if (m_hpFrames[hp] != null)
                                 m_hpFrames[hp].gameObject.SetActive(true);

@@ -40,8 +40,8 @@ namespace MMO.Client.Unity.World.Objects
         public Vec3 RotEuler { get => new Vec3(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z); }
         public virtual ISceneObject Parent { 
             get {
-                // Throws on a root object since transform.parent is null there.
-                var parentComp=transform.parent.GetComponent<SceneObjectWrapper>();
+                // Null on a root object, which has no parent transform.
+                var parentComp=transform.parent?.GetComponent<SceneObjectWrapper>();
                 return parentComp;
             }
         }
@@ -55,9 +55,9 @@ namespace MMO.Client.Unity.World.Objects
             set
             {
                 if (gameObject == null) return;
-                // OnEnabledChanged fires only on a real change, so repeated values spawn no
-                // effects.
-                if (gameObject.activeInHierarchy != value)
+                // OnEnabledChanged fires only on a real change of the object's own flag, so
+                // repeated values spawn no effects, under an inactive parent too.
+                if (gameObject.activeSelf != value)
                 {
                     gameObject.SetActive(value);
                     OnEnabledChanged();
