@@ -123,9 +123,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFingerOnTheMoveStickDrivesTheTankUntilItIsLifted()
+        public void AFingerOnTheMoveStickDrivesTheTankUntilItIsLiftedWhereTheServerHoldsIt()
         {
-            EnterBattle();
+            var player = EnterBattle();
             var tank = UnityEngine.Object.FindObjectOfType<LevelObjects.Player>().transform;
             var start = tank.position;
             var stick = UnityEngine.Object.FindObjectsOfType<Utils.Joystick.Joystick>().Single(j => j.m_name == "move");
@@ -137,6 +137,39 @@ namespace Game.Tests
             var stopped = tank.position;
             EngineLoop.Run(1, 0.02f);
             Assert.Equal(stopped, tank.position);
+            var avatar = m_server.World.Find(player.Id);
+            Pump(() => !avatar.Moving && Math.Abs(avatar.X - stopped.x) < 0.01f && Math.Abs(avatar.Z - stopped.z) < 0.01f);
+        }
+
+        [Fact]
+        public void AStoppedTankAwayFromItsPlaceDrivesBackToIt()
+        {
+            EnterBattle();
+            var bot = UnityEngine.Object.FindObjectOfType<LevelObjects.ForeignPlayer>();
+            Pump(() => bot.TankView != null);
+            // Its machine held, the bot stays stopped where the server has it.
+            bot.CancelInvoke("OnLateUpdate");
+            bool bStopped = false;
+            MMO.Client.Unity.Operations.Cl2Sv_ChangeAiState.SendRequest(Core.Game.Instance.NetGame, Bot().Id, MMO.Common.Operations.EChangeAiStateType.Run, 0, "", (handler, ret) => bStopped = true);
+            Pump(() => bStopped);
+
+            bot.transform.position = Bot().Position + new Vector3(6, 0, 0);
+            Pump(() => Vector3.Distance(bot.transform.position, Bot().Position) < 3);
+        }
+
+        [Fact]
+        public void ATankBackInAnotherVehicleHasOneBody()
+        {
+            var player = EnterBattle();
+            var tank = UnityEngine.Object.FindObjectOfType<LevelObjects.Player>();
+            m_server.World.RespawnPlayerMs = 0;
+            // As RespTimeDlg's choice of the vehicle to come back in.
+            MMO.Client.Unity.Operations.Cl2Sv_TryToChangeVehicle.SendRequest(Core.Game.Instance.NetGame, 1, null);
+            m_server.World.Find(player.Id).Properties[(byte)ItemFields.Hp] = 5;
+            var bot = (ForeignItem)Bot();
+            // Fired again until the server's cooldown lets a shot through.
+            Pump(() => { bot.TryAttack(bot.Position, player.Position - bot.Position); return (int)player.Property[(byte)ItemFields.VehicleId] == 1; });
+            Assert.Single(tank.GetComponents<BoxCollider>());
         }
 
         [Fact]

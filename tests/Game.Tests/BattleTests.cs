@@ -264,4 +264,133 @@ namespace Game.Tests
             Assert.Equal(1, RcClient.Instance.Rc.Money);
         }
     }
+
+    /// <summary>
+    /// A bot's state machine and its states on tanks placed by hand: the bot of team 1 and the tanks
+    /// around it, their bodies tagged "Player" as the level's are.
+    /// </summary>
+    [Collection("Rc")]
+    public class NpcTests : IDisposable
+    {
+        /// <summary>
+        /// A state that only notes its entries and exits.
+        /// </summary>
+        private class Noted : Npc.NpcState
+        {
+            private readonly string m_name;
+            private readonly List<string> m_notes;
+
+            public Noted(Npc.NpcStateMachine machine, string name, List<string> notes) : base(machine)
+            {
+                m_name = name;
+                m_notes = notes;
+            }
+
+            public override void Enter() { m_notes.Add("enter " + m_name); }
+            public override void Exit() { m_notes.Add("exit " + m_name); }
+            public override void Update() { }
+        }
+
+        private readonly List<string> m_notes = new List<string>();
+        // No server: the bot's requests go nowhere.
+        private readonly NetGame m_game = new NetGame(null, null);
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        /// <summary>
+        /// A tank of the team at the place, its body two units across.
+        /// </summary>
+        private LevelObjects.ForeignPlayer Tank(int team, float x, float y, float z)
+        {
+            var tank = new GameObject("tank").AddComponent<LevelObjects.ForeignPlayer>();
+            tank.gameObject.tag = "Player";
+            tank.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+            tank.transform.position = new Vector3(x, y, z);
+            var item = new ForeignItem("tank", EItemType.Avatar, m_game, null, null);
+            item.OnSetPropertiesFromSv(new Dictionary<byte, object> { { (byte)ItemFields.Team, team } }, 1);
+            tank.AttachTo(item);
+            return tank;
+        }
+
+        /// <summary>
+        /// The bot at the height, with its view's bullet spawn; its machine ticks at every Update, its
+        /// idle state noted.
+        /// </summary>
+        private Npc.NpcStateMachine Bot(float y)
+        {
+            var bot = Tank(1, 0, y, 0);
+            var view = new GameObject("view").AddComponent<LevelObjects.TankView>();
+            view.transform.SetParent(bot.transform, false);
+            view.m_bulletSpawn = view.transform;
+            var machine = new Npc.NpcStateMachine(bot, 0);
+            machine.RegisterState(Npc.NpcStates.Idle, new Noted(machine, "idle", m_notes));
+            machine.RegisterState(Npc.NpcStates.Looking, new Npc.NpcLooking(machine));
+            machine.RegisterState(Npc.NpcStates.Attack, new Npc.NpcAttack(machine));
+            return machine;
+        }
+
+        /// <summary>
+        /// The looking state's two ticks: the aims in range, then the target.
+        /// </summary>
+        private static Transform Look(Npc.NpcStateMachine machine)
+        {
+            machine.ChangeState(Npc.NpcStates.Looking);
+            machine.Update();
+            machine.Update();
+            return machine.m_target;
+        }
+
+        [Fact]
+        public void AStateIsLeftBeforeTheNextEnters()
+        {
+            var machine = new Npc.NpcStateMachine(null, 0);
+            foreach (byte id in new byte[] { 0, 1, 2 })
+                machine.RegisterState(id, new Noted(machine, id.ToString(), m_notes));
+
+            machine.ChangeState(0);
+            machine.ChangeState(1);
+            machine.ChangeState(2);
+            Assert.Equal(new[] { "enter 0", "exit 0", "enter 1", "exit 1", "enter 2" }, m_notes);
+        }
+
+        [Fact]
+        public void ABotOnAHillTakesTheNearestEnemyInItsSight()
+        {
+            // Both on the hill with it: first in its list a farther enemy, then a nearer one.
+            var machine = Bot(10);
+            Tank(2, 0, 10, 30);
+            var nearer = Tank(2, 10, 10, 0);
+
+            Assert.Same(nearer.transform, Look(machine));
+        }
+
+        [Fact]
+        public void ABotTakesNoTeammateThatStandsInItsSightOfAnEnemy()
+        {
+            // A teammate stands between the bot and the nearer of two enemies.
+            var machine = Bot(0);
+            var enemy = Tank(2, 0, 0, 30);
+            Tank(2, 10, 0, 0);
+            Tank(1, 5, 0, 0);
+
+            Assert.Same(enemy.transform, Look(machine));
+        }
+
+        [Fact]
+        public void ABotOnAHillKeepsFiringAtAnEnemyInItsSight()
+        {
+            var machine = Bot(10);
+            machine.m_target = Tank(2, 0, 10, 20).transform;
+            machine.m_targetType = Npc.TargetType.Npc;
+            machine.ChangeState(Npc.NpcStates.Attack);
+
+            // The look, then the shots until its aim is kept long enough.
+            for (int i = 0; i < 12; i++)
+                machine.Update();
+            Assert.DoesNotContain("enter idle", m_notes);
+        }
+    }
 }

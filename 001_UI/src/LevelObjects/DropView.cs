@@ -9,9 +9,10 @@ namespace LevelObjects
         {
             if (col.gameObject.tag == "Player") {
                 // The collider may sit on a child object, so the parent's ItemView is checked too.
-                // The `??` operator skips Unity's overloaded null check, so a destroyed component
-                // may not fall through to the parent.
-                ItemView obj = col.GetComponent<ItemView> () ?? col.transform.parent.GetComponent<ItemView> ();
+                ItemView obj = col.GetComponent<ItemView> ();
+                if (obj == null) {
+                    obj = col.transform.parent.GetComponent<ItemView> ();
+                }
 
                 if (obj == null) {
                     return;

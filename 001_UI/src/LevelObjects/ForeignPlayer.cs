@@ -433,7 +433,7 @@ namespace LevelObjects
                 return;
             }
             Vector3 destionation = transform.position + (m_vTargetPos - transform.position).normalized * MoveSpeed * fDt;
-            destionation = new Vector3(transform.position.x, 0.25f, transform.position.z);
+            destionation = new Vector3(destionation.x, 0.25f, destionation.z);
             m_rb.MovePosition(destionation);
         }
 

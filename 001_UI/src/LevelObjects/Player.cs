@@ -400,7 +400,11 @@ namespace LevelObjects
 
 
 				// change collider size
-				BoxCollider collider = gameObject.AddComponent<BoxCollider>();
+				BoxCollider collider = GetComponent<BoxCollider>();
+				if (collider == null)
+				{
+					collider = gameObject.AddComponent<BoxCollider>();
+				}
 				BoxCollider curColider = m_view.GetComponent<BoxCollider>();
 
 				collider.center = curColider.center;

@@ -78,7 +78,7 @@ namespace Npc
             }
 
             var direction = (m_stateMachine.m_target.transform.position - Owner.transform.position);
-            direction.y = m_stateMachine.m_target.position.y;
+            direction.y = m_stateMachine.m_target.position.y - Owner.transform.position.y;
             direction = direction.normalized;
             var ray = new Ray( Owner.transform.position, direction );
             RaycastHit hit;

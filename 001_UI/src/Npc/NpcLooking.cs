@@ -163,7 +163,7 @@ namespace Npc
                 // don't tilt it into the ground.
                 Vector3 offset = new Vector3(Owner.transform.position.x, col.transform.position.y, Owner.transform.position.z);
                 Vector3 direction = col.transform.position - Owner.transform.position;
-                direction.y = Owner.transform.position.y;
+                direction.y = 0;
 
                 // A base is remembered as a fallback even if it isn't visible; when several bases
                 // are listed, the last one wins.
@@ -217,21 +217,23 @@ namespace Npc
 
             var nearestSqrDistance = (nearestAim.transform.position - Owner.transform.position).sqrMagnitude;
 
-            // Only aims after the first visible one are checked; here any "Player" hit counts, and
-            // the collider actually hit becomes the candidate.
+            // Only aims after the first visible one are checked; as above, an aim counts only when its
+            // ray hits that same player collider.
             for (int i = nearestAimIdx + 1; i < m_aims.Count; i++)
             {
                 Collider col = m_aims[i];
+                if (col == null)
+                    continue;
                 Vector3 offset = new Vector3(Owner.transform.position.x, col.transform.position.y, Owner.transform.position.z);
                 Vector3 direction = col.transform.position - Owner.transform.position;
-                direction.y = col.transform.position.y;
+                direction.y = 0;
                 float sqrDistance = direction.sqrMagnitude;
 
                 Ray ray = new Ray(offset, direction.normalized);
                 RaycastHit hit;
                 if (Physics.Raycast(ray, out hit, NpcStateMachine.s_radiusView, NpcStateMachine.s_ignoreLayer))
                 {
-                    if (hit.collider.tag == "Player")
+                    if (hit.collider.tag == "Player" && col.gameObject == hit.collider.gameObject)
                     {
                         if (sqrDistance < nearestSqrDistance)
                         {

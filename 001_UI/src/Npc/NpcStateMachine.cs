@@ -55,11 +55,10 @@ namespace Npc
 
         public void ChangeState(byte stateId)
         {
-            // Exit runs on the state from two switches back, not on the one being left, so a
-            // state's Exit comes one switch late.
-            if (m_previousState != null)
+            // Exit runs on the state being left, before the next one enters.
+            if (m_currentState != null)
             {
-                m_previousState.Exit();
+                m_currentState.Exit();
             }
             m_previousState = m_currentState;
             m_currentState = null;

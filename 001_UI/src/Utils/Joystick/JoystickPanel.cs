@@ -82,9 +82,12 @@ namespace Utils.Joystick
                 }
                 else
                 {
-                    if (Input.touchCount > m_iPointerId)
+                    foreach (Touch touch in Input.touches)
                     {
-                        val = Input.touches[m_iPointerId].position;
+                        if (touch.fingerId == m_iPointerId)
+                        {
+                            val = touch.position;
+                        }
                     }
                 }
 

@@ -69,7 +69,7 @@ namespace Utils.Joystick
 
                     Vector3 speed = player.m_vSpeed;
                     speed.y = speed.z;
-                    player.Item.RequestMove(player.transform.position + player.transform.position.normalized,
+                    player.Item.RequestMove(player.transform.position + targetMove,
                         speed, player.m_bNetMove);
                 }
             }
