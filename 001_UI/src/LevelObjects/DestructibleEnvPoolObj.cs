@@ -59,6 +59,8 @@ namespace LevelObjects
         /// </summary>
         private int m_skipFrames = 10;
 
+        private Coroutine m_restoreCoroutine;
+
         // Use this for initialization
         void Start () 
         {
@@ -232,10 +234,13 @@ namespace LevelObjects
                     // refresh the cooldown.
                     if (m_wasLag == false)
                     {
-                        // These string-based stops only affect coroutines that were started by
-                        // name. Both of these are started through IEnumerator, so the stops may
-                        // not end them.
-                        this.StopCoroutine("RestoreEnviroment");
+                        // The string-based stop only affects coroutines that were started by
+                        // name. UpdateCellsJob is started through IEnumerator, so it ends itself
+                        // on the lag instead.
+                        if (m_restoreCoroutine != null)
+                        {
+                            this.StopCoroutine(m_restoreCoroutine);
+                        }
                         this.StopCoroutine("UpdateCellsJob");
                         this.DisableAll();
                         m_wasLag = true;
@@ -246,7 +251,7 @@ namespace LevelObjects
                 }
                 else if (m_wasLag == true && m_wasLagCooldown <= 0)
                 {
-                    StartCoroutine(RestoreEnviroment());
+                    m_restoreCoroutine = StartCoroutine(RestoreEnviroment());
                     m_wasLag = false;                    
                 }
 
@@ -312,8 +317,7 @@ namespace LevelObjects
                 xdiff = xdiff > 0 ? xdiff : -xdiff;
                 ydiff = ydiff > 0 ? ydiff : -ydiff;
 
-                // Uses ydiff > 5, so rows exactly 5 away are skipped in this pass.
-                if (xdiff < iCameraSize && ydiff > iCameraSize && ydiff < 2*iCameraSize)
+                if (xdiff < iCameraSize && ydiff >= iCameraSize && ydiff < 2*iCameraSize)
                 {
                     if (currentStep % step == 0)
                     {

@@ -349,14 +349,12 @@ namespace LevelObjects
             m_bInited = true;
             m_vCannonStartLocalPos = m_view.m_cannon.localPosition;
             m_iVehicleId = iCurrTankId;
-            // Only one of the two is read here; DamageMult is applied only when MoveSpeed is
-            // absent.
             if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.Velocity))
             {
                 int iMoveSpeed = (int)Item.Property[(byte)MMO.Common.ItemFields.Velocity];
                 MoveSpeed = iMoveSpeed;
             }
-            else if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.DamageMult))
+            if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.DamageMult))
             {
                 int iMult = (int)Item.Property[(byte)MMO.Common.ItemFields.DamageMult];
                 DamageMult = iMult / 100.0f;

@@ -19,8 +19,12 @@ namespace LevelObjects
 
         private void OnEnable()
         {
-            // The colour at enable time is what gets restored when the camera leaves the area.
-            m_startColor = RenderSettings.ambientGroundColor;
+            // The colour at enable time is what gets restored when the camera leaves the area; an
+            // area disabled while active keeps the colour it saved before.
+            if (!m_bActive)
+            {
+                m_startColor = RenderSettings.ambientGroundColor;
+            }
             StartCoroutine(CheckDist());
         }
 

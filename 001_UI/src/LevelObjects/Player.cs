@@ -167,6 +167,8 @@ namespace LevelObjects
 
 			private float m_fLastShootTime;
 
+			private Coroutine m_viewDirCoroutine;
+
 
 			private int VehicleId
 			{
@@ -278,7 +280,7 @@ namespace LevelObjects
 
 
 				// start view loop
-				StartCoroutine(UpdateViewDir());
+				m_viewDirCoroutine = StartCoroutine(UpdateViewDir());
 
 				Game.Instance.Rules.OnCreatePlayer(this);
 			}
@@ -291,6 +293,10 @@ namespace LevelObjects
 				Item.SetProperty -= Item_SetProperty;
 				Item.OnGetDamage -= Item_GetDamage;
 
+				if (m_viewDirCoroutine != null)
+				{
+					StopCoroutine(m_viewDirCoroutine);
+				}
 				CancelInvoke("OnUpdate");
 			}
 
@@ -364,15 +370,13 @@ namespace LevelObjects
 				}
 				if (item.Property.ContainsKey((byte)ItemFields.Team))
 				{
-					// Only one of Team, MoveSpeed or Flexibility is applied per call, in that
-					// priority.
 					Item_PropertyChanged(item, ItemFields.Team, item.Property[(byte)ItemFields.Team]);
 				}
-				else if (item.Property.ContainsKey((byte)ItemFields.Velocity))
+				if (item.Property.ContainsKey((byte)ItemFields.Velocity))
 				{
 					MoveSpeed = CalculateVelocity();
 				}
-				else if (item.Property.ContainsKey((byte)ItemFields.Flexibility))
+				if (item.Property.ContainsKey((byte)ItemFields.Flexibility))
 				{
 					int flexibility = (int)Item.Property[(byte)ItemFields.Flexibility];
 					DamageMult = (float)flexibility / 100.0f;
