@@ -349,14 +349,12 @@ namespace LevelObjects
             m_bInited = true;
             m_vCannonStartLocalPos = m_view.m_cannon.localPosition;
             m_iVehicleId = iCurrTankId;
-            // Only one of the two is read here; DamageMult is applied only when MoveSpeed is
-            // absent.
             if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.Velocity))
             {
                 int iMoveSpeed = (int)Item.Property[(byte)MMO.Common.ItemFields.Velocity];
                 MoveSpeed = iMoveSpeed;
             }
-            else if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.DamageMult))
+            if (item.Property.ContainsKey((byte)MMO.Common.ItemFields.DamageMult))
             {
                 int iMult = (int)Item.Property[(byte)MMO.Common.ItemFields.DamageMult];
                 DamageMult = iMult / 100.0f;
@@ -433,7 +431,7 @@ namespace LevelObjects
                 return;
             }
             Vector3 destionation = transform.position + (m_vTargetPos - transform.position).normalized * MoveSpeed * fDt;
-            destionation = new Vector3(transform.position.x, 0.25f, transform.position.z);
+            destionation = new Vector3(destionation.x, 0.25f, destionation.z);
             m_rb.MovePosition(destionation);
         }
 
