@@ -20,9 +20,10 @@ namespace Utils.Joystick
                 player.transform.rotation = Quaternion.Euler(0.0f, player.transform.rotation.eulerAngles.y + move.x * TURN_SPEED * Time.deltaTime, 0.0f);
             }
 
+            Vector3 targetMove = Vector3.zero;
             if (Mathf.Abs(move.y) > 0.2f)
             {
-                Vector3 targetMove = player.transform.forward * Mathf.Sign(move.y);
+                targetMove = player.transform.forward * Mathf.Sign(move.y);
                 targetMove.y = 0.0f;
                 targetMove.Normalize();
 
@@ -47,7 +48,7 @@ namespace Utils.Joystick
 
                 Vector3 speed = player.m_vSpeed;
                 speed.y = speed.z;
-                player.Item.RequestMove(player.transform.position + player.transform.position.normalized, speed, player.m_bNetMove);
+                player.Item.RequestMove(player.transform.position + targetMove, speed, player.m_bNetMove);
             }
 
             if (attack.z > 0.9f)
