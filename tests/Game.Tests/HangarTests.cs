@@ -111,6 +111,7 @@ namespace Game.Tests
             EngineLoop.Place<GlobalDataStorageManager>();
             var ui = EngineLoop.Place<UIManager>();
             ui.m_modalWindowPrefab = Program.ModalWindowPrefab();
+            ui.m_proccessPrefab = EngineLoop.Prefab<ProcessView>().gameObject;
             ui.m_options = EngineLoop.Prefab<OptionsDlg>();
             MainHangar.Place();
         }
@@ -251,6 +252,129 @@ namespace Game.Tests
             }
             finally
             {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
+        public void TheCollectionBonusDialogStaysShutWhenItsPanelIsEnabledAgain()
+        {
+            var rc = LogInNew(2000);
+            BuySlot(rc);
+            BuyVehicle(rc, 2);
+            try
+            {
+                PlaceHangar();
+                var bonus = UnityEngine.Object.FindObjectOfType<CollectionBonusController>();
+                Assert.True(bonus.m_collectionBonus.gameObject.activeSelf);
+
+                bonus.gameObject.SetActive(false);
+                bonus.gameObject.SetActive(true);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<UI.Hangar.Collections.CollectionDoneInfo>());
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        /// <summary>
+        /// The full-collection achievement needs every vehicle; a new account owns one.
+        /// </summary>
+        [Fact]
+        public void TheHangarUnlocksNoFullCollectionAchievementForOneVehicle()
+        {
+            LogInNew(0);
+            var log = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                PlaceHangar();
+                EngineLoop.Tick(0.02f);
+            }
+            finally
+            {
+                Console.SetOut(console);
+                LeaveHangar();
+            }
+            Assert.DoesNotContain("best_kollekcioned", log.ToString());
+        }
+
+        /// <summary>
+        /// The server refuses a purchase that the hangar's balance allows (spent elsewhere).
+        /// </summary>
+        [Fact]
+        public void APurchaseThatTheServerRefusesHidesTheProcess()
+        {
+            var rc = LogInNew(1000);
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OpenPanel("vehicles");
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectsOfType<VehicleLevelGroupInfoView>().Length > 1; });
+                UnityEngine.Object.FindObjectsOfType<VehicleLevelGroupInfoView>()[1].m_infoButton.onClick.Invoke();
+                RcServer.Connect().Lobby.Find(rc.AccountId).Golds = 0;
+
+                UnityEngine.Object.FindObjectOfType<VehicleInfoView>().OnBuyVehicle();
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<ProcessView>());
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return UnityEngine.Object.FindObjectOfType<ProcessView>() == null; });
+                Assert.False(rc.HasVehicle(2));
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        /// <summary>
+        /// A card given an owned vehicle and then one to buy shows the second one's price.
+        /// </summary>
+        [Fact]
+        public void ACardGivenAnotherVehicleShowsItsPrice()
+        {
+            LogInNew(0);
+            try
+            {
+                MainHangar.PlaceFactory();
+                var card = EngineLoop.Prefab<VehicleLevelGroupInfoView>();
+                card.SetData(StaticDb.Instance.vehicle[HangarController.CurrentVehicleId]);
+                Assert.False(card.m_priceContent.gameObject.activeSelf);
+
+                card.SetData(StaticDb.Instance.vehicle[2]);
+                Assert.True(card.m_priceContent.gameObject.activeSelf);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        /// <summary>
+        /// Without a slot price from the server the slots are still built, the buy slot locked.
+        /// </summary>
+        [Fact]
+        public void TheSlotsAreBuiltWhenTheServerMissesASlotPrice()
+        {
+            LogInNew(0);
+            var variables = RcServer.Connect().Lobby.Variables;
+            object price = variables["slot_money_price_2"];
+            variables.Remove("slot_money_price_2");
+            try
+            {
+                PlaceHangar();
+                var view = UnityEngine.Object.FindObjectOfType<VehicleSlotsView>();
+                Func<VehicleSlotView[]> slots = UnityEngine.Object.FindObjectsOfType<VehicleSlotView>;
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return slots().Length > 0; });
+                EngineLoop.Tick(0.02f);
+
+                Assert.False(view.m_processing.gameObject.activeSelf);
+                Assert.Equal(1, slots()[0].m_vehicleContent.childCount);
+                Assert.True(slots()[1].m_lockedContent.gameObject.activeSelf);
+            }
+            finally
+            {
+                variables["slot_money_price_2"] = price;
                 LeaveHangar();
             }
         }

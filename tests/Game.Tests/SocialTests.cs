@@ -248,6 +248,29 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// In a group the hangar shows the ready button in place of the solo start.
+        /// </summary>
+        [Fact]
+        public void AGroupMemberIsShownTheReadyButtonAndNoSoloStart()
+        {
+            RefreshItems();
+            MakeGroup(m_otherRc, m_rc);
+            try
+            {
+                var list = EngineLoop.Place<VehicleList>();
+                list.m_root = EngineLoop.Prefab<SelectCharacterScreen>();
+                EngineLoop.Tick(0.02f);
+                Assert.True(list.m_readyBtn.gameObject.activeSelf);
+                Assert.False(list.m_startBtn.gameObject.activeSelf);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+                LeaveGroup();
+            }
+        }
+
+        /// <summary>
         /// The leader's fight press starts the group's lobby only once every member is ready.
         /// </summary>
         [Fact]

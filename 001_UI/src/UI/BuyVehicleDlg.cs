@@ -39,6 +39,7 @@ namespace UI
 		TankView m_view;
 		int m_vehicleId;
 		Transform m_effect;
+		Coroutine m_mixRoutine;
 		
 
 		public void OnStartBuy()
@@ -51,7 +52,10 @@ namespace UI
 			// arrives in OpBuyVehicleResult.
 			RcClient.Instance.Rc.TryBuyVehicle(-1, string.Empty, string.Empty, string.Empty, OpBuyVehicleResult);
 			m_boxAnimator.SetTrigger("mix");
-			StartCoroutine(MixAnimation());
+			// A shuffle left waiting by a failed purchase stops, so it cannot end this one early.
+			if (m_mixRoutine != null)
+				StopCoroutine(m_mixRoutine);
+			m_mixRoutine = StartCoroutine(MixAnimation());
 		}
 
 		public void OnSelect(int iId)

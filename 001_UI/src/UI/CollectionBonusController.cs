@@ -21,6 +21,7 @@ namespace UI
         private void OnEnable()
         {
             // Runs before subscribing, which uses up the first-reaction flag on the initial state.
+            m_bonusFirstReaction = true;
             CheckForBonus();
 
             RcClient.Instance.Rc.OnSlotChanged += CheckForBonus;

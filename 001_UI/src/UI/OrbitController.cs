@@ -42,6 +42,9 @@ namespace UI
 		private bool m_rotating = false;
 		private bool m_returning = false;
 
+		private Coroutine m_rotateRoutine;
+		private Coroutine m_returnRoutine;
+
 		/// <summary>
 		/// The return pose is captured here, before Start moves the camera through InvokeRotate.
 		/// </summary>
@@ -73,11 +76,13 @@ namespace UI
 			if (m_timeToReturnCounter >= m_waitingTimeToReturn && !m_returning)
 			{
 				m_timeToReturnCounter = 0.0f;
-				StopCoroutine(Rotate());
-				StopCoroutine(ReturnCamera());
+				if (m_rotateRoutine != null)
+					StopCoroutine(m_rotateRoutine);
+				if (m_returnRoutine != null)
+					StopCoroutine(m_returnRoutine);
 				m_rotating = false;
 				m_returning = true;
-				StartCoroutine(ReturnCamera());
+				m_returnRoutine = StartCoroutine(ReturnCamera());
 			}
 
 			m_timeToReturnCounter += Time.smoothDeltaTime;
@@ -183,9 +188,11 @@ namespace UI
 			m_rotating = false;
 			m_returning = false;
 
-			StopCoroutine(Rotate());
-			StopCoroutine(ReturnCamera());
-			StartCoroutine(Rotate());
+			if (m_rotateRoutine != null)
+				StopCoroutine(m_rotateRoutine);
+			if (m_returnRoutine != null)
+				StopCoroutine(m_returnRoutine);
+			m_rotateRoutine = StartCoroutine(Rotate());
 		}
 
 		/// <summary>

@@ -210,11 +210,12 @@ namespace UI
             // try buy vehicle
             RcClient.Instance.Rc.TryBuyVehicle(m_data.id.Value, string.Empty, string.Empty, string.Empty, (handler, retCode) =>
             {
-                // Any other handler type is ignored, and so is a failed purchase, so the process
-                // indicator stays visible in those cases.
+                // Any other handler type is ignored, and so is a failed purchase, apart from hiding
+                // the process indicator.
                 var operationHandler = handler as MMO.Client.Unity.Operations.TryBuyVehicle.Handler;
                 if (operationHandler == null)
                 {
+                    UIManager.Instance().HideProcess();
                     return;
                 }
 
@@ -243,6 +244,10 @@ namespace UI
                     {
                         exitAction();
                     }
+                }
+                else
+                {
+                    UIManager.Instance().HideProcess();
                 }
             });
         }

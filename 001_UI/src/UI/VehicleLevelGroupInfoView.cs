@@ -30,7 +30,6 @@ namespace UI {
         public override void SetData (StaticData.vehicle data) {
             base.SetData (data); 
 
-            // CheckSelected only turns the marker on, so a reused card keeps it from earlier data.
             CheckSelected();
             m_vehicleIcon.sprite = LevelObjects.Factory.Instance.GetVehicleSprite(m_data);
             m_classIcon.sprite = LevelObjects.Factory.Instance.GetVehicleClassSprite(m_data);
@@ -63,6 +62,8 @@ namespace UI {
 				m_priceContent.gameObject.SetActive (false);
 				return;
 			}
+
+			m_priceContent.gameObject.SetActive (true);
 
 			// The larger price decides the currency: gold 500 and money 300 shows coins with 500.
 			// A tie, including both zero, shows money.
@@ -111,9 +112,8 @@ namespace UI {
         }
 
         void CheckSelected() {
-            if(RcClient.Instance.Rc.VehicleSlots.Any(vehicleSlot =>
-                vehicleSlot == m_data.id.Value))
-                m_selectedContent.gameObject.SetActive(true);
+            m_selectedContent.gameObject.SetActive(RcClient.Instance.Rc.VehicleSlots.Any(vehicleSlot =>
+                vehicleSlot == m_data.id.Value));
         }
 
         string LevelText() {

@@ -50,8 +50,14 @@ namespace UI
 
             var db = StaticDb.Instance;
 
-            // Both counters are still zero here, so the two thresholds are not reached, while the
-            // full-collection check passes because 0 >= 0.
+            // Every vehicle of the data counts towards the full collection; the owned ones are active.
+            foreach (var vehicle in db.vehicle.Values)
+            {
+                iFullVehiclesCount++;
+                if (RcClient.Instance.Rc.HasVehicle(vehicle.id.Value))
+                    iActiveVehiclesCount++;
+            }
+
             if (iActiveVehiclesCount >= 10)
             {
                 UM_GameServiceManager.Instance.UnlockAchievement("new_kollekcioner");
@@ -189,16 +195,22 @@ namespace UI
             }
 
             // The click sound plays and the old element is deselected whenever the centred element
-            // is no longer the current one; m_currentSelected is never reassigned here.
-            if (m_currentSelected != trolle && m_currentSelected != null)
+            // is no longer the current one; the centred element then becomes the selected one.
+            if (m_currentSelected != trolle)
             {
-                m_audio.Play();
-                m_currentSelected.SetSelected(false);
+                if (m_currentSelected != null)
+                {
+                    m_audio.Play();
+                    m_currentSelected.SetSelected(false);
+                }
+                m_currentSelected = trolle;
+                if (m_currentSelected != null)
+                    m_currentSelected.SetSelected(true);
             }
 
             UpdateGroup();
-            // Runs after UpdateGroup, so this overrides the start button state it set.
-            m_startBtn.gameObject.SetActive(HangarController.CurrentVehicleId > 0);
+            // Runs after UpdateGroup: out of a group the start button also needs a current vehicle.
+            m_startBtn.gameObject.SetActive(RcClient.Instance.Rc.Group == null && HangarController.CurrentVehicleId > 0);
         }
     }
 }

@@ -43,12 +43,13 @@ namespace UI
         }
 
         /// <summary>
-        /// Show and Hide must be called in pairs, so the OnItemsRefreshed subscription is added and
-        /// removed once each.
+        /// Show may run again on a shown slot; the OnItemsRefreshed subscription is still added
+        /// once, and Hide removes it.
         /// </summary>
         public void Show()
         {
             m_lockedContent.gameObject.SetActive(false);
+            Allevik.RcClient.Instance.Rc.OnItemsRefreshed -= Refresh;
             Allevik.RcClient.Instance.Rc.OnItemsRefreshed += Refresh;
         }
 

@@ -45,6 +45,12 @@ namespace UI
         /// </summary>
         IEnumerator FillView()
         {
+            // The old slot views let go of the item event before they go.
+            if (m_slots != null)
+            {
+                foreach (var slot in m_slots)
+                    slot.Hide();
+            }
             m_slotsContainer.ClearContainer();
             // Waits a frame so the cleared children are gone before new ones are added.
             yield return null;
@@ -58,11 +64,13 @@ namespace UI
             if (slots.Count < c_slots)
             {
                 List<int> prices = null;
+                bool answered = false;
                 m_processing.gameObject.SetActive(true);
                 MMO.Client.Unity.Operations.Cl2Rc_GetServerVariables.SendRequest(Allevik.RcClient.Instance.Rc, s_slotNames.ToArray(), (handler, ret) =>
                 {
+                    answered = true;
                     var h = handler as MMO.Client.Unity.Operations.Cl2Rc_GetServerVariables.Handler;
-                    if (h != null)
+                    if (h != null && ret == MMO.Common.EOpRet.SUCCESS && s_slotNames.TrueForAll(h.Response.m_variables.ContainsKey))
                     {
                         prices = new List<int>
                         {
@@ -72,9 +80,9 @@ namespace UI
                         };
                     }
                 });
-                // Polls each frame until the response arrives; if the handler is not the expected
-                // type, prices stays null and this never ends.
-                while (prices == null)
+                // Polls each frame until the response arrives; if it brings no prices, prices stays
+                // null and the buy slot stays locked.
+                while (!answered)
                 {
                     yield return null;
                 }
@@ -145,6 +153,12 @@ namespace UI
         {
             if (slots.Count >= c_slots)
                 return;
+
+            if (m_prices == null)
+            {
+                m_slots[slots.Count].Hide();
+                return;
+            }
 
             // The first extra slot (one owned) costs coins; later ones cost money. Price index is
             // Count - 1, so 1 owned uses m_prices[0], 3 owned uses m_prices[2].
