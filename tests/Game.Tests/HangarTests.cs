@@ -293,6 +293,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheUpgradePanelOfAnUpgradeBeingBuiltShowsTheLevelAfterIt()
+        {
+            var rc = LogInNew(1000);
+            RcServer.Await(done => Cl2Rc_TryStartUpgrade.SendRequest(rc, EUpgradeType.eARMOR, HangarController.CurrentVehicleId, false, done));
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OnUpgradeButton();
+                EngineLoop.Run(2, 0.02f);
+                // Level 1 is being built; the panel shows the next one, whose gain it shows.
+                Assert.Equal("2", UnityEngine.Object.FindObjectOfType<UpgradeInfoView>().m_level.text);
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
+        public void TheUpgradesScreenOpenedAgainHandlesAStartOnce()
+        {
+            LogInNew(0);
+            try
+            {
+                PlaceHangar();
+                var navigation = UnityEngine.Object.FindObjectOfType<NavigationController>();
+                for (int i = 0; i < 3; ++i)
+                {
+                    navigation.OnUpgradeButton();
+                    navigation.CloseAll();
+                }
+                navigation.OnUpgradeButton();
+                Assert.Single(UnityEngine.Object.FindObjectOfType<UpgradeInfoView>().onUpgradeStart.GetInvocationList());
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
         public void TheFightPressSkipsAnEmptySlotInTheEquipmentCheck()
         {
             var rc = LogInNew(1000);

@@ -5,6 +5,7 @@ using MMO.Client.Unity.Allevik;
 using MMO.Common;
 using UI;
 using UI.Hangar.Codex;
+using UI.Hangar.Equipment;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -86,6 +87,71 @@ namespace Game.Tests
             Assert.Equal(other.id.Value, rc.VehicleEquipmentSlots[item.id.Value][0]);
             Assert.Equal(other.id.Value, item.eq_slot1_type.Value);
             Assert.Equal(other.pack_size.Value, item.eq_slot1_count.Value);
+        }
+
+        /// <summary>
+        /// An equipment slot's view in the buy state, as the equipment panel shows the slot for sale.
+        /// </summary>
+        private static EquipmentSlotView SlotForSale()
+        {
+            MainHangar.PlaceFactory();
+            var slot = EngineLoop.Place<EquipmentSlotView>();
+            slot.ShowBuy(false, 500);
+            return slot;
+        }
+
+        [Fact]
+        public void AnItemShownInASlotForSaleHidesItsBuyState()
+        {
+            try
+            {
+                var slot = SlotForSale();
+                slot.ShowEquipment(EquipmentController.GetEquipment(1).m_equipments[0]);
+                Assert.True(slot.m_equipmentContent.gameObject.activeSelf);
+                Assert.False(slot.m_buyContent.gameObject.activeSelf);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        [Fact]
+        public void AnItemShownWithItsSlotsCountInASlotForSaleHidesItsBuyState()
+        {
+            try
+            {
+                var slot = SlotForSale();
+                var item = new StaticData.item { eq_slot1_count = new Sql2Cs.Variant<int>(2) };
+                slot.ShowEquipment(EquipmentController.GetEquipment(1).m_equipments[0], item, 0);
+                Assert.True(slot.m_equipmentContent.gameObject.activeSelf);
+                Assert.False(slot.m_buyContent.gameObject.activeSelf);
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
+        }
+
+        [Fact]
+        public void SlotsThatTheServerRefusesEndTheWait()
+        {
+            var rc = LogInNew(0, 0);
+            var item = rc.Items[0];
+            // The server no longer holds the vehicle, so it refuses its equipment slots.
+            RcServer.Connect().Lobby.Find(rc.AccountId).Items.Clear();
+            try
+            {
+                var slots = EngineLoop.Place<EquipmentSlotsView>();
+                slots.FillSlots(item);
+                EngineLoop.Tick(0.02f);
+                Assert.True(slots.m_processing.gameObject.activeSelf);
+                RcServer.Pump(() => { EngineLoop.Tick(0.02f); return !slots.m_processing.gameObject.activeSelf; });
+            }
+            finally
+            {
+                EngineLoop.Reset();
+            }
         }
 
         [Fact]

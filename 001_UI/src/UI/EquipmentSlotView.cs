@@ -102,6 +102,7 @@ namespace UI
                 return;
             }
             m_emptyContent.gameObject.SetActive(false);
+            m_buyContent.gameObject.SetActive(false);
             m_equipmentContent.gameObject.SetActive(true);
             m_equipmentBackgroundColor.color = LevelObjects.Factory.Instance.GetEquipmentBackgroundColor(equipment.m_type);
             m_equipmentIcon.sprite = LevelObjects.Factory.Instance.GetEquipmentSprite(equipment.EquipmentEntry);
@@ -157,6 +158,7 @@ namespace UI
             Tools.ItemSlot slotItem = Tools.GetItemSlotData(itemSlots, slotNumber);
 
             m_emptyContent.gameObject.SetActive(false);
+            m_buyContent.gameObject.SetActive(false);
             m_equipmentContent.gameObject.SetActive(true);
             m_equipmentBackgroundColor.color = LevelObjects.Factory.Instance.GetEquipmentBackgroundColor(equipment.m_type);
             m_equipmentIcon.sprite = LevelObjects.Factory.Instance.GetEquipmentSprite(equipment.EquipmentEntry);

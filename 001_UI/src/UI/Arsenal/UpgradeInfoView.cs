@@ -127,7 +127,7 @@ namespace UI.Arsenal
             bool isMax = Allevik.RcClient.Instance.Rc.UpgradeManager.UpgradeIsMax(vData.upgrade_table.Value, m_iCurrLevel);
 
             // Shows the next level unless at max. Abs turns a negative in-progress level positive.
-            int level = Mathf.Abs(m_iCurrLevel + (isMax ? 0 : 1));
+            int level = Mathf.Abs(m_iCurrLevel) + (isMax ? 0 : 1);
             level = Allevik.RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vData.upgrade_table.Value, level);
             
             m_level.text = level.ToString();
@@ -228,7 +228,7 @@ namespace UI.Arsenal
             m_iconPrice.sprite = GetPriceIcon(data.price_coins.Value, data.price_money.Value);
             m_startPrice.text = (data.price_coins.Value > data.price_money.Value ? data.price_coins.Value : data.price_money.Value).ToString();
 
-            // Button stays off until SwicthToWaitState turns it back on.
+            // Button stays off until the reply comes.
             m_buttonStartUpgrade.enabled = false;
             // False here, unlike the true sent from OnEnable.
             Cl2Rc_TryStartUpgrade.SendRequest(Allevik.RcClient.Instance.Rc, m_eType, HangarController.CurrentVehicleId, false, OnResive_TryStartUpgrade);
@@ -264,6 +264,7 @@ namespace UI.Arsenal
         /// </summary>
         private void OnResive_TryEndUpgrade(IOperationHandler handler, EOpRet eRet)
         {
+            m_buttonAccelerateUpgrade.enabled = true;
 			if (eRet != EOpRet.SUCCESS) {
 				return;
 			}
@@ -294,6 +295,7 @@ namespace UI.Arsenal
         /// </summary>
         private void OnResive_TryStartUpgrade(IOperationHandler handler, EOpRet eRet)
         {
+            m_buttonStartUpgrade.enabled = true;
 			if (eRet != EOpRet.SUCCESS) {
 				return;
 			}

@@ -119,10 +119,9 @@ namespace UI.Arsenal
 		}
 
 		/// <summary>
-		/// Handlers are removed here, not in OnDisable, so each re-enable adds another subscription
-		/// to the same events.
+		/// Handlers are removed here, as OnEnable adds them again on each enable.
 		/// </summary>
-		private void OnDestroy()
+		private void OnDisable()
 		{
 			m_upgradeInfoView.onUpgradeStart -= OnUpgradeStart;
 			m_upgradeInfoView.onUpgradeComplite -= OnUpgradeComplite;
@@ -313,8 +312,7 @@ namespace UI.Arsenal
 			foreach (var upgradeButton in m_upgradeButtons) upgradeButton.Refresh();
 			if (RcClient.Instance.Rc.ActiveUpgrade == null)
 			{
-				// This request always asks for Armor, whatever type is selected in the view.
-				Cl2Rc_TryStartUpgrade.SendRequest(RcClient.Instance.Rc, EUpgradeType.eARMOR, HangarController.CurrentVehicleId, true, OnResive_TryStartUpgrade);			
+				Cl2Rc_TryStartUpgrade.SendRequest(RcClient.Instance.Rc, m_upgradeInfoView.UpgradeType, HangarController.CurrentVehicleId, true, OnResive_TryStartUpgrade);			
 			}
 		}
 

@@ -181,10 +181,7 @@ namespace UI.Hangar.Equipment
 
 						if (h != null)
 						{
-							// A failed response leaves this false, so the wait below never ends.
-							slotsAreLoaded = h.Response.m_success;
-
-							if (slotsAreLoaded)
+							if (h.Response.m_success)
 							{
 								int vehicleId = m_item.vehicle_id.Value;
 								
@@ -194,6 +191,8 @@ namespace UI.Hangar.Equipment
 									out m_item);
 							}
 						}
+						// Any answer ends the wait below; after a failure FillView finds no slots and stops.
+						slotsAreLoaded = true;
 					});
 			}
 

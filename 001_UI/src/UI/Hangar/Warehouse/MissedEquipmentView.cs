@@ -23,9 +23,8 @@ namespace UI.Hangar.Warehouse
             m_background.color = LevelObjects.Factory.Instance.GetEquipmentBackgroundColor(StaticDb.Instance.equipment_entry[equipmentId]);
             m_background.enabled = false;
             m_name.text = TextUtils.VehicleName(equipmentId,StaticDb.Instance.vehicle[equipmentId].name.Value);
-            // Integer division happens before the float cast, so the percent is truncated, e.g. 2
-            // of 3 gives 66 not 67; maxCount of 0 throws.
-            int percent = Mathf.RoundToInt((float) (count * 100 / maxCount));
+            // Rounded to the nearest percent, e.g. 2 of 3 gives 67.
+            int percent = Mathf.RoundToInt((float) count * 100 / maxCount);
             m_currentCount.text = percent + " %";
             m_maxCount.text = string.Empty;
         }
