@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Allevik;
 using MMO.Client.Unity.Allevik;
 using MMO.Common;
@@ -162,15 +163,22 @@ namespace Game.Tests
         public void TheFightPressListsTheEquipmentMissingInTheDialog()
         {
             var rc = LogInNew(0);
-            RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, StaticDb.Instance.set_type[2].name.Value, -1, 1, rc.Items[0].id.Value, done));
+            // A second vehicle, whose id no equipment has, in a second slot.
+            var other = StaticDb.Instance.vehicle.Values.First(v => !StaticDb.Instance.equipment_entry.ContainsKey(v.id.Value));
+            var account = RcServer.Connect().Lobby.Find(rc.AccountId);
+            account.VehicleSlots.Add(-1);
+            account.AddVehicle(other.id.Value, true);
+            RcServer.Await(done => Cl2Rc_TryToRefreshItems.SendRequest(rc, done));
+            foreach (var item in rc.Items)
+                RcServer.Await(done => Cl2Rc_TryToChangeSlot.SendRequest(rc, StaticDb.Instance.set_type[2].name.Value, -1, 1, item.id.Value, done));
             try
             {
                 PlaceHangar();
                 UnityEngine.Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
                 EngineLoop.Tick(0.02f);
-                var row = UnityEngine.Object.FindObjectOfType<MissedEquipmentView>();
-                Assert.Equal(Utils.TextUtils.VehicleName(1, StaticDb.Instance.vehicle[1].name.Value), row.m_name.text);
-                Assert.Equal("0 %", row.m_currentCount.text);
+                var rows = UnityEngine.Object.FindObjectsOfType<MissedEquipmentView>();
+                Assert.Equal(new[] { 1, other.id.Value }.Select(id => Utils.TextUtils.VehicleName(id, StaticDb.Instance.vehicle[id].name.Value)).OrderBy(n => n), rows.Select(row => row.m_name.text).OrderBy(n => n));
+                Assert.All(rows, row => Assert.Equal("0 %", row.m_currentCount.text));
             }
             finally
             {
@@ -304,6 +312,53 @@ namespace Game.Tests
                 EngineLoop.Run(2, 0.02f);
                 // Level 1 is being built; the panel shows the next one, whose gain it shows.
                 Assert.Equal("2", UnityEngine.Object.FindObjectOfType<UpgradeInfoView>().m_level.text);
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
+        public void AnUpgradeEndedFromTheRunningUpgradesDialogEndsThePanelsWait()
+        {
+            var rc = LogInNew(1000);
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OnUpgradeButton();
+                EngineLoop.Run(2, 0.02f);
+                var view = UnityEngine.Object.FindObjectOfType<UpgradeInfoView>();
+                view.PressStartUpgrade();
+                RcServer.Pump(() => view.m_progressContent.gameObject.activeSelf);
+
+                // A second start shows the running upgrade, whose dialog ends it for cubes.
+                view.PressStartUpgrade();
+                UnityEngine.Object.FindObjectOfType<CurrentUpgradeInfoView>().m_accelerateButton.onClick.Invoke();
+                RcServer.Pump(() => rc.ActiveUpgrade == null);
+                Assert.False(view.m_progressContent.gameObject.activeSelf);
+                Assert.True(view.m_startContent.gameObject.activeSelf);
+            }
+            finally
+            {
+                LeaveHangar();
+            }
+        }
+
+        [Fact]
+        public void TheUpgradesScreenMarksTheGainOfTheSelectedTypeWhenItsCheckIsAnsweredFirst()
+        {
+            var rc = LogInNew(0);
+            try
+            {
+                PlaceHangar();
+                UnityEngine.Object.FindObjectOfType<NavigationController>().OnUpgradeButton();
+                // Answers come in order: once this one is, so is the screen's check, before its next frame.
+                RcServer.Await(done => Cl2Rc_GetServerVariables.SendRequest(rc, new[] { "slot_coins_price" }, done));
+                EngineLoop.Run(2, 0.02f);
+                var stats = UnityEngine.Object.FindObjectOfType<TankInfoView>();
+                Assert.True(stats.m_armor.m_updageValueText.gameObject.activeSelf);
+                Assert.False(stats.m_attackSpeed.m_updageValueText.gameObject.activeSelf);
             }
             finally
             {

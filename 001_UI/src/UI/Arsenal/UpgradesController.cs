@@ -102,7 +102,7 @@ namespace UI.Arsenal
 		IEnumerator SelectFirstUpgrade(EUpgradeType selectedUpgrade)
 		{
 			yield return null;
-			m_upgradeInfoView.Select(selectedUpgrade, HangarController.CurrentVehicleId);
+			SelectUpgrade(selectedUpgrade);
 		}
 
 		/// <summary>
@@ -337,8 +337,8 @@ namespace UI.Arsenal
             foreach (item item2 in RcClient.Instance.Rc.Items)
                 if (item2.vehicle_id.Value == iVehicleId)
                 {
-					// A negative stored level is turned into its magnitude plus one, for example
-					// -3 becomes 4 and 2 stays 2, before all levels up to it are applied.
+					// A negative stored level is turned into its magnitude minus one, for example
+					// -3 becomes 2 and 2 stays 2, before all levels up to it are applied.
 					UpgradeModule.ApplyAllUpgradesTower(vehicle2, Math.Abs(item2.upgrade_tower.Value) + ((item2.upgrade_tower.Value < 0) ? -1 : 0));
 					UpgradeModule.ApplyAllUpgradesGun(vehicle2, Math.Abs(item2.upgrade_gun.Value) + ((item2.upgrade_gun.Value < 0) ? -1 : 0));
 					UpgradeModule.ApplyAllUpgradesArmor(vehicle2, Math.Abs(item2.upgrade_armor.Value) + ((item2.upgrade_armor.Value < 0) ? -1 : 0));
@@ -405,7 +405,8 @@ namespace UI.Arsenal
 			CurrentUpgradeInfoView dlg = UIManager.Instance().ShowDialog<CurrentUpgradeInfoView>(m_currentUpgradeModal, string.Empty,
 				modalWindow => window = modalWindow);
 			var iVehicleId = activeUpgrade.VehicleId;
-			dlg.Show(upgrade, window, delegate(IOperationHandler handler, EOpRet ret) { });
+			// The dialog can end the upgrade at once; the panel then shows the selected type anew.
+			dlg.Show(upgrade, window, delegate(IOperationHandler handler, EOpRet ret) { SelectUpgrade(m_upgradeInfoView.UpgradeType); });
 			return true;
 		}
 

@@ -17,10 +17,14 @@ namespace UI.Hangar.Warehouse
         {
             // Logs id and counts each time an entry is set.
             Debug.Log(string.Concat(equipmentId, " : (", count, " / ", maxCount, ")"));
-            // equipmentId is used as a key into both the vehicle and equipment_entry tables, so it
-            // must exist in both or indexing throws.
+            // equipmentId is the id of a vehicle, the fight press's row; the colour of an equipment
+            // is taken only where one has the same id.
             m_icon.sprite = LevelObjects.Factory.Instance.GetVehicleSprite(StaticDb.Instance.vehicle[equipmentId]);
-            m_background.color = LevelObjects.Factory.Instance.GetEquipmentBackgroundColor(StaticDb.Instance.equipment_entry[equipmentId]);
+            StaticData.equipment_entry entry;
+            if (StaticDb.Instance.equipment_entry.TryGetValue(equipmentId, out entry))
+            {
+                m_background.color = LevelObjects.Factory.Instance.GetEquipmentBackgroundColor(entry);
+            }
             m_background.enabled = false;
             m_name.text = TextUtils.VehicleName(equipmentId,StaticDb.Instance.vehicle[equipmentId].name.Value);
             // Rounded to the nearest percent, e.g. 2 of 3 gives 67.
