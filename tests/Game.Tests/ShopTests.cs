@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnItemShownInASlotForSaleHidesItsBuyState()
+        public void AnItemShownInASlotForSaleHidesItsBuyStateWithOrWithoutItsSlotsCount()
         {
             try
             {
@@ -110,19 +110,8 @@ namespace Game.Tests
                 slot.ShowEquipment(EquipmentController.GetEquipment(1).m_equipments[0]);
                 Assert.True(slot.m_equipmentContent.gameObject.activeSelf);
                 Assert.False(slot.m_buyContent.gameObject.activeSelf);
-            }
-            finally
-            {
-                EngineLoop.Reset();
-            }
-        }
 
-        [Fact]
-        public void AnItemShownWithItsSlotsCountInASlotForSaleHidesItsBuyState()
-        {
-            try
-            {
-                var slot = SlotForSale();
+                slot = SlotForSale();
                 var item = new StaticData.item { eq_slot1_count = new Sql2Cs.Variant<int>(2) };
                 slot.ShowEquipment(EquipmentController.GetEquipment(1).m_equipments[0], item, 0);
                 Assert.True(slot.m_equipmentContent.gameObject.activeSelf);
