@@ -95,7 +95,6 @@ namespace Game.Tests
         /// </summary>
         private static EquipmentSlotView SlotForSale()
         {
-            MainHangar.PlaceFactory();
             var slot = EngineLoop.Place<EquipmentSlotView>();
             slot.ShowBuy(false, 500);
             return slot;
@@ -106,6 +105,7 @@ namespace Game.Tests
         {
             try
             {
+                MainHangar.PlaceFactory();
                 var slot = SlotForSale();
                 slot.ShowEquipment(EquipmentController.GetEquipment(1).m_equipments[0]);
                 Assert.True(slot.m_equipmentContent.gameObject.activeSelf);
