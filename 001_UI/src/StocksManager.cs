@@ -62,7 +62,7 @@ public class StocksManager : MonoBehaviour
 
     void OnLevelWasLoaded(int level)
     {
-        if( m_activeStocks != null)
+        if( m_activeStocks == null)
             return;
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "MainHangar")
             return;
