@@ -22,7 +22,7 @@ namespace Utils
 		public WPtr<NT> Cast<NT>()
 			where NT:T
 		{
-			return new WPtr<NT>((NT)(object)Obj);
+			return new WPtr<NT>((NT)Obj);
 		}
 	}
 }

@@ -71,14 +71,14 @@ namespace MMO.Client.Unity.World
             // Id -1 marks a batch: m_compaund maps each object id to its own property dictionary.
             if (data.m_id == -1)
             {
-                foreach (byte key in ( (Dictionary<byte, object>)data.m_compaund).Keys)
+                foreach (byte key in data.m_compaund.Keys)
                 {
-                    ReplicateObject(key, ( (Dictionary<byte, object>)data.m_compaund)[key] as Dictionary<byte, object>);
+                    ReplicateObject(key, data.m_compaund[key] as Dictionary<byte, object>);
                 }
             }
             else
             {
-                ReplicateObject(data.m_id, (Dictionary<byte, object>)data.m_properties);
+                ReplicateObject(data.m_id, data.m_properties);
             }
         }
 
@@ -118,7 +118,7 @@ namespace MMO.Client.Unity.World
                 return;
             }
 
-            soe.HandleEvent(data.m_eventId, (Dictionary<byte, object>)data.m_params);
+            soe.HandleEvent(data.m_eventId, data.m_params);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace MMO.Client.Unity.World.Objects
         {
             if (!Enabled)
             {
-                Transform effectInstance = Instantiate(explosionEffect, transform.position, Quaternion.identity) as Transform;
+                Transform effectInstance = Instantiate(explosionEffect, transform.position, Quaternion.identity);
                 Destroy(effectInstance.gameObject, 10.0f);
 
                 // Deactivating and resetting position makes the rocket ready for the next launch.

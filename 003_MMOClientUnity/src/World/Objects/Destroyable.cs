@@ -94,7 +94,7 @@ namespace MMO.Client.Unity.World.Objects
             {
                 if (m_replaceObject != null)
                 {
-                    m_replaceObjInstance = Instantiate(m_replaceObject, transform.position, transform.rotation) as Transform;
+                    m_replaceObjInstance = Instantiate(m_replaceObject, transform.position, transform.rotation);
                     // Marked static so Updatable reports it as not needing updates.
                     m_replaceObjInstance.gameObject.isStatic = true;
                 }
