@@ -171,9 +171,7 @@ namespace MMO.Client.Unity.GameStates
 		{
 			s_iCount++;
 
-			var ret = m_game.OpManager.OnOperationResponsed((EType)operationResponse.OperationCode, operationResponse.Parameters, (ReturnCode)operationResponse.ReturnCode);
-
-			return ret;
+			return m_game.OpManager.OnOperationResponsed((EType)operationResponse.OperationCode, operationResponse.Parameters, (ReturnCode)operationResponse.ReturnCode);
 		}
 
 		/// <summary>

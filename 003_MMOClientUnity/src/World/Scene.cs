@@ -126,9 +126,8 @@ namespace MMO.Client.Unity.World
         /// </summary>
         public void OnCreateInteractor(CreateInteractor data)
         {
-            foreach (string key in data.m_objects.Keys)
+            foreach (string id in data.m_objects.Keys)
             {
-                string id = key;
                 Item item;
                 if (NetGame.Instance.TryGetItem(EItemType.Avatar, id, out item))
                 {

@@ -41,8 +41,7 @@ namespace MMO.Client.Unity.World.Objects
         public virtual ISceneObject Parent { 
             get {
                 // Null on a root object, which has no parent transform.
-                var parentComp=transform.parent?.GetComponent<SceneObjectWrapper>();
-                return parentComp;
+                return transform.parent?.GetComponent<SceneObjectWrapper>();
             }
         }
         public bool Updatable { get => !gameObject.isStatic; }
