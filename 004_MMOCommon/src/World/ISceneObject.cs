@@ -27,12 +27,12 @@ namespace MMO.Common.World
         void OnUpdate();
 
         // Properties
-        bool IsHaveProperty(byte strName);
+        bool IsHaveProperty(byte itemField);
         /// <summary>
         /// Returns false when the value is not accepted for this id.
         /// </summary>
-        bool SetProperty(byte strName, object val);
-        object GetProperty(byte strName);
+        bool SetProperty(byte itemField, object value);
+        object GetProperty(byte itemField);
 
         SceneObjectSerializeWrapper ToSerialize();
         void FromSerialize(SceneObjectSerializeWrapper wrapper);

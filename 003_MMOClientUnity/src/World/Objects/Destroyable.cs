@@ -48,11 +48,11 @@ namespace MMO.Client.Unity.World.Objects
         /// Damage visuals run only when a damage effect is assigned, even the sinking and frame
         /// modes.
         /// </summary>
-        protected override void OnPropertyChanged(byte strName)
+        protected override void OnPropertyChanged(byte itemField)
         {
             if (m_damageEffect != null)
             {
-                if (strName == (byte)ItemFields.Hp)
+                if (itemField == (byte)ItemFields.Hp)
                 {
                     // Each HP change sinks the object 1.3 units, including changes received during
                     // replication.

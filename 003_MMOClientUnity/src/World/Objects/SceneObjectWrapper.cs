@@ -142,40 +142,40 @@ namespace MMO.Client.Unity.World.Objects
         {
         }
 
-        public bool IsHaveProperty(byte strName)
+        public bool IsHaveProperty(byte itemField)
         {
-            return SyncFields.ContainsKey(strName);
+            return SyncFields.ContainsKey(itemField);
         }
 
-        public bool SetProperty(byte strName, object val)
+        public bool SetProperty(byte itemField, object value)
         {
             // The service field toggles activation and has no backing field.
-            if (strName == (byte)ItemFields.Enabled)
+            if (itemField == (byte)ItemFields.Enabled)
             {
-                Enabled = (bool)val;
+                Enabled = (bool)value;
                 return true;
             }
             else
             {
                 FieldInfo fInfo;
-                if (!SyncFields.TryGetValue(strName, out fInfo)) return false;
+                if (!SyncFields.TryGetValue(itemField, out fInfo)) return false;
 
                 // The value is assigned without conversion, so its runtime type must match the
                 // field.
-                fInfo.SetValue(this, val);
-                OnPropertyChanged(strName);
+                fInfo.SetValue(this, value);
+                OnPropertyChanged(itemField);
                 return true;
             }
         }
 
-        protected virtual void OnPropertyChanged(byte strName)
+        protected virtual void OnPropertyChanged(byte itemField)
         {
 
         }
-        public object GetProperty(byte strName)
+        public object GetProperty(byte itemField)
         {
             FieldInfo fInfo;
-            if (!SyncFields.TryGetValue(strName, out fInfo)) return null;
+            if (!SyncFields.TryGetValue(itemField, out fInfo)) return null;
 
             return fInfo.GetValue(this);
         }

@@ -53,15 +53,15 @@ namespace MMO.Server.World.Objects
 
         }
 
-        protected override void OnPropertyChanged(Byte strName)
+        protected override void OnPropertyChanged(Byte itemField)
         {
             // With no m_view assigned, both visual updates are skipped.
-            if( m_view!=null && strName == (byte)ItemFields.HaveBonus )
+            if( m_view!=null && itemField == (byte)ItemFields.HaveBonus )
             {
                 m_view.gameObject.SetActive( haveBonus );
             }
 
-            if( m_view != null && strName == (byte)ItemFields.BonusId )
+            if( m_view != null && itemField == (byte)ItemFields.BonusId )
             {
                 // -1 means the shown variant follows bonusId. All are hidden, then
                 // m_types[bonusId] is shown, so bonusId must index m_types (bonusId 2 shows
