@@ -47,9 +47,9 @@ namespace MMO.Client.Unity.World.Rules
                 // Kill Info
                 case 0:
                     {
-                        bool bHeadShot = (bool)param[(byte)ItemFields.KillerIsAi];
-                        bool bStreakKill = (bool)param[(byte)ItemFields.TargetIsAi];
-                        NetGame.Instance.GameListener.ShowKillInfo(NetGame.Instance, param[(byte)ItemFields.Killer] as string, param[(byte)ItemFields.Target] as string, bHeadShot, bStreakKill);
+                        bool bKillerIsAi = (bool)param[(byte)ItemFields.KillerIsAi];
+                        bool bTargetIsAi = (bool)param[(byte)ItemFields.TargetIsAi];
+                        NetGame.Instance.GameListener.ShowKillInfo(NetGame.Instance, param[(byte)ItemFields.Killer] as string, param[(byte)ItemFields.Target] as string, bKillerIsAi, bTargetIsAi);
 
                     }
                     break;
@@ -62,7 +62,7 @@ namespace MMO.Client.Unity.World.Rules
         /// </summary>
         public override void OnGameEnd(GameEnd data)
         {
-            List<PlayerInfo> storeRet = new List<PlayerInfo>();
+            List<PlayerInfo> playersInfo = new List<PlayerInfo>();
             foreach(string roomItemId in data.m_arAddGolds.Keys)
             {
                 Item user;
@@ -80,10 +80,10 @@ namespace MMO.Client.Unity.World.Rules
                         IsAi = user.IsAi,
                         Team=user.Team
                     };
-                    storeRet.Add(pi);
+                    playersInfo.Add(pi);
                 }
             }
-            NetGame.Instance.GameListener.OnGameEnd(data.m_iWinnerTeamId, storeRet);
+            NetGame.Instance.GameListener.OnGameEnd(data.m_iWinnerTeamId, playersInfo);
         }
     }
 }
