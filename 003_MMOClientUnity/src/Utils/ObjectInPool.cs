@@ -53,9 +53,9 @@ namespace Utils
 			set{m_parentPool=value;}
 		}
 		
-		public void SetTransformParent(Transform obj,bool bPosOnly=false)
+		public void SetTransformParent(Transform parent,bool bPosOnly=false)
 		{
-			m_transformParent=obj;
+			m_transformParent=parent;
 			m_bParentPosOnly=bPosOnly;
 		}
 		

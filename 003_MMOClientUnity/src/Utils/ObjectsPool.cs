@@ -37,10 +37,10 @@ namespace Utils
 			if(m_arPool!=null)
 			{
 				foreach(var kvp in m_arPool)
-					foreach(var kvp2 in kvp.Value)
+					foreach(var pooled in kvp.Value)
 					{
-						if(kvp2!=null && kvp2.gameObject!=null)
-							Object.Destroy(kvp2.gameObject);
+						if(pooled!=null && pooled.gameObject!=null)
+							Object.Destroy(pooled.gameObject);
 					}
 				m_arPool.Clear();
 			}
@@ -62,11 +62,11 @@ namespace Utils
 				CreatePool(prefab);
 			}
 
-			var sel=m_arPool[prefab.name];
+			var pool=m_arPool[prefab.name];
 			
-			var searchResult=FindFree(sel);//ищем свободный
+			var searchResult=FindFree(pool);//ищем свободный
 			if(searchResult==null)//если нет свободных то увеличиваем размер пула. и берем последний добавленный элемент
-				searchResult=IncreasePool(prefab,sel);
+				searchResult=IncreasePool(prefab,pool);
 			
 			// Position and rotation are set before Used turns true, so the object is enabled at
 			// its target and onAwake handlers see the final placement.
