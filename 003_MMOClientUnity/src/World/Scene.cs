@@ -221,11 +221,11 @@ namespace MMO.Client.Unity.World
         /// <summary>
         /// Visits children only; a wrapper on the scene root itself is not registered.
         /// </summary>
-        private void RegChildsReqursive(Transform obj)
+        private void RegChildsReqursive(Transform parent)
         {
-            for (int i = 0; i < obj.childCount; ++i)
+            for (int i = 0; i < parent.childCount; ++i)
             {
-                Transform child = obj.GetChild(i);
+                Transform child = parent.GetChild(i);
 
                 var so = child.GetComponent<SceneObjectWrapper>();
                 if (so) AddObject(so);

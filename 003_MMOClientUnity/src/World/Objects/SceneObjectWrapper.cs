@@ -213,7 +213,7 @@ namespace MMO.Client.Unity.World.Objects
                 if (so != this)
                     wrapper.brothers.Add(so.Id);
             }
-            List<SOPropertyWrapper> roots = new List<SOPropertyWrapper>();
+            List<SOPropertyWrapper> properties = new List<SOPropertyWrapper>();
             FieldInfo[] fields = GetType().GetFields();
             Type atrType = typeof(SynchPropertyAttribute);
             foreach (FieldInfo f in fields)
@@ -240,13 +240,13 @@ namespace MMO.Client.Unity.World.Objects
                     prop = new SceneObjectId{id=-1};
                 }
                 soprop.value=prop;
-                var obj=soprop.value as SceneObjectWrapper;
+                var referenced=soprop.value as SceneObjectWrapper;
                 // Object references are saved as ids, since scene objects cannot be serialized.
-                if(obj!=null)
-                    soprop.value = new SceneObjectId{id=obj.Id};
-                roots.Add(soprop);
+                if(referenced!=null)
+                    soprop.value = new SceneObjectId{id=referenced.Id};
+                properties.Add(soprop);
             }
-            wrapper.properties = roots;
+            wrapper.properties = properties;
             return wrapper;
         }
         void ISceneObject.FromSerialize(SceneObjectSerializeWrapper wrapper)

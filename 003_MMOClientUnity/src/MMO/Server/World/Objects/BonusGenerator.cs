@@ -68,9 +68,9 @@ namespace MMO.Server.World.Objects
                 // m_types[2]). Any other value shows m_types[0] only.
                 if( fixedBonusId == -1 )
                 {
-                    foreach( var t2 in m_types )
+                    foreach( var typeView in m_types )
                     {
-                        t2.gameObject.SetActive( false );
+                        typeView.gameObject.SetActive( false );
                     }
                     m_types[bonusId].gameObject.SetActive( true );
                 }
