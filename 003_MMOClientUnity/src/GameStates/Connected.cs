@@ -382,12 +382,12 @@ namespace MMO.Client.Unity.GameStates
 
         private void OnEvent_DamagedTargets(Sv2Cl_DamagedTargets targetsInfo)
         {
-            foreach (var whoOnDamageStr in targetsInfo.m_targets)
+            foreach (var targetId in targetsInfo.m_targets)
             {
                 Item item;
 
                 // Targets are looked up as players only; ids with no local player are skipped.
-                if (m_game.TryGetItem(EItemType.Avatar, whoOnDamageStr, out item))
+                if (m_game.TryGetItem(EItemType.Avatar, targetId, out item))
                 {
                     item.OnGetDamage.Invoke(item, targetsInfo.m_damage);
                 }

@@ -20,9 +20,9 @@ namespace MMO.Client.Unity.Items
 		{
 			get
 			{
-				object val;
-				if (Property.TryGetValue((byte)EPropertiesKey.KillsStats, out val))
-					return (int) val;
+				object value;
+				if (Property.TryGetValue((byte)EPropertiesKey.KillsStats, out value))
+					return (int) value;
 				
 				return 0;
 			}
@@ -32,9 +32,9 @@ namespace MMO.Client.Unity.Items
 		{
 			get
 			{
-				object val;
-				if (Property.TryGetValue((byte)EPropertiesKey.DeathStats, out val))
-					return (int)val;
+				object value;
+				if (Property.TryGetValue((byte)EPropertiesKey.DeathStats, out value))
+					return (int)value;
 
 				return 0;
 			}
