@@ -152,9 +152,9 @@ namespace MMO.Client.Unity.Allevik
         {
             var curr = value < 0 ? Math.Abs(value) - 1 : value;
             if (!m_upgrades.ContainsKey(upgradesTable)) return curr;
-            var upgradesTables = m_upgrades[upgradesTable];
+            var steps = m_upgrades[upgradesTable];
 
-            return curr >= upgradesTables.Count ? upgradesTables.Count : curr;
+            return curr >= steps.Count ? steps.Count : curr;
         }
 
         public vehicle_upgrades GetUpgrade(string upgradesTable, int value)
@@ -163,9 +163,9 @@ namespace MMO.Client.Unity.Allevik
             // one; levels past the end return the last step, an unknown table returns null.
             value = Math.Abs(value);
             if (!m_upgrades.ContainsKey(upgradesTable)) return null;
-            var upgradesTables = m_upgrades[upgradesTable];
+            var steps = m_upgrades[upgradesTable];
 
-            return value >= upgradesTables.Count ? upgradesTables.Last() : upgradesTables[value];
+            return value >= steps.Count ? steps.Last() : steps[value];
         }
 
         /// <summary>
