@@ -27,12 +27,12 @@ namespace MMO.Common.World
         void OnUpdate();
 
         // Properties
-        bool IsHaveProperty(byte strName);
+        bool IsHaveProperty(byte propertyId);
         /// <summary>
         /// Returns false when the value is not accepted for this id.
         /// </summary>
-        bool SetProperty(byte strName, object val);
-        object GetProperty(byte strName);
+        bool SetProperty(byte propertyId, object value);
+        object GetProperty(byte propertyId);
 
         SceneObjectSerializeWrapper ToSerialize();
         void FromSerialize(SceneObjectSerializeWrapper wrapper);

@@ -14,6 +14,6 @@ namespace MMO.Common.World.SceneObjectTypes
     /// </summary>
     public interface IProperty
     {
-        void SetValue(object val);
+        void SetValue(object value);
     }
 }
