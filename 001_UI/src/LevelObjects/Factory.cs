@@ -148,7 +148,7 @@ namespace LevelObjects {
                 }
             }
 			
-			InteractorView v = Object.Instantiate( m_interactors[ iInteratorId ], parent.position, parent.rotation ) as InteractorView;
+			InteractorView v = Object.Instantiate( m_interactors[ iInteratorId ], parent.position, parent.rotation );
 			
 			// The view is created at the parent's pose and then reparented, so it keeps that world
 			// position.
@@ -164,7 +164,7 @@ namespace LevelObjects {
 		}
 
 		public Transform InstanceDrop( int iDropId, Vector3 vPos ) {
-            MonoBehaviour mb = Object.Instantiate( m_drops[ iDropId ], vPos, Quaternion.identity ) as MonoBehaviour;
+            MonoBehaviour mb = Object.Instantiate( m_drops[ iDropId ], vPos, Quaternion.identity );
 
             return mb.GetComponent<Transform>();
 		}
@@ -172,8 +172,7 @@ namespace LevelObjects {
 		public Transform InstanceBullet( int iBulletId, Vector3 vPos, Quaternion qRol ) {
             // The bullet prefab must carry an ObjectInPool component, because the pool is keyed by
             // that component.
-            Transform t = m_bulletsPool.Instantiate( m_bullets[ iBulletId ].GetComponent<Utils.ObjectInPool>(), vPos, qRol ).transform;
-            return t;
+            return m_bulletsPool.Instantiate( m_bullets[ iBulletId ].GetComponent<Utils.ObjectInPool>(), vPos, qRol ).transform;
 		}
 
 		public Transform InstanceObject( string strName, Vector3 vPos ) {
@@ -184,9 +183,7 @@ namespace LevelObjects {
 			// Throws KeyNotFoundException for a name not registered in m_arObjects.
 			ObjectInfo oi = m_arName2Obj[ strName ];
 
-            Transform t = Object.Instantiate( oi.m_prefab, vPos, qRol ) as Transform;
-
-            return t;
+            return Object.Instantiate( oi.m_prefab, vPos, qRol );
 		}
 		
 		public Utils.ObjectInPool SpawnEffect( string strPrefabName, Transform where ) {
@@ -256,7 +253,7 @@ namespace LevelObjects {
                 prefab = m_tanks[ iId ];
             }
 
-            TankView tank = Object.Instantiate( prefab, parent.position, parent.rotation ) as TankView;
+            TankView tank = Object.Instantiate( prefab, parent.position, parent.rotation );
 
             
             tank.transform.parent = parent;
