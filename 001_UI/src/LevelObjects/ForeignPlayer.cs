@@ -30,7 +30,7 @@ namespace LevelObjects
                     return NpcStates.Idle;
                 // The stored value is unboxed as int first and then narrowed to byte, so it must
                 // be a boxed int; a boxed byte would throw on the cast.
-                return (Npc.NpcStates)(byte)((int)v);
+                return (byte)(int)v;
             }
         }
         
@@ -481,7 +481,7 @@ namespace LevelObjects
                     }
                     UpdateHpView();
 
-                   Transform shield = UnityEngine.Object.Instantiate(Factory.Instance.m_respShieldEffect, transform.position, transform.rotation) as Transform;
+                   Transform shield = UnityEngine.Object.Instantiate(Factory.Instance.m_respShieldEffect, transform.position, transform.rotation);
                     shield.parent = transform;
                     EntryPoint.AppEntry.DestroyGameObject(shield.gameObject, 5);
                     

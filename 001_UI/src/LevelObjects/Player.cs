@@ -319,7 +319,7 @@ namespace LevelObjects
 
 					// A new laser is built for each vehicle because the old one was parented to
 					// the destroyed cannon.
-					m_playerLaser = (Transform)Instantiate(m_laserPrefab);
+					m_playerLaser = Instantiate(m_laserPrefab);
 					m_playerLaser.parent = m_view.m_cannon;
 					m_playerLaser.localPosition = Vector3.zero;
 					m_playerLaser.localRotation = Quaternion.identity;
@@ -363,7 +363,7 @@ namespace LevelObjects
 						AppEntry.DestroyGameObject(m_playerLaser.gameObject);
 					}
 
-					m_playerLaser = (Transform)Instantiate(m_laserPrefab);
+					m_playerLaser = Instantiate(m_laserPrefab);
 					m_playerLaser.parent = m_view.m_cannon;
 					m_playerLaser.localPosition = Vector3.zero;
 					m_playerLaser.localRotation = Quaternion.identity;
@@ -528,7 +528,7 @@ namespace LevelObjects
 					// The effect is placed just above the ground at y 0.1 and turned flat by the
 					// 90 degree X rotation.
 					Transform eff = Instantiate(m_explosionEffect,
-						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f)) as Transform;
+						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f));
 					AppEntry.DestroyGameObject(eff.gameObject, 10.0f);
 
 
@@ -554,7 +554,7 @@ namespace LevelObjects
 					m_audio.Stop();
 					m_view.gameObject.SetActive(false);
 					Transform eff = Instantiate(m_vehiclekickEffect,
-						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f)) as Transform;
+						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f));
 					AppEntry.DestroyGameObject(eff.gameObject, 10.0f);
 
 					Collider[] colliders = GetComponents<Collider>();
@@ -594,7 +594,7 @@ namespace LevelObjects
 
 					// spawn effect
 					Transform respEff = Instantiate(Factory.Instance.m_respShieldEffect, transform.position,
-						transform.rotation) as Transform;
+						transform.rotation);
 					respEff.parent = transform;
 					AppEntry.DestroyGameObject(respEff.gameObject, 5.0f);
 				}
