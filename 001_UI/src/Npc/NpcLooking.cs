@@ -7,7 +7,7 @@ namespace Npc
 {
     /// <summary>
     /// Scanning state for an NPC: first gathers enemy colliders in view, then on a later tick picks
-    /// one as the target and switches the machine to state 2.
+    /// one as the target and switches the machine to Attack.
     /// </summary>
     public class NpcLooking : NpcState
     {
@@ -53,8 +53,8 @@ namespace Npc
                     }
                     else
                     {
-                        // No enemy in range: hands control to state 0 rather than retrying here.
-                        m_stateMachine.ChangeState(0);
+                        // No enemy in range: hands control to Idle rather than retrying here.
+                        m_stateMachine.ChangeState(NpcStates.Idle);
                     }
                     break;
                 case LOOKING_FOR_TARGET:
@@ -68,7 +68,7 @@ namespace Npc
                         {
                             m_stateMachine.m_target = m_aims[0].transform;
                             m_stateMachine.m_targetType = type;
-                            m_stateMachine.ChangeState(2);
+                            m_stateMachine.ChangeState(NpcStates.Attack);
                         }
                         break;
                     }
@@ -142,7 +142,7 @@ namespace Npc
         }
 
         /// <summary>
-        /// Returns true only when a target was set and the machine moved to state 2; false asks the
+        /// Returns true only when a target was set and the machine moved to Attack; false asks the
         /// caller to rescan.
         /// </summary>
         private bool LookingForNearestEnemy()
@@ -194,7 +194,7 @@ namespace Npc
 
                     m_stateMachine.m_target = basePos.transform;
                     m_stateMachine.m_targetType = TargetType.Base;
-                    m_stateMachine.ChangeState(2);
+                    m_stateMachine.ChangeState(NpcStates.Attack);
                     return true;
                 }
                 return false;
@@ -208,7 +208,7 @@ namespace Npc
                 {
                     m_stateMachine.m_target = m_aims[nearestAimIdx].transform;
                     m_stateMachine.m_targetType = type;
-                    m_stateMachine.ChangeState(2);
+                    m_stateMachine.ChangeState(NpcStates.Attack);
                     return true;
                 }
                 return false;
@@ -248,7 +248,7 @@ namespace Npc
             {
                 m_stateMachine.m_target = nearestAim.transform;
                 m_stateMachine.m_targetType = type2;
-                m_stateMachine.ChangeState(2);
+                m_stateMachine.ChangeState(NpcStates.Attack);
                 return true;
             }
             else
