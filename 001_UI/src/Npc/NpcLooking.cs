@@ -149,7 +149,7 @@ namespace Npc
         {
             // find the nearest enemy...
             int nearestAimIdx = -1;
-            Collider basePos = null;
+            Collider baseAim = null;
             bool bfindBase = false;
 
             for (int i = 0; i < m_aims.Count; i++)
@@ -169,7 +169,7 @@ namespace Npc
                 // are listed, the last one wins.
                 if (col.tag == "Base")
                 {
-                    basePos = col;
+                    baseAim = col;
                     bfindBase = true;
                 }
 
@@ -192,7 +192,7 @@ namespace Npc
                 if (bfindBase)
                 {
 
-                    m_stateMachine.m_target = basePos.transform;
+                    m_stateMachine.m_target = baseAim.transform;
                     m_stateMachine.m_targetType = TargetType.Base;
                     m_stateMachine.ChangeState(NpcStates.Attack);
                     return true;
@@ -243,11 +243,11 @@ namespace Npc
                     }
                 }
             }
-            TargetType type2;
-            if (m_stateMachine.TryToGetAimType(nearestAim, out type2))
+            TargetType nearestAimType;
+            if (m_stateMachine.TryToGetAimType(nearestAim, out nearestAimType))
             {
                 m_stateMachine.m_target = nearestAim.transform;
-                m_stateMachine.m_targetType = type2;
+                m_stateMachine.m_targetType = nearestAimType;
                 m_stateMachine.ChangeState(NpcStates.Attack);
                 return true;
             }
