@@ -7,6 +7,7 @@ using Core;
 using ExitGames.Client.Photon;
 using MMO.Client.Unity.Weapon;
 using MMO.Common;
+using SharedTypes;
 using StaticData;
 using UI;
 using UI.Battle;
@@ -445,7 +446,7 @@ namespace LevelObjects
 
 			private void OnChangeTeam(int iTeam)
 			{
-				if (iTeam == 1)
+				if (iTeam == (int)ETeam.Team1)
 				{
 					if (m_cameraPivotTeam1 != null)
 					{

@@ -6,6 +6,7 @@ using MMO.Client.Unity.World.Objects;
 using UnityEngine;
 using UnityEngine.UI;
 using Rules;
+using SharedTypes;
 
 namespace Rules
 {
@@ -52,7 +53,7 @@ namespace Rules
             {
                 // The blue bar always shows our own base: team 2 owns the blue base, every other
                 // team is shown the red base in the blue slot.
-                if (Game.Instance.Rules.LocalPlayer.Item.Team == 2)
+                if (Game.Instance.Rules.LocalPlayer.Item.Team == (int)ETeam.Team2)
                 {
                     // Read before the update so a lower fill shows this frame's damage.
                     float fOldHp = m_blueFlagHpView.fillAmount;
