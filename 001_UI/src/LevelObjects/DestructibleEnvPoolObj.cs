@@ -84,11 +84,11 @@ namespace LevelObjects
             }
             set
             {
-                byte oldValue = (byte)value;
+                byte newValue = (byte)value;
 
                 // Accepts only a worse level than the current one; assigning Good or a lower value
                 // has no effect.
-                if (oldValue > (byte)this.m_lagLevel)
+                if (newValue > (byte)this.m_lagLevel)
                 {
                     this.m_lagLevel = value;
                 }
@@ -358,13 +358,13 @@ namespace LevelObjects
             // Waits until the player moves more than 50 units, one cell-radius, and then restarts
             // normal cell updates through the settings handler.
             Vector3 startPosition = new Vector3(vLpPos.x, vLpPos.y, vLpPos.z);
-            float destination = iCameraSize * iCellSize;
+            float distance = iCameraSize * iCellSize;
 
             while (true)
             {
                 Vector3 currentPosition = Core.Game.Instance.Rules.LocalPlayer.transform.position;
 
-                if (Vector3.Distance(startPosition, currentPosition) > destination)
+                if (Vector3.Distance(startPosition, currentPosition) > distance)
                 {
                     OnAdditionalEnviromentChanged(Core.GameSettings.AdditionalEnviromentIsOn);
                     yield break;
@@ -483,9 +483,9 @@ namespace LevelObjects
 
         private void EnabledCell(Cell cell, bool bEnable)
         {
-            foreach (var obj in cell.m_arObjects)
+            foreach (var env in cell.m_arObjects)
             {
-                obj.gameObject.SetActive(bEnable);
+                env.gameObject.SetActive(bEnable);
             }
         }
 
@@ -497,9 +497,9 @@ namespace LevelObjects
         {
             m_arCurrFrameActiveCells.Clear();
 
-            foreach (var obj in m_arActiveCells)
+            foreach (var cell in m_arActiveCells)
             {
-                EnabledCell(obj, false);
+                EnabledCell(cell, false);
             }
         }
     }
