@@ -309,8 +309,8 @@ namespace LevelObjects
 			{
 				if (name == ItemFields.VehicleId)
 				{
-					int vehicle = (int)value;
-					ChangeView(vehicle);
+					int vehicleId = (int)value;
+					ChangeView(vehicleId);
 					MoveSpeed = CalculateVelocity();
 
 					if (m_playerLaser != null)
@@ -354,9 +354,9 @@ namespace LevelObjects
 			{
 				if (item.Property.ContainsKey((byte)ItemFields.VehicleId))
 				{
-					int vehicle = (int)Item.Property[(byte)ItemFields.VehicleId];
+					int vehicleId = (int)Item.Property[(byte)ItemFields.VehicleId];
 
-					ChangeView(vehicle);
+					ChangeView(vehicleId);
 					MoveSpeed = CalculateVelocity();
 
 					if (m_playerLaser != null)
@@ -669,10 +669,10 @@ namespace LevelObjects
 				// turns toward the target.
 				if (m_vMoveSpeed.magnitude > 1.0f && m_eState == EItemStates.Idle)
 				{
-					Vector3 newPos = m_vMoveSpeed * Time.fixedDeltaTime;
-					Vector3 newPosMistake = transform.position + newPos;
+					Vector3 step = m_vMoveSpeed * Time.fixedDeltaTime;
+					Vector3 newPos = transform.position + step;
 					// The height is fixed at 0.25 so physics never moves the tank up or down.
-					newPosMistake.y = 0.25f;
+					newPos.y = 0.25f;
 					if (!IsSau)
 					{
 						// Each step turns 20% of the way toward the target heading; towerless
@@ -680,7 +680,7 @@ namespace LevelObjects
 						m_rb.MoveRotation(Quaternion.LookRotation(Vector3.Lerp(m_view.transform.forward, m_vNewTargetRotation, 0.2f)));
 					}
 
-					m_rb.MovePosition(newPosMistake);
+					m_rb.MovePosition(newPos);
 				}
 				else if (m_view != null && !IsSau)
 				{
