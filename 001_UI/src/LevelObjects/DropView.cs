@@ -9,19 +9,19 @@ namespace LevelObjects
         {
             if (col.gameObject.tag == "Player") {
                 // The collider may sit on a child object, so the parent's ItemView is checked too.
-                ItemView obj = col.GetComponent<ItemView> ();
-                if (obj == null) {
-                    obj = col.transform.parent.GetComponent<ItemView> ();
+                ItemView picker = col.GetComponent<ItemView> ();
+                if (picker == null) {
+                    picker = col.transform.parent.GetComponent<ItemView> ();
                 }
 
-                if (obj == null) {
+                if (picker == null) {
                     return;
                 }
 
-                if (obj.Item != null) {
+                if (picker.Item != null) {
                     // Asks the server to pick up this drop, then removes the view at once without
                     // waiting for the reply.
-                    TryPickUp.SendRequest (obj.Item.Game, obj.Item, Item.Id, null);
+                    TryPickUp.SendRequest (picker.Item.Game, picker.Item, Item.Id, null);
                     EntryPoint.AppEntry.DestroyGameObject (this.gameObject);
                 }
 

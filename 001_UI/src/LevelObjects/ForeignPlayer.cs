@@ -286,9 +286,9 @@ namespace LevelObjects
             Item.OnGetDamage -= Item_GetDamage;
         }
 
-        void Item_PropertyChanged(MMO.Client.Unity.Item item, MMO.Common.ItemFields strName, object value)
+        void Item_PropertyChanged(MMO.Client.Unity.Item item, MMO.Common.ItemFields field, object value)
         {
-            switch (strName)
+            switch (field)
             {
                 case MMO.Common.ItemFields.Hp:
                     {
