@@ -24,10 +24,10 @@ namespace Utils.Joystick
 
         public static Vector4 GetValue(string name)
         {
-            Vector4 val;
-            if (s_Values.TryGetValue(name, out val))
+            Vector4 value;
+            if (s_Values.TryGetValue(name, out value))
             {
-                return val;
+                return value;
             }
             else
             {
@@ -35,15 +35,15 @@ namespace Utils.Joystick
             }
         }
 
-        public static void SetValue(string name, Vector4 val)
+        public static void SetValue(string name, Vector4 value)
         {
             if (s_Values.ContainsKey(name))
             {
-                s_Values[name] = val;
+                s_Values[name] = value;
             }
             else
             {
-                s_Values.Add(name, val);
+                s_Values.Add(name, value);
             }
         }
 

@@ -73,12 +73,12 @@ namespace Utils.Joystick
                 return;
             }
 
-            Vector4 val = Joystick.GetValue(m_strName);
+            Vector4 value = Joystick.GetValue(m_strName);
             if (m_bDown)
             {
                 if (m_iPointerId == -1)
                 {
-                    val = Input.mousePosition;
+                    value = Input.mousePosition;
                 }
                 else
                 {
@@ -86,20 +86,20 @@ namespace Utils.Joystick
                     {
                         if (touch.fingerId == m_iPointerId)
                         {
-                            val = touch.position;
+                            value = touch.position;
                         }
                     }
                 }
 
-                val.z = 1;
+                value.z = 1;
             }
             else
             {
-                val.z = 0;
+                value.z = 0;
             }
 
-            val.w = -1;
-            Joystick.SetValue(m_strName, val);
+            value.w = -1;
+            Joystick.SetValue(m_strName, value);
         }
     }
 }
