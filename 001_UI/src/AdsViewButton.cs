@@ -150,8 +150,8 @@ public class AdsViewButton : MonoBehaviour
 
     void Rc_OnFinishRevardedAds(IOperationHandler handler, EOpRet opRet)
     {
-        var request = ((Cl2Rc_FinishRevardedAds.Handler)handler);
-        if (!request.Response.m_bSuccess)
+        var finishHandler = ((Cl2Rc_FinishRevardedAds.Handler)handler);
+        if (!finishHandler.Response.m_bSuccess)
         {
             return;
         }

@@ -30,8 +30,8 @@ public class TutorialPanel : MonoBehaviour {
 		// LearnedTutorials is stored as lesson ids joined with ':', for example "3:7".
 		if (PlayerPrefs.HasKey("LearnedTutorials"))
 		{
-			string[] temp = PlayerPrefs.GetString("LearnedTutorials").Split(':');
-			foreach (string lesson in temp.ToList())
+			string[] learned = PlayerPrefs.GetString("LearnedTutorials").Split(':');
+			foreach (string lesson in learned.ToList())
 			{
 				m_learnedLessons.Add(lesson);
 			}
