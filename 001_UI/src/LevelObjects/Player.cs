@@ -7,6 +7,7 @@ using Core;
 using ExitGames.Client.Photon;
 using MMO.Client.Unity.Weapon;
 using MMO.Common;
+using SharedTypes;
 using StaticData;
 using UI;
 using UI.Battle;
@@ -308,8 +309,8 @@ namespace LevelObjects
 			{
 				if (name == ItemFields.VehicleId)
 				{
-					int vehicle = (int)value;
-					ChangeView(vehicle);
+					int vehicleId = (int)value;
+					ChangeView(vehicleId);
 					MoveSpeed = CalculateVelocity();
 
 					if (m_playerLaser != null)
@@ -319,7 +320,7 @@ namespace LevelObjects
 
 					// A new laser is built for each vehicle because the old one was parented to
 					// the destroyed cannon.
-					m_playerLaser = (Transform)Instantiate(m_laserPrefab);
+					m_playerLaser = Instantiate(m_laserPrefab);
 					m_playerLaser.parent = m_view.m_cannon;
 					m_playerLaser.localPosition = Vector3.zero;
 					m_playerLaser.localRotation = Quaternion.identity;
@@ -353,9 +354,9 @@ namespace LevelObjects
 			{
 				if (item.Property.ContainsKey((byte)ItemFields.VehicleId))
 				{
-					int vehicle = (int)Item.Property[(byte)ItemFields.VehicleId];
+					int vehicleId = (int)Item.Property[(byte)ItemFields.VehicleId];
 
-					ChangeView(vehicle);
+					ChangeView(vehicleId);
 					MoveSpeed = CalculateVelocity();
 
 					if (m_playerLaser != null)
@@ -363,7 +364,7 @@ namespace LevelObjects
 						AppEntry.DestroyGameObject(m_playerLaser.gameObject);
 					}
 
-					m_playerLaser = (Transform)Instantiate(m_laserPrefab);
+					m_playerLaser = Instantiate(m_laserPrefab);
 					m_playerLaser.parent = m_view.m_cannon;
 					m_playerLaser.localPosition = Vector3.zero;
 					m_playerLaser.localRotation = Quaternion.identity;
@@ -445,7 +446,7 @@ namespace LevelObjects
 
 			private void OnChangeTeam(int iTeam)
 			{
-				if (iTeam == 1)
+				if (iTeam == (int)ETeam.Team1)
 				{
 					if (m_cameraPivotTeam1 != null)
 					{
@@ -528,7 +529,7 @@ namespace LevelObjects
 					// The effect is placed just above the ground at y 0.1 and turned flat by the
 					// 90 degree X rotation.
 					Transform eff = Instantiate(m_explosionEffect,
-						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f)) as Transform;
+						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f));
 					AppEntry.DestroyGameObject(eff.gameObject, 10.0f);
 
 
@@ -554,7 +555,7 @@ namespace LevelObjects
 					m_audio.Stop();
 					m_view.gameObject.SetActive(false);
 					Transform eff = Instantiate(m_vehiclekickEffect,
-						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f)) as Transform;
+						new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90.0f, 0.0f, 0.0f));
 					AppEntry.DestroyGameObject(eff.gameObject, 10.0f);
 
 					Collider[] colliders = GetComponents<Collider>();
@@ -594,7 +595,7 @@ namespace LevelObjects
 
 					// spawn effect
 					Transform respEff = Instantiate(Factory.Instance.m_respShieldEffect, transform.position,
-						transform.rotation) as Transform;
+						transform.rotation);
 					respEff.parent = transform;
 					AppEntry.DestroyGameObject(respEff.gameObject, 5.0f);
 				}
@@ -668,10 +669,10 @@ namespace LevelObjects
 				// turns toward the target.
 				if (m_vMoveSpeed.magnitude > 1.0f && m_eState == EItemStates.Idle)
 				{
-					Vector3 newPos = m_vMoveSpeed * Time.fixedDeltaTime;
-					Vector3 newPosMistake = transform.position + newPos;
+					Vector3 step = m_vMoveSpeed * Time.fixedDeltaTime;
+					Vector3 newPos = transform.position + step;
 					// The height is fixed at 0.25 so physics never moves the tank up or down.
-					newPosMistake.y = 0.25f;
+					newPos.y = 0.25f;
 					if (!IsSau)
 					{
 						// Each step turns 20% of the way toward the target heading; towerless
@@ -679,7 +680,7 @@ namespace LevelObjects
 						m_rb.MoveRotation(Quaternion.LookRotation(Vector3.Lerp(m_view.transform.forward, m_vNewTargetRotation, 0.2f)));
 					}
 
-					m_rb.MovePosition(newPosMistake);
+					m_rb.MovePosition(newPos);
 				}
 				else if (m_view != null && !IsSau)
 				{
