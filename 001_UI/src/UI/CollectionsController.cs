@@ -23,9 +23,6 @@ namespace UI {
 	public partial class
 	CollectionsController : MonoBehaviour, IDeepPanelMember, ITransition {
 		
-		/// <summary>
-		/// Not read by the code shown in this file.
-		/// </summary>
 		private const int c_minCollections = 6;
 		
 		public CanvasGroup m_deepPanelBackground;
