@@ -119,9 +119,9 @@ namespace UI {
 				view.SetText(vehicleGroup.Key.ToUpper());
 				// The index is copied so each tab handler captures its own value rather than the
 				// final loop count.
-				int storedTabState = i;
+				int tabIndex = i;
 				view.ClearAndSetHandler(() => {
-					StartCoroutine(SelectTab(storedTabState));
+					StartCoroutine(SelectTab(tabIndex));
 				});
 				i++;
 			}
