@@ -133,11 +133,11 @@ namespace UI {
 			}
 		}
 
-		private List<string> ParseSlots(string rawCoords) {
+		private List<string> ParseSlots(string rawSlots) {
 			List<string> result = new List<string>();
-			string[] coinArray = rawCoords.Split(new string[] {";"}, StringSplitOptions.None);
+			string[] slotNames = rawSlots.Split(new string[] {";"}, StringSplitOptions.None);
 
-			result.AddRange(coinArray);
+			result.AddRange(slotNames);
 
 			return result;
 		}
