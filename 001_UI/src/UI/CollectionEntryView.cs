@@ -58,21 +58,21 @@ namespace UI
             m_lockedLevelContainer.gameObject.SetActive(true);
         }
 
-        private void OnItemHasBeenBought(item obj)
+        private void OnItemHasBeenBought(item boughtItem)
         {
             // Bought items that are not vehicles, or whose vehicle is not in static data, are
             // ignored.
-            if (obj.vehicle_id.IsNull)
+            if (boughtItem.vehicle_id.IsNull)
             {
                 return;
             }
 
-            if (!StaticDb.Instance.vehicle.ContainsKey((long)obj.vehicle_id.Value))
+            if (!StaticDb.Instance.vehicle.ContainsKey(boughtItem.vehicle_id.Value))
             {
                 return;
             }
 
-            if (m_data.id.Value != obj.vehicle_id.Value)
+            if (m_data.id.Value != boughtItem.vehicle_id.Value)
             {
                 return;
             }
