@@ -44,7 +44,7 @@ namespace UI
 			m_accountLevel.text = Allevik.RcClient.Instance.Rc.Level.ToString();
 			m_accountXpProgress.text = String.Format("{0}/{1}", Allevik.RcClient.Instance.Rc.Xp, FindNextXpValue());
             
-			StartCoroutine(UpdateSomeStuff());
+			StartCoroutine(UpdateVipStatus());
 			Allevik.RcClient.Instance.Rc.OnUserNameChanged += OnChangePlayerName;
 		}
 
@@ -101,7 +101,7 @@ namespace UI
 		/// VIP status is rechecked every 60 s so expiry shows without reopening the panel. It stops
 		/// when OnDisable calls StopAllCoroutines.
 		/// </summary>
-		private IEnumerator UpdateSomeStuff()
+		private IEnumerator UpdateVipStatus()
         {
             while (true)
             {
