@@ -46,14 +46,14 @@ namespace UI
             {
                 nexLevelXp = nextLevel.xp.Value;
             }
-            var needXp = Rc.Instance.Xp;
+            var shownXp = Rc.Instance.Xp;
             // Capped at the next threshold so the text never shows more than the target.
-            needXp = needXp >= nexLevelXp ? nexLevelXp : needXp;
-            m_xpValue.text = needXp.ToString() + " / " + nexLevelXp.ToString();
+            shownXp = shownXp >= nexLevelXp ? nexLevelXp : shownXp;
+            m_xpValue.text = shownXp.ToString() + " / " + nexLevelXp.ToString();
             // Fill is progress within the current level, e.g. thresholds 100 and 300 with 200 xp
             // gives 0.5.
             if (nexLevelXp > currLevelXp)
-                m_xpFill.fillAmount = (float)(needXp - currLevelXp) / (float)(nexLevelXp - currLevelXp);
+                m_xpFill.fillAmount = (float)(shownXp - currLevelXp) / (nexLevelXp - currLevelXp);
             else
                 m_xpFill.fillAmount = 1.0f;
             m_levelName.text = StaticDb.Instance.levelup[currentLevelId].name.Value;
