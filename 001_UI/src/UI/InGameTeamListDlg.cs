@@ -75,12 +75,12 @@ namespace UI
 			OnEnable();
 			Core.Game.Instance.Rules.onChangeLocalPlayerTeam += OnLocalPlayerChangeTeam;
 		}
-		void OnSetProperty(Item obj)
+		void OnSetProperty(Item item)
 		{
 			ChangeUIInfo();
 		}
 
-		void OnPropChanged(Item item, MMO.Common.ItemFields name, object val)
+		void OnPropChanged(Item item, MMO.Common.ItemFields field, object value)
 		{
 			ChangeUIInfo();
 		}
