@@ -58,12 +58,12 @@ namespace UI
             {
                 string[] keys = key.Split(new string[] { ";" }, System.StringSplitOptions.None);
                 string baseString = keys[0];
-                object[] ob = new object[keys.Length - 1];
-                for (int i = 0; i < ob.Length; i++)
+                object[] args = new object[keys.Length - 1];
+                for (int i = 0; i < args.Length; i++)
                 {
-                    ob[i] = GetText(keys[i + 1]);
+                    args[i] = GetText(keys[i + 1]);
                 }
-                strValue = string.Format(baseString, ob);
+                strValue = string.Format(baseString, args);
             }
             else
             {
