@@ -59,7 +59,7 @@ namespace UI
                     return;
                 }
 
-            if (PreprocessText(m_input.text))
+            if (IsValidName(m_input.text))
             {
                 // Controls stay locked until the result arrives; the handler calls OnEnable to
                 // restore them.
@@ -119,7 +119,7 @@ namespace UI
         /// Accepts 1 to 12 characters containing none of the listed punctuation or a null
         /// character; whitespace-only names pass.
         /// </summary>
-        private bool PreprocessText(string strName)
+        private bool IsValidName(string strName)
         {
             if (strName == string.Empty)
             {
