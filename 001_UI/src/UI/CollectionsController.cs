@@ -23,9 +23,6 @@ namespace UI {
 	public partial class
 	CollectionsController : MonoBehaviour, IDeepPanelMember, ITransition {
 		
-		/// <summary>
-		/// Not read by the code shown in this file.
-		/// </summary>
 		private const int c_minCollections = 6;
 		
 		public CanvasGroup m_deepPanelBackground;
@@ -122,9 +119,9 @@ namespace UI {
 				view.SetText(vehicleGroup.Key.ToUpper());
 				// The index is copied so each tab handler captures its own value rather than the
 				// final loop count.
-				int storedTabState = i;
+				int tabIndex = i;
 				view.ClearAndSetHandler(() => {
-					StartCoroutine(SelectTab(storedTabState));
+					StartCoroutine(SelectTab(tabIndex));
 				});
 				i++;
 			}
