@@ -92,11 +92,11 @@ namespace UI
         /// </summary>
         public void SetActiveVehicle(int iId)
         {
-            foreach (var var in m_arList)
+            foreach (var element in m_arList)
             {
-                if (var.Record.id.Value == iId)
+                if (element.Record.id.Value == iId)
                 {
-                    var.IsActive = true;
+                    element.IsActive = true;
                     break;
                 }
             }
@@ -116,7 +116,7 @@ namespace UI
             {
                 m_startBtn.gameObject.SetActive(false);
 
-                bool ingrp = false;
+                bool isLeader = false;
 
                 var group = RcClient.Instance.Rc.Group;
                 var members = group.Members;
@@ -135,7 +135,7 @@ namespace UI
                         // get the group start button.
                         if (i == 0)
                         {
-                            ingrp = true;
+                            isLeader = true;
                         }
                         m_readyBtn.gameObject.SetActive(!member.ready);
                         m_notReadyBtn.gameObject.SetActive(member.ready);
@@ -147,16 +147,16 @@ namespace UI
 
                 // The leader sees the start button only when every non-null member, itself
                 // included, is ready; one unready member leaves it hidden.
-                if (ingrp)
+                if (isLeader)
                 {
-                    foreach (var var in members)
+                    foreach (var member in members)
                     {
-                        if (var == null)
+                        if (member == null)
                         {
                             continue;
                         }
 
-                        if (!var.ready)
+                        if (!member.ready)
                         {
                             return;
                         }
@@ -181,29 +181,29 @@ namespace UI
 
             // Picks the element whose view pivot is closest to x = 0, i.e. the one nearest the
             // centre; ties keep the earlier element.
-            VehicleListElement trolle = null;
-            foreach (var var in m_arList)
+            VehicleListElement centred = null;
+            foreach (var element in m_arList)
             {
-                if (trolle == null)
+                if (centred == null)
                 {
-                    trolle = var;
+                    centred = element;
                 }
-                else if (Mathf.Abs(var.ViewPos.x) < Mathf.Abs(trolle.ViewPos.x))
+                else if (Mathf.Abs(element.ViewPos.x) < Mathf.Abs(centred.ViewPos.x))
                 {
-                    trolle = var;
+                    centred = element;
                 }
             }
 
             // The click sound plays and the old element is deselected whenever the centred element
             // is no longer the current one; the centred element then becomes the selected one.
-            if (m_currentSelected != trolle)
+            if (m_currentSelected != centred)
             {
                 if (m_currentSelected != null)
                 {
                     m_audio.Play();
                     m_currentSelected.SetSelected(false);
                 }
-                m_currentSelected = trolle;
+                m_currentSelected = centred;
                 if (m_currentSelected != null)
                     m_currentSelected.SetSelected(true);
             }
