@@ -52,9 +52,9 @@ namespace UI
             m_view.EnableParticles(false);
 
             // The vehicle counts as owned when any item of the account points to it.
-            foreach (var var in Allevik.RcClient.Instance.Rc.Items)
+            foreach (var item in Allevik.RcClient.Instance.Rc.Items)
             {
-                if (var.vehicle_id.Value == record.id.Value)
+                if (item.vehicle_id.Value == record.id.Value)
                 {
                     m_bIsActive = true;
                     break;
