@@ -172,14 +172,14 @@ namespace UI
             for (int i = 0; i < slots.Count; i++)
             {
                 int id = slots[i];
-                StaticData.vehicle w = StaticDb.Instance.vehicle.ContainsKey(id) 
+                StaticData.vehicle vehicle = StaticDb.Instance.vehicle.ContainsKey(id) 
                     ? StaticDb.Instance.vehicle[id] 
                     : null;
                 // Copied into a local so each click lambda captures its own index, not the loop
                 // variable.
                 int slotNumber = i;
                 m_slots[i].Show();
-                m_slots[i].ShowVehicle(w);
+                m_slots[i].ShowVehicle(vehicle);
 
                 // Only turns the selection marker on; markers are cleared elsewhere, in
                 // UpdateSlots and OnSelectSlot.
