@@ -134,9 +134,9 @@ namespace UI
         {
             // Owned means any item refers to this vehicle id. Items with a null vehicle_id are
             // filtered out before Value is read.
-            bool buyStat = RcClient.Instance.Rc.Items.Where(item => !item.vehicle_id.IsNull).Any(item => item.vehicle_id.Value == m_data.id.Value);
+            bool isBought = RcClient.Instance.Rc.Items.Where(item => !item.vehicle_id.IsNull).Any(item => item.vehicle_id.Value == m_data.id.Value);
 
-            if (buyStat)
+            if (isBought)
             {
                 // tank has been bought by player
 
@@ -238,7 +238,7 @@ namespace UI
                     if (RcClient.Instance.Rc.TryToGetVehicleItem(operationHandler.Request.m_iVehicleId, out newItem))
                     {
                         // request equipment slots
-                        Cl2Rc_GetEquipmentSlots.SendRequest(RcClient.Instance.Rc, newItem.id.Value, newItem.equipment_set_id.Value, (operationHandler1, ret) => exitAction());
+                        Cl2Rc_GetEquipmentSlots.SendRequest(RcClient.Instance.Rc, newItem.id.Value, newItem.equipment_set_id.Value, (slotsHandler, ret) => exitAction());
                     }
                     else
                     {
