@@ -160,11 +160,11 @@ namespace UI
 
                 // Copied into a local inside the loop so each click handler captures its own index
                 // and not the final value of index.
-                int storedTabState = index;
+                int tabIndex = index;
                 m_tabs[index].onClick.RemoveAllListeners();
                 m_tabs[index].onClick.AddListener(() =>
                 {
-                    StartCoroutine(SelectTab(storedTabState));
+                    StartCoroutine(SelectTab(tabIndex));
                 });
 
                 index++;
