@@ -87,16 +87,16 @@ namespace UI
 			m_playerContainer.AddToContainer(m_playerInfoPrefab, info =>
 				info.SetData(weekEvent.SelfPosition, Game.Instance.LocalizeString(RcClient.Instance.Rc.UserName), weekEvent.SelfXp, weekEvent.SelfReward));
 
-			var dicList = new List<KeyValuePair<int, string>>();
+			var topPlayers = new List<KeyValuePair<int, string>>();
 			// Reversed, so the last entry of TopPlayers is shown as place 1. The key is experience
 			// and the value is the name.
 			foreach (var item in weekEvent.TopPlayers.Reverse())
 			{
-				dicList.Add(item);
+				topPlayers.Add(item);
 			}
 
 			m_topContainer.ClearContainer();
-			m_topContainer.FillContainer(dicList, m_playerInfoPrefab, (data, view, index) =>
+			m_topContainer.FillContainer(topPlayers, m_playerInfoPrefab, (data, view, index) =>
 				view.SetData(index + 1, Game.Instance.LocalizeString(data.Value), data.Key, m_rewards[index]));
 
 			m_closeButton.onClick.RemoveAllListeners();
