@@ -148,9 +148,9 @@ namespace UI
             _distanceVector = new Vector3(0, 0, -Vector3.Distance(transform.position, _target.position));
 			m_timeToReturnCounter = 0.0f;
 		
-			var _angles = transform.localEulerAngles;
-			_x = _angles.y;
-			_y = _angles.x;
+			var finalAngles = transform.localEulerAngles;
+			_x = finalAngles.y;
+			_y = finalAngles.x;
 		}
 
 		private void RotateControls()
