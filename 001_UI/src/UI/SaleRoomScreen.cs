@@ -31,7 +31,7 @@ namespace UI
 			if(StaticDb.Instance.vehicle[m_saleInfo.vehicleId].money_price > RcClient.Instance.Rc.Money
 			   || StaticDb.Instance.vehicle[m_saleInfo.vehicleId].gold_price > RcClient.Instance.Rc.Golds)
 			{
-				Transform go = (Transform)Instantiate(m_buyMoneyDlgPref);
+				Transform go = Instantiate(m_buyMoneyDlgPref);
 				go.SetParent(transform, false);
 				return;
 			}

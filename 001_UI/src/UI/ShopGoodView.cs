@@ -196,7 +196,7 @@ namespace UI
 
         void OnPressBuyVip(goods good)
         {
-            GoogleAnalytics.Client.SendEventHit("InApp", "TryBuyVip", "TryBuyVip", (int)good.count.Value, false);
+            GoogleAnalytics.Client.SendEventHit("InApp", "TryBuyVip", "TryBuyVip", good.count.Value, false);
             //check price
             if(Allevik.RcClient.Instance.Rc.Money < good.money_price.Value)
             {
@@ -228,7 +228,7 @@ namespace UI
         /// </summary>
         void OnPressBuyGold(goods good)
         {
-            GoogleAnalytics.Client.SendEventHit("InApp", "TryBuyCoins", "TryBuyCoins", (int)good.count.Value, false);
+            GoogleAnalytics.Client.SendEventHit("InApp", "TryBuyCoins", "TryBuyCoins", good.count.Value, false);
             //check price
             if (Allevik.RcClient.Instance.Rc.Money < good.money_price.Value)
             {
@@ -256,7 +256,7 @@ namespace UI
         /// </summary>
         void OnPressBuyMoney(goods good)
         {
-            GoogleAnalytics.Client.SendEventHit("InApp", "TryBuyBoxes", "TryBuyBoxes", (int)good.count.Value, false);
+            GoogleAnalytics.Client.SendEventHit("InApp", "TryBuyBoxes", "TryBuyBoxes", good.count.Value, false);
             string productName = good.in_app_id.Value;
             m_shopPanel.InApp.TryBuy(productName);
         }

@@ -83,7 +83,7 @@ namespace UI
                 if (RcClient.Instance.Rc.Xp >= level.Value.xp.Value)
                     currLevel = level.Key;
             }
-            return (int)StaticDb.Instance.levelup[currLevel].id.Value;
+            return StaticDb.Instance.levelup[currLevel].id.Value;
         }
     }
 }

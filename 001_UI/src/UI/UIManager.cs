@@ -325,7 +325,7 @@ namespace UI
         {
             if (RcClient.Instance.Rc.LastUpgradeInfo != null)
             {
-                var type = (EUpgradeType)(byte)RcClient.Instance.Rc.LastUpgradeInfo[1];
+                var type = (EUpgradeType)RcClient.Instance.Rc.LastUpgradeInfo[1];
                 var id = RcClient.Instance.Rc.LastUpgradeInfo[0];
                 ShowUpgradeNotification(type, id);
                 RcClient.Instance.Rc.LastUpgradeInfo = null;
