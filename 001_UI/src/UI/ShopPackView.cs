@@ -100,14 +100,13 @@ namespace UI
 
         BuyResultView ShowPurchase()
         {
-            var view = UIManager.Instance().ShowDialog<BuyResultView>(m_shopPanel.m_buyResultPrefab,
+            return UIManager.Instance().ShowDialog<BuyResultView>(m_shopPanel.m_buyResultPrefab,
                 LocalizedText.GetText("HEADER.PURCHASE"),
                                                                      window =>
                                                                      {
                                                                          window.SetAreaClosable();
                                                                      }
                                                                     );
-            return view;
         }
 
         /// <summary>
