@@ -407,7 +407,7 @@ namespace UI
 
             Allevik.RcClient.Instance.Rc.OnUserNameChanged += OnChangePlayerName;
             EGamePlatfrom platform = EGamePlatfrom.NONE;
-            // The platform is always overwritten to eGP_WP8 before migration starts.
+            // The platform is always overwritten to WP8 before migration starts.
             platform = EGamePlatfrom.WP8;
             StartCoroutine(MigrationWork(platform));
 
@@ -461,7 +461,7 @@ namespace UI
 
         /// <summary>
         /// Sends one migration request. It uses the game service player id if a player appears
-        /// within about 3 seconds, otherwise eGP_Self with an empty id. It is skipped in the
+        /// within about 3 seconds, otherwise NONE with an empty id. It is skipped in the
         /// editor.
         /// </summary>
         System.Collections.IEnumerator MigrationWork(EGamePlatfrom eGamePlatfrom)
