@@ -236,12 +236,10 @@ namespace UI.Arsenal
 					break;
 			}
 
-			// Despite its name, tableIndex is a bool: true when this upgrade type has reached the
-			// end of the vehicle's upgrade table.
-			var tableIndex = RcClient.Instance.Rc.UpgradeManager.UpgradeIsMax(vehicle.upgrade_table.Value, upgradeValue);
+			var isMax = RcClient.Instance.Rc.UpgradeManager.UpgradeIsMax(vehicle.upgrade_table.Value, upgradeValue);
 			// Clamped so GetUpgrade below is not asked for a level past the table.
 			upgradeValue = RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, upgradeValue);
-			if (tableIndex)
+			if (isMax)
 			{
 				switch (eType)
 				{
