@@ -322,30 +322,30 @@ namespace UI.Arsenal
         {
 			var vehicle = StaticDb.Instance.vehicle[iVehicleId];
 			item = null;
-			vehicle vehicle2 = StaticDb.InstantiateVehicleRecord;
-			vehicle2.id.Value = vehicle.id.Value;
-			vehicle2.damage.Value = vehicle.damage.Value;
-			vehicle2.attackspeed.Value = vehicle.attackspeed.Value;
-			vehicle2.hardness.Value = vehicle.hardness.Value;
-			vehicle2.speed.Value = vehicle.speed.Value;
-			vehicle2.name.Value = vehicle.name.Value;
-			vehicle2.level.Value = vehicle.level.Value;
-			vehicle2.upgrade_table.Value = vehicle.upgrade_table.Value;
-			vehicle2.vehicle_class.Value = vehicle.vehicle_class.Value;
-            foreach (item item2 in RcClient.Instance.Rc.Items)
-                if (item2.vehicle_id.Value == iVehicleId)
+			vehicle upgradedVehicle = StaticDb.InstantiateVehicleRecord;
+			upgradedVehicle.id.Value = vehicle.id.Value;
+			upgradedVehicle.damage.Value = vehicle.damage.Value;
+			upgradedVehicle.attackspeed.Value = vehicle.attackspeed.Value;
+			upgradedVehicle.hardness.Value = vehicle.hardness.Value;
+			upgradedVehicle.speed.Value = vehicle.speed.Value;
+			upgradedVehicle.name.Value = vehicle.name.Value;
+			upgradedVehicle.level.Value = vehicle.level.Value;
+			upgradedVehicle.upgrade_table.Value = vehicle.upgrade_table.Value;
+			upgradedVehicle.vehicle_class.Value = vehicle.vehicle_class.Value;
+            foreach (item ownedItem in RcClient.Instance.Rc.Items)
+                if (ownedItem.vehicle_id.Value == iVehicleId)
                 {
 					// A negative stored level is turned into its magnitude minus one, for example
 					// -3 becomes 2 and 2 stays 2, before all levels up to it are applied.
-					UpgradeModule.ApplyAllUpgradesTower(vehicle2, Math.Abs(item2.upgrade_tower.Value) + ((item2.upgrade_tower.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesGun(vehicle2, Math.Abs(item2.upgrade_gun.Value) + ((item2.upgrade_gun.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesArmor(vehicle2, Math.Abs(item2.upgrade_armor.Value) + ((item2.upgrade_armor.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesEngine(vehicle2, Math.Abs(item2.upgrade_engine.Value) + ((item2.upgrade_engine.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesTower(upgradedVehicle, Math.Abs(ownedItem.upgrade_tower.Value) + ((ownedItem.upgrade_tower.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesGun(upgradedVehicle, Math.Abs(ownedItem.upgrade_gun.Value) + ((ownedItem.upgrade_gun.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesArmor(upgradedVehicle, Math.Abs(ownedItem.upgrade_armor.Value) + ((ownedItem.upgrade_armor.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesEngine(upgradedVehicle, Math.Abs(ownedItem.upgrade_engine.Value) + ((ownedItem.upgrade_engine.Value < 0) ? -1 : 0));
 					// If several items match the vehicle, the last one is returned and the
 					// upgrades of each are applied in turn.
-					item = item2;
+					item = ownedItem;
                 }
-			return vehicle2;
+			return upgradedVehicle;
         }
 
 		/// <summary>
@@ -354,25 +354,25 @@ namespace UI.Arsenal
 		public static vehicle ApplyUpgradeParams(int iVehicleId)
 		{
 			var vehicle = StaticDb.Instance.vehicle[iVehicleId];
-			vehicle vehicle2 = StaticDb.InstantiateVehicleRecord;
-			vehicle2.id.Value = vehicle.id.Value;
-			vehicle2.damage.Value = vehicle.damage.Value;
-			vehicle2.attackspeed.Value = vehicle.attackspeed.Value;
-			vehicle2.hardness.Value = vehicle.hardness.Value;
-			vehicle2.speed.Value = vehicle.speed.Value;
-			vehicle2.name.Value = vehicle.name.Value;
-			vehicle2.level.Value = vehicle.level.Value;
-			vehicle2.upgrade_table.Value = vehicle.upgrade_table.Value;
-			vehicle2.vehicle_class.Value = vehicle.vehicle_class.Value;
-			foreach (item item2 in RcClient.Instance.Rc.Items)
-				if (item2.vehicle_id.Value == iVehicleId)
+			vehicle upgradedVehicle = StaticDb.InstantiateVehicleRecord;
+			upgradedVehicle.id.Value = vehicle.id.Value;
+			upgradedVehicle.damage.Value = vehicle.damage.Value;
+			upgradedVehicle.attackspeed.Value = vehicle.attackspeed.Value;
+			upgradedVehicle.hardness.Value = vehicle.hardness.Value;
+			upgradedVehicle.speed.Value = vehicle.speed.Value;
+			upgradedVehicle.name.Value = vehicle.name.Value;
+			upgradedVehicle.level.Value = vehicle.level.Value;
+			upgradedVehicle.upgrade_table.Value = vehicle.upgrade_table.Value;
+			upgradedVehicle.vehicle_class.Value = vehicle.vehicle_class.Value;
+			foreach (item ownedItem in RcClient.Instance.Rc.Items)
+				if (ownedItem.vehicle_id.Value == iVehicleId)
 				{
-					UpgradeModule.ApplyAllUpgradesTower(vehicle2, Math.Abs(item2.upgrade_tower.Value) + ((item2.upgrade_tower.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesGun(vehicle2, Math.Abs(item2.upgrade_gun.Value) + ((item2.upgrade_gun.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesArmor(vehicle2, Math.Abs(item2.upgrade_armor.Value) + ((item2.upgrade_armor.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesEngine(vehicle2, Math.Abs(item2.upgrade_engine.Value) + ((item2.upgrade_engine.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesTower(upgradedVehicle, Math.Abs(ownedItem.upgrade_tower.Value) + ((ownedItem.upgrade_tower.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesGun(upgradedVehicle, Math.Abs(ownedItem.upgrade_gun.Value) + ((ownedItem.upgrade_gun.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesArmor(upgradedVehicle, Math.Abs(ownedItem.upgrade_armor.Value) + ((ownedItem.upgrade_armor.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesEngine(upgradedVehicle, Math.Abs(ownedItem.upgrade_engine.Value) + ((ownedItem.upgrade_engine.Value < 0) ? -1 : 0));
 				}
-			return vehicle2;
+			return upgradedVehicle;
 		}
 
 		public bool CheckCurrentUpgrade()
