@@ -72,7 +72,6 @@ namespace UI.Arsenal
 		private void OnEnable()
 		{
 			m_vehicles = RcClient.Instance.Rc.Items;
-			var eqTank = HangarController.CurrentVehicleId;
 			UpdateNavigation();
 
 			m_upgradeInfoView.gameObject.SetActive(true);
@@ -402,7 +401,6 @@ namespace UI.Arsenal
 			ModalWindow window = null;
 			CurrentUpgradeInfoView dlg = UIManager.Instance().ShowDialog<CurrentUpgradeInfoView>(m_currentUpgradeModal, string.Empty,
 				modalWindow => window = modalWindow);
-			var iVehicleId = activeUpgrade.VehicleId;
 			// The dialog can end the upgrade at once; the panel then shows the selected type anew.
 			dlg.Show(upgrade, window, delegate(IOperationHandler handler, EOpRet ret) { SelectUpgrade(m_upgradeInfoView.UpgradeType); });
 			return true;
