@@ -109,7 +109,7 @@ namespace UI.Arsenal
 		/// </summary>
 		private void OnResive_TryStartUpgrade(IOperationHandler handler, EOpRet eRet)
 		{
-			if (eRet != 0)
+			if (eRet != EOpRet.SUCCESS)
 			{
 				return;
 			}

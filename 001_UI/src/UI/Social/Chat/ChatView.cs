@@ -279,7 +279,7 @@ namespace UI.Social.Chat
         public void OnPressShowBanDlg(int iAccId, string strName, string strMessage)
         {
             // The ban dialog opens only for account types 999 and 777.
-            if (RcClient.Instance.Rc.AccountType != 999 && RcClient.Instance.Rc.AccountType != 777)
+            if (RcClient.Instance.Rc.AccountType != (int)EAccountType.eCHAT_MODERATOR && RcClient.Instance.Rc.AccountType != (int)EAccountType.eADMIN)
             {
                 return;
             }
