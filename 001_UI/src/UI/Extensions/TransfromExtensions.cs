@@ -110,7 +110,7 @@ namespace UI.Extensions
         {
             var comp = transform.GetComponentInChildren<T>();
 
-            foreach (var item in (IEnumerable<T>)(object)comp)
+            foreach (var item in (IEnumerable<T>)comp)
             {
                 callback.Invoke(item);
             }

@@ -134,10 +134,10 @@ namespace UI.StarterPacks
             switch (entry.entry_type.Value)
             {
                 // Unknown entry types, including level, leave the image's sprite unchanged.
-                case STARTER_PACK_ENTRY_VEHICLE: iconImage.sprite = LevelObjects.Factory.Instance.GetVehicleSprite(StaticDb.Instance.vehicle[(long)entry.external_id.Value]); break;
+                case STARTER_PACK_ENTRY_VEHICLE: iconImage.sprite = LevelObjects.Factory.Instance.GetVehicleSprite(StaticDb.Instance.vehicle[entry.external_id.Value]); break;
                 case STARTER_PACK_ENTRY_COINS: iconImage.sprite = GetCoinsIcon(entry.count.Value); break;
                 case STARTER_PACK_ENTRY_MONEY: iconImage.sprite = GetMoneyIcon(entry.count.Value); break;
-                case STARTER_PACK_ENTRY_GOODS: iconImage.sprite = GetVipIcon(StaticDb.Instance.goods[((long)entry.external_id.Value)].image_icon.Value); break;
+                case STARTER_PACK_ENTRY_GOODS: iconImage.sprite = GetVipIcon(StaticDb.Instance.goods[entry.external_id.Value].image_icon.Value); break;
             }
         }
 

@@ -50,7 +50,7 @@ namespace UI.Tooltip
                 var newComponent = content.GetComponent<T>();
                 if (newComponent != null)
                 {
-                    return (T)newComponent;
+                    return newComponent;
                 }
             }
 

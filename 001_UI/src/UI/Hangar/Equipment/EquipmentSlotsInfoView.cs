@@ -111,7 +111,7 @@ namespace UI.Hangar.Equipment
         IEnumerator WaitForSlots()
         {
             EquipmentInfoRoot equipment = EquipmentController.GetEquipment(HangarController.CurrentVehicleId);
-            List<int> slots = (List<int>)RcClient.Instance.Rc.GetVehicleSlots(HangarController.CurrentVehicleId);
+            List<int> slots = RcClient.Instance.Rc.GetVehicleSlots(HangarController.CurrentVehicleId);
             float waitTime = 5f;
             while (slots == null)
             {

@@ -311,7 +311,7 @@ namespace UI.Social.Chat
         /// </summary>
         IEnumerator OnNewMessage(int iAccId, string strName, string strMessage, int id, string strTime, int iAccType)
         {
-            MessageView message = Instantiate(m_messagePref) as MessageView;
+            MessageView message = Instantiate(m_messagePref);
             message.AccId = iAccId;
             message.Name = strName;
             message.Time = strTime;

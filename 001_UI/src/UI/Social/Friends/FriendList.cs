@@ -41,7 +41,7 @@ namespace UI.Social.Friends
             // Rows for new items are not sorted until UpdateSort runs at the end.
             foreach (FriendInfo friend in RcClient.Instance.Rc.Friends)
             {
-                FriendListItem friendItem = Instantiate(m_friendListItemPref) as FriendListItem;
+                FriendListItem friendItem = Instantiate(m_friendListItemPref);
                 friendItem.m_chatView = m_chatView;
 
                 friendItem.transform.SetParent(m_content, false);
@@ -77,7 +77,7 @@ namespace UI.Social.Friends
             }
             else
             {
-                FriendListItem friendItem = Instantiate(m_friendListItemPref) as FriendListItem;
+                FriendListItem friendItem = Instantiate(m_friendListItemPref);
                 friendItem.m_chatView = m_chatView;
                 friendItem.transform.SetParent(m_content, false);
                 friendItem.Init(state.m_friendId, state.m_name);
