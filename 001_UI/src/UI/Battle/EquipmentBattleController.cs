@@ -25,8 +25,7 @@ namespace UI.Battle
 			while(Core.Game.Instance.Rules == null) yield return null;
 			while(Core.Game.Instance.Rules.LocalPlayer == null) yield return null;
 			
-			var item = Core.Game.Instance.Rules.LocalPlayer.Item;
-			m_item = item as MyItem;
+			m_item = Core.Game.Instance.Rules.LocalPlayer.Item as MyItem;
 			// Only a MyItem owns equipment, so no buttons are built for other items.
 			if(m_item == null) yield break;
 			

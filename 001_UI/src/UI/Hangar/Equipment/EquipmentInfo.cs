@@ -55,8 +55,7 @@ namespace UI.Hangar.Equipment
 
                 m_conditionUpgradeType = type;
 
-                int val = int.Parse(parts[1]);
-                m_conditionUpgradeValue = val;
+                m_conditionUpgradeValue = int.Parse(parts[1]);
 
                 // Evaluated on each Avaliable read, so it follows the current upgrade state rather
                 // than the state at construction.

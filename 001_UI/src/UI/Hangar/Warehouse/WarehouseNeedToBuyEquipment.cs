@@ -34,11 +34,9 @@ namespace UI.Hangar.Warehouse
                     continue;
                 }
 
-                // Copied into a local so the row callback captures this entry's key and count.
-                var equipmentCount = equipment;
                 m_missedEquipmentContainer.AddToContainer(m_missedEquipmentPrefab, (view) =>
                 {
-                    view.SetData(equipmentCount.Key, realCount, equipmentCount.Value);
+                    view.SetData(equipment.Key, realCount, equipment.Value);
                 });
             }
 
