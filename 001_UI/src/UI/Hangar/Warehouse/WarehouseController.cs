@@ -68,8 +68,8 @@ namespace UI.Hangar.Warehouse
             {
                 // Clamp allows 3, which has no tab or map entry; SelectTab and
                 // FilteredEquipmentEntries check the map for that case.
-                int length = Mathf.Clamp(value, 0, 3);
-                PlayerPrefs.SetInt("WAREHOUSE_SELECTED_TAB", length);
+                int tab = Mathf.Clamp(value, 0, 3);
+                PlayerPrefs.SetInt("WAREHOUSE_SELECTED_TAB", tab);
                 PlayerPrefs.Save();
             }
         }
@@ -227,29 +227,29 @@ namespace UI.Hangar.Warehouse
         public static Dictionary<int, int> TotalEquipment()
         {
             var equipments = new Dictionary<int, int>();
-            foreach (var o in Allevik.RcClient.Instance.Rc.VehicleSlots)
+            foreach (var vehicleId in Allevik.RcClient.Instance.Rc.VehicleSlots)
             {
-                if (!StaticDb.Instance.vehicle.ContainsKey(o))
+                if (!StaticDb.Instance.vehicle.ContainsKey(vehicleId))
                     continue;
                 StaticData.item item;
-                if (!Allevik.RcClient.Instance.Rc.TryToGetVehicleItem(o, out item))
+                if (!Allevik.RcClient.Instance.Rc.TryToGetVehicleItem(vehicleId, out item))
                     continue;
                 if (!Allevik.RcClient.Instance.Rc.VehicleEquipmentSlots.ContainsKey(item.id.Value))
                     continue;
-                var root = EquipmentController.GetEquipment(o);
+                var root = EquipmentController.GetEquipment(vehicleId);
                 if (root == null)
                     continue;
                 List<int> slots = Allevik.RcClient.Instance.Rc.VehicleEquipmentSlots[item.id.Value];
-                foreach (int t in slots)
+                foreach (int equipmentId in slots)
                 {
-                    if (!StaticDb.Instance.equipment_entry.ContainsKey(t))
+                    if (!StaticDb.Instance.equipment_entry.ContainsKey(equipmentId))
                         continue;
-                    if (!equipments.ContainsKey(t))
-                        equipments.Add(t, 0);
-                    var info = root.FindEquipment(t);
+                    if (!equipments.ContainsKey(equipmentId))
+                        equipments.Add(equipmentId, 0);
+                    var info = root.FindEquipment(equipmentId);
                     if (info == null)
                         continue;
-                    equipments[t] += info.m_baseCount;
+                    equipments[equipmentId] += info.m_baseCount;
                 }
             }
 
@@ -264,11 +264,11 @@ namespace UI.Hangar.Warehouse
         {
             var entries = new List<StaticData.equipment_entry>();
             var total = TotalEquipment();
-            foreach (var i in total)
+            foreach (var equipmentTotal in total)
             {
-                if (Allevik.RcClient.Instance.Rc.EquipmentCount(i.Key) < i.Value)
+                if (Allevik.RcClient.Instance.Rc.EquipmentCount(equipmentTotal.Key) < equipmentTotal.Value)
                 {
-                    entries.Add(StaticDb.Instance.equipment_entry[i.Key]);
+                    entries.Add(StaticDb.Instance.equipment_entry[equipmentTotal.Key]);
                 }
             }
             return entries;
