@@ -25,7 +25,7 @@ namespace UI.Arsenal
         /// <summary>
         /// Length of each bar fill animation, in seconds.
         /// </summary>
-        private static readonly float m_fillTime = 0.33f;
+        private static readonly float s_fillTime = 0.33f;
         
 		/// <summary>
 		/// Starts with both bars empty and the "+N" parts hidden, so nothing shows before the first
@@ -123,21 +123,21 @@ namespace UI.Arsenal
         }
 
         /// <summary>
-        /// Eases from zero to finalValue over m_fillTime. Starting another fill on the same image
+        /// Eases from zero to finalValue over s_fillTime. Starting another fill on the same image
         /// while one is running makes two coroutines write to it.
         /// </summary>
         private IEnumerator FillAnimation(Image progressImage, float finalValue)
         {
             progressImage.fillAmount = 0.0f;
 
-            float m_time = 0.0f;
+            float time = 0.0f;
 
-            // Stops once time reaches m_fillTime without a last step at t = 1, so the bar can end
+            // Stops once time reaches s_fillTime without a last step at t = 1, so the bar can end
             // a little below finalValue.
-            while (m_time < m_fillTime)
+            while (time < s_fillTime)
             {
-                progressImage.fillAmount = Mathf.SmoothStep(0, finalValue, (m_time / m_fillTime));
-                m_time += Time.smoothDeltaTime;
+                progressImage.fillAmount = Mathf.SmoothStep(0, finalValue, (time / s_fillTime));
+                time += Time.smoothDeltaTime;
                 yield return null;
             }
         }

@@ -309,9 +309,9 @@ namespace UI.Battle
 			// The base explosion plays for 3.5 seconds before the results dialog appears.
 			yield return new WaitForSeconds(3.5f);
 
-			GameFinalDlg m_dlg = Instantiate( m_finalDlgPref );
-			m_dlg.transform.SetParent(transform, false);
-			m_dlg.Init( iWinnerTeam, arInfo );
+			GameFinalDlg finalDlg = Instantiate( m_finalDlgPref );
+			finalDlg.transform.SetParent(transform, false);
+			finalDlg.Init( iWinnerTeam, arInfo );
 
 		}
 	}

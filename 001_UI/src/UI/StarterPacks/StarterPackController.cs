@@ -47,24 +47,24 @@ namespace UI.StarterPacks
         /// Built lazily on first access and cached per instance; groups every static entry by its
         /// pack id.
         /// </summary>
-        private Dictionary<int, List<starter_pack_entry>> s_packEntries;
+        private Dictionary<int, List<starter_pack_entry>> m_packEntries;
         private Dictionary<int, List<starter_pack_entry>> PackEntries
         {
             get
             {
-                if (s_packEntries == null)
+                if (m_packEntries == null)
                 {
-                    s_packEntries = new Dictionary<int, List<starter_pack_entry>>();
+                    m_packEntries = new Dictionary<int, List<starter_pack_entry>>();
                     foreach (var entry in StaticDb.Instance.starter_pack_entry.Values)
                     {
-                        if (!s_packEntries.ContainsKey(entry.starter_pack_id.Value))
-                            s_packEntries.Add(entry.starter_pack_id.Value, new List<starter_pack_entry>());
+                        if (!m_packEntries.ContainsKey(entry.starter_pack_id.Value))
+                            m_packEntries.Add(entry.starter_pack_id.Value, new List<starter_pack_entry>());
 
-                        s_packEntries[entry.starter_pack_id.Value].Add(entry);
+                        m_packEntries[entry.starter_pack_id.Value].Add(entry);
                     }
                 }
 
-                return s_packEntries;
+                return m_packEntries;
             }
         }
 

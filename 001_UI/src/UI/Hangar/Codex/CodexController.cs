@@ -61,7 +61,7 @@ namespace UI.Hangar.Codex
 
         private Dictionary<string, CodexTabView> m_tabs;
 
-        private static Dictionary<string, string> m_tabsNameMapping; 
+        private static Dictionary<string, string> s_tabsNameMapping; 
 
         /// <summary>
         /// Maps the lower-cased CodexType names used in the entry group data to localisation keys,
@@ -71,11 +71,11 @@ namespace UI.Hangar.Codex
         {
             get
             {
-                if (m_tabsNameMapping == null)
+                if (s_tabsNameMapping == null)
                 {
                     // The mapping is built once on first use; the keys must match
                     // CodexTabView.Group for every enum value.
-                    m_tabsNameMapping = new Dictionary<string, string>
+                    s_tabsNameMapping = new Dictionary<string, string>
                     {
                         { CodexTabView.CodexType.WORLD.ToString().ToLower(), "CODEX.TAB.GAME_WORLD" },
                         { CodexTabView.CodexType.FAQ.ToString().ToLower(), "CODEX.TAB.FAQ" },
@@ -85,7 +85,7 @@ namespace UI.Hangar.Codex
                     };
                 }
 
-                return m_tabsNameMapping;
+                return s_tabsNameMapping;
             }
         }
 
