@@ -145,8 +145,8 @@ namespace UI.Arsenal
                 // Level - 1 picks the upgrade being built.
                 var upgrade = Allevik.RcClient.Instance.Rc.UpgradeManager.GetUpgrade(vData.upgrade_table.Value, Allevik.RcClient.Instance.Rc.ActiveUpgrade.Level - 1);
                 var iFullTime = upgrade.required_time.Value;
-                var iSelectDiff = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
-                var timeLeft = iFullTime - iSelectDiff - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+                var iElapsed = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+                var timeLeft = iFullTime - iElapsed - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
                 // Ring shows the share of time left: 300 of 1200 gives 0.25. A zero full time
                 // makes a non-finite ratio, which Clamp01 does not fix.
                 var fillAmount = Mathf.Clamp01((float)timeLeft / (float)iFullTime);

@@ -245,8 +245,8 @@ namespace UI.Arsenal
             // shown.
             var upgrade = Allevik.RcClient.Instance.Rc.UpgradeManager.GetUpgrade(vData.upgrade_table.Value, Allevik.RcClient.Instance.Rc.ActiveUpgrade.Level - 1);
             var iFullTime = upgrade.required_time.Value;
-            var iSelectDiff = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
-            var iTimeLeft = iFullTime - iSelectDiff - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+            var iElapsed = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+            var iTimeLeft = iFullTime - iElapsed - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
 
             if (NotEnoughtCurrency(false, CalcAcceleratePrice(iTimeLeft)))
             {
@@ -361,8 +361,8 @@ namespace UI.Arsenal
                 var vData = StaticDb.Instance.vehicle[HangarController.CurrentVehicleId];
                 var upgrade = Allevik.RcClient.Instance.Rc.UpgradeManager.GetUpgrade(vData.upgrade_table.Value, Allevik.RcClient.Instance.Rc.ActiveUpgrade.Level - 1);
                 var iFullTime = upgrade.required_time.Value;
-                var iSelectDiff = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
-                var iTimeLeft = iFullTime - iSelectDiff - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+                var iElapsed = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+                var iTimeLeft = iFullTime - iElapsed - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
                 
                 if (iTimeLeft >= 0 && iFullTime > 0)
                 {

@@ -288,7 +288,7 @@ namespace UI.Arsenal
 			return LocalizedText.GetText("UPGRADE_INFO_" + upgradeType);
 		}
 		
-		void OnUpgradeComplite(EUpgradeType obj)
+		void OnUpgradeComplite(EUpgradeType upgradeType)
 		{
 			item item; 
 			vehicle vehicle = ApplyUpgradeParams(HangarController.CurrentVehicleId, out item);
@@ -296,7 +296,7 @@ namespace UI.Arsenal
 			CheckAdditiveUpgrade(m_upgradeInfoView.UpgradeType);
 		}
 
-		void OnUpgradeFinish(Rc2Cl_ChangeItemUpgrade obj)
+		void OnUpgradeFinish(Rc2Cl_ChangeItemUpgrade upgradeChange)
 		{
 			item item;
 			vehicle vehicle = ApplyUpgradeParams(HangarController.CurrentVehicleId, out item);
@@ -393,10 +393,10 @@ namespace UI.Arsenal
 			var upgrade = RcClient.Instance.Rc.UpgradeManager.GetUpgrade(vehicle.upgrade_table.Value, RcClient.Instance.Rc.ActiveUpgrade.Level - 1);
 
 			var duration = upgrade.required_time.Value;
-			var d = (int)(Time.time - RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+			var elapsed = (int)(Time.time - RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
 			// Seconds remaining: duration minus the time since the server response, corrected by
 			// the client-server time difference.
-			var left = duration - d - RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+			var left = duration - elapsed - RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
 			
 			ModalWindow window = null;
 			CurrentUpgradeInfoView dlg = UIManager.Instance().ShowDialog<CurrentUpgradeInfoView>(m_currentUpgradeModal, string.Empty,

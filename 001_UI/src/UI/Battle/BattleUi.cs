@@ -83,7 +83,7 @@ namespace UI.Battle
 		/// </summary>
 		private IEnumerator AnimateRecBtn()
 		{
-			Sprite sp = m_videorecordBtn.image.sprite;
+			Sprite originalSprite = m_videorecordBtn.image.sprite;
 			
 			
 			
@@ -95,14 +95,14 @@ namespace UI.Battle
 				m_videorecordBtn.image.sprite = m_recVideoSprite;
 				
 				yield return new WaitForSeconds( 0.5f );
-				m_videorecordBtn.image.sprite = sp;
+				m_videorecordBtn.image.sprite = originalSprite;
 				
 				if(!Everyplay.IsRecording())
 				{
 					break;
 				}
 			}
-			m_videorecordBtn.image.sprite = sp;
+			m_videorecordBtn.image.sprite = originalSprite;
 		}
 		private void Start()
 		{

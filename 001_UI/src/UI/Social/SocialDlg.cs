@@ -56,10 +56,10 @@ namespace UI.Social
 
     public void OnEndEditFindFriendName(string str)
     {
-      bool bValue = m_findFrienInput.text.Length >= 3;
-      m_findFriendNameError.gameObject.SetActive(!bValue);
-      m_findFriendWaitingContent.gameObject.SetActive(bValue);
-      if (!bValue)
+      bool bNameLongEnough = m_findFrienInput.text.Length >= 3;
+      m_findFriendNameError.gameObject.SetActive(!bNameLongEnough);
+      m_findFriendWaitingContent.gameObject.SetActive(bNameLongEnough);
+      if (!bNameLongEnough)
         return;
       
       Cl2Rc_FindFriend.SendRequest(Allevik.RcClient.Instance.Rc, m_findFrienInput.text, OnResiveUserNames);

@@ -71,7 +71,7 @@ namespace UI.Hangar.Equipment
             ChooseEquipment(HangarController.CurrentVehicleId);
         }
 
-        private void OnChangeItemUprgade(Rc2Cl_ChangeItemUpgrade obj)
+        private void OnChangeItemUprgade(Rc2Cl_ChangeItemUpgrade upgradeChange)
         {
             ChooseEquipment(HangarController.CurrentVehicleId);
         }
