@@ -105,9 +105,9 @@ namespace UI.Battle
 
 		private void OnSelectAmmoEquipment(int clickIndex)
 		{
-			foreach (var o in m_ammoButtons)
+			foreach (var ammoButton in m_ammoButtons)
 			{
-				o.Unselect();
+				ammoButton.Unselect();
 			}
 			m_ammoButtons[clickIndex].Select();
 
@@ -122,9 +122,9 @@ namespace UI.Battle
 		public void OnSelectMainWeapon()
 		{
 			
-			foreach (var o in m_ammoButtons)
+			foreach (var ammoButton in m_ammoButtons)
 			{
-				o.Unselect();
+				ammoButton.Unselect();
 			}
 			// Null active equipment weapon falls back to the main weapon.
 			m_item.EquipmentWeapon = null;

@@ -123,9 +123,9 @@ namespace UI.Hangar.Equipment
             // Equipment already in a different slot of this vehicle cannot be opened from the
             // selected slot, so one item is not loaded twice.
             bool IsOtherEquipmentInSlots = false;
-            foreach (var s in slots)
+            foreach (var slotEquipmentId in slots)
             {
-                if(equipment.EquipmentEntry.id.Value == s)
+                if(equipment.EquipmentEntry.id.Value == slotEquipmentId)
                 {
                     IsOtherEquipmentInSlots = true;
                     break;
