@@ -72,7 +72,6 @@ namespace UI.Arsenal
 		private void OnEnable()
 		{
 			m_vehicles = RcClient.Instance.Rc.Items;
-			var eqTank = HangarController.CurrentVehicleId;
 			UpdateNavigation();
 
 			m_upgradeInfoView.gameObject.SetActive(true);
@@ -110,7 +109,7 @@ namespace UI.Arsenal
 		/// </summary>
 		private void OnResive_TryStartUpgrade(IOperationHandler handler, EOpRet eRet)
 		{
-			if (eRet != 0)
+			if (eRet != EOpRet.SUCCESS)
 			{
 				return;
 			}
@@ -236,12 +235,10 @@ namespace UI.Arsenal
 					break;
 			}
 
-			// Despite its name, tableIndex is a bool: true when this upgrade type has reached the
-			// end of the vehicle's upgrade table.
-			var tableIndex = RcClient.Instance.Rc.UpgradeManager.UpgradeIsMax(vehicle.upgrade_table.Value, upgradeValue);
+			var isMax = RcClient.Instance.Rc.UpgradeManager.UpgradeIsMax(vehicle.upgrade_table.Value, upgradeValue);
 			// Clamped so GetUpgrade below is not asked for a level past the table.
 			upgradeValue = RcClient.Instance.Rc.UpgradeManager.ClampUpgradeValue(vehicle.upgrade_table.Value, upgradeValue);
-			if (tableIndex)
+			if (isMax)
 			{
 				switch (eType)
 				{
@@ -291,7 +288,7 @@ namespace UI.Arsenal
 			return LocalizedText.GetText("UPGRADE_INFO_" + upgradeType);
 		}
 		
-		void OnUpgradeComplite(EUpgradeType obj)
+		void OnUpgradeComplite(EUpgradeType upgradeType)
 		{
 			item item; 
 			vehicle vehicle = ApplyUpgradeParams(HangarController.CurrentVehicleId, out item);
@@ -299,7 +296,7 @@ namespace UI.Arsenal
 			CheckAdditiveUpgrade(m_upgradeInfoView.UpgradeType);
 		}
 
-		void OnUpgradeFinish(Rc2Cl_ChangeItemUpgrade obj)
+		void OnUpgradeFinish(Rc2Cl_ChangeItemUpgrade upgradeChange)
 		{
 			item item;
 			vehicle vehicle = ApplyUpgradeParams(HangarController.CurrentVehicleId, out item);
@@ -324,30 +321,30 @@ namespace UI.Arsenal
         {
 			var vehicle = StaticDb.Instance.vehicle[iVehicleId];
 			item = null;
-			vehicle vehicle2 = StaticDb.InstantiateVehicleRecord;
-			vehicle2.id.Value = vehicle.id.Value;
-			vehicle2.damage.Value = vehicle.damage.Value;
-			vehicle2.attackspeed.Value = vehicle.attackspeed.Value;
-			vehicle2.hardness.Value = vehicle.hardness.Value;
-			vehicle2.speed.Value = vehicle.speed.Value;
-			vehicle2.name.Value = vehicle.name.Value;
-			vehicle2.level.Value = vehicle.level.Value;
-			vehicle2.upgrade_table.Value = vehicle.upgrade_table.Value;
-			vehicle2.vehicle_class.Value = vehicle.vehicle_class.Value;
-            foreach (item item2 in RcClient.Instance.Rc.Items)
-                if (item2.vehicle_id.Value == iVehicleId)
+			vehicle upgradedVehicle = StaticDb.InstantiateVehicleRecord;
+			upgradedVehicle.id.Value = vehicle.id.Value;
+			upgradedVehicle.damage.Value = vehicle.damage.Value;
+			upgradedVehicle.attackspeed.Value = vehicle.attackspeed.Value;
+			upgradedVehicle.hardness.Value = vehicle.hardness.Value;
+			upgradedVehicle.speed.Value = vehicle.speed.Value;
+			upgradedVehicle.name.Value = vehicle.name.Value;
+			upgradedVehicle.level.Value = vehicle.level.Value;
+			upgradedVehicle.upgrade_table.Value = vehicle.upgrade_table.Value;
+			upgradedVehicle.vehicle_class.Value = vehicle.vehicle_class.Value;
+            foreach (item ownedItem in RcClient.Instance.Rc.Items)
+                if (ownedItem.vehicle_id.Value == iVehicleId)
                 {
 					// A negative stored level is turned into its magnitude minus one, for example
 					// -3 becomes 2 and 2 stays 2, before all levels up to it are applied.
-					UpgradeModule.ApplyAllUpgradesTower(vehicle2, Math.Abs(item2.upgrade_tower.Value) + ((item2.upgrade_tower.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesGun(vehicle2, Math.Abs(item2.upgrade_gun.Value) + ((item2.upgrade_gun.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesArmor(vehicle2, Math.Abs(item2.upgrade_armor.Value) + ((item2.upgrade_armor.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesEngine(vehicle2, Math.Abs(item2.upgrade_engine.Value) + ((item2.upgrade_engine.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesTower(upgradedVehicle, Math.Abs(ownedItem.upgrade_tower.Value) + ((ownedItem.upgrade_tower.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesGun(upgradedVehicle, Math.Abs(ownedItem.upgrade_gun.Value) + ((ownedItem.upgrade_gun.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesArmor(upgradedVehicle, Math.Abs(ownedItem.upgrade_armor.Value) + ((ownedItem.upgrade_armor.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesEngine(upgradedVehicle, Math.Abs(ownedItem.upgrade_engine.Value) + ((ownedItem.upgrade_engine.Value < 0) ? -1 : 0));
 					// If several items match the vehicle, the last one is returned and the
 					// upgrades of each are applied in turn.
-					item = item2;
+					item = ownedItem;
                 }
-			return vehicle2;
+			return upgradedVehicle;
         }
 
 		/// <summary>
@@ -356,25 +353,25 @@ namespace UI.Arsenal
 		public static vehicle ApplyUpgradeParams(int iVehicleId)
 		{
 			var vehicle = StaticDb.Instance.vehicle[iVehicleId];
-			vehicle vehicle2 = StaticDb.InstantiateVehicleRecord;
-			vehicle2.id.Value = vehicle.id.Value;
-			vehicle2.damage.Value = vehicle.damage.Value;
-			vehicle2.attackspeed.Value = vehicle.attackspeed.Value;
-			vehicle2.hardness.Value = vehicle.hardness.Value;
-			vehicle2.speed.Value = vehicle.speed.Value;
-			vehicle2.name.Value = vehicle.name.Value;
-			vehicle2.level.Value = vehicle.level.Value;
-			vehicle2.upgrade_table.Value = vehicle.upgrade_table.Value;
-			vehicle2.vehicle_class.Value = vehicle.vehicle_class.Value;
-			foreach (item item2 in RcClient.Instance.Rc.Items)
-				if (item2.vehicle_id.Value == iVehicleId)
+			vehicle upgradedVehicle = StaticDb.InstantiateVehicleRecord;
+			upgradedVehicle.id.Value = vehicle.id.Value;
+			upgradedVehicle.damage.Value = vehicle.damage.Value;
+			upgradedVehicle.attackspeed.Value = vehicle.attackspeed.Value;
+			upgradedVehicle.hardness.Value = vehicle.hardness.Value;
+			upgradedVehicle.speed.Value = vehicle.speed.Value;
+			upgradedVehicle.name.Value = vehicle.name.Value;
+			upgradedVehicle.level.Value = vehicle.level.Value;
+			upgradedVehicle.upgrade_table.Value = vehicle.upgrade_table.Value;
+			upgradedVehicle.vehicle_class.Value = vehicle.vehicle_class.Value;
+			foreach (item ownedItem in RcClient.Instance.Rc.Items)
+				if (ownedItem.vehicle_id.Value == iVehicleId)
 				{
-					UpgradeModule.ApplyAllUpgradesTower(vehicle2, Math.Abs(item2.upgrade_tower.Value) + ((item2.upgrade_tower.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesGun(vehicle2, Math.Abs(item2.upgrade_gun.Value) + ((item2.upgrade_gun.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesArmor(vehicle2, Math.Abs(item2.upgrade_armor.Value) + ((item2.upgrade_armor.Value < 0) ? -1 : 0));
-					UpgradeModule.ApplyAllUpgradesEngine(vehicle2, Math.Abs(item2.upgrade_engine.Value) + ((item2.upgrade_engine.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesTower(upgradedVehicle, Math.Abs(ownedItem.upgrade_tower.Value) + ((ownedItem.upgrade_tower.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesGun(upgradedVehicle, Math.Abs(ownedItem.upgrade_gun.Value) + ((ownedItem.upgrade_gun.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesArmor(upgradedVehicle, Math.Abs(ownedItem.upgrade_armor.Value) + ((ownedItem.upgrade_armor.Value < 0) ? -1 : 0));
+					UpgradeModule.ApplyAllUpgradesEngine(upgradedVehicle, Math.Abs(ownedItem.upgrade_engine.Value) + ((ownedItem.upgrade_engine.Value < 0) ? -1 : 0));
 				}
-			return vehicle2;
+			return upgradedVehicle;
 		}
 
 		public bool CheckCurrentUpgrade()
@@ -396,15 +393,14 @@ namespace UI.Arsenal
 			var upgrade = RcClient.Instance.Rc.UpgradeManager.GetUpgrade(vehicle.upgrade_table.Value, RcClient.Instance.Rc.ActiveUpgrade.Level - 1);
 
 			var duration = upgrade.required_time.Value;
-			var d = (int)(Time.time - RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+			var elapsed = (int)(Time.time - RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
 			// Seconds remaining: duration minus the time since the server response, corrected by
 			// the client-server time difference.
-			var left = duration - d - RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+			var left = duration - elapsed - RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
 			
 			ModalWindow window = null;
 			CurrentUpgradeInfoView dlg = UIManager.Instance().ShowDialog<CurrentUpgradeInfoView>(m_currentUpgradeModal, string.Empty,
 				modalWindow => window = modalWindow);
-			var iVehicleId = activeUpgrade.VehicleId;
 			// The dialog can end the upgrade at once; the panel then shows the selected type anew.
 			dlg.Show(upgrade, window, delegate(IOperationHandler handler, EOpRet ret) { SelectUpgrade(m_upgradeInfoView.UpgradeType); });
 			return true;

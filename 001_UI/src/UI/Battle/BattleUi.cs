@@ -83,7 +83,7 @@ namespace UI.Battle
 		/// </summary>
 		private IEnumerator AnimateRecBtn()
 		{
-			Sprite sp = m_videorecordBtn.image.sprite;
+			Sprite originalSprite = m_videorecordBtn.image.sprite;
 			
 			
 			
@@ -95,14 +95,14 @@ namespace UI.Battle
 				m_videorecordBtn.image.sprite = m_recVideoSprite;
 				
 				yield return new WaitForSeconds( 0.5f );
-				m_videorecordBtn.image.sprite = sp;
+				m_videorecordBtn.image.sprite = originalSprite;
 				
 				if(!Everyplay.IsRecording())
 				{
 					break;
 				}
 			}
-			m_videorecordBtn.image.sprite = sp;
+			m_videorecordBtn.image.sprite = originalSprite;
 		}
 		private void Start()
 		{
@@ -309,9 +309,9 @@ namespace UI.Battle
 			// The base explosion plays for 3.5 seconds before the results dialog appears.
 			yield return new WaitForSeconds(3.5f);
 
-			GameFinalDlg m_dlg = Instantiate( m_finalDlgPref );
-			m_dlg.transform.SetParent(transform, false);
-			m_dlg.Init( iWinnerTeam, arInfo );
+			GameFinalDlg finalDlg = Instantiate( m_finalDlgPref );
+			finalDlg.transform.SetParent(transform, false);
+			finalDlg.Init( iWinnerTeam, arInfo );
 
 		}
 	}

@@ -25,8 +25,7 @@ namespace UI.Battle
 			while(Core.Game.Instance.Rules == null) yield return null;
 			while(Core.Game.Instance.Rules.LocalPlayer == null) yield return null;
 			
-			var item = Core.Game.Instance.Rules.LocalPlayer.Item;
-			m_item = item as MyItem;
+			m_item = Core.Game.Instance.Rules.LocalPlayer.Item as MyItem;
 			// Only a MyItem owns equipment, so no buttons are built for other items.
 			if(m_item == null) yield break;
 			
@@ -106,9 +105,9 @@ namespace UI.Battle
 
 		private void OnSelectAmmoEquipment(int clickIndex)
 		{
-			foreach (var o in m_ammoButtons)
+			foreach (var ammoButton in m_ammoButtons)
 			{
-				o.Unselect();
+				ammoButton.Unselect();
 			}
 			m_ammoButtons[clickIndex].Select();
 
@@ -123,9 +122,9 @@ namespace UI.Battle
 		public void OnSelectMainWeapon()
 		{
 			
-			foreach (var o in m_ammoButtons)
+			foreach (var ammoButton in m_ammoButtons)
 			{
-				o.Unselect();
+				ammoButton.Unselect();
 			}
 			// Null active equipment weapon falls back to the main weapon.
 			m_item.EquipmentWeapon = null;

@@ -279,7 +279,7 @@ namespace UI.Social.Chat
         public void OnPressShowBanDlg(int iAccId, string strName, string strMessage)
         {
             // The ban dialog opens only for account types 999 and 777.
-            if (RcClient.Instance.Rc.AccountType != 999 && RcClient.Instance.Rc.AccountType != 777)
+            if (RcClient.Instance.Rc.AccountType != (int)EAccountType.eCHAT_MODERATOR && RcClient.Instance.Rc.AccountType != (int)EAccountType.eADMIN)
             {
                 return;
             }
@@ -311,7 +311,7 @@ namespace UI.Social.Chat
         /// </summary>
         IEnumerator OnNewMessage(int iAccId, string strName, string strMessage, int id, string strTime, int iAccType)
         {
-            MessageView message = Instantiate(m_messagePref) as MessageView;
+            MessageView message = Instantiate(m_messagePref);
             message.AccId = iAccId;
             message.Name = strName;
             message.Time = strTime;
