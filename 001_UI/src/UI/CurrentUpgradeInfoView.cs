@@ -26,8 +26,8 @@ namespace UI
             // Seconds left = full time - seconds since the server reply - TimeDiff. For example
             // 600 - 100 - 20 = 480.
             var iFullTime = upgrade.required_time.Value;
-            var iPassedTime = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
-            int timeLeft = iFullTime - iPassedTime - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+            var iElapsed = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+            int timeLeft = iFullTime - iElapsed - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
 
             m_timeLeft.text = Utils.TimeUtils.Time2Str(timeLeft);
             
@@ -41,8 +41,8 @@ namespace UI
             {
                 // Worked out again on click, because the price depends on the time left at that
                 // moment.
-                iPassedTime = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
-                timeLeft = iFullTime - iPassedTime - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
+                iElapsed = (int)(Time.time - Allevik.RcClient.Instance.Rc.ActiveUpgrade.ResponceTime);
+                timeLeft = iFullTime - iElapsed - Allevik.RcClient.Instance.Rc.ActiveUpgrade.TimeDiff;
 
                 // False means the price is in cubes. If the player is short, the lack dialog is
                 // shown and this window closes.
