@@ -1,7 +1,7 @@
 namespace MMO.Common
 {
     /// <summary>
-    /// ћассива типов объектов
+    /// Массива типов объектов
     /// </summary>
     public enum EItemType : byte
 	{
