@@ -716,7 +716,7 @@ namespace LevelObjects
 					{
 						foreach (Material mat in m_view.m_bodyRenderer.materials)
 						{
-							Vector2 fooset = mat.GetTextureOffset("_MainTex");
+							Vector2 vOffset = mat.GetTextureOffset("_MainTex");
 
 							// check move reverse
 							float fDotProd = Vector3.Dot(m_vSpeed.normalized, m_view.transform.forward);
@@ -724,13 +724,13 @@ namespace LevelObjects
 							// backward relative to its hull.
 							if (fDotProd > 0.0f)
 							{
-								fooset.y += fMoveSpeed * Time.deltaTime;
+								vOffset.y += fMoveSpeed * Time.deltaTime;
 							}
 							else
 							{
-								fooset.y -= fMoveSpeed * Time.deltaTime;
+								vOffset.y -= fMoveSpeed * Time.deltaTime;
 							}
-							mat.SetTextureOffset("_MainTex", fooset);
+							mat.SetTextureOffset("_MainTex", vOffset);
 						}
 					}
 
